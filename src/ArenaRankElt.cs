@@ -4,7 +4,6 @@ using UtilSys;
 using FenviDex;
 using JClass;
 using JDefine;
-using UsCont;
 using ContainerSys;
 
 /// <summary>

@@ -3,8 +3,6 @@ using UnityEngine.UI;
 using UtilSys;
 using JClass;
 using FenviDex;
-using UsCont;
-using UsTable;
 using ContainerSys;
 
 /// <summary>

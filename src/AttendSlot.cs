@@ -3,11 +3,8 @@ using UnityEngine.UI;
 using UtilSys;
 using FenviDex;
 using JClass;
-using JDictEnum;
 using ContainerSys;
 using JDefine;
-using UsCont;
-using UsTable;
 
 /// <summary>
 /// One daily attendance reward slot: reward icon, VIP badge, and attended/today overlays.

@@ -5,6 +5,9 @@ public class Buff
 {
 	private const float MIN_BUFF_LENGTH = 2f;
 
+	// Buff totals (UnitBattle.buffVal slots) read by name: UNBEATABLE is the tough (no flinch) total.
+	public enum IDs { UNBEATABLE = (int)JDict.MagicEffectEltType.Tuff }
+
 	public int			uid		= -1;
 	public int			uidNet	= -1;
 	public int			uidEff	= -1;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Net;
 
 public class BuffObject : MonoBehaviour {
 
@@ -16,7 +15,7 @@ public class BuffObject : MonoBehaviour {
             // -1 means no buff; only other IDs look up and spawn the field effect icon.
             if (value != -1)
             {
-                Net.JDict.JDictLbyBuffInfo info = Info.Labyrinth.GetLbyBuffInfo(value);
+                JDict.JDictLbyBuffInfo info = Info.Labyrinth.GetLbyBuffInfo(value);
                 // "-1" in the table marks a buff with no field effect.
                 if (info != null && info.m_strFieldEff != "-1")
                     m_effIcon = EffectSys.EffManager.single.Add(info.m_strFieldEff, transform.localPosition);
@@ -34,7 +33,7 @@ public class BuffObject : MonoBehaviour {
         {
             // Removes the field icon before playing the pickup effect at the same position.
             EffectSys.EffManager.single.RemoveEff(m_effIcon.uid);
-            Net.JDict.JDictLbyBuffInfo info = Info.Labyrinth.GetLbyBuffInfo(m_sBuffID);
+            JDict.JDictLbyBuffInfo info = Info.Labyrinth.GetLbyBuffInfo(m_sBuffID);
             if (info != null && info.m_strGetEff != "-1")
                 EffectSys.EffManager.single.Add(info.m_strGetEff, transform.localPosition);
         }

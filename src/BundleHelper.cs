@@ -81,6 +81,7 @@ public class BundleHelper : MonoBehaviour {
 	{
 		return "market://details?id=com.example.DragonRaja";
 	}
+	public enum EMarketType { OneStory = 2 }	// GetMarketType: 1 = this build's store, 10 = China
 	public static byte GetMarketType()
 	{
 		return 1;

@@ -108,7 +108,7 @@ public class DamageMeter : MonoBehaviour
         &&  World.single.m_eWorldType != World.Type.WorldRaid) )
             return;
 
-        long totalDmg = World.single.GetTotalRaidDamage();
+        long totalDmg = (long)World.single.GetTotalRaidDamage();
 
         if (World.single.m_eWorldType == World.Type.GuildRaid)
         {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UtilSys;
-using UtilXML;
 using JClass;
 using JDict;
 using ContainerSys;
@@ -1440,7 +1439,7 @@ public partial class DynamicSlot : SwapResizable
     bool CheckImmuneType(Dictionary<MagicEffectEltType, float> abStateImmunePts, short fieldEffID, ref string immuneText, ref Color outlineCol)
     {
         JDictMagicEffectInfo fieldEffInfo = Info.MagicEff.GetEffect(fieldEffID);
-        if (fieldEffInfo == null || fieldEffInfo.m_eAbState == eAbnormalType.None)
+        if (fieldEffInfo == null || fieldEffInfo.m_eAbState == AbnormalState.None)
             return false;
 
         MagicEffectEltType eltType = AbStateInfo.getAbnormalImmuneType(fieldEffInfo.m_eAbState);

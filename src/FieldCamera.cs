@@ -15,6 +15,7 @@ public class FieldCamera : MonoBehaviour
         Static, 
 		Finalize, 
         Introduce, 
+        Normal = None,
     }
     [HideInInspector]
     public Mode mode = Mode.None;

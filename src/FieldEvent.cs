@@ -24,6 +24,7 @@ public class FieldEvent : MonoBehaviour
         Strong,
         Boss,
         BossAssistant,
+        Normal = Weak,
     }
 
     public Category event_category = Category.EnemyWait;

@@ -33,7 +33,7 @@ public class FlyManager : MonoBehaviour
     void Start()
     {
         bool create = !World.single.isLbyBattle 
-                  && World.single.m_eWorldType == World.WorldType.Dungeon
+                  && World.single.m_eWorldType == World.Type.Battle
                   && PagePlayDungeon.obj
                   ;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using JClass;
 using JDict;
-using GameEvent;
 
 public class GuildRaidRewardElt : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using JClass;
 using JDict;
-using GameEvent;
 
 public class GuildRankRewardElt : MonoBehaviour
 {

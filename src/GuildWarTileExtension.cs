@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 
 public static class GuildWarTileExtension {
+	// Board groups by job (JGuildWarUser.m_byJob): after the user jobs 0 to 3 come the monsters.
+	public enum m_eWARGROUP { MONSTER = 4 }
+
 	static public bool GetUserOnTile(byte posX, byte posY, List<JClass.JGuildWarUser> list)
 	{
 		foreach(JClass.JGuildWarTeam Team in Info.GuildWarManager.m_dicTeam.Values) {

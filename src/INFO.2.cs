@@ -939,4 +939,477 @@ public partial class Info
 		return str;
 	}
 	#endregion
+
+	#region account
+	public static JClass.JAccountInfo		jAccountInfo		= new JClass.JAccountInfo();
+	public static JClass.JGuildMyInfo		myGuild				= new JClass.JGuildMyInfo();
+
+	public static int accountLv { get { return Account.GetAccountLv( jAccountInfo.m_nExp ); } }
+	public static short maxGogi { get { return Account.GetMaxGogi( (byte)accountLv ); } }
+
+	public static float GetAccountExpRatio( int nExp )
+	{
+		int nCurExp, nNeedExp;
+		return GetAccountExpRatio( nExp, out nCurExp, out nNeedExp );
+	}
+
+	/// <summary>
+	/// Progress through the account level that nExp falls in: nCurExp gained in the level of
+	/// nNeedExp it takes; 1 at the top level.
+	/// </summary>
+	public static float GetAccountExpRatio( int nExp, out int nCurExp, out int nNeedExp )
+	{
+		int lv = Account.GetAccountLv( nExp );
+		int nMin = ( lv > 1 ) ? Account.GetAccountMaxExp( (byte)( lv - 1 ) ) : 0;
+		nCurExp = nExp - nMin;
+		nNeedExp = Account.GetAccountMaxExp( (byte)lv ) - nMin;
+		return ( nNeedExp > 0 ) ? Mathf.Clamp01( (float)nCurExp / nNeedExp ) : 1f;
+	}
+
+	/// <summary>
+	/// Progress of a unit through its level (see DictUnit.GetUnitLv).
+	/// </summary>
+	public static float GetUnitExpRatio( int nExp )
+	{
+		int lv = Unit.GetUnitLv( nExp );
+		int nMin = Unit.GetUnitMaxExp( lv - 1 );
+		int nNeed = Unit.GetUnitMaxExp( lv ) - nMin;
+		return ( nNeed > 0 ) ? Mathf.Clamp01( (float)( nExp - nMin ) / nNeed ) : 1f;
+	}
+
+	public static bool IsExistGuild()
+	{
+		return myGuild.guildUID != -1;
+	}
+
+	public static int GetConsumeItemCnt( EConsumeItemType eType, short sConsumeItemID = -1 )
+	{
+		// All consume items of the kind, or the one item when an id is given.
+		int nCount = 0;
+		foreach( JClass.JConsumeItemInfo item in jAccountInfo.m_dictComsumeItem.Values )
+		{
+			if( sConsumeItemID != -1 && item.m_sConsumeItemID != sConsumeItemID )
+				continue;
+			JDictConsumeItemInfo dict = ConsumeItem.GetConsumeItem( item.m_sConsumeItemID );
+			if( dict != null && dict.m_byType == (byte)eType )
+				nCount += item.m_nConsumeItemCnt;
+		}
+		return nCount;
+	}
+	#endregion
+
+	#region units and spirits
+	/// <summary>
+	/// An owned unit by UID; with enable_helper also the helper units lent for this battle.
+	/// </summary>
+	public static JClass.JUnitInfo GetUnitInfo( long uid, bool enable_helper = false )
+	{
+		JClass.JUnitInfo info;
+		if( jAccountInfo.m_dictUnit.TryGetValue( uid, out info ) )
+			return info;
+		if( enable_helper )
+		{
+			if( jHelperUnit != null && jHelperUnit.m_nUnitUID == uid )
+				return jHelperUnit;
+			foreach( JClass.JHelperUnitInfo helper in dictHelperUnit.Values )
+				if( helper.m_nUnitUID == uid )
+					return helper;
+		}
+		return null;
+	}
+
+	public static JClass.JUnitInfo GetUnitInfoByID( short sUnitID )
+	{
+		foreach( JClass.JUnitInfo info in jAccountInfo.m_dictUnit.Values )
+			if( (short)info.m_sUnitID == sUnitID )
+				return info;
+		return null;
+	}
+
+	public static long GetUnitUID( short sUnitID )
+	{
+		JClass.JUnitInfo info = GetUnitInfoByID( sUnitID );
+		return ( info != null ) ? info.m_nUnitUID : -1;
+	}
+
+	/// <summary>
+	/// The owned units; removeUpperJoker leaves out the epic heroes, which the upper joker piece
+	/// does not serve.
+	/// </summary>
+	public static List<JClass.JUnitInfo> GetUnitList( bool removeUpperJoker )
+	{
+		List<JClass.JUnitInfo> list = new List<JClass.JUnitInfo>();
+		foreach( JClass.JUnitInfo info in jAccountInfo.m_dictUnit.Values )
+		{
+			DictUnitInfo dict = Unit.Get( (short)info.m_sUnitID );
+			if( removeUpperJoker && dict != null && dict.isEpicHero )
+				continue;
+			list.Add( info );
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// Unit pieces needed to go from grade byGrade to the next one (0 past the last grade).
+	/// </summary>
+	public static int GetUnitPieceCount_Max( byte byGrade )
+	{
+		JDictUnitGrade grade = Unit.GetUnitGrade( (byte)( byGrade + 1 ) );
+		return ( grade != null ) ? grade.m_nReqPieceCnt : 0;
+	}
+
+	public static JClass.JSpiritInfo GetSpiritInfo( long uid )
+	{
+		JClass.JSpiritInfo info;
+		jAccountInfo.m_dictSpirit.TryGetValue( uid, out info );
+		return info;
+	}
+
+	public static JClass.JSpiritInfo GetSpiritInfoByID( short sSpiritID )
+	{
+		foreach( JClass.JSpiritInfo info in jAccountInfo.m_dictSpirit.Values )
+			if( (short)info.m_sSpiritID == sSpiritID )
+				return info;
+		return null;
+	}
+
+	public static JClass.JSpiritStoneInfo GetSpiritStoneInfoByID( short sSpiritStoneID )
+	{
+		foreach( JClass.JSpiritStoneInfo info in jAccountInfo.m_dictSpiritStone.Values )
+			if( info.m_sSpiritStoneID == sSpiritStoneID )
+				return info;
+		return null;
+	}
+
+	// Unit slots 4 and 5 of a party open at these account levels; spirit slots by index.
+	public const int FIRST_OPEN_SLOT_LV = 10;
+	public const int SECOND_OPEN_SLOT_LV = 20;
+	public static readonly int[] SPIRIT_SLOT_OPEN_LV = { 1, 10, 20, 30 };
+	#endregion
+
+	#region contents on/off
+	static Dictionary<byte, bool> dictContentsOnOff = new Dictionary<byte, bool>();
+
+	public static void SetContentOnOff( List<JClass.JContentsOnOffInfo> listInfo )
+	{
+		dictContentsOnOff.Clear();
+		foreach( JClass.JContentsOnOffInfo info in listInfo )
+			dictContentsOnOff[info.m_byContentsID] = info.m_bIsContentsOn;
+	}
+
+	/// <summary>
+	/// A content the server did not switch is on.
+	/// </summary>
+	public static bool IsOnContent( JClass.ELimitContentType eType )
+	{
+		bool on;
+		return !dictContentsOnOff.TryGetValue( (byte)eType, out on ) || on;
+	}
+
+	public static bool IsOnContentByContentType( JClass.EContentType eType )
+	{
+		switch( eType )
+		{
+		case JClass.EContentType.eAdventure:		return IsOnContent( JClass.ELimitContentType.eAdventure_General );
+		case JClass.EContentType.eRaid:				return IsOnContent( JClass.ELimitContentType.eBossRaid_General );
+		case JClass.EContentType.eWorldRaid:		return IsOnContent( JClass.ELimitContentType.eBossRaid_World );
+		case JClass.EContentType.eGuildRaid:		return IsOnContent( JClass.ELimitContentType.eGuildRaid );
+		case JClass.EContentType.eArena:			return IsOnContent( JClass.ELimitContentType.eArena );
+		case JClass.EContentType.eLenus:			return IsOnContent( JClass.ELimitContentType.eLenus );
+		case JClass.EContentType.eGuild:			return IsOnContent( JClass.ELimitContentType.eGuild );
+		case JClass.EContentType.eMine:				return IsOnContent( JClass.ELimitContentType.eMine );
+		case JClass.EContentType.eTower:			return IsOnContent( JClass.ELimitContentType.eTower );
+		case JClass.EContentType.eHeltantDef:		return IsOnContent( JClass.ELimitContentType.eHeltantDef );
+		case JClass.EContentType.eEternityForest:	return IsOnContent( JClass.ELimitContentType.eEternityForest );
+		case JClass.EContentType.eRandomBox:		return IsOnContent( JClass.ELimitContentType.eDimention );
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// A shop is on with the content it belongs to (the same pairing as GetRequireShopLevel).
+	/// </summary>
+	public static bool IsOnContentByShopType( EShopType eType )
+	{
+		switch( eType )
+		{
+		case EShopType.eShopLenus:			return IsOnContentByContentType( JClass.EContentType.eLenus );
+		case EShopType.eShopGuild:
+		case EShopType.eShopGuildWar:		return IsOnContentByContentType( JClass.EContentType.eGuild );
+		case EShopType.eShopArena:			return IsOnContentByContentType( JClass.EContentType.eArena );
+		case EShopType.eShopLetti:			return IsOnContentByContentType( JClass.EContentType.eLettiArena );
+		case EShopType.eShopHeltantDef:		return IsOnContentByContentType( JClass.EContentType.eHeltantDef );
+		case EShopType.eShopEternityForest:	return IsOnContentByContentType( JClass.EContentType.eEternityForest );
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Account level a content opens at (1 = from the start).
+	/// </summary>
+	public static int GetContentLevel( JClass.EContentType eType )
+	{
+		switch( eType )
+		{
+		case JClass.EContentType.eAbyss:			return Statics.m_byReqLevel_Abyss;
+		case JClass.EContentType.eRaid:				return Statics.m_byReqLevel_Raid;
+		case JClass.EContentType.eGuildRaid:		return Statics.m_byReqLevel_GuildRaid;
+		case JClass.EContentType.eWorldRaid:		return Statics.m_byReqLevel_WorldRaid;
+		case JClass.EContentType.eArena:			return Statics.m_byReqLevel_Arena;
+		case JClass.EContentType.eLenus:			return Statics.m_byReqLevel_Lenus;
+		case JClass.EContentType.eLettiArena:		return Statics.m_byReqLevel_Letti;
+		case JClass.EContentType.eGreatMaze:		return Statics.m_byReqLevel_Labirynth;
+		case JClass.EContentType.eGuild:			return Statics.m_byReqLevel_Guild;
+		case JClass.EContentType.eMine:				return Statics.m_byReqLevel_DwarvenMine;
+		case JClass.EContentType.eTower:			return Statics.m_byReqLevel_Tower;
+		case JClass.EContentType.eHeltantDef:		return Statics.m_byReqLevel_HeltantDef;
+		case JClass.EContentType.eEternityForest:	return Statics.m_byReqLevel_EternityForest;
+		}
+		return 1;
+	}
+
+	// The unlock show of a content building plays once per device.
+	public static bool ContentsUnlocked( JClass.EContentType eType )
+	{
+		return PlayerPrefs.GetInt( "content_unlocked_" + eType.ToString(), 0 ) != 0;
+	}
+
+	public static void UnlockComplete( JClass.EContentType eType )
+	{
+		PlayerPrefs.SetInt( "content_unlocked_" + eType.ToString(), 1 );
+	}
+	#endregion
+
+	#region shop and VIP purchases
+	/// <summary>
+	/// The refresh purchase that refreshes a shop's list.
+	/// </summary>
+	public static ERefreshBuyType GetVIPRefreshType( EShopType eType )
+	{
+		switch( eType )
+		{
+		case EShopType.eShop:				return ERefreshBuyType.eBuyNormalShopCnt;
+		case EShopType.eShopLenus:			return ERefreshBuyType.eBuyLenusShopCnt;
+		case EShopType.eShopLabyrinth:		return ERefreshBuyType.eBuyLabyrinthShopCnt;
+		case EShopType.eShopGuild:			return ERefreshBuyType.eBuyGuildShopCnt;
+		case EShopType.eShopAbyss:			return ERefreshBuyType.eBuyAbyssShopCnt;
+		case EShopType.eShopArena:			return ERefreshBuyType.eBuyArenaShopCnt;
+		case EShopType.eShopRest:			return ERefreshBuyType.eBuyRestShopCnt;
+		case EShopType.eShopBlackMarket:	return ERefreshBuyType.eBuyBlackMarketShopCnt;
+		case EShopType.eShopGuildWar:		return ERefreshBuyType.eBuyGuildWarShopCnt;
+		case EShopType.eShopLetti:			return ERefreshBuyType.eBuyLettiShopCnt;
+		case EShopType.eShopHeltantDef:		return ERefreshBuyType.eBuyHeltantDefShopCnt;
+		case EShopType.eShopEternityForest:	return ERefreshBuyType.eBuyEternityForestShopCnt;
+		}
+		return ERefreshBuyType.eNone;
+	}
+
+	public static byte GetShopRefreshCount( EShopType eType )
+	{
+		return (byte)GetVIPRefreshCount( GetVIPRefreshType( eType ) );
+	}
+
+	public static void SetShopRefreshCount( byte byShopType, byte byCount )
+	{
+		SetVIPRefreshCount( GetVIPRefreshType( (EShopType)byShopType ), byCount, 0 );
+	}
+
+	// Shop lists are refreshed with cubic.
+	public static JClass.EMoneyType GetShopRefreshMoneyType( EShopType eType )
+	{
+		return JClass.EMoneyType.eCubic;
+	}
+
+	public static int GetShopRefreshPrice( EShopType eType )
+	{
+		return GetVIPRefreshPrice( GetVIPRefreshType( eType ) );
+	}
+
+	// purchases of the kinds the account does not keep (the towers, raids and the like)
+	static Dictionary<ERefreshBuyType, byte> dictVIPRefreshCount = new Dictionary<ERefreshBuyType, byte>();
+
+	/// <summary>
+	/// How many refresh purchases of the kind were made today; the limited dungeons count per
+	/// dungeon (the selected one).
+	/// </summary>
+	public static int GetVIPRefreshCount( ERefreshBuyType eType )
+	{
+		switch( eType )
+		{
+		case ERefreshBuyType.eBuyGogiCnt:				return jAccountInfo.m_byBuyGogiCnt;
+		case ERefreshBuyType.eBuyGoldCnt:				return jAccountInfo.m_byBuyGoldCnt;
+		case ERefreshBuyType.eBuyLenusPlayCnt:			return jAccountInfo.m_byBuyLenusPlayCnt;
+		case ERefreshBuyType.eBuyArenaPlayCnt:			return jAccountInfo.m_byBuyArenaPlayCnt;
+		case ERefreshBuyType.eBuySkillPointCnt:			return jAccountInfo.m_byBuySkillPointCnt;
+		case ERefreshBuyType.eBuyNormalShopCnt:			return jAccountInfo.m_byBuyNormalShopCnt;
+		case ERefreshBuyType.eBuyLenusShopCnt:			return jAccountInfo.m_byBuyLenusShopCnt;
+		case ERefreshBuyType.eBuyLabyrinthShopCnt:		return jAccountInfo.m_byBuyLabyrinthShopCnt;
+		case ERefreshBuyType.eBuyGuildShopCnt:			return jAccountInfo.m_byBuyGuildShopCnt;
+		case ERefreshBuyType.eBuyAbyssShopCnt:			return jAccountInfo.m_byBuyAbyssShopCnt;
+		case ERefreshBuyType.eBuyArenaShopCnt:			return jAccountInfo.m_byBuyArenaShopCnt;
+		case ERefreshBuyType.eBuyRestShopCnt:			return jAccountInfo.m_byBuyRestShopCnt;
+		case ERefreshBuyType.eBuyBlackMarketShopCnt:	return jAccountInfo.m_byBuyBlackmarketShopCnt;
+		case ERefreshBuyType.eBuyGuildWarShopCnt:		return jAccountInfo.m_byBuyGuildWarShopCnt;
+		case ERefreshBuyType.eBuyRaidPlayCnt:			return jAccountInfo.m_byBuyRaidPlayCnt;
+		case ERefreshBuyType.eBuyLettiShopCnt:			return jAccountInfo.m_byBuyLettiShopCnt;
+		case ERefreshBuyType.eBuyHeltantDefShopCnt:		return jAccountInfo.m_byBuyHeltantDefShopCnt;
+		case ERefreshBuyType.eBuyEternityForestShopCnt:	return jAccountInfo.m_byBuyEternityForestShopCnt;
+		case ERefreshBuyType.eBuyEliteDunCnt:
+		case ERefreshBuyType.eBuyHellDunCnt:
+			{
+				JClass.JDunLimitInfo info = _get_dun_limit_info( JTypes.GetDunType( eType ), curSelectedDunID, false );
+				return ( info != null ) ? info.m_byInitCount : 0;
+			}
+		}
+		byte cnt;
+		dictVIPRefreshCount.TryGetValue( eType, out cnt );
+		return cnt;
+	}
+
+	/// <summary>
+	/// Stores the purchase count the server reports; a limited dungeon also gets its remaining
+	/// entries (sRemainCnt).
+	/// </summary>
+	public static void SetVIPRefreshCount( ERefreshBuyType eType, byte byCount, short sRemainCnt )
+	{
+		switch( eType )
+		{
+		case ERefreshBuyType.eBuyGogiCnt:				jAccountInfo.m_byBuyGogiCnt = byCount; return;
+		case ERefreshBuyType.eBuyGoldCnt:				jAccountInfo.m_byBuyGoldCnt = byCount; return;
+		case ERefreshBuyType.eBuyLenusPlayCnt:			jAccountInfo.m_byBuyLenusPlayCnt = byCount; return;
+		case ERefreshBuyType.eBuyArenaPlayCnt:			jAccountInfo.m_byBuyArenaPlayCnt = byCount; return;
+		case ERefreshBuyType.eBuySkillPointCnt:			jAccountInfo.m_byBuySkillPointCnt = byCount; return;
+		case ERefreshBuyType.eBuyNormalShopCnt:			jAccountInfo.m_byBuyNormalShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyLenusShopCnt:			jAccountInfo.m_byBuyLenusShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyLabyrinthShopCnt:		jAccountInfo.m_byBuyLabyrinthShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyGuildShopCnt:			jAccountInfo.m_byBuyGuildShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyAbyssShopCnt:			jAccountInfo.m_byBuyAbyssShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyArenaShopCnt:			jAccountInfo.m_byBuyArenaShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyRestShopCnt:			jAccountInfo.m_byBuyRestShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyBlackMarketShopCnt:	jAccountInfo.m_byBuyBlackmarketShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyGuildWarShopCnt:		jAccountInfo.m_byBuyGuildWarShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyRaidPlayCnt:			jAccountInfo.m_byBuyRaidPlayCnt = byCount; return;
+		case ERefreshBuyType.eBuyLettiShopCnt:			jAccountInfo.m_byBuyLettiShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyHeltantDefShopCnt:		jAccountInfo.m_byBuyHeltantDefShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyEternityForestShopCnt:	jAccountInfo.m_byBuyEternityForestShopCnt = byCount; return;
+		case ERefreshBuyType.eBuyEliteDunCnt:
+		case ERefreshBuyType.eBuyHellDunCnt:
+			{
+				JClass.JDunLimitInfo info = _get_dun_limit_info( JTypes.GetDunType( eType ), curSelectedDunID, true );
+				if( info != null )
+					info.m_byInitCount = byCount;
+			}
+			return;
+		}
+		dictVIPRefreshCount[eType] = byCount;
+	}
+
+	/// <summary>
+	/// Purchases of the kind that the current VIP step allows a day.
+	/// </summary>
+	public static byte GetVIPCount( ERefreshBuyType eType )
+	{
+		JDictVIPInfo info = VIP.GetVIPInfo( jAccountInfo.m_byVIPStep );
+		return ( info != null ) ? info.GetBuyCount( eType ) : (byte)0;
+	}
+
+	/// <summary>
+	/// The lowest VIP step that allows the purchase at all (0 when none does).
+	/// </summary>
+	public static int GetLeastVIP( ERefreshBuyType eType )
+	{
+		int least = -1;
+		foreach( JDictVIPInfo info in VIP.m_dictVIPStepInfo.Values )
+			if( info.GetBuyCount( eType ) > 0 && ( least == -1 || info.m_byVIPStep < least ) )
+				least = info.m_byVIPStep;
+		return Mathf.Max( 0, least );
+	}
+
+	/// <summary>
+	/// True while the current VIP step allows one more purchase; nCurCount -1 = today's count.
+	/// </summary>
+	public static bool CheckCountVIPRefresh( ERefreshBuyType eType, int nCurCount = -1 )
+	{
+		if( nCurCount < 0 )
+			nCurCount = GetVIPRefreshCount( eType );
+		return nCurCount < GetVIPCount( eType );
+	}
+
+	/// <summary>
+	/// False once today's purchases reach what even the top VIP step allows.
+	/// </summary>
+	public static bool CheckCountMaxVIPRefresh( ERefreshBuyType eType )
+	{
+		JDictVIPInfo top = VIP.GetVIPInfo( VIP.GetMaxVIPLevel() );
+		return top != null && GetVIPRefreshCount( eType ) < top.GetBuyCount( eType );
+	}
+
+	/// <summary>
+	/// Cubic for the next purchase of the kind.
+	/// </summary>
+	public static int GetVIPRefreshPrice( ERefreshBuyType eType )
+	{
+		return VIP.GetVIPRefreshPrice( (byte)eType, (byte)GetVIPRefreshCount( eType ) );
+	}
+
+	public static bool AlreadyVIPProductBuy( byte byVIPStep )
+	{
+		bool bought;
+		return jAccountInfo.m_dictVIPProductBuyInfo.TryGetValue( byVIPStep, out bought ) && bought;
+	}
+
+	// The abyss gold reward of the VIP step (1 = no bonus).
+	public static float fVIPAbyssRewardRate
+	{
+		get
+		{
+			JDictVIPInfo info = VIP.GetVIPInfo( jAccountInfo.m_byVIPStep );
+			return ( info != null ) ? info.m_fAbyssRewardRate : 1f;
+		}
+	}
+
+	// Ten sweeps at once need the VIP step from byVIPForTenSweep.
+	public const short normalSweepVal = 10;
+
+	public static byte byVIPForTenSweep
+	{
+		get
+		{
+			byte step = VIP.GetMaxVIPLevel();
+			foreach( JDictVIPInfo info in VIP.m_dictVIPStepInfo.Values )
+				if( info.m_bTenSweep && info.m_byVIPStep < step )
+					step = info.m_byVIPStep;
+			return step;
+		}
+	}
+
+	public static bool CanDunTenSweep()
+	{
+		JDictVIPInfo info = VIP.GetVIPInfo( jAccountInfo.m_byVIPStep );
+		return info != null && info.m_bTenSweep;
+	}
+	#endregion
+
+	#region achievements
+	public const string ACHIEVE_STORY_CHAPTER_SAVE_KEY = "achieve_story_chapter_save_key_";
+
+	public static bool GetAchieveTypeComplete( Int16 sAchieveType )
+	{
+		bool complete;
+		return jAccountInfo.m_dictAchieveTypeCom.TryGetValue( sAchieveType, out complete ) && complete;
+	}
+
+	public static void SetAchieveTypeComplete( Int16 sAchieveType )
+	{
+		jAccountInfo.m_dictAchieveTypeCom[sAchieveType] = true;
+	}
+	#endregion
+
+	// Product types of the charge table (m_byProductType).
+	public enum CHARGE_TYPE
+	{
+		NORMAL = 0,
+		GROWTH_PACK = 1,
+		PACK = 2,
+	}
 }

@@ -1,10 +1,69 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using VelriVio;
 
 public partial class Info
 {
+	// Screen
+	static bool				initScreen				= false;
+	public static float		ratioScreen				= 16f / 9f;			// width / height as the device reports it
+	public static int		widthScreen_Original;
+	public static int		heightScreen_Original;
+	public static int		widthScreen				= 1280;				// after the resolution is lowered
+	public static int		heightScreen			= 720;
+	public static int		heightBest				= 720;				// short side wanted: 480 low, 720 otherwise
+	public static bool		mustSetResolution		= false;			// set in the intro, applied later
+	public static float		UI2SCR					= 1f;				// canvas unit to screen pixel
+	public static float		SCR2UI					= 1f;
+	public const float		RATIO_04_03				= 4f / 3f;
+	public const float		RATIO_16_10				= 16f / 10f;
+	public const float		RATIO_16_09				= 16f / 9f;
+
+	// Quality
+	public static bool		lowQuality				= false;
+	public static bool		highQualiy				= false;
+	public static bool		forceLowMemoryPack		= false;
+	public static int		quality_shadow			= 2;				// 0 none .. 2 full (3 - graphic option)
+	public static bool		isNote4Device			= false;
+	public static bool		isNeedNoticeNote4Warning = false;
+	public const int		fpsInit					= 30;
+	public const int		fpsNormal				= 30;
+	public const int		fpsLoading				= 60;
+	public const int		fpsBattle				= 60;
+	public static Color		rim_unit_home			= new Color32(150, 150, 150, 0);
+	public static Color		rim_unit_editor			= new Color32(150, 150, 150, 0);
+
+	// Scenes of packed resources: the launcher loads PACKAGE_LAUNCHER (the first one is the
+	// low-memory animation pack unless the device is good enough), the Home scene adds the
+	// table pack, and a start that skipped the launcher loads PACKAGE_NAMES.
+	public static string[]	PACKAGE_LAUNCHER		= { "PackAnimationLow", "PackEffect", "PackMusic", "PackSound", "PackTexture", "PackUI", "PackUnit" };
+	public static string[]	PACKAGE_HOME_LAUNCHER	= { "PackText" };
+	public static string[]	PACKAGE_HOME			= { "PackText" };
+	public static string[]	PACKAGE_NAMES			= { "PackAnimation", "PackEffect", "PackMusic", "PackSound", "PackText", "PackTexture", "PackUI", "PackUnit" };
+
+	// Shader replacement tables (InitReplacer)
+	static bool				initReplacer			= false;
+	public static Dictionary<string, Shader>	dicReplacerDissolve;
+	public static Dictionary<string, Shader>	dicReplacerClone;
+	public static Dictionary<string, Shader>	dicReplacerDistortion;
+	public static Dictionary<string, Shader>	dicReplacerSolid;
+	public static Dictionary<string, Shader>	dicReplacerChess;
+	public static Dictionary<string, Shader>	dicReplacerMono;
+
+	// Version 135 reads "1.35" (GetVersionString splits the last two digits by BASIC_SKILL_POINT_MAX).
+	public const int		APPLICATION_VERSION		= 100;
+	public const int		BASIC_SKILL_POINT_MAX	= 10;
+	static List<string>		defines					= new List<string>();
+
+	/// <summary>
+	/// An emulator reports a generic model name; it is never treated as a low-memory phone.
+	/// </summary>
+	static bool CheckVirtualDevice()
+	{
+		string model = SystemInfo.deviceModel.ToLower();
+		return model.Contains("emulator") || model.Contains("sdk") || model.Contains("virtual");
+	}
+
 	public static void InitScreen()
 	{
 		// Runs once per session.

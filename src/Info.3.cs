@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using VelriVio;
-using UtilSys = JCommonType;
 
 using JDict;
 
@@ -207,7 +205,7 @@ public partial class Info
 			{
 				// Field-effect scaling applies only in raid or tower worlds, for IDs listed in
 				// fieldEffIDs.
-				if (World.single.CheckTypeRaid() || World.single.m_eWorldType == EWorldType.Tower)
+				if (World.single.CheckTypeRaid() || World.single.m_eWorldType == World.Type.TWR_Battle)
 				{
                     isFieldEff = World.single.fieldEffIDs.Contains(info.m_sID);
 				}

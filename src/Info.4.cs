@@ -1,4 +1,3 @@
-using HeroFantasy;
 using JClass;
 using JDict;
 using FenviDex;
@@ -44,6 +43,12 @@ public partial class Info
 			link_uid = link_uidTo;
 			// Runs after every field is assigned.
 			SetStaticStr(text);
+		}
+
+		// A message that links nothing (link uid -1).
+		public ChatContent(JChatMsg.ContentType contTypeTo, ChatFrom fromTo, string nickTo, string textTo, short idTo, short lvTo, DateTime date_timeTo)
+			: this(contTypeTo, fromTo, nickTo, textTo, idTo, lvTo, date_timeTo, -1)
+		{
 		}
 	}
 

@@ -1102,4 +1102,151 @@ public partial class Info
 		// True when any source was found.
 		return (dictDun.Count + dictShop.Count) > 0;
 	}
+
+	#region chat and voice state
+	// Reward kinds as GetGainList looks them up in random boxes (ERandomBoxRewardType numbers):
+	// whole items (GOLD) and their pieces (TREASURE), consume items, units, unit pieces, spirits.
+	public enum ENUM_ITEM
+	{
+		ENUM_ITEM_TYPE_UNIT = ERandomBoxRewardType.eUnit,
+		ENUM_ITEM_TYPE_UNIT_PIECE = ERandomBoxRewardType.eUnitPiece,
+		ENUM_ITEM_TYPE_GOLD = ERandomBoxRewardType.eItem,
+		ENUM_ITEM_TYPE_TREASURE = ERandomBoxRewardType.eItemPiece,
+		ENUM_ITEM_TYPE_CONSUME = ERandomBoxRewardType.eConsumeItem,
+		ENUM_ITEM_TYPE_SPIRIT = ERandomBoxRewardType.eSpiritStone,
+	}
+
+	// Kinds of chat lines by where they come from; the connection notice is a system line.
+	public static class ChatFromType
+	{
+		public const ChatFrom Connect = ChatFrom.System;
+	}
+
+	public const short				sMaxChatContent				= 50;		// lines kept per chat list
+	public static List<ChatContent>	listChatContent				= new List<ChatContent>();
+	public static List<ChatContent>	listGuildChatContent		= new List<ChatContent>();
+	public static List<ChatSimpleInfo>	listGuildWarAllChat		= new List<ChatSimpleInfo>();
+	public static List<string>		listChatSystem				= new List<string>();	// system lines waiting for the top banner
+	public static ChatTabType		curChatTab					= ChatTabType.Normal;
+	public static bool				bShowChatGuildTab			= false;
+	public static short				sNotReadGuildChatCnt		= 0;
+	public static long				nFinalReadGuildChatCnt		= 0;		// server guild chat count when last read
+	public static long				nFinalSaveReadGuildChatCnt	= 0;		// server guild chat count of the last line
+	public static short				sCurChatChannel				= 1;
+	public const short				sMaxChatChannel				= 10;		// channels 1..10
+	public const short				HeltantDefEnterChatChannel	= 9999;		// the Heltant defence room, outside the numbered channels
+	public const short				HeltantDefExitChatChannel	= 1;
+	// Marks a line that Heltant defence counts but the chat list does not keep.
+	public const string				NO_HISTORY_PARSER			= "<nohistory>";
+
+	public static bool				isSendVoiceChatReq			= false;
+	public static Queue<long>		queueLinkIDPlayVoice		= new Queue<long>();
+	public static long				activeLinkUIDPlayVoive		= -1;		// -1 = nothing playing
+	public static bool				activeIsGuild				= false;
+	public static HashSet<long>		setLinkIDListenedVoice		= new HashSet<long>();
+
+	public static void stopPlayVoice()
+	{
+		stopPlayVoice(ChatTabType.Total);
+	}
+
+	// An announcement sent by the game itself is counted but not kept in the chat list.
+	public static void AddStringHeltantDefArea(ref string text, short idx)
+	{
+		AddStringHeltantDefArea(ref text, idx, true);
+	}
+
+	/// <summary>
+	/// The line a reward notice shows: who got what, and from where.
+	/// </summary>
+	public static string GetDescUserNotice(JChatUserNoticeMsg msg)
+	{
+		string strItem = GetItemName(msg.m_byRewardType, msg.m_sRewardID, msg.m_nRewardValue);
+		return STR.Get("UserNotice_" + msg.m_eSourceType.ToString(), msg.m_strNick, strItem);
+	}
+
+	public static Color GetChatColor(ChatFrom from)
+	{
+		switch (from)
+		{
+			case ChatFrom.Echo:			return new Color(0.6f, 1f, 0.6f);
+			case ChatFrom.OthersGuild:	return new Color(0.6f, 0.8f, 1f);
+			case ChatFrom.System:		return new Color(1f, 0.9f, 0.4f);
+			case ChatFrom.SystemError:	return new Color(1f, 0.4f, 0.4f);
+			case ChatFrom.UserNotice:	return new Color(1f, 0.7f, 0.3f);
+			case ChatFrom.Guest:		return new Color(0.7f, 0.7f, 0.7f);
+		}
+		return Color.white;
+	}
+	#endregion
+
+	#region checks without the price flag (alarms: only what can be paid for counts)
+	public static int Checker_UnitPromotion(long unitUID)
+	{
+		return Checker_UnitPromotion(unitUID, true);
+	}
+
+	public static int Checker_UnitGrowth(long unitUID)
+	{
+		return Checker_UnitGrowth(unitUID, true);
+	}
+
+	public static int Checker_EquipPromotion(long unitUID, byte index)
+	{
+		return Checker_EquipPromotion(unitUID, index, true);
+	}
+
+	public static int Checker_EquipLevelUp(long unitUID, byte index)
+	{
+		return Checker_EquipLevelUp(unitUID, index, true);
+	}
+
+	public static int Checker_EquipSmelt(JDict.EConsumeItemType eType, long unitUID, byte index)
+	{
+		return Checker_EquipSmelt(eType, unitUID, index, true);
+	}
+
+	public static int Checker_UnitAwaken(long unitUID)
+	{
+		return Checker_UnitAwaken(unitUID, true);
+	}
+
+	public static bool Checker_EquipEnchant(long unitUID, byte index)
+	{
+		return Checker_EquipEnchant(unitUID, index, true);
+	}
+
+	public static int Checker_SpiritGrowth(long spiritUID)
+	{
+		return Checker_SpiritGrowth(spiritUID, true);
+	}
+	#endregion
+
+	/// <summary>
+	/// A promotion or equipment evolution step as coloured text: the tier colour (ColorType),
+	/// the prefix and the name, then the sub-step as "+n", or as stars with isStarGrade.
+	/// </summary>
+	public static string GetGradeColor(JDictUnitPromotion info, string prefix = "", bool isStarGrade = false)
+	{
+		if (info == null)
+			return string.Empty;
+		return _grade_color(info.m_byColorType, info.m_byColorStep, prefix + info.m_strName, isStarGrade);
+	}
+
+	public static string GetGradeColor(JDictEquipEvoInfo info, string prefix = "", bool isStarGrade = false)
+	{
+		if (info == null)
+			return string.Empty;
+		return _grade_color(info.m_byColorType, info.m_byColorStep, prefix + info.m_strName, isStarGrade);
+	}
+
+	static string _grade_color(byte byColorType, byte byColorStep, string name, bool isStarGrade)
+	{
+		string[] colors = { "#ffffff", "#ffffff", "#66ff66", "#66aaff", "#cc77ff", "#ffaa33", "#ff5555" };
+		string col = colors[Mathf.Clamp(byColorType, 0, colors.Length - 1)];
+		string step = string.Empty;
+		if (byColorStep > 0)
+			step = isStarGrade ? " " + new string('★', byColorStep) : " +" + byColorStep.ToString();
+		return "<color=" + col + ">" + name + step + "</color>";
+	}
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using System;
-using STVisual.Utilities;
 using System.Collections;
 using UnityEngine.SceneManagement;
 

@@ -968,6 +968,37 @@ public class JGuildWarManager : JClass.JGuildWarMapInfo
 		KnockBack
 	}
 
+	/// <summary>
+	/// Troop of a user (JGuildWarUser.m_byJob).
+	/// </summary>
+	public enum ETroop
+	{
+		Soldier = 1,
+		Scouter = 2,
+		Permanent = 3,
+	}
+
+	/// <summary>
+	/// State of a user on the board (JGuildWarUser.m_byState); 0 is the idle state.
+	/// </summary>
+	public enum EUnitState
+	{
+		Idle = 0,
+		PreMove = 1,
+		Move = 2,
+		Die = 3,
+		Rest = 4,
+	}
+
+	/// <summary>
+	/// The two sides (JGuildWarUser.m_byTeam), in EGuildWarTeam's order.
+	/// </summary>
+	public enum ETeam
+	{
+		Vanargand = 0,
+		Heinetzhof = 1,
+	}
+
 	public class WarBasicInfo
 	{
 		public int uid;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UtilSys;
-using JOptionInfo;
+using static JOptionInfo;
 using JDict;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using JOptionInfo;
+using static JOptionInfo;
 
 /// <summary>
 /// Schedules guild battle reminders through the native plugin.

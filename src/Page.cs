@@ -15,6 +15,8 @@ public class Page : MonoBehaviour
         Duplicate = 1,
         // 새로 열리는 페이지가 전의 페이지를 hide시킴. focus는 제일 위의 페이지.
         Top = 2,
+        // The page adds no layer: its children move onto the focused page's canvas; focus and the page list stay as they are.
+        Fixed = 3,
     }
 
     bool animation_ready = false;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SmartLocalization;
 using ClientCommon;
 using JDefine;
 using JClass;

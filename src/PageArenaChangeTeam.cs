@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SmartLocalization;
 using System;
 using System.Collections.Generic;
 using ClientCommon;

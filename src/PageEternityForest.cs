@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UtilSys;
 using JClass;
 using JDict;
-using TalkerGraphXSys;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

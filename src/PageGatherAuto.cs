@@ -6,7 +6,6 @@ using FenviDex;
 using UnityEngine;
 using UnityEngine.UI;
 using UtilSys;
-using TBCOMMON;
 
 /// <summary>
 /// Automatic mine-raid search settings. Each filter toggle plus its scrollbar position is kept in

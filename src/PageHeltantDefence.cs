@@ -7,23 +7,15 @@ using JClass;
 using JDict;
 using ContainerSys;
 using EffectSys;
-using LinkSys;
-using LobbySys;
-using MapSys;
-using NoticeSys;
-using ObjSys;
-using OptionSys;
-using SceneSys;
-using UIFxSys;
-using UIParticle;
 using UtilSys;
 using FenviDex;
-using JSocSys;
-using CustomUI;
 
 public class PageHeltantDefence : PageMgr
 {
 	private enum EListType { eRewardList, eRewardInfo, eRankList, }
+
+	/// <summary>State of an area (JHeltantDefAreaInfo.m_byAreaState): 0 nothing on it, 1 occupied (to be fought).</summary>
+	public enum eHELTANT_DEF_AREA_STATE { DEF_EMPTY = 0, OCCUPY = 1, }
 
 	public static PageHeltantDefence obj;
 

@@ -421,6 +421,10 @@ public abstract partial class PageMgr : Page
 	{
 		return Add(UIContainer.single.Get(prefab_name));
 	}
+	public static T Add<T>(string prefab_name) where T : Page
+	{
+		return Add(prefab_name) as T;
+	}
 	public static Page Add(GameObject prefab)
 	{
 		// The scene-change page replaces a loading page rather than stacking over it.
@@ -584,6 +588,20 @@ public abstract partial class PageMgr : Page
 
 		RefreshClearFlag(false);
 		return page;
+	}
+
+	/// <summary>
+	/// With pages open over the root, the UI camera draws over what is already on screen (depth
+	/// only). With only the root left and no scene camera under it, it clears the screen itself.
+	/// </summary>
+	static void	RefreshClearFlag(bool onlyRoot)
+	{
+		Camera cam = GetUICam();
+		if (cam == null)
+			return;
+
+		bool sceneCam = Camera.main != null && Camera.main != cam;
+		cam.clearFlags = (onlyRoot && !sceneCam) ? CameraClearFlags.SolidColor : CameraClearFlags.Depth;
 	}
 
 	public static void	RemoveTop()

@@ -5,9 +5,6 @@ using JDefine;
 using JDict;
 using JEnum;
 using JClass;
-using JUtility;
-using JGoogleMsgs;
-using PandoraObject;
 
 public class PageMsgBox : PageTiny
 {
@@ -140,6 +137,28 @@ public class PageMsgBox : PageTiny
             ExcuteCommand(cmd);
         });
         this.cmdEscape = cmd;
+    }
+
+    // The one-argument setters give the button no command of its own: it runs "nothing", which
+    // closes the box through auto_close.
+    public void SetBtnYes(string str)
+    {
+        SetBtnYes(str, null);
+    }
+
+    public void SetBtnNo(string str)
+    {
+        SetBtnNo(str, null);
+    }
+
+    public void SetBtnX()
+    {
+        SetBtnX(null);
+    }
+
+    public void SetConfirm(string desc)
+    {
+        SetConfirm(desc, null);
     }
 
     public void SetWidth(float width)

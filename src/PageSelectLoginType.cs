@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using JClass;
 using UtilSys;
-using TableSys;
 
 
 public class PageSelectLoginType : PageTiny
@@ -33,7 +32,7 @@ public class PageSelectLoginType : PageTiny
 
         // Market type 10 hides the Google option and shortens the board by 120 to close the gap
         // left by that row.
-        bool isChina = (UtilSys.BundleHelper.GetMarketType() == 10);
+        bool isChina = (BundleHelper.GetMarketType() == 10);
 
         this.objGoogle.SetActive(!isChina);
 		// The Game Center button is always hidden here, whatever the market.

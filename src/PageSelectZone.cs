@@ -354,6 +354,12 @@ public class PageSelectZone : PageMgr
         }
     }
 
+    // Without an argument: the ability-state effects, the ones a unit can resist.
+    public static List<JShort> GetGuildRaidEffIDs()
+    {
+        return GetGuildRaidEffIDs(false);
+    }
+
     public static List<JShort> GetGuildRaidEffIDs(bool enemy)
     {
         //1) 공격/장판에 따라 일반/어빌 List 값을 넘긴다.
@@ -384,7 +390,7 @@ public class PageSelectZone : PageMgr
                         continue;
                     }
 
-                    if (effInfo.m_eAbState == EAbStateType.eNormal)
+                    if (effInfo.m_eAbState == AbnormalState.None)
                     {
                         acts.Add(dict_raid_dun_info.m_sBossFieldEffID);
                     }
@@ -400,7 +406,7 @@ public class PageSelectZone : PageMgr
 
             if (bossEffInfo != null)
             {
-                if (bossEffInfo.m_eAbState == EAbStateType.eNormal)
+                if (bossEffInfo.m_eAbState == AbnormalState.None)
                 {
                     acts.Add(m_jDictRaid.m_sBossFieldEffID);
                 }
@@ -434,7 +440,7 @@ public class PageSelectZone : PageMgr
                     continue;
                 }
 
-                if (effInfo.m_eAbState == EAbStateType.eNormal)
+                if (effInfo.m_eAbState == AbnormalState.None)
                 {
                     acts.Add(dict_raid_dun_info.m_sFieldEffID);
                 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TableSys;
 using UtilSys;
 using ContainerSys;
 using JDict;

@@ -31,6 +31,8 @@ public class JOptionInfo
 		PublicInfo,
 		Bloom,
 	}
+	// Values of the Bloom option: 0 = not chosen yet, 1 = bloom on (FieldCamera), 2 = off.
+	public enum EBloomType { Quality_On = 1, Quality = 2 }
 	
 	Dictionary<EOptionType, int> dicOption = new Dictionary<EOptionType, int>();
 	

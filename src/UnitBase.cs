@@ -46,6 +46,8 @@ public class UnitBase : MonoBehaviour
         Idle = 24,
 
         Max = 25,
+
+        SelSkill00 = Spc0, Skill1 = Spc0, MagicCast = Spc2,
     }
 
     public struct SavedMaterial

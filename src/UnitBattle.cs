@@ -35,7 +35,8 @@ public class UnitBattle : UnitBase
         SkillC,
         TagToA,
         TagToB,
-        Max
+        Max,
+        Attack = Atk, Skill1 = SkillA,
     };
     public enum State
     {
@@ -50,7 +51,8 @@ public class UnitBattle : UnitBase
         TagOut,
         Die,
         LbyEncount,
-        Max
+        Max,
+        None = Normal, Wait = Normal,
     };
     public enum ControlBy
     {
@@ -61,7 +63,15 @@ public class UnitBattle : UnitBase
         LbyField,
         Replay,
         Puppet,
+        Player = User, AI_Manual = AI, MaximumAI = AI,
     };
+    // Animation ranges of the buttons: normal attack steps Atk0 up to AtkMax, skills Spc0 to Spc2.
+    public static class Cat
+    {
+        public const AniCat Btn_A = AniCat.Atk0, NumOfBtns = AniCat.AtkMax, Btn_ADV_D2 = AniCat.Spc0, Btn_ADV_D4 = AniCat.Spc2;
+    }
+    // Skill level slots of a unit (JUnitInfo.m_listSkillLv).
+    public const int MAX_SKILL = 5;
 
     public enum FearState
     {

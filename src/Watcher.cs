@@ -1,5 +1,4 @@
 using FenviDex;
-using JPacket;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,13 +4,10 @@ using System.Xml.Serialization;
 using System.Collections;
 using System.Collections.Generic;
 using UtilSys;
-using AssetSys;
 using JClass;
 using JDict;
 using FenviDex;
 using ContainerSys;
-using TableSys;
-using DG.Tweening;
 using UnityEngine.UI;
 
 

@@ -582,6 +582,46 @@ public partial class World : MonoBehaviour
         return last_zone_event;
     }
 
+    // Walk of the auto-played hero between fights: out over the exit line of the zone just
+    // cleared, then one cell into the next zone, which enters it.
+    public bool TryNextPoint(bool exited, out Vector2 posNext)
+    {
+        posNext = Vector2.zero;
+        if (grid == null || IsLastZoneArrived())
+            return false;
+
+        Vector3 from, dir;
+        if (!exited && check_zone > 0 && grid.GetZoneInfo(check_zone - 1, false, out from, out dir))
+        {
+            posNext = new Vector2(from.x, from.z);
+            return true;
+        }
+
+        if (!grid.GetZoneInfo(check_zone, true, out from, out dir))
+            return false;
+
+        posNext = new Vector2(from.x + dir.x * FieldGrid.PART_V, from.z + dir.z * FieldGrid.PART_V);
+        return true;
+    }
+
+    // The way to the next zone, shown while no zone holds the hero: dirDash is its entrance,
+    // posDash a point beyond it in the way in.
+    public bool IsShowNextDir(out Vector2 dirDash, out Vector2 posDash)
+    {
+        dirDash = Vector2.zero;
+        posDash = Vector2.zero;
+        if (grid == null || mainHero == null || mainHero.zone != -1 || IsLastZoneArrived())
+            return false;
+
+        Vector3 from, dir;
+        if (!grid.GetZoneInfo(check_zone, true, out from, out dir))
+            return false;
+
+        dirDash = new Vector2(from.x, from.z);
+        posDash = dirDash + new Vector2(dir.x, dir.z) * (FieldGrid.PART_V * 4f);
+        return true;
+    }
+
     private void _check_next_zone()
     {
         if (grid.idx_zone.Length == 0)

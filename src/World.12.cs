@@ -60,6 +60,14 @@ public partial class World : MonoBehaviour {
 		WorldRaid,			// 월드 레이드
 		EternityForest,		// 영겁의 숲
 		Max,
+		Adventure = Battle, Stage = Battle,	// the adventure (stage) dungeon is Battle
 	}
+
+	// Party slots of a hero group (heroes, heroesEx[i], enemies).
+	public enum HERO_IDX { EX_MAX = 3 }
+
+	// Battle time, in tens of seconds, within which replays send time syncs.
+	public enum EndTimeAdmit { LIMIT = 18 }
+
 	protected delegate void WorldUpdate();
 }

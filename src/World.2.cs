@@ -369,7 +369,7 @@ public partial class World : MonoBehaviour
                 int idx = Random.Range(0, music_names.Length);
                 string musicToPlay = music_names[idx];
 
-                if (World.isTutorial)
+                if (isTutorial)
                 {       // 튜토리얼일 땐 용의 영토로 통일.
                     musicToPlay = "dragon.lands.hybrid";
                 }
@@ -413,8 +413,8 @@ public partial class World : MonoBehaviour
         InitTagInEff();
         CheckTagInEff();
 
-        RefreshAICooltime(isFriend: true);
-        RefreshAICooltime(isFriend: false);
+        RefreshAICooltime(friendly: true);
+        RefreshAICooltime(friendly: false);
 
 		if(m_eWorldType == Type.PVP)
         {
@@ -1090,6 +1090,12 @@ public partial class World : MonoBehaviour
         }
 
         return AddUnit(-1, unitInfo, tr, friendly, ctrl, guildSkillInfo, dictAccountSkill, dictUnitScore, dictSpiritActive, abilityRatio, cooltimeRatio, atkRatio, maxhpRatio);
+    }
+
+    // A unit made from its table id, without the Heltant Jacco rule; the player controls it unless ctrl says otherwise.
+    public UnitBattle AddUnit(short id, Transform tr, bool friendly, UnitBattle.ControlBy ctrl = UnitBattle.ControlBy.User, JClass.JGuildSkillInfo guildSkillInfo = null, Dictionary<JShort, JByte> dictAccountSkill = null, Dictionary<short, float> dictUnitScore = null, Dictionary<long, JClass.JSpiritInfo> dictSpiritActive = null)
+    {
+        return AddUnit(id, tr, friendly, ctrl, guildSkillInfo, dictAccountSkill, dictUnitScore, dictSpiritActive, false);
     }
 
     public bool IsStarting()

@@ -7,7 +7,6 @@ using JDict;
 using JClass;
 using UnityEngine;
 using System.Linq;
-using DG.Tweening;
 
 public partial class World : MonoBehaviour
 {

@@ -104,7 +104,7 @@ public partial class World : MonoBehaviour {
         idRecentBuff = magicEff;
         if(magicEff != -1) {
             var eff = Info.MagicEff.GetEffect(magicEff);
-            if(eff != null && eff.m_eAbState != Info.Statics.AbilityState.None) {
+            if(eff != null && eff.m_eAbState != AbnormalState.None) {
                 var dmg = Info.Unit.GetEffPointVal((int)m_attacker.unitInfo.m_nUnitExp);
                 ability = new JDict.AbStateInfo(eff.m_eAbState, dmg);
             }
@@ -395,7 +395,7 @@ public partial class World : MonoBehaviour {
                     if(magicEff >= 0 && a.state != UnitBattle.State.Die) {
                         // ability 가 있다면 해제 여부는 체크하고 들어간다
                         var bAdd = true;
-                        if(ability.m_type != JDict.AbStateType.None) {
+                        if(ability.m_type != AbnormalState.None) {
                             // The state roll passes when the random value is at or below the
                             // attacker's ratio against this target. Defending or blocking units
                             // always resist it on damaging hits.
@@ -782,6 +782,29 @@ public partial class World : MonoBehaviour {
                 Watcher.BroadCastHit(evt, bSendNow, bSendNow);
         }
         #endregion
+    }
+
+    // A guard pressed just before the hit (tryBlocking) blocks it: the target plays its blocking
+    // motion untouchable and gets the perfect guard buff, the attacker is stunned, and a block by
+    // or against the main hero slows time under the blocking camera.
+    public void Blocking(UnitBattle attacker, UnitBattle target) {
+        target.tryBlocking = false;
+        target.ChangeState(UnitBattle.State.Bloking);
+        target.PlayAnimation(UnitBase.AniCat.Blocking);
+        target.god_mode = true;
+        target.PerfectGuard();
+
+        if(attacker != null && attacker != target)
+            attacker.StunByPerfectGuard(target.GetPos());
+
+        if(target == mainHero || attacker == mainHero) {
+            AddTimerEvent(defSpd, defMaintain, defFade);
+            if(cam)
+                cam.StartSpecial(FieldCamera.Mode.Blocking, target.transform, 0f, defFade, defMaintain);
+        }
+
+        ContainerSys.SoundContainer.single.Play(blocking_sound_ex ? "blockingex" : "blocking", 1.35f, false);
+        blocking_sound_ex = !blocking_sound_ex;
     }
 
     /// <summary>

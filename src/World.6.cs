@@ -3,23 +3,58 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ProudSrc;
-using UniLinq;
 using JDict;
 using JClass;
-using Page;
+using static Page;
 using ContainerSys;
 using EffectSys;
 using UtilSys;
-using SpineSys;
 using LitJson;
-using FMODSys;
-using BgmSys;
 
 
 public partial class World : MonoBehaviour
 {
     // 연출 이벤트 관리
+    // Event key names of unit animation events and effect timelines, and their handlers.
+    static readonly string[] EVENT_NAMES = { "hit", "audio", "push", "maintain", "trace", "next_attack", "make_eff" };
+
+    void _init_event()
+    {
+        EventSys.EventKey.RegisterRunable("hit", EventHit);
+        EventSys.EventKey.RegisterRunable("audio", EventAudio);
+        EventSys.EventKey.RegisterRunable("push", EventPush);
+        EventSys.EventKey.RegisterRunable("maintain", EventMaintain);
+        EventSys.EventKey.RegisterRunable("trace", EventTrace);
+        EventSys.EventKey.RegisterRunable("next_attack", EventNextAttack);
+        EventSys.EventKey.RegisterRunable("make_eff", EventMakeEff);
+    }
+
+    void _destroy_event()
+    {
+        foreach (var name in EVENT_NAMES)
+            EventSys.EventKey.UnregisterRunable(name);
+    }
+
+    // make_eff: cmd0 is the effect made on the unit; it remembers the animation that made it, the
+    // target and the consume uid, and "consume" (or a ConsumeOne template) makes it vanish on hit.
+    void EventMakeEff(Transform transUnit, EventSys.EventKey key)
+    {
+        var eff = EffManager.single.Add(key.cmds[0], transUnit);
+        if (eff == null) return;
+
+        var unit = transUnit.GetComponent<UnitBattle>();
+        if (unit != null)
+        {
+            eff.aniCreated = unit.cat;
+            eff.consume_uid = (byte)(unit.ani_uid + key.make_eff_uid);
+            if (unit.tarBest != null)
+                eff.transTarget = unit.tarBest.transform;
+        }
+
+        if (eff.template.consumeOne || key.Contains("consume"))
+            listConsumeEff.Add(eff.uid);
+    }
+
     void EventAudio(Transform transUnit, EventSys.EventKey key)
     {
         // Volume defaults to 1 when the key has no values; cmds[0] is always required.

@@ -67,16 +67,16 @@ public partial class World : MonoBehaviour
 			switch (evt.event_category)
 			{
 			case FieldEvent.Category.StartHero:
-				this.mainHero = this.AddUnit(this.DBIdx, Info.GetCurrentLeaderInfo(), evt.transform, true, UnitBattle.ControlBy.User, null, null, null, null, 1f, 1f, 1f, 1f);
+				mainHero = this.AddUnit(this.DBIdx, Info.GetCurrentLeaderInfo(), evt.transform, true, UnitBattle.ControlBy.User, null, null, null, null, 1f, 1f, 1f, 1f);
 				this.heroes = new UnitBattle[1];
-				this.heroes[0] = this.mainHero;
+				this.heroes[0] = mainHero;
 				// When returning from an encounter battle, the hero is put back where it stood
 				// rather than on the start marker.
 				if (!Info.curLbyBattle.firstField)
 				{
-					this.mainHero.transform.localPosition = Info.curLbyBattle.curUserPos;
+					mainHero.transform.localPosition = Info.curLbyBattle.curUserPos;
 				}
-				this.cam.SetTarget(this.mainHero.transform, false);
+				cam.SetTarget(mainHero.transform, false);
 				break;
 			case FieldEvent.Category.LabyrinthEnemy:
 			{
@@ -130,7 +130,7 @@ public partial class World : MonoBehaviour
 				GameObject prefab = UnitContainer.single.Get("BuffObject", 1, -1);
 				GameObject obj = global::UnityEngine.Object.Instantiate<GameObject>(prefab);
 				obj.name = "Buff";
-				obj.transform.localPosition = this.grid.GetVector3(evt.transform.localPosition);
+				obj.transform.localPosition = grid.GetVector3(evt.transform.localPosition);
 				obj.transform.localRotation = evt.transform.localRotation;
 				BuffObject buffObj = obj.GetComponent<BuffObject>();
 				buffObj.buffID = sBuffID;
@@ -145,7 +145,7 @@ public partial class World : MonoBehaviour
 		{
 			if (Info.curLbyBattle.isVictory)
 			{
-				this.lby_dyeing_mon = this.AddUnit(Info.curLbyBattle.encountMonID, this.mainHero.transform, false, UnitBattle.ControlBy.LbyField, null, null, null, null, false);
+				this.lby_dyeing_mon = this.AddUnit(Info.curLbyBattle.encountMonID, mainHero.transform, false, UnitBattle.ControlBy.LbyField, null, null, null, null, false);
 				this._lby_victory_encount();
 			}
 			else
@@ -167,7 +167,7 @@ public partial class World : MonoBehaviour
 		{
 			return;
 		}
-		if (this.mainHero == null)
+		if (mainHero == null)
 		{
 			return;
 		}
@@ -183,12 +183,12 @@ public partial class World : MonoBehaviour
 			{
 				// The minimap is moved opposite to the hero, so the hero marker stays fixed while
 				// the map scrolls under it.
-				Vector2 vec2Xy = this.mainHero.GetPos() * FieldGrid.MINIMAP_SCALE;
+				Vector2 vec2Xy = mainHero.GetPos() * FieldGrid.MINIMAP_SCALE;
 				this.lineMinimap.transform.localPosition = new Vector3(-vec2Xy.x, -vec2Xy.y, 2f);
 				Vector3 localPosition = this.trMinimap.localPosition;
 				this.lineMinimap.material.SetVector("_Huchi", new Vector2(localPosition.x, localPosition.y));
 				this.lineMinimap.material.SetFloat("_Range", (float)FieldGrid.MINIMAP_SIGHT);
-				this.trMinimapChar.localEulerAngles = new Vector3(0f, 0f, -this.mainHero.transform.eulerAngles.y);
+				this.trMinimapChar.localEulerAngles = new Vector3(0f, 0f, -mainHero.transform.eulerAngles.y);
 			}
 			float buff_visible_range = (float)FieldGrid.MINIMAP_SIGHT * 1.2f / 4f;
 			float buff_invisible_range = (float)FieldGrid.MINIMAP_SIGHT * CUT_HIDE_BUFF_TIME / 4f;
@@ -224,12 +224,12 @@ public partial class World : MonoBehaviour
 		// The hero's recent distinct positions are sampled every 0.2s while idle, keeping at most
 		// ten. LbyCancelEncount uses the second-to-last entry to push the hero back the way it
 		// came.
-		if (this.mainHero.state == UnitBattle.State.Wait && Time.realtimeSinceStartup >= this.lby_time_hero_trace + 0.2f)
+		if (mainHero.state == UnitBattle.State.Wait && Time.realtimeSinceStartup >= this.lby_time_hero_trace + 0.2f)
 		{
 			this.lby_time_hero_trace = Time.realtimeSinceStartup;
-			if (!this.lby_unit_pos.Contains(this.mainHero.GetPos()))
+			if (!this.lby_unit_pos.Contains(mainHero.GetPos()))
 			{
-				this.lby_unit_pos.Add(this.mainHero.GetPos());
+				this.lby_unit_pos.Add(mainHero.GetPos());
 			}
 			if (this.lby_unit_pos.Count > 10)
 			{
@@ -243,7 +243,7 @@ public partial class World : MonoBehaviour
 				this.lby_dyeing_mon.Die();
 				this.lby_dyeing_mon = null;
 			}
-			Vector2 heroPos = this.mainHero.GetPos();
+			Vector2 heroPos = mainHero.GetPos();
 			foreach (UnitBattle enemy in this.listEnemy)
 			{
 				if (enemy.control_by != UnitBattle.ControlBy.LbyField)
@@ -252,11 +252,11 @@ public partial class World : MonoBehaviour
 				}
 				// Range is compared squared: alert range plus the enemy's road radius squared,
 				// against the squared hero distance.
-				float encountRange = this.MON_ALERT_RANGE_SQRT + enemy.radiusRoad * enemy.radiusRoad;
+				float encountRange = MON_ALERT_RANGE_SQRT + enemy.radiusRoad * enemy.radiusRoad;
 				Vector2 diff = heroPos - enemy.GetPos();
 				// Both units must be waiting, so an enemy already walking to an encounter does not
 				// trigger again.
-				if (diff.sqrMagnitude <= encountRange && enemy.state == UnitBattle.State.Wait && this.mainHero.state == UnitBattle.State.Wait && this.m_bLbyReady)
+				if (diff.sqrMagnitude <= encountRange && enemy.state == UnitBattle.State.Wait && mainHero.state == UnitBattle.State.Wait && this.m_bLbyReady)
 				{
 					if (Info.isLbyFloorClear)
 					{
@@ -270,12 +270,12 @@ public partial class World : MonoBehaviour
 						// buff and light steps below.
 						return;
 					}
-					Info.curLbyBattle.SetEncountInfo(enemy.idxLbyField, dunID, this.mainHero, enemy);
+					Info.curLbyBattle.SetEncountInfo(enemy.idxLbyField, dunID, mainHero, enemy);
 					// The enemy walks to the hero, and LbyEncount opens party selection on
 					// arrival.
-					enemy.StartMoveTo(this.mainHero.GetPos(), new UnitBattle.FuncArrived(this.LbyEncount));
-					enemy.MovingDistantCheck(this.mainHero.radiusRoad + enemy.radiusRoad);
-					this.mainHero.LbyStartEncount();
+					enemy.StartMoveTo(mainHero.GetPos(), new UnitBattle.FuncArrived(this.LbyEncount));
+					enemy.MovingDistantCheck(mainHero.radiusRoad + enemy.radiusRoad);
+					mainHero.LbyStartEncount();
 					if (this.smog)
 					{
 						this.smog.Twinkle();
@@ -285,7 +285,7 @@ public partial class World : MonoBehaviour
 		}
 		if (this.m_bLbyReady && Info.jAccountInfo != null)
 		{
-			Vector2 heroPos2 = this.mainHero.GetPos();
+			Vector2 heroPos2 = mainHero.GetPos();
 			for (int i = 0; i < this.lby_buffs.Length; i++)
 			{
 				if (!(this.lby_buffs[i] == null))
@@ -376,7 +376,7 @@ public partial class World : MonoBehaviour
 
 	private void _lby_victory_encount()
 	{
-		this.mainHero.LbyVictoryEncount();
+		mainHero.LbyVictoryEncount();
 		if (Info.curLbyBattle.isBoss)
 		{
 			// If a loading page is still showing, the floor-finish request is deferred until its
@@ -415,16 +415,16 @@ public partial class World : MonoBehaviour
 			Vector2 vec = default(Vector3);
 			if (this.lby_unit_pos.Count > 1)
 			{
-				vec = this.lby_unit_pos[this.lby_unit_pos.Count - 2] - this.mainHero.GetPos();
+				vec = this.lby_unit_pos[this.lby_unit_pos.Count - 2] - mainHero.GetPos();
 			}
 			else
 			{
-				vec = this.mainHero.GetPos() - mon.GetPos();
+				vec = mainHero.GetPos() - mon.GetPos();
 			}
-			Vector2 to = this.mainHero.GetPos() + vec.normalized;
+			Vector2 to = mainHero.GetPos() + vec.normalized;
 			// The hero rolls one unit away and faces that way, out of the monster's alert range.
-			this.mainHero.ChangeState(UnitBattle.State.Roll);
-			this.mainHero.AngleToTarget(to, true);
+			mainHero.ChangeState(UnitBattle.State.Roll);
+			mainHero.AngleToTarget(to, true);
 		}
 		this._init_encount();
 	}
@@ -467,7 +467,7 @@ public partial class World : MonoBehaviour
 
 	private void _update_light()
 	{
-		if (this.grid == null)
+		if (grid == null)
 		{
 			return;
 		}
@@ -618,23 +618,23 @@ public partial class World : MonoBehaviour
 
 	public float GetElapsed()
 	{
-		if (this.timeBattleStart == 0f)
+		if (timeBattleStart == 0f)
 		{
 			return 0f;
 		}
 		// Zero means the battle has not started. The clamp guards against a start time later than
 		// now.
-		return Mathf.Max(0f, Time.timeSinceLevelLoad - this.timeBattleStart);
+		return Mathf.Max(0f, Time.timeSinceLevelLoad - timeBattleStart);
 	}
 
 	public void SetElapsedForSync(float elapsed)
 	{
-		if (this.timeBattleStart == 0f)
+		if (timeBattleStart == 0f)
 		{
 			return;
 		}
 		// The start time is shifted back so that GetElapsed returns the given value from now on.
-		this.timeBattleStart = Time.timeSinceLevelLoad - elapsed;
+		timeBattleStart = Time.timeSinceLevelLoad - elapsed;
 	}
 
 	private void _remove_consume_effect()
@@ -823,7 +823,7 @@ public partial class World : MonoBehaviour
 			return;
 		}
 		int idxTagIn = unitTagOut.tag_to_first ? 1 : 2;
-		bool autoChangeUI = this.mainHero == unitTagOut;
+		bool autoChangeUI = mainHero == unitTagOut;
 		UnitBattle[] group = this.GetUnitGroup(unitTagOut);
 		if (group == null)
 		{
@@ -855,9 +855,9 @@ public partial class World : MonoBehaviour
 			}
 			if (PagePlayAtk.obj)
 			{
-				PagePlayAtk.obj.SetSkillIcon(this.mainHero.skill_info, Info.GetEnableSkillList(this.mainHero.unitInfo));
+				PagePlayAtk.obj.SetSkillIcon(mainHero.skill_info, Info.GetEnableSkillList(mainHero.unitInfo));
 			}
-			this.mainHero.RefreshSkillButton();
+			mainHero.RefreshSkillButton();
 		}
 	}
 
@@ -898,16 +898,16 @@ public partial class World : MonoBehaviour
 		group[0].ContinueSkillEnergy(group[idx]);
 		group[0].RefreshHpUI(false, false, false);
 		group[idx].ActiveGauge(true);
-		this.mainHero = group[0];
-		this.mainHero.ActiveGauge(false);
-		this.cam.SetTarget(this.mainHero.transform, true);
+		mainHero = group[0];
+		mainHero.ActiveGauge(false);
+		cam.SetTarget(mainHero.transform, true);
 		if (PagePlayDungeon.obj)
 		{
 			PagePlayDungeon.obj.ChangePortrait();
 			PagePlayDungeon.obj.SetHPRate(this.heroes[0].GetCurHPRate(null, false), true);
 		}
-		PagePlayAtk.obj.SetSkillIcon(this.mainHero.skill_info, Info.GetEnableSkillList(this.mainHero.unitInfo));
-		this.mainHero.RefreshSkillButton();
+		PagePlayAtk.obj.SetSkillIcon(mainHero.skill_info, Info.GetEnableSkillList(mainHero.unitInfo));
+		mainHero.RefreshSkillButton();
 	}
 
 	public bool isHeltantDefTagBtn(int btn)
@@ -1005,12 +1005,12 @@ public partial class World : MonoBehaviour
 				{
 					// On an Abyss win, each hero heals a fixed fraction of max HP, and it is shown
 					// as a floating number.
-					unit.ChangeHP((float)unit.hpMax * this.RECOVER_HP_RATE_FOR_ABYSS, true);
+					unit.ChangeHP((float)unit.hpMax * RECOVER_HP_RATE_FOR_ABYSS, true);
 					if (PagePlay.obj && unit.gameObject.activeSelf)
 					{
 						Vector3 pos = unit.transform.localPosition;
 						pos.y += unit.height * 0.5f;
-						PagePlay.obj.AddDamage(pos, (int)((float)unit.hpMax * this.RECOVER_HP_RATE_FOR_ABYSS), true, false, false, false, false);
+						PagePlay.obj.AddDamage(pos, (int)((float)unit.hpMax * RECOVER_HP_RATE_FOR_ABYSS), true, false, false, false, false);
 					}
 				}
 			}

@@ -55,7 +55,7 @@ public partial class World : UnityEngine.MonoBehaviour {
 		reportFinishRecieve = false;
 		reportFinishResult = false;
 	}
-	public void ReportFinishResult(bool success) {
+	public void ReportFinishResult(bool success = true) {
 		reportFinishRecieve = true;
 		reportFinishResult = success;
 	}

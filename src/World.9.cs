@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ContainerSys;
 using EffectSys;
-using MinigameSys;
 using System;
 using System.Linq;
 using JDefine;

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using JDefine;
-using JLib;
 using LitJson;
-using JStructs;
 using UtilSys;
 
 public partial class World : MonoBehaviour

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using EffectSys;
 using ContainerSys;
 using UtilSys;
-using GameFSM;
 
 public class WorldGUI: MonoBehaviour
 {

@@ -207,7 +207,7 @@ namespace ContainerSys
 			isFading = false;
 	    }
 		
-		public void FadeInOrOut(float _fadeTime, bool _fadeIn, bool _ForcePlay, float _minVolume = 0.1f)
+		public void FadeInOrOut(float _fadeTime, bool _fadeIn, bool _ForcePlay = false, float _minVolume = 0.1f)
 		{
 			// With force, a running fade is cancelled so the new one can start.
 			if (_ForcePlay && coroutineFadeInOrOut != null) {

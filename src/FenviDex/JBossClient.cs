@@ -4,7 +4,6 @@ using Nettention.Proud;
 using JEvtSys;
 using JClass;
 using JCommon;
-using JE;
 
 namespace FenviDex
 {

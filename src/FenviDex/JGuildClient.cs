@@ -2,7 +2,6 @@ namespace FenviDex
 {
     using JEvtSys;
     using JRmiSet;
-    using JUserIf;
     using Nettention.Proud;
     using System;
     using System.Collections.Generic;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 
 namespace FenviDex
 {
-	using JUnit;
 	using JClass;
 	using JEvtSys;
-	using Stage;
 	using JDefine;
 	using UtilSys;
 

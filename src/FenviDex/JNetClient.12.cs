@@ -3,10 +3,8 @@ using UnityEngine;
 using JEvent = JEvtSys.JEvent;
 using EEventID = JEvtSys.EEventID;
 using JUnitCompact = JClass.JUnitCompact;
-using CommonSys;
 using JClass;
 using JEnum;
-using ClientStructure;
 using UtilSys;
 
 namespace FenviDex
@@ -435,6 +433,15 @@ namespace FenviDex
             JEvent jEvt = new JEvent(EEventID.eGuildRaidStart_REQ);
             jEvt.Write().Put(nGuildRaidUID).Put(listAccountUID).Put(sDunIdx);
             PushSendEvt(jEvt);
+        }
+
+        /// <summary>
+        /// Start from the helper-selection popup, which GuildRaidDun_REQ opens for the boss stage:
+        /// the dungeon index is -1, the value the start reply uses for the boss.
+        /// </summary>
+        public void GuildRaidStart_REQ(long nGuildRaidUID, List<int> listAccountUID)
+        {
+            GuildRaidStart_REQ(nGuildRaidUID, listAccountUID, -1);
         }
 
         /// <summary>

@@ -71,10 +71,11 @@ namespace FenviDex
 			}
 			m_bLoopRun = false;
 			// Give the loop thread up to 5 seconds to finish its current request. If it does not,
-			// abort it and wait up to 1 second more.
+			// close its socket so the blocked call returns and the loop sees m_bLoopRun, then wait
+			// up to 1 second more.
 			if ( !m_thLoop.Join( 5000 ) )
 			{
-				m_thLoop.Abort();
+				SocketClose();
 				m_thLoop.Join( 1000 );
 			}
 

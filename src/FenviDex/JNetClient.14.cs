@@ -1,6 +1,5 @@
 using JClass;
 using JEvtSys;
-using JP2PSys;
 using Nettention.Proud;
 using System;
 using System.Collections.Generic;

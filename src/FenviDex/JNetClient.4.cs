@@ -1,18 +1,13 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using EXTRADATA;
 
-using JCommonType;	// commonScript
 using JEvtSys;		// commonScript
-using JUtil;		// commonScript
-using JMailSys;		// commonScript
 using FenviDex;		// commonScript
 using UtilSys;		// commonScript
 using JClass;		// commonScript
 using JDict;		// commonScript
 using Cache;
-using Definitions;
 
 namespace FenviDex {
 	partial class JNetClient : JEvtMapper {
@@ -114,24 +109,24 @@ namespace FenviDex {
 			{
 				// Only the slot whose index equals byDunType is marked done with -1; if byDunType
 				// is not below the array length, no slot changes.
-				for (int i = 0; i < JUtil.Info.lbyFieldProg.m_anRemainDunID.Length; ++i)
+				for (int i = 0; i < Info.lbyFieldProg.m_anRemainDunID.Length; ++i)
 				{
 					if (i == byDunType)
 					{
-						JUtil.Info.lbyFieldProg.m_anRemainDunID[i] = -1;
+						Info.lbyFieldProg.m_anRemainDunID[i] = -1;
 						break;						
 					}
 				}
 				//미드보스 클리어 처리
-				if (JUtil.Info.curLbyBattle.isMidBoss)
+				if (Info.curLbyBattle.isMidBoss)
 				{
-					JUtil.Info.lbyFieldProg.m_bMidBossKill = true;
+					Info.lbyFieldProg.m_bMidBossKill = true;
 				}
 
 				//보스 클리어 
-				if (JUtil.Info.curLbyBattle.isBoss)
+				if (Info.curLbyBattle.isBoss)
 				{
-					JUtil.Info.isLbyFloorClear = true;
+					Info.isLbyFloorClear = true;
 				}
 			}
 			return JError.eFRET_OK;

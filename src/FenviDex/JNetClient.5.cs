@@ -701,7 +701,7 @@ namespace FenviDex
             if (PageDunInfo.obj)
                 PageDunInfo.obj.RefreshTotSweepCnt();
 
-            UnitInfo unitInfo;
+            JUnitInfo unitInfo;
             
             if (PageUnitInfo.obj)
             {

@@ -1,10 +1,8 @@
 using UnityEngine;
 using JEvtSys;
 using FenviDex;
-using JTransfer;
 using JClass;
 using UtilSys;
-using JShop;
 
 using System.Collections.Generic;
 

@@ -6,7 +6,6 @@ using JEvtSys;
 using JClass;
 using JEnum;
 using JDict;
-using JWeb;
 
 namespace FenviDex
 {

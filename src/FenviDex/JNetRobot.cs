@@ -479,7 +479,7 @@ namespace FenviDex
 
             if (m_thLoop.Join(5000) == false)
             {
-                m_thLoop.Abort();
+                SocketClose();
                 m_thLoop.Join(1000);
             }
 

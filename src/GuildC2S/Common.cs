@@ -29,6 +29,26 @@ namespace GuildC2S
 		public const RmiID GWarSkirmishRecord_REQ = (RmiID)7018;
 		public const RmiID GWarSkirmishReplayGet_REQ = (RmiID)7019;
 		public const RmiID GWarAllChat_REQ = (RmiID)7020;
+		public const RmiID RmiID_GWarLogin_REQ = GWarLogin_REQ;
+		public const RmiID RmiID_GWarMatchApply_REQ = GWarMatchApply_REQ;
+		public const RmiID RmiID_GWarBuffDonate_REQ = GWarBuffDonate_REQ;
+		public const RmiID RmiID_GWarMatchCancel_REQ = GWarMatchCancel_REQ;
+		public const RmiID RmiID_GWarBattleJoin_REQ = GWarBattleJoin_REQ;
+		public const RmiID RmiID_GWarBattleMove_REQ = GWarBattleMove_REQ;
+		public const RmiID RmiID_GWarBattlePVPFinish_REQ = GWarBattlePVPFinish_REQ;
+		public const RmiID RmiID_GWarBattleSkillCast_REQ = GWarBattleSkillCast_REQ;
+		public const RmiID RmiID_GWarBattleLeave_REQ = GWarBattleLeave_REQ;
+		public const RmiID RmiID_GWarUserHistory_REQ = GWarUserHistory_REQ;
+		public const RmiID RmiID_GWarBattlePVPLoadingFinish_NOT = GWarBattlePVPLoadingFinish_NOT;
+		public const RmiID RmiID_HeartBeat_NOT = HeartBeat_NOT;
+		public const RmiID RmiID_GWarUnitSelect_REQ = GWarUnitSelect_REQ;
+		public const RmiID RmiID_GWarStatusBoard_REQ = GWarStatusBoard_REQ;
+		public const RmiID RmiID_GWarSkirmishEnemyList_REQ = GWarSkirmishEnemyList_REQ;
+		public const RmiID RmiID_GWarSkirmishStart_REQ = GWarSkirmishStart_REQ;
+		public const RmiID RmiID_GWarSkirmishFinish_REQ = GWarSkirmishFinish_REQ;
+		public const RmiID RmiID_GWarSkirmishRecord_REQ = GWarSkirmishRecord_REQ;
+		public const RmiID RmiID_GWarSkirmishReplayGet_REQ = GWarSkirmishReplayGet_REQ;
+		public const RmiID RmiID_GWarAllChat_REQ = GWarAllChat_REQ;
 		/// <summary>
 		/// This list is what the library is given as the set of numbers, so any number added above
 		/// must also be added here.

@@ -12,7 +12,7 @@ namespace GuildS2C
 	{
 		/// <summary>
 		/// These names label messages in logging, profiling summaries, PostCheckReadMessage and the
-		/// not-implemented warning. Dispatch in this class uses Common.RmiID values, not these
+		/// not-implemented warning. Dispatch in this class uses Common RmiID values, not these
 		/// strings.
 		/// </summary>
 		private const string RmiName_GWarLogin_ACK = "GWarLogin_ACK";
@@ -186,13 +186,13 @@ namespace GuildS2C
 				return false;
 			}
 
-			// Cases are keyed on Common.RmiID values cast to the Proud RmiID type. Each case is
+			// Cases are keyed on Common RmiID values cast to the Proud RmiID type. Each case is
 			// self-contained and ends in break, so no case falls into the next.
 			switch(__id)
 			{
 			// Wire order: int nRet, then a List<byte>. BattleJoin_ACK and UserHistory_ACK use the
 			// same layout.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarLogin_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarLogin_ACK:
 				{
 					// A fresh context is built per message from the received packet. The handler
 					// sees the relayed flag, the hostTag, and the encryption and compression modes
@@ -278,7 +278,7 @@ namespace GuildS2C
 				}
 			// Wire order: int nRet, then int nGuildDonatePoint. MatchCancel_ACK has the same
 			// layout.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarMatchApply_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarMatchApply_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -334,7 +334,7 @@ namespace GuildS2C
 				}
 			// Wire order: int nRet, byte byBuffIdx, then eight ints: nCurGWarDonate,
 			// nCurUserDonate, nCurGold, nCurGPoint and nBuffDonate1 to nBuffDonate4.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBuffDonate_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarBuffDonate_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -423,7 +423,7 @@ namespace GuildS2C
 					break;
 				}
 			// Same layout as MatchApply_ACK: int nRet, then int nGuildDonatePoint.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarMatchCancel_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarMatchCancel_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -476,7 +476,7 @@ namespace GuildS2C
 					break;
 				}
 			// Same layout as the login reply: int nRet, then a List<byte>.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleJoin_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarBattleJoin_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -530,7 +530,7 @@ namespace GuildS2C
 				}
 			// A single List<byte> with no result code. Move, MagicEye_NOT, PVPFinishUserUpdate,
 			// MagicEyeFinish and SoldierRecovery follow the same layout.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleJoin_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattleJoin_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -579,7 +579,7 @@ namespace GuildS2C
 					break;
 				}
 			// A single List<byte>, the same layout as BattleJoin_NOT.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleMove_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattleMove_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -629,7 +629,7 @@ namespace GuildS2C
 				}
 			// Wire order: int nRoomUID, List<byte> jTargetInfo, int nAdminHostID. The list sits
 			// between the two ints, so both marshalers are used within one message.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattlePVPStart_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattlePVPStart_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -686,7 +686,7 @@ namespace GuildS2C
 					break;
 				}
 			// Wire order: bool bWin first, then a List<byte>.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattlePVPFinish_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattlePVPFinish_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -740,7 +740,7 @@ namespace GuildS2C
 					break;
 				}
 			// A single List<byte>, the same layout as BattleJoin_NOT.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleSkillMagicEye_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattleSkillMagicEye_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -790,7 +790,7 @@ namespace GuildS2C
 				}
 			// Wire order: byte byPosX, byte byPosY, byte byTeam, so each value lies in 0 to 255.
 			// Knockback_NOT has the same layout.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleSkillMeteo_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattleSkillMeteo_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -847,7 +847,7 @@ namespace GuildS2C
 					break;
 				}
 			// Wire order: byte byResult, then a List<byte>.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleFinish_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattleFinish_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -900,7 +900,7 @@ namespace GuildS2C
 					break;
 				}
 			// Carries only int nRet.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleLeave_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarBattleLeave_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -950,7 +950,7 @@ namespace GuildS2C
 				}
 			// Wire order: byte byTeam, int nAccountUID, byte byPosX, byte byPosY. The team comes
 			// first here but last in the Meteo and Knockback notices.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleLeave_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattleLeave_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1011,7 +1011,7 @@ namespace GuildS2C
 					break;
 				}
 			// A single List<byte>, the same layout as BattleJoin_NOT.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattlePVPFinishUserUpdate_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattlePVPFinishUserUpdate_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1061,7 +1061,7 @@ namespace GuildS2C
 				}
 			// Wire order: red score, then blue. Both are ints, so swapping the reads would
 			// exchange the scores without any read failing.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleScore_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattleScore_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1114,7 +1114,7 @@ namespace GuildS2C
 					break;
 				}
 			// A single List<byte>, the same layout as BattleJoin_NOT.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleSkillMagicEyeFinish_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattleSkillMagicEyeFinish_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1163,7 +1163,7 @@ namespace GuildS2C
 					break;
 				}
 			// A single List<byte>, the same layout as BattleJoin_NOT.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleSkillSoldierRecovery_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattleSkillSoldierRecovery_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1212,7 +1212,7 @@ namespace GuildS2C
 					break;
 				}
 			// Wire order: byte byPosX, then byte byPosY; no team field.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattlePing_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattlePing_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1266,7 +1266,7 @@ namespace GuildS2C
 				}
 			// Carries only int nRet, with no cooltime, unlike the MagicEye, Meteo and Knockback
 			// replies.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleSkillHaste_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarBattleSkillHaste_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1315,7 +1315,7 @@ namespace GuildS2C
 					break;
 				}
 			// Wire order: int nRet, then a List<byte>, the same layout as the login reply.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarUserHistory_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarUserHistory_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1369,7 +1369,7 @@ namespace GuildS2C
 				}
 			// No fields. The check runs directly after the ID, so any trailing payload is left for
 			// it to see.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattlePVPAllLoadingFinish_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattlePVPAllLoadingFinish_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1417,7 +1417,7 @@ namespace GuildS2C
 				}
 			// Wire order: int nRet, then int nCooltime. Meteo_ACK and Knockback_ACK have the same
 			// layout.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleSkillMagicEye_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarBattleSkillMagicEye_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1470,7 +1470,7 @@ namespace GuildS2C
 					break;
 				}
 			// Same layout as MagicEye_ACK: int nRet, then int nCooltime.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleSkillMeteo_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarBattleSkillMeteo_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1523,7 +1523,7 @@ namespace GuildS2C
 					break;
 				}
 			// No fields; the handler gets only the sender and the context.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarLoginDualConnect_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarLoginDualConnect_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1568,7 +1568,7 @@ namespace GuildS2C
 					break;
 				}
 			// Wire order: int nRet, then a JEventBuff read by JP2P.JMarshaler.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarUnitSelect_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarUnitSelect_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1623,7 +1623,7 @@ namespace GuildS2C
 					break;
 				}
 			// Carries only a JEventBuff, with no result code in front.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarStatusBoard_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarStatusBoard_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1673,7 +1673,7 @@ namespace GuildS2C
 				}
 			// Wire order: int nRet, then a JEventBuff. SkirmishFinish, SkirmishRecord and
 			// SkirmishReplayGet have the same layout.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarSkirmishEnemyList_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarSkirmishEnemyList_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1726,7 +1726,7 @@ namespace GuildS2C
 					break;
 				}
 			// Wire order: int nRet, then byte byPlayCnt, so the count lies in 0 to 255.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarSkirmishStart_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarSkirmishStart_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1779,7 +1779,7 @@ namespace GuildS2C
 					break;
 				}
 			// Same layout as SkirmishEnemyList_ACK: int nRet, then a JEventBuff.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarSkirmishFinish_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarSkirmishFinish_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1832,7 +1832,7 @@ namespace GuildS2C
 					break;
 				}
 			// Same layout as SkirmishEnemyList_ACK: int nRet, then a JEventBuff.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarSkirmishRecord_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarSkirmishRecord_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1885,7 +1885,7 @@ namespace GuildS2C
 					break;
 				}
 			// Same layout as SkirmishEnemyList_ACK: int nRet, then a JEventBuff.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarSkirmishReplayGet_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarSkirmishReplayGet_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1938,7 +1938,7 @@ namespace GuildS2C
 					break;
 				}
 			// Carries only a JEventBuff, with no result code.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarAllChat_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarAllChat_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -1987,7 +1987,7 @@ namespace GuildS2C
 					break;
 				}
 			// Same layout as Meteo_NOT: byte byPosX, byte byPosY, byte byTeam.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleSkillKnockback_NOT:
+			case (Nettention.Proud.RmiID)Common.GWarBattleSkillKnockback_NOT:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;
@@ -2044,7 +2044,7 @@ namespace GuildS2C
 					break;
 				}
 			// Same layout as the other skill replies: int nRet, then int nCooltime.
-			case (Nettention.Proud.RmiID)Common.RmiID.GWarBattleSkillKnockback_ACK:
+			case (Nettention.Proud.RmiID)Common.GWarBattleSkillKnockback_ACK:
 				{
 					Nettention.Proud.RmiContext __rmiContext = new Nettention.Proud.RmiContext();
 					__rmiContext.sentFrom = pa.RemoteHostID;

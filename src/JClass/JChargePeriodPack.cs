@@ -34,7 +34,7 @@ namespace JClass
         /// </summary>
         public string ToString()
         {
-            return (m_strProductID + (m_bIsBuy ? "(BUY) " : " ") + "remain: " + JClass.Info.TimeToString_HHMMSS(m_nRemainTime) + ", url:" + m_strImgURL);
+            return (m_strProductID + (m_bIsBuy ? "(BUY) " : " ") + "remain: " + Info.TimeToString_HHMMSS(m_nRemainTime) + ", url:" + m_strImgURL);
         }
     }
 }

@@ -580,6 +580,7 @@ namespace JClass
             eGuild = 1,             //길드
             eNotice,                //공지
             eChangeChannel,         //우측 채팅바에서만 보여지는 채팅방.
+            eChat = eChannel,
         }
 
         public enum ContentType //서버보내는 화면용 데이터
@@ -588,6 +589,7 @@ namespace JClass
             eLinkLenusReplay = 1,   //피버 자동 전투.
             eLinkLenusReplayWeek = 2, //주간 레누스
             eVoice = 3,             //음성 통화.
+            eNone = 255,            // no content prefix (Info.ChatContent)
         }
 
         public string m_strNick;

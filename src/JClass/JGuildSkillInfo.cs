@@ -1,5 +1,4 @@
 using System;
-using ProudNetSrc;
 using UtilSys;
 
 namespace JClass

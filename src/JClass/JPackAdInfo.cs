@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using WPackStr = DataTable.PackString;
-using WPacStat = DataTable.PackageStatusStr;
 
 namespace JClass
 {

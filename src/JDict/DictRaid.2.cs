@@ -14,6 +14,9 @@ namespace JDict
         public Dictionary<short, JDictGuildRaidInfo> m_dictGuildRaidList = new Dictionary<short, JDictGuildRaidInfo>();         // 유적토벌 기획서 정보들
         public Dictionary<short, JDictGuildRaidLvInfo> m_dictGuildRaidLv = new Dictionary<short, JDictGuildRaidLvInfo>();       // 유적토벌 레벨별 정보들
 
+        // Index of each sheet in dicRowData, in the order LoadData lists them.
+        public enum eRaidFileType { Raid, GuildRaid, GuildRaidLevel, WorldRaidBuff }
+
         public short m_sMaxGuildRaidID = 0;
         public short m_sStartGuildRaidLv = 0;
 

@@ -134,7 +134,7 @@ namespace JDict
 
                     if (release == false)
                     {
-                        Dict.totalProgress--;
+                        totalProgress--;
                         continue;
                     }
                 }

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using JClass;
-using DragonPassUtil;
-using BattleUtil;
 
 
 namespace JDict

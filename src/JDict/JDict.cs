@@ -148,6 +148,14 @@ namespace JDict
 			return true;
 		}
 
+		protected bool GetData(Dictionary<string, string> row, string fieldName, ref System.DateTime data)
+		{
+			string strVal = string.Empty;
+			if(!CheckField(row, fieldName, ref strVal))	return false;
+			data = System.DateTime.Parse(strVal, System.Globalization.CultureInfo.InvariantCulture);
+			return true;
+		}
+
 		protected bool GetData(Dictionary<string, string> row, string fieldName, ref ELbyType data)
 		{
 			string strVal = string.Empty;

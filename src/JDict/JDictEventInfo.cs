@@ -22,6 +22,9 @@ namespace JDict
 		public int m_nGoalValue2;		
 		public List<JClass.JRewardInfo> m_listItem;
 		public short m_sSpecialBonusGogi;
+
+		// Event types (m_byEventType) that the event list treats by name; ELocalEvent holds 1..13.
+		public enum EType { LoginAccrue = 14, EventCubicPopin = 15 }
 		
 		/// <summary>
 		/// The defaults matter: group -1 means no group is set, precede group 0 means nothing comes

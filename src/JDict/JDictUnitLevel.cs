@@ -15,6 +15,7 @@ namespace JDict
         public JFloat m_fAvgBattlePoint;
         public JFloat m_fAvgAttack;
         public JFloat m_fAvgHP;
+        public JByte m_byRecommendGrade;
 
         //-------------------------------------------------------
     }

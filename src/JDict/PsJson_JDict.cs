@@ -25,6 +25,7 @@ namespace JDict
         eNone = 0,
         eWRDonate = 1,
         eWRPlay = 2,
+        eDonate = eWRDonate, eOpen = eWRPlay,
     }
 
     public enum ERankingID
@@ -205,7 +206,7 @@ namespace JDict
     {
         /// <summary>
         /// The shop types after eNone count up implicitly: eShop is 1, eShopAbyss is 2, and so on
-        /// up to eShopPeriod at 13. eMax is therefore 14, and a new shop placed in the middle moves
+        /// up to eMassPurchase at 14. eMax is therefore 15, and a new shop placed in the middle moves
         /// all later numbers.
         /// </summary>
         eNone = 0,
@@ -222,6 +223,7 @@ namespace JDict
         eShopHeltantDef,
         eShopEternityForest,
         eShopPeriod,
+        eMassPurchase,
 
         eMax,
     }
@@ -376,6 +378,9 @@ namespace JDict
         eQuest_growth_pack_vip, //0.6.135
         eQuest_growth_pack2_vip,
         eQuest_growth_pack3_vip,
+        ChargeGrowthPack = eQuest_growth_pack, ChargeGrowthPack_E = eQuest_growth_pack_vip, ChargeGrowthPack2 = eQuest_growth_pack2, ChargeGrowthPack2_E = eQuest_growth_pack2_vip, ChargeGrowthPack3 = eQuest_growth_pack3, ChargeGrowthPack3_E = eQuest_growth_pack3_vip,
+        eDaily_ticket_sweep_count,
+        eDaily_min_tower_floor_overtime,
         /// <summary>
         /// eMax is one more than the last goal, so it equals the count of goals plus eNone. It is
         /// only a bound and never a goal.
@@ -504,6 +509,8 @@ namespace JDict
         HitChangeHP = 59,
         HitStopMotion = 60,
         TodayHero = 61,
+        Stat_STR = Str, Stat_DEX = Dex, Stat_WIS = Wis, Stat_DUR = Dur, Critical = CriticalPoint, Dodge = DodgePoint, Hit = HitPoint, MaxHpIncrease = MaxHP, HpChange = ChangeHP, HealPer = ChangeHP, DmgPerReduce = DmgRecvChangeAll, ImmunePhysicDmg = ReducePhysic, ImmuneMagicDmg = ReduceMagic, ImmuneAllDmg = ReduceDmg, ImmuneNoWomanDmg = ManReduce, IgnoreAblnormalImmune = RegistAbnormal, IgnoreDebuffImmune = ImmuneControl, Invincible = NoDamage, Unattackable = Tuff, AddHate = RichmondDummy, Sheep = ChangeSheep, CantBeTarget = Hiding, ForceMelee = DisableAttack, CantUseElt = DisableAttack, TagOutSkill = DisableTag, ForbidMove = StopMotion, IgnoreHate = StunDown, KeepingCast = StunDown, GhostAttack = 0, IgnoreFakePos = 0,
+        Freeze = ImmuneFreeze, Electric = ImmuneShocked, Stone = ImmuneRope, Paralysis = ImmuneParalyzed, Stun = ImmuneStun, PoisonousDrug = ImmunePoison, Attraction = ImmuneConfus, Sleep = 12,  // abnormal-state slots (UnitBattle.abnormal[14], indexed like AbnormalState)
         /// <summary>
         /// Max has to stay the highest value in this enum, and any new effect code goes before it
         /// with a number below 62. The existing comment forbids larger numbers because Max is used
@@ -531,6 +538,7 @@ namespace JDict
         /// eMax never visits it, so code that needs it has to test for 255 separately.
         /// </summary>
         eGroupBox = 255,
+        eGold = JClass.EMoneyType.eGold, eRaidGold = eGold,   // gold rows that pages add to a box's list; shown as money
     }
 
     /// <summary>
@@ -541,6 +549,7 @@ namespace JDict
         eCommon = 1,
         eRare = 2,
         eLegend = 3,
+        eEpic = 4,
     }
 
     public enum ERProdSellType
@@ -572,7 +581,7 @@ namespace JDict
     }
 
     /// <summary>
-    /// The numbers are explicit and continuous from 0 to 24, so a new action takes 25 and the
+    /// The numbers are explicit and continuous from 0 to 25, so a new action takes 26 and the
     /// existing values stay fixed.
     /// </summary>
     public enum ETalkBoxAction
@@ -602,6 +611,7 @@ namespace JDict
         ePauseAI = 22,
         eBlackOn = 23,
         eBlackOff = 24,
+        eSetEmotion = 25,
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using T2Lib_Proud;
 using JClass;
-using T2U;
 
 namespace JEvtSys{
     public partial class JEventBuff  {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 
-using ProudNetSrc;
 using Nettention.Proud;
 
 using JClass;

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UtilSys;
-using Util;
 using System.Linq;
 using Excel;
 using JClass;
-using NKM;
 
 namespace JEvtSys
 {
@@ -1196,6 +1194,94 @@ namespace JEvtSys
 			outbuff = value;
 			m_nReadIdx++;
 			return this;
+		}
+
+		public JEventBuff Put(int inbuff)
+		{
+			m_listBuff.AddRange(BitConverter.GetBytes(inbuff));
+			return this;
+		}
+
+		public JEventBuff Put(string inbuff)
+		{
+			byte[] array = Encoding.UTF8.GetBytes(inbuff);
+			Put(Convert.ToInt16(array.Length));
+			m_listBuff.AddRange(array);
+			return this;
+		}
+
+		public JEventBuff Put(bool inbuff)
+		{
+			m_listBuff.AddRange(BitConverter.GetBytes(inbuff));
+			return this;
+		}
+
+		public JEventBuff Put(short inbuff)
+		{
+			m_listBuff.AddRange(BitConverter.GetBytes(inbuff));
+			return this;
+		}
+
+		public JEventBuff Put(long inbuff)
+		{
+			m_listBuff.AddRange(BitConverter.GetBytes(inbuff));
+			return this;
+		}
+
+		public JEventBuff Put(uint inbuff)
+		{
+			m_listBuff.AddRange(BitConverter.GetBytes(inbuff));
+			return this;
+		}
+
+		public JEventBuff Put(ushort inbuff)
+		{
+			m_listBuff.AddRange(BitConverter.GetBytes(inbuff));
+			return this;
+		}
+
+		public JEventBuff Put(byte inbuff)
+		{
+			m_listBuff.Add(inbuff);
+			return this;
+		}
+
+		public JEventBuff Put(double inbuff)
+		{
+			m_listBuff.AddRange(BitConverter.GetBytes(inbuff));
+			return this;
+		}
+
+		public JEventBuff Put(DateTime inbuff)
+		{
+			m_listBuff.AddRange(BitConverter.GetBytes(inbuff.ToBinary()));
+			return this;
+		}
+
+		public JEventBuff Put(float inbuff)
+		{
+			m_listBuff.AddRange(BitConverter.GetBytes(inbuff));
+			return this;
+		}
+
+		public JEventBuff Put(JInt inbuff)
+		{
+			return Put((int)inbuff);
+		}
+
+		public JEventBuff Put(JFloat inbuff)
+		{
+			return Put((float)inbuff);
+		}
+
+		public JEventBuff Put(JShort inbuff)
+		{
+			return Put((short)inbuff);
+		}
+
+		public JEventBuff Put(JByte inbuff)
+		{
+			return Put((byte)inbuff);
 		}
 	}
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// Event kinds of the carnival list.
+/// </summary>
+public enum EEventCarnivalType
+{
+	eEvtCarnival = 1,
+}

@@ -1,0 +1,11 @@
+namespace JDefine
+{
+	/// <summary>
+	/// Guild member grade (m_byGrade): 1 is the master (Info.6.cs, GuildPersonElt.cs).
+	/// </summary>
+	public enum EGuildGrade
+	{
+		Normal = 2,
+		SubMaster = 3,
+	}
+}

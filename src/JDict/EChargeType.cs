@@ -1,0 +1,16 @@
+namespace JDict
+{
+    /// <summary>
+    /// Kind of a charge product (m_byProductType; 0 = cubic, as Info.CHARGE_TYPE.NORMAL) or of a
+    /// period pack (m_byPackType, 1 by default).
+    /// </summary>
+    public enum EChargeType
+    {
+        CHARGE = 0,
+        eAdvertisePack = 1,
+        eLvLimitPack,
+        eUnitCollectPack,
+        CHAT,
+        eMAX,
+    }
+}

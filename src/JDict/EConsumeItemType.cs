@@ -1,0 +1,37 @@
+namespace JDict
+{
+    /// <summary>
+    /// Kind of a consume item (Type column of the consume item table).
+    /// </summary>
+    public enum EConsumeItemType
+    {
+        eNone = 0,
+        eExp,
+        eTrainingStone,
+        eTrainingTicket,
+        eCustomizing,
+        eFreeTraining,
+        eSmeltingStep,
+        eSmeltingGrade,
+        eUnitLowerJokerPiece,
+        eUnitJokerPiece,
+        eSTRBook,
+        eDEXBook,
+        eWISBook,
+        eGoldGacha,
+        eCubicGacha,
+        ePremiumCubicGacha,
+        eGoldGacha10,
+        eCubicGacha10,
+        ePremiumCubicGacha10,
+        eRedMagicStone,
+        eEquipPromotion,
+        eServerTransfer,
+        eChoiceReward,
+        eAwakeStone,
+        ePotion,
+        eRandomBox,
+        eAccountLvUp,
+        eDecompose,
+    }
+}

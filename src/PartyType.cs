@@ -1,0 +1,51 @@
+/// <summary>
+/// Party kinds. The order is the one PartyList.GetCurPartySaveKey lists them in, from None = 0:
+/// PartyList loops over 0..Count-1, keeps the eternity forest parties at 32..39, and the numbered
+/// groups (Arena_1.., TWR_Arena_1.., Skirmish_1.., WorldRaid_1..) are stepped through by adding
+/// an index to the first.
+/// </summary>
+public enum PartyType
+{
+	None = 0,
+	Battle,
+	Labyrinth,
+	Arena_1,
+	Arena_2,
+	Arena_3,
+	Abyss,
+	AbyssExplorer,
+	DwarvenMine,
+	DwarvenRob,
+	Lenus,
+	GuildWar,
+	Raid,
+	TWR_Battle,
+	TWR_Arena_1,
+	TWR_Arena_2,
+	TWR_Arena_3,
+	TWR_Mine,
+	TWR_Abyss,
+	LenusSelected,
+	GuildWarSelected,
+	LettiArena,
+	Skirmish_1,
+	Skirmish_2,
+	Skirmish_3,
+	LenusAI,
+	GuildRaid,
+	WorldRaid_1,
+	WorldRaid_2,
+	WorldRaid_3,
+	Spirit,
+	HeltantDef,
+	EternityForest,
+	EternityForest_1,
+	EternityForest_2,
+	EternityForest_3,
+	EternityForest_4,
+	EternityForest_5,
+	EternityForest_6,
+	EternityForest_7,
+	GuildRaidHelper,
+	Military,
+}

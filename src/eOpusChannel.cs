@@ -1,0 +1,8 @@
+/// <summary>
+/// Channel count as libopus takes it.
+/// </summary>
+public enum eOpusChannel
+{
+    Mono = 1,
+    Stereo = 2,
+}

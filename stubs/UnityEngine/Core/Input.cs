@@ -1,0 +1,62 @@
+// Part of the Unity engine stand-in: UnityEngine.Input, Touch, KeyCode (driven by the console commands `key` and `tap`).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum KeyCode
+	{
+		None = 0, Tab = 9, Escape = 27, Space = 32, Alpha2 = 50,
+		B = 98, C = 99, T = 116, V = 118, X = 120, Z = 122,
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Home = 278,
+		F1 = 282, F5 = 286, F8 = 289, F11 = 292,
+	}
+
+	public struct Touch
+	{
+		public int fingerId;
+		public Vector2 position;
+	}
+
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> s_KeyDown = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> s_KeyHeld = new HashSet<KeyCode>();
+		static bool s_MouseDown, s_MouseHeld;
+		static Vector3 s_MousePosition;
+		static readonly Touch[] s_NoTouches = new Touch[0];
+
+		public static bool GetKeyDown(KeyCode key) { return s_KeyDown.Contains(key); }
+		public static bool GetKey(KeyCode key) { return s_KeyHeld.Contains(key); }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
+		public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
+		public static Vector3 mousePosition { get { return s_MousePosition; } }
+		// No touch screen: taps come as mouse button 0.
+		public static Touch[] touches { get { return s_NoTouches; } }
+
+		static readonly HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
+		static bool s_PendingTap;
+
+		// A key or tap given between frames is down for the whole of the next frame, then up again.
+		internal static void BeginFrame()
+		{
+			s_KeyDown.Clear();
+			s_KeyHeld.Clear();
+			foreach (KeyCode k in s_PendingKeys) { s_KeyDown.Add(k); s_KeyHeld.Add(k); }
+			s_PendingKeys.Clear();
+			s_MouseDown = s_MouseHeld = s_PendingTap;
+			s_PendingTap = false;
+		}
+		// Given during a frame (a command read at its start), the press counts for that frame.
+		internal static void PressKey(KeyCode key)
+		{
+			if (Engine.s_InFrame) { s_KeyDown.Add(key); s_KeyHeld.Add(key); }
+			else s_PendingKeys.Add(key);
+		}
+		internal static void Tap(Vector3 position)
+		{
+			s_MousePosition = position;
+			if (Engine.s_InFrame) s_MouseDown = s_MouseHeld = true;
+			else s_PendingTap = true;
+		}
+	}
+}
