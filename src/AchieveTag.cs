@@ -13,6 +13,12 @@ public class AchieveTag : MonoBehaviour
 {
     public static AchieveTag obj;
 
+    // Achievement kinds decided by the client.
+    public enum ETYPE
+    {
+        _1001 = 1001,
+    }
+
     //Dictionary< 업적 타입, 업적 달성 여부>
     Dictionary<short, bool> dictType = new Dictionary<short, bool>();
     Dictionary<EShopType, Dictionary<byte, bool>> dictShop = new Dictionary<EShopType, Dictionary<byte, bool>>();
@@ -39,6 +45,12 @@ public class AchieveTag : MonoBehaviour
         {
             dictType.Add(type, complete);
         }
+    }
+
+    // Registers a kind as not complete yet.
+    public void AddAchieveType(short type)
+    {
+        AddAchieveType(type, false);
     }
 
     public bool GetAchieveContainType(short type)
@@ -68,6 +80,11 @@ public class AchieveTag : MonoBehaviour
                 dictType.Add(type, complete);
             }
         }
+    }
+
+    public void SetCurrentTypeValue(int type, bool complete)
+    {
+        SetCurrentTypeValue((short)type, complete, false);
     }
 
     //상점용 

@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Hierarchy helpers. CHILD follows a slash-separated path of child names from a transform, one
 /// level at a time, as Smart.CHILD does, and returns the component of the type asked for (null
-/// when a name along the path is missing). CHILD and InitTransform also work as extension methods
-/// on any component.
+/// when a name along the path is missing). CHILD, InitTransform and GetR also work as extension
+/// methods.
 /// </summary>
 public static class Any
 {
@@ -41,6 +41,14 @@ public static class Any
 				return null;
 		}
 		return tr;
+	}
+
+	/// <summary>
+	/// The transform as the RectTransform a UI object has.
+	/// </summary>
+	public static RectTransform GetR(this Transform tr)
+	{
+		return (RectTransform)tr;
 	}
 
 	public static void InitTransform(this Transform tr)

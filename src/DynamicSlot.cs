@@ -91,6 +91,11 @@ public partial class DynamicSlot : SwapResizable
         AnotherUnitList,       // 유닛 리스트
         AnotherUnitEquipItemInfo,   // 유닛 상세에서 장비 정보 보았을 때.
         PremiumDimension,       // 유닛차원에서 조건을 알려줄 유닛
+        // Other names of the arena slot types above.
+        ARENA_PARTY = ArenaPartyList,
+        TWR_ARENA_PARTY = TowerArenaPartyList,
+        ARENA_ENEMY = ArenaEnemy,
+        TWR_ARENA_ENEMY = TowerArenaEnemyList,
     }
     #endregion
 
@@ -386,8 +391,13 @@ public partial class DynamicSlot : SwapResizable
         }
     }
 
-    public void SetRewardInfo(JRewardInfo infoReward, bool addTooltip = true, bool showAmount = true)
+    public void SetRewardInfo(JRewardInfo infoReward, bool addTooltip = true, bool showAmount = true, bool isNew = false)
     {
+        // The "New" mark, where the slot's view has one, shows a reward met for the first time.
+        Transform trNew = transform.FindChild("New");
+        if (trNew != null)
+            trNew.gameObject.SetActive(isNew);
+
         EMoneyType eType = (EMoneyType)infoReward.m_byRewardType;
         // When the amount is hidden, 0 is passed, which hides the amount text.
         int nAmount = showAmount ? infoReward.m_nRewardValue : 0;
@@ -1434,6 +1444,30 @@ public partial class DynamicSlot : SwapResizable
     public JUnitInfo GetUnitInfo()
     {
         return m_infoUnit;
+    }
+
+    // An enemy effect that cuts the damage the enemy takes from this unit's kind of attack names
+    // the effect in red.
+    void CheckEnemyReduce(short enemyEffID, ref string reduceText, ref Color textCol)
+    {
+        JDictMagicEffectInfo effInfo = Info.MagicEff.GetEffect(enemyEffID);
+        if (effInfo == null || m_dictUnit == null)
+            return;
+
+        bool magic = m_dictUnit.m_norAttrType == SkillAttrType.Magic;
+        foreach (JDictMagicEffectElt elt in effInfo.m_listElt)
+        {
+            MagicEffectEltType eltType = (MagicEffectEltType)(byte)elt.m_byType;
+            bool reduce = eltType == MagicEffectEltType.DmgRecvChangeAll
+                || (eltType == MagicEffectEltType.DmgRecvChangePhy && !magic)
+                || (eltType == MagicEffectEltType.DmgRecvChangeMag && magic);
+            if (!reduce || (float)elt.m_fValue <= 0f)
+                continue;
+
+            reduceText = effInfo.m_strName;
+            textCol = new Color(1f, 0.3f, 0f);
+            return;
+        }
     }
 
     bool CheckImmuneType(Dictionary<MagicEffectEltType, float> abStateImmunePts, short fieldEffID, ref string immuneText, ref Color outlineCol)

@@ -112,8 +112,8 @@ public class FieldGrid : MonoBehaviour
             int bx, by;
             if (_nearest_road(cx, cy, out bx, out by))
             {
-                fixedPos.x = _clamp(fixedPos.x, bx * PART_V + r, (bx + 1) * PART_V - r);
-                fixedPos.y = _clamp(fixedPos.y, by * PART_V + r, (by + 1) * PART_V - r);
+                fixedPos.x = _into(fixedPos.x, bx * PART_V, (bx + 1) * PART_V, r);
+                fixedPos.y = _into(fixedPos.y, by * PART_V, (by + 1) * PART_V, r);
             }
         }
 
@@ -269,6 +269,16 @@ public class FieldGrid : MonoBehaviour
     static int _cell(float v, int size)
     {
         return Mathf.Clamp(Mathf.FloorToInt(v / PART_V), 0, size - 1);
+    }
+
+    // Moves v into [min, max] when outside, r further in than the edge it crossed.
+    static float _into(float v, float min, float max, float r)
+    {
+        if (v < min)
+            return Mathf.Min(min + r, (min + max) * 0.5f);
+        if (v > max)
+            return Mathf.Max(max - r, (min + max) * 0.5f);
+        return v;
     }
 
     static float _clamp(float v, float min, float max)

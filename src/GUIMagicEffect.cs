@@ -109,7 +109,7 @@ public class GUIMagicEffect : MonoBehaviour
 		listID.Add(id);
 		SetUIBuff(listID, levelTo, gradeTo, size);
 	}
-	public void SetUIBuff(List<UtilSys.JShort> listBuff, int levelTo, int gradeTo, float size = 64.0f, List<UtilSys.JShort> enableList = null)
+	public void SetUIBuff(List<UtilSys.JShort> listBuff, int levelTo, int gradeTo = 1, float size = 64.0f, List<UtilSys.JShort> enableList = null)
 	{
 		List<JDict.JDictMagicEffectInfo> listDict = new List<JDict.JDictMagicEffectInfo>();
 		for (int i = 0; i < listBuff.Count; ++i)

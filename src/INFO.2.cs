@@ -944,7 +944,7 @@ public partial class Info
 	public static JClass.JAccountInfo		jAccountInfo		= new JClass.JAccountInfo();
 	public static JClass.JGuildMyInfo		myGuild				= new JClass.JGuildMyInfo();
 
-	public static int accountLv { get { return Account.GetAccountLv( jAccountInfo.m_nExp ); } }
+	public static short accountLv { get { return (short)Account.GetAccountLv( jAccountInfo.m_nExp ); } }
 	public static short maxGogi { get { return Account.GetMaxGogi( (byte)accountLv ); } }
 
 	public static float GetAccountExpRatio( int nExp )
@@ -1345,11 +1345,13 @@ public partial class Info
 	}
 
 	/// <summary>
-	/// Cubic for the next purchase of the kind.
+	/// Cubic for the next purchase of the kind after nCurCount (-1 = today's count).
 	/// </summary>
-	public static int GetVIPRefreshPrice( ERefreshBuyType eType )
+	public static int GetVIPRefreshPrice( ERefreshBuyType eType, int nCurCount = -1 )
 	{
-		return VIP.GetVIPRefreshPrice( (byte)eType, (byte)GetVIPRefreshCount( eType ) );
+		if( nCurCount < 0 )
+			nCurCount = GetVIPRefreshCount( eType );
+		return VIP.GetVIPRefreshPrice( (byte)eType, (byte)nCurCount );
 	}
 
 	public static bool AlreadyVIPProductBuy( byte byVIPStep )
@@ -1412,4 +1414,265 @@ public partial class Info
 		GROWTH_PACK = 1,
 		PACK = 2,
 	}
+
+	#region dungeons
+	// The entry record of a limited (elite, hell) dungeon; with create, a missing one is made.
+	static JClass.JDunLimitInfo _get_dun_limit_info( EDunType eType, Int16 sDunID, bool create )
+	{
+		Dictionary<Int16, JClass.JDunLimitInfo> dict = null;
+		if( eType == EDunType.eDunElite )		dict = jAccountInfo.m_dicEliteList;
+		else if( eType == EDunType.eDunHell )	dict = jAccountInfo.m_dicHellList;
+		if( dict == null )
+			return null;
+		JClass.JDunLimitInfo info;
+		if( !dict.TryGetValue( sDunID, out info ) && create )
+		{
+			info = new JClass.JDunLimitInfo();
+			info.m_sDunID = sDunID;
+			info.m_sRemainClearCount = (Int16)GetDunClearCountMax( eType );
+			dict.Add( sDunID, info );
+		}
+		return info;
+	}
+
+	static int GetDunClearCountMax( EDunType eType )
+	{
+		if( eType == EDunType.eDunElite )		return Statics.m_sEliteClearCount;
+		if( eType == EDunType.eDunHell )		return Statics.m_sHellClearCount;
+		return -1;
+	}
+
+	public static byte GetDunStar( Int16 sDunID )
+	{
+		byte star;
+		if( jAccountInfo.m_dictDunList.TryGetValue( sDunID, out star ) )
+			return star;
+		JClass.JDunLimitInfo info;
+		if( jAccountInfo.m_dicEliteList.TryGetValue( sDunID, out info ) || jAccountInfo.m_dicHellList.TryGetValue( sDunID, out info ) )
+			return info.m_byStar;
+		return 0;
+	}
+
+	/// <summary>
+	/// The furthest dungeon of the kind that is open: the first one, in id order, not yet
+	/// cleared (the last one when all are).
+	/// </summary>
+	public static Int16 GetCurrentDungeon( EDunType eType )
+	{
+		List<Int16> listDun = new List<Int16>();
+		foreach( KeyValuePair<UtilSys.JShort, JDictDungeonInfo> kvp in Dungeon.m_dictDunInfo )
+			if( kvp.Value.m_byDunType == (byte)eType )
+				listDun.Add( kvp.Key );
+		listDun.Sort();
+		for( int i = 0; i < listDun.Count; i++ )
+			if( GetDunStar( listDun[i] ) == 0 )
+				return listDun[i];
+		return ( listDun.Count > 0 ) ? listDun[listDun.Count - 1] : (Int16)(-1);
+	}
+
+	public static bool CheckPlayableDungeon( Int16 sDunID )
+	{
+		JDictDungeonInfo info = null;
+		if( !Dungeon.GetDictDuneonInfo( sDunID, ref info ) || info == null )
+			return false;
+		return sDunID <= GetCurrentDungeon( (EDunType)info.m_byDunType );
+	}
+
+	/// <summary>
+	/// Entries left today in an elite or hell dungeon (-1 for the unlimited kinds).
+	/// </summary>
+	public static int GetRemainDunClearCnt( Int16 sDunID )
+	{
+		EDunType eType = Dungeon.GetDunType( sDunID );
+		JClass.JDunLimitInfo info = _get_dun_limit_info( eType, sDunID, false );
+		if( info != null )
+			return info.m_sRemainClearCount;
+		return GetDunClearCountMax( eType );
+	}
+
+	/// <summary>
+	/// The entries left to the selected dungeon after buying more (a negative count = the full
+	/// byMax).
+	/// </summary>
+	public static void SetDungeonRemainCount( EDunType eType, Int16 sCount, byte byMax )
+	{
+		JClass.JDunLimitInfo info = _get_dun_limit_info( eType, curSelectedDunID, true );
+		if( info != null )
+			info.m_sRemainClearCount = ( sCount < 0 ) ? (Int16)byMax : sCount;
+	}
+
+	/// <summary>
+	/// The highest normal dungeon cleared with three stars (sweeping needs them), or -1.
+	/// </summary>
+	public static Int16 GetMaxSweepableDun()
+	{
+		Int16 sMax = -1;
+		foreach( KeyValuePair<Int16, byte> pair in jAccountInfo.m_dictDunList )
+			if( pair.Value >= 3 && pair.Key > sMax && Dungeon.GetDunType( pair.Key ) == EDunType.eDunNomal )
+				sMax = pair.Key;
+		return sMax;
+	}
+
+	/// <summary>
+	/// Buying more entries to a limited dungeon: the VIP checks of the other refresh purchases,
+	/// then a price box that runs "finish_buy_limit_dun_init,type,dunID".
+	/// </summary>
+	public static void BuyLimitDungeonInit( EDunType eDunType, Int16 sDunID )
+	{
+		ERefreshBuyType eBuyType = JTypes.GetRefreshBuyType( eDunType );
+		if( GetVIPCount( eBuyType ) <= 0 )
+		{
+			int leastVIP = GetLeastVIP( eBuyType );
+			PageMgr.AddRoadToVIP( STR.Get( "UI0547", leastVIP.ToString() ), leastVIP );
+			return;
+		}
+		if( !CheckCountMaxVIPRefresh( eBuyType ) )
+		{
+			PageMgr.AddSystemMessage( "UI1345" );
+			return;
+		}
+		if( !CheckCountVIPRefresh( eBuyType ) )
+		{
+			PageMgr.AddRoadToVIP( "UI1093" );
+			return;
+		}
+		string strCount = GetVIPRefreshCount( eBuyType ).ToString() + "/" + GetVIPCount( eBuyType ).ToString();
+		PageMsgBox msg = PageMgr.AddMsgBox();
+		msg.SetTitle( "UI0669" );
+		msg.SetText( STR.Get( "UI0206", GetVIPRefreshPrice( eBuyType ).ToString(), GetDunClearCountMax( eDunType ).ToString(), strCount ) );
+		msg.SetBtnYes( "UI0003", "finish_buy_limit_dun_init," + (byte)eDunType + "," + sDunID );
+		msg.SetBtnNo( "UI0118", null );
+	}
+
+	// Sweep tickets are the consume items of type 1.
+	const byte SWEEP_TICKET_TYPE = 1;
+
+	public static int GetSweepTicketCount()
+	{
+		int nCount = 0;
+		foreach( JClass.JConsumeItemInfo item in jAccountInfo.m_dictComsumeItem.Values )
+		{
+			JDictConsumeItemInfo dict = ConsumeItem.GetConsumeItem( item.m_sConsumeItemID );
+			if( dict != null && dict.m_byType == SWEEP_TICKET_TYPE )
+				nCount += item.m_nConsumeItemCnt;
+		}
+		return nCount;
+	}
+
+	public static void UseSweepItem( Int16 sUseCount )
+	{
+		int nLeft = sUseCount;
+		foreach( JClass.JConsumeItemInfo item in jAccountInfo.m_dictComsumeItem.Values )
+		{
+			if( nLeft <= 0 )
+				break;
+			JDictConsumeItemInfo dict = ConsumeItem.GetConsumeItem( item.m_sConsumeItemID );
+			if( dict == null || dict.m_byType != SWEEP_TICKET_TYPE )
+				continue;
+			int nUse = Mathf.Min( nLeft, item.m_nConsumeItemCnt );
+			item.m_nConsumeItemCnt -= nUse;
+			nLeft -= nUse;
+		}
+	}
+
+	/// <summary>
+	/// False when the dungeon's sweep reward is a consume item already held at its cap.
+	/// </summary>
+	public static bool CheckMaxAwakenMaterial( Int16 sDunID )
+	{
+		JDictDungeonInfo info = null;
+		if( !Dungeon.GetDictDuneonInfo( sDunID, ref info ) || info == null || info.m_sSweepRewardID <= 0 )
+			return true;
+		int nMax = jAccountInfo.GetMaxAmount( JClass.EMoneyType.eConsumeItem );
+		return jAccountInfo.GetAmount( JClass.EMoneyType.eConsumeItem, info.m_sSweepRewardID ) < nMax;
+	}
+
+	/// <summary>
+	/// True (and a message) when the rewards would push a capped kind past its cap.
+	/// </summary>
+	public static bool CheckMoneyMaxAmount( JClass.EMoneyType eType, Int16 sID, int nCount, bool show_msg = true )
+	{
+		int nMax = jAccountInfo.GetMaxAmount( eType );
+		if( nMax <= 0 )
+			return false;
+		int nCur = ( eType == JClass.EMoneyType.eGogi ) ? jAccountInfo.m_sGogi : jAccountInfo.GetAmount( eType, sID );
+		if( nCur + nCount <= nMax )
+			return false;
+		if( show_msg )
+			PageMgr.AddSystemMessage( "UI_MAX_AMOUNT", MoneyInfo.GetTypeName( eType ) );
+		return true;
+	}
+
+	public static bool CheckMoneyMaxAmount( List<JClass.JRewardInfo> listReward, bool show_msg = true )
+	{
+		foreach( JClass.JRewardInfo reward in listReward )
+			if( CheckMoneyMaxAmount( reward.m_eMoneyType, reward.m_sRewardID, reward.m_nRewardValue, show_msg ) )
+				return true;
+		return false;
+	}
+	#endregion
+
+	#region gacha tickets
+	// The ticket that pays for a dimension pull (JDictDimensionInfo.Type).
+	public static EConsumeItemType GetGachaItemType( byte byIdx )
+	{
+		switch( (JDictDimensionInfo.Type)byIdx )
+		{
+		case JDictDimensionInfo.Type.eGoldOne:				return EConsumeItemType.eGoldGacha;
+		case JDictDimensionInfo.Type.eGoldTen:				return EConsumeItemType.eGoldGacha10;
+		case JDictDimensionInfo.Type.eCashOne:				return EConsumeItemType.eCubicGacha;
+		case JDictDimensionInfo.Type.eCashTen:
+		case JDictDimensionInfo.Type.eCashTenFirst:			return EConsumeItemType.eCubicGacha10;
+		case JDictDimensionInfo.Type.eCashPremiumOne:		return EConsumeItemType.ePremiumCubicGacha;
+		case JDictDimensionInfo.Type.eCashPremiumTen:
+		case JDictDimensionInfo.Type.eCashPremiumTenFirst:	return EConsumeItemType.ePremiumCubicGacha10;
+		}
+		return EConsumeItemType.eNone;
+	}
+
+	public static JDictDimensionInfo.Type GetGachaDimensionType( byte byConsumeItemType )
+	{
+		switch( (EConsumeItemType)byConsumeItemType )
+		{
+		case EConsumeItemType.eGoldGacha:				return JDictDimensionInfo.Type.eGoldOne;
+		case EConsumeItemType.eGoldGacha10:				return JDictDimensionInfo.Type.eGoldTen;
+		case EConsumeItemType.eCubicGacha:				return JDictDimensionInfo.Type.eCashOne;
+		case EConsumeItemType.eCubicGacha10:			return JDictDimensionInfo.Type.eCashTen;
+		case EConsumeItemType.ePremiumCubicGacha:		return JDictDimensionInfo.Type.eCashPremiumOne;
+		case EConsumeItemType.ePremiumCubicGacha10:		return JDictDimensionInfo.Type.eCashPremiumTen;
+		}
+		return JDictDimensionInfo.Type.eNone;
+	}
+
+	public static int GetGachaTicketCount( byte byIdx )
+	{
+		EConsumeItemType eType = GetGachaItemType( byIdx );
+		return ( eType == EConsumeItemType.eNone ) ? 0 : GetConsumeItemCnt( eType );
+	}
+
+	public static string GetGachaItemIcon( byte byIdx )
+	{
+		List<JDictConsumeItemInfo> list = ConsumeItem.GetConsumeItemListByType( GetGachaItemType( byIdx ) );
+		return ( list.Count > 0 ) ? list[0].m_strIcon : string.Empty;
+	}
+
+	// Free gold pulls left today.
+	public static int remainFreeGoldGacha
+	{
+		get { return Mathf.Max( 0, Statics.m_byDailyFreeGoldCnt - jAccountInfo.m_byDailyFreeGoldPullCnt ); }
+	}
+	#endregion
+
+	#region costumes
+	public static bool CheckHaveCostume( Int16 sCostumeID )
+	{
+		return jAccountInfo.m_listCostume.Contains( sCostumeID );
+	}
+
+	public static bool IsCostumeUse( Int16 sUnitID, Int16 sCostumeID )
+	{
+		JClass.JUnitInfo unit = GetUnitInfoByID( sUnitID );
+		return unit != null && (short)unit.m_sCostumeID == sCostumeID;
+	}
+	#endregion
 }

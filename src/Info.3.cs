@@ -789,4 +789,124 @@ public partial class Info
 		return buffInfo;
 	}
 
+
+	// Buff ids of the effects the game builds itself (Buff resolves them).
+	public const short PERFECT_STUN_EFF = -99;
+	public const short PERFECT_GUARD_EFF = -98;
+
+	// An effect at grade 1.
+	public static string GetMagicEffDesc(SkillType type, JDictMagicEffectInfo info, byte lv)
+	{
+		return GetMagicEffDesc(type, info, lv, 1);
+	}
+
+	/// <summary>
+	/// What a skill's magic effects do at a level and grade, one effect a line.
+	/// </summary>
+	public static string GetSkillActionStr(DictSkillInfo info, byte lv, byte grade)
+	{
+		string str = string.Empty;
+		foreach (UtilSys.JShort effID in info.m_listMagicEffect)
+		{
+			JDictMagicEffectInfo eff = MagicEff.GetEffect(effID);
+			if (eff == null)
+				continue;
+			str += "\n" + GetMagicEffDesc(info.m_eType, eff, lv, grade);
+		}
+		return str;
+	}
+
+	// "Physic / Near" style: the damage kind and the reach of an attack.
+	public static string GetSkillAttrStr(SkillAttrType attrType, SkillRangeType rangeType)
+	{
+		return STR.Get("SKILL_ATTR_" + attrType.ToString()) + " / " + STR.Get("SKILL_RANGE_" + rangeType.ToString());
+	}
+
+	/// <summary>
+	/// Shows over the unit the names of the buffs it just gave (tag and account skills).
+	/// </summary>
+	public static void ShowBuffMessage(UnitBattle unit, SkillType type, byte lv, byte grade, List<UtilSys.JShort> listBuff)
+	{
+		foreach (UtilSys.JShort id in listBuff)
+		{
+			JDictMagicEffectInfo eff = MagicEff.GetEffect(id);
+			if (eff == null || string.IsNullOrEmpty(eff.m_strName))
+				continue;
+			PageMgr.AddSystemMessage(eff.m_strName);
+		}
+	}
+
+	/// <summary>
+	/// Adds the elements of the unit's opened passive skills (immunities, abnormal resistance
+	/// ...) into points, by element kind.
+	/// </summary>
+	public static void GetUnitAbRegistPoints(JClass.JUnitInfo unitInfo, ref Dictionary<MagicEffectEltType, float> points)
+	{
+		DictUnitInfo dict = Unit.Get((short)unitInfo.m_sUnitID);
+		if (dict == null)
+			return;
+		JDictUnitPromotion promotion = Unit.GetUnitPromotion((byte)unitInfo.m_byUpgStep);
+		for (int i = 0; i < dict.m_listSkill.Count; ++i)
+		{
+			if (promotion != null && i >= promotion.m_bySkillCnt)
+				break;
+			DictSkillInfo skill = Skill.Get((short)dict.m_listSkill[i]);
+			if (skill == null || skill.m_eType != SkillType.Passive)
+				continue;
+			byte lv = (i < unitInfo.m_listSkillLv.Count) ? (byte)unitInfo.m_listSkillLv[i] : (byte)1;
+			foreach (UtilSys.JShort effID in skill.m_listMagicEffect)
+			{
+				JDictMagicEffectInfo eff = MagicEff.GetEffect(effID);
+				if (eff == null)
+					continue;
+				foreach (JDictMagicEffectElt elt in eff.m_listElt)
+				{
+					float val;
+					points.TryGetValue(elt.m_eType, out val);
+					points[elt.m_eType] = val + elt.GetLvValue(lv, (byte)unitInfo.m_byUnitGrade);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The unit's traits by name: pierce, immunities, woman, concentration, nearest target.
+	/// </summary>
+	public static string GetUnitAttribute(DictUnitInfo info)
+	{
+		List<string> list = new List<string>();
+		if (info.m_bPierceUnit)		list.Add(STR.Get("UNIT_ATTR_PIERCE"));
+		if (info.m_bImmuneUnit)		list.Add(STR.Get("UNIT_ATTR_IMMUNE"));
+		if (info.m_bPImmuneUnit)	list.Add(STR.Get("UNIT_ATTR_P_IMMUNE"));
+		if (info.m_bMImmuneUnit)	list.Add(STR.Get("UNIT_ATTR_M_IMMUNE"));
+		if (info.m_bWoman)			list.Add(STR.Get("UNIT_ATTR_WOMAN"));
+		if (info.m_bConcentrate)	list.Add(STR.Get("UNIT_ATTR_CONCENTRATE"));
+		if (info.m_bNearestAttack)	list.Add(STR.Get("UNIT_ATTR_NEAREST"));
+		return string.Join(", ", list.ToArray());
+	}
+
+	/// <summary>
+	/// The names of the unit's special effects.
+	/// </summary>
+	public static string GetUnitSpecialThings(DictUnitInfo info)
+	{
+		List<string> list = new List<string>();
+		foreach (UtilSys.JShort effID in info.m_listSpecialEff)
+		{
+			JDictMagicEffectInfo eff = MagicEff.GetEffect(effID);
+			if (eff != null && !string.IsNullOrEmpty(eff.m_strName))
+				list.Add(eff.m_strName);
+		}
+		return string.Join(", ", list.ToArray());
+	}
+
+	/// <summary>
+	/// What using a consume item gives (exp, stat books, gacha...), from its kind and Value.
+	/// </summary>
+	public static string GetItemEffect(JDictConsumeItemInfo info)
+	{
+		if (info == null || info.m_nValue == 0)
+			return string.Empty;
+		return STR.Get("ITEM_EFFECT_" + ((EConsumeItemType)info.m_byType).ToString(), info.m_nValue.ToString());
+	}
 }

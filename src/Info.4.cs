@@ -804,6 +804,11 @@ public partial class Info
 		achieveName = achieveName + text;
 	}
 
+	public static void SetAchieveStory(bool isChapter, int keyID, short valueID)
+	{
+		SetAchieveStory(isChapter, (short)keyID, valueID);
+	}
+
 	public static void SetAchieveStory(bool isChapter, short keyID, short valueID)
 	{
 		string empty = string.Empty;
@@ -1002,4 +1007,575 @@ public partial class Info
 		}
 		return lenusTodayHeroUnitID;
 	}
+
+	#region play state
+	public static JGuildWarManager			GuildWarManager				= new JGuildWarManager();
+	public static AutoBattleInfo			autoBattleInfo				= new AutoBattleInfo();
+	public static PartyList					partyList;
+	public static JOptionInfo				optionInfo					= new JOptionInfo();
+	public static JStoryHistory				storyHistory				= new JStoryHistory();
+	public static AnotherAccountInfo		anotherInfo					= new AnotherAccountInfo();
+	public static ContinuousUseItem			continuousUseItem			= new ContinuousUseItem();
+	public static SelectTributeItem			curSelTributeItem			= new SelectTributeItem();
+	public static bool						dict_loading				= false;	// DictMgrUnity finished the tables
+	public static EZoneType					zoneType					= EZoneType.eDun;
+	public static SkirmishState				skirmishState				= SkirmishState.eNone;
+
+	// selections carried from page to page
+	public static short						curSelectedDunID			= -1;
+	public static EDunType					curAdvDunType				= EDunType.eDunNomal;
+	public static short						sNextStartDunID				= -1;
+	public static short						sRestartDunID				= -1;
+	public static bool						isFromGain					= false;
+	public static long						curSelViewUnitUID			= -1;
+	public static short						curSelOnlyViewUnitID		= -1;
+	public static long						curSelViewSpiritUID			= -1;
+	public static short						curSelOnlyViewSpiritID		= -1;
+	public static short						curSelViewComposeItemID		= -1;
+	public static short						curSelEvoItemID				= -1;
+	public static short						curSelEvoMatItemID			= -1;
+	public static long						curSelPosionUID				= -1;
+	public static byte						byHelpContent				= 0;		// help page content (EHelpType)
+	public static EAdContentType			curAdContentType			= EAdContentType.eMax;
+	public static ArenaRecordElt			selRevengeRecord			= null;
+
+	// labyrinth
+	public static JLabyProgClient			labyrinthProg				= new JLabyProgClient();
+	public static JLabyrinthProgInfo		lbyFieldProg				= new JLabyrinthProgInfo();
+	public static JLabyrinthBattle			curLbyBattle				= new JLabyrinthBattle();
+	public static ELbyType					curLbyType					= ELbyType.eMAX;
+	public static bool						isLbyNotSelected			= false;
+	public static bool						isLbyFloorClear				= false;
+	public static float						lbyPlayTime_for_log			= 0f;
+
+	// arena, tower arena, skirmish (best of three)
+	public static JArenaResult				arenaResult					= new JArenaResult();
+	public static JArenaResult				towerArenaResult			= new JArenaResult();
+	public static JArenaResult				skirmishResult				= new JArenaResult();
+	public static byte						byCurArenaRound				= 1;
+	public static byte						byCurTowerArenaRound		= 1;
+	public static byte						byCurSkirmishRound			= 1;
+	public static JArenaOtherInfo			jArenaEnemyInfo				= null;
+	public static JArenaOtherInfo			jArenaRevengeEnemyInfo		= null;
+	public static int						curArenaTopRank				= 0;
+	public static int						preArenaTopRank				= 0;
+	public static int						curArenaTopScore			= 0;
+	public static int						preArenaTopScore			= 0;
+	public static int						rewardArenaTopRank			= 0;
+	public static float						towerArenaRemainTimeRate	= 0f;
+	public static Dictionary<long, float>	towerArenaRemainHP			= new Dictionary<long, float>();
+	public static Dictionary<long, float>	towerArenaRemainHPEnemy		= new Dictionary<long, float>();
+	public static Dictionary<long, float>	towerRemainHPEnemy			= new Dictionary<long, float>();
+	public static JGuildWarSkirmishEnemyInfo	jSkirmishEnemyInfo		= null;
+	public static long						skirmish_final_battle_enemy_uid	= -1;
+	public static int						skirmish_final_battle_get_star	= 0;
+	public static bool						sendSkirmishList			= false;
+
+	// Lenus
+	public static JLenusMyRankInfo			lenusMyRankInfo				= new JLenusMyRankInfo();
+	public static JPVPUserInfo				lenusMatchingInfo			= new JPVPUserInfo();
+	public static LenusAIInfo				lenusAIInfo					= new LenusAIInfo();
+	public static List<long>				listLenusTeam				= new List<long>();
+	public static List<long>				listRealEnemyUnitUID		= new List<long>();
+	public static short						lenusPlayRemain				= 0;
+	public static int						lenusRemainOpenSec			= 0;
+	public static int[]						lenusRecord					= new int[2];	// [0] wins, [1] losses
+	public static short						lenusTodayHeroUnitID		= -1;
+	public static string					lenusFriendlyCode			= string.Empty;
+	public static PageLenus.ETabType		lenusTab					= PageLenus.ETabType.Info;
+	public static PageLenus.ETabPlayType	lenusRightTab				= PageLenus.ETabPlayType.PVP;
+	public static byte						preLenusTopLeague			= 0;
+	public static int						preLenusTopRank				= 0;
+	public static bool						isHighPingPVP				= false;
+	public static bool						isBotPVP					= false;
+	public static bool						isAIPVP						= false;
+	public static bool						isGoPlayFriendPVP			= false;
+	public static bool						leaveLenusBattle			= false;
+	public static bool						ReservePopupLenusReplay		= false;
+	public static float						fAIPVPHpRatio				= 1f;
+
+	// raids
+	public static List<JBossUserInfo>		raidUsers					= new List<JBossUserInfo>();
+	public static JArenaTeamInfo			raidPartyInfo				= null;
+	public static JArenaTeamInfo			guildRaidHelperPartyInfo	= null;
+	public static string					raidDunName					= "FieldRaid";
+	public static int						raidRemainOpenSec			= 0;
+	public static EWorldRaidState			stateWorldRaid				= EWorldRaidState.eNone;
+	public static short						startGuildRaidDunIdx		= -1;
+	public static bool						isStartGuildRaidBoss		= false;
+	public static bool						checkRaidGuildUser			= false;
+	public static Dictionary<long, float>	dictUnitHPRatio				= new Dictionary<long, float>();
+
+	// abyss, helpers, mine robbery
+	public static JAbyssInfo				jAbyssInfo					= null;
+	public static Dictionary<byte, JAbyssInfo>	dictOtherAbyssInfo		= new Dictionary<byte, JAbyssInfo>();
+	public static byte						abyssResetCnt				= 0;
+	public static Dictionary<long, float>	dictAbyssRemainHP			= new Dictionary<long, float>();
+	public static JHelperUnitInfo			jHelperUnit					= null;
+	public static Dictionary<int, JHelperUnitInfo>	dictHelperUnit		= new Dictionary<int, JHelperUnitInfo>();
+	public static JGatherAutoInfo			mineRobAutoInfo				= new JGatherAutoInfo();
+	public static List<JUnitInfo>			mineRobUnitList				= new List<JUnitInfo>();
+	public static JGuildSkillInfo			mineRobGuildSkillInfo		= null;
+	public static Dictionary<UtilSys.JShort, UtilSys.JByte>	mineRobAccountSkill	= null;
+	public static Dictionary<short, float>	mineRobUnitScore			= null;
+	public static Dictionary<long, JSpiritInfo>	mineRobSpiritActive		= null;
+	public static byte						mineRobEnemyType			= 0;
+	public static string					mineRobEnemyNick			= string.Empty;
+
+	// guild war, Heltant defence
+	public static JGWarPVPUserInfo			guildwarPVPEnemyInfo		= null;
+	public static List<long>				listGuildWarTeam			= new List<long>();
+	public static bool						isStartGuildWar				= false;
+	public static bool						auto_move_guildwar			= false;
+	public static bool						isHeltantDefReward			= false;
+	public static bool						isHeltantDefAlarm			= false;
+
+	// quests, achievements, events
+	public static bool						bShowDailyQuest				= false;
+	public static bool						isGetRewardQuest			= false;
+	public static bool						isGetRewardDaily			= false;
+	public static bool						isGetRewardAchieve			= false;
+	public static List<KeyValuePair<short, byte>>	questCompList		= new List<KeyValuePair<short, byte>>();
+	public static List<short>				achieveCompList				= new List<short>();
+	public const string						ACHIEVE_UNIT_MOTION_SAVE_KEY	= "achieve_unit_motion_save_key";
+	public static bool						bAccountEventRead			= true;
+	public static bool						bEventAchieve				= false;
+	public static bool						bCarnivalOpen				= false;
+	public static bool						bCarnivalAchieve			= false;
+	public static bool						bAccrueConnectOpen			= false;
+	public static bool						bAccrueConnectAchieve		= false;
+	public static bool						bLuckyEventOpen				= false;
+	public static byte						byLuckyCurStep				= 0;
+	public static int						nLuckyEventUID				= 0;
+	public static bool						showCouponBtn_IOS			= false;
+	public static TimeStamp					tLastPeriodPackUpdate		= new TimeStamp();
+	public const float						DELAY_SHOW_PACK_AD			= 0.5f;
+	public static short						sVIPCandleRecTime			= 60;		// minutes per candle for VIP
+
+	// Facebook friends (PageFriendList)
+	public static List<FBFriendInfo>		FBFriendList				= new List<FBFriendInfo>();
+	public static string					FBNextFriendURL				= string.Empty;
+	public static string					FBPreviousFriendURL			= string.Empty;
+
+	// Field scenes of the contents without a table entry.
+	public const string						ABYSS_MAP_NAME				= "FieldAbyss";
+	public const string						LENUS_MAP_NAME				= "FieldLenus";
+	public const string						MINE_ROB_MAP_NAME			= "FieldMineRob";
+	public const string						SKIRMISH_MAP_NAME			= "FieldSkirmish";
+	public const string						ETERNITY_FOREST_MAP_NAME	= "FieldEternityForest";
+	#endregion
+
+	// The party is built after every static field of Info is set, in whichever file: it loads the
+	// saved slots through GetUnitInfo.
+	static Info()
+	{
+		partyList = new PartyList();
+	}
+
+	#region resets
+	public static void InitArenaInfo()
+	{
+		arenaResult.Init();
+		byCurArenaRound = 1;
+	}
+
+	public static void InitArenaRevengeInfo()
+	{
+		jArenaRevengeEnemyInfo = null;
+	}
+
+	public static void InitTowerArenaInfo()
+	{
+		towerArenaResult.Init();
+		byCurTowerArenaRound = 1;
+		towerArenaRemainTimeRate = 0f;
+		towerArenaRemainHP.Clear();
+		towerArenaRemainHPEnemy.Clear();
+	}
+
+	public static void InitSkirmishInfo()
+	{
+		skirmishResult.Init();
+		byCurSkirmishRound = 1;
+	}
+
+	// A new labyrinth day: the client forgets the last day's progress.
+	public static void LabyrinthUIInit()
+	{
+		labyrinthProg.InitProg();
+		curLbyBattle.Init();
+		isLbyFloorClear = false;
+	}
+	#endregion
+
+	#region remaining HP
+	public static float GetAbyssHPRate(long uid)
+	{
+		float rate;
+		return dictAbyssRemainHP.TryGetValue(uid, out rate) ? rate : 1f;
+	}
+
+	// HP left to a unit (or an employed helper) in today's tower.
+	public static float GetTowerHPRate(long uid)
+	{
+		JTowerMyInfo today = PageTower.infoToday;
+		if (today == null)
+			return 1f;
+		float rate;
+		if (today.m_dicUnitHP != null && today.m_dicUnitHP.TryGetValue(uid, out rate))
+			return rate;
+		JTowerHelperInfo helper;
+		if (today.m_dictHelperInfo != null && today.m_dictHelperInfo.TryGetValue(uid, out helper))
+			return helper.m_fHP;
+		return 1f;
+	}
+
+	public static float GetTowerEnemyHPRate(long uid)
+	{
+		float rate;
+		return towerArenaRemainHPEnemy.TryGetValue(uid, out rate) ? rate : 1f;
+	}
+
+	/// <summary>
+	/// A tower helper as a unit at the top of its level.
+	/// </summary>
+	public static JUnitHPInfo CreateTowerHPUnit(JTowerHelperInfo helper)
+	{
+		JUnitHPInfo unit = new JUnitHPInfo();
+		unit.m_nUnitUID = helper.m_nUnitUID;
+		unit.m_sUnitID = helper.m_sUnitID;
+		unit.m_nUnitExp = Mathf.Max(0, Unit.GetUnitMaxExp(helper.m_sUnitLv) - 1);
+		unit.m_byUnitGrade = helper.m_byGrade;
+		unit.m_byUpgStep = Unit.GetMaxUpgStep(helper.m_sUnitLv, helper.m_sUnitID);
+		unit.m_fHP = helper.m_fHP;
+		return unit;
+	}
+
+	/// <summary>
+	/// The enemy team of a tower arena round (1..3): the floor's bots, three per team, with the
+	/// HP they kept from earlier rounds.
+	/// </summary>
+	public static List<JUnitInfo> GetTowerArenaTeamInfo(int nTeam, ref bool bShow)
+	{
+		List<JUnitInfo> list = new List<JUnitInfo>();
+		JTowerFloorMyInfo floor = PageTower.infoCurFloor;
+		if (floor == null)
+			return list;
+		const int TEAM_SIZE = 3;
+		for (int i = (nTeam - 1) * TEAM_SIZE; i < nTeam * TEAM_SIZE && i < floor.m_listBot.Count; ++i)
+		{
+			if (i < 0)
+				continue;
+			list.Add(floor.m_listBot[i]);
+		}
+		bShow = list.Count > 0;
+		return list;
+	}
+	#endregion
+
+	#region units in battle
+	public static bool isMyAccount(JBossUserInfo user)
+	{
+		return user != null && user.m_nAccountUID == jAccountInfo.m_nAccountUID;
+	}
+
+	/// <summary>
+	/// Level of a unit's skill: its slot's level (monsters keep theirs in the same list), 1 when
+	/// the unit has no such slot.
+	/// </summary>
+	public static byte GetSkillLevel(JUnitInfo unitInfo, short sSkillID)
+	{
+		DictUnitInfo dict = Unit.Get((short)unitInfo.m_sUnitID);
+		if (dict == null)
+			return 1;
+		int idx = dict.m_listSkill.FindIndex(id => (short)id == sSkillID);
+		if (idx < 0 || idx >= unitInfo.m_listSkillLv.Count)
+			return 1;
+		return (byte)Mathf.Max(1, (byte)unitInfo.m_listSkillLv[idx]);
+	}
+
+	/// <summary>
+	/// The unit's skills that its promotion step has opened, in slot order.
+	/// </summary>
+	public static List<short> GetEnableSkillList(JUnitInfo unitInfo)
+	{
+		List<short> list = new List<short>();
+		DictUnitInfo dict = Unit.Get((short)unitInfo.m_sUnitID);
+		if (dict == null)
+			return list;
+		JDictUnitPromotion promotion = Unit.GetUnitPromotion((byte)unitInfo.m_byUpgStep);
+		int count = (promotion != null) ? promotion.m_bySkillCnt : dict.m_listSkill.Count;
+		for (int i = 0; i < dict.m_listSkill.Count && i < count; ++i)
+			list.Add(dict.m_listSkill[i]);
+		return list;
+	}
+	#endregion
+
+	#region time and text
+	/// <summary>
+	/// Seconds as at most nUnits units, from the first one that is not zero, days down to
+	/// seconds ("1d 2h", "3m 20s"); hour_min_only leaves the seconds out.
+	/// </summary>
+	public static string TimeToString(int nSec, int nUnits = 3, bool hour_min_only = false)
+	{
+		nSec = Mathf.Max(0, nSec);
+		int[] values = { nSec / 86400, nSec / 3600 % 24, nSec / 60 % 60, nSec % 60 };
+		string[] keys = { "TIME_DAY", "TIME_HOUR", "UI0173", "UI0174" };
+		int last = hour_min_only ? 2 : 3;
+		int first = 0;
+		while (first < last && values[first] == 0)
+			++first;
+		string result = string.Empty;
+		for (int i = first; i <= last && i < first + nUnits; ++i)
+			result += (result.Length > 0 ? " " : string.Empty) + values[i].ToString() + STR.Get(keys[i]);
+		return result;
+	}
+
+	public static string TimeToString_HHMMSS(int nSec)
+	{
+		nSec = Mathf.Max(0, nSec);
+		return (nSec / 3600).ToString("00") + ":" + (nSec / 60 % 60).ToString("00") + ":" + (nSec % 60).ToString("00");
+	}
+
+	// Minutes since a friend's or member's last connection; 0 = connected now.
+	public static string GetLastConnectStr(short sMinutes)
+	{
+		if (sMinutes <= 0)
+			return STR.Get("LAST_CONNECT_NOW");
+		return STR.Get("LAST_CONNECT_AGO", TimeToString(sMinutes * 60, 1));
+	}
+
+	// Hours since a robbery.
+	public static string GetLastRobHourStr(short sHours)
+	{
+		return STR.Get("LAST_CONNECT_AGO", TimeToString(Mathf.Max(1, (int)sHours) * 3600, 1));
+	}
+
+	public static string GetLbyFloorName(short sLbyID)
+	{
+		JDictLabyrinthInfo info = Labyrinth.GetLabyrinInfo(sLbyID);
+		return (info != null) ? info.m_strName : string.Empty;
+	}
+
+	public static string GetTowerBuffName(short sBuffID)
+	{
+		JDictTowerBuffInfo info = Tower.GetBuffInfo(sBuffID);
+		return (info != null) ? info.m_strName : string.Empty;
+	}
+	#endregion
+
+	#region colours
+	public static void ChangeGray(Transform tr)
+	{
+		foreach (MaskableGraphic graphic in tr.GetComponentsInChildren<MaskableGraphic>(true))
+			graphic.color = Color.grey;
+	}
+
+	public static Color GuildWarTileCol(GuildWarTile.TileColor eColor)
+	{
+		switch (eColor)
+		{
+			case GuildWarTile.TileColor.eWhite:			return new Color(0.85f, 0.85f, 0.85f);
+			case GuildWarTile.TileColor.eBlack:			return new Color(0.55f, 0.55f, 0.55f);
+			case GuildWarTile.TileColor.eRed:			return new Color(0.8f, 0.3f, 0.3f);
+			case GuildWarTile.TileColor.eBlue:			return new Color(0.3f, 0.45f, 0.85f);
+			case GuildWarTile.TileColor.eWhite_Red:		return new Color(1f, 0.6f, 0.6f);
+			case GuildWarTile.TileColor.eWhite_Blue:	return new Color(0.6f, 0.7f, 1f);
+		}
+		return Color.white;
+	}
+
+	public static Color GuildWarUnitShaderCol(EGuildWarTeam eTeam)
+	{
+		return (eTeam == EGuildWarTeam.eRed) ? new Color(1f, 0.35f, 0.35f) : new Color(0.35f, 0.55f, 1f);
+	}
+
+	public static Color GetArenaTeamColor(byte byTeam)
+	{
+		Color[] colors = { new Color(1f, 0.4f, 0.4f), new Color(0.4f, 0.6f, 1f), new Color(0.4f, 1f, 0.4f) };
+		return colors[Mathf.Clamp(byTeam - 1, 0, colors.Length - 1)];
+	}
+	#endregion
+
+	#region Lenus
+	public static bool IsLenusLeagueChanged
+	{
+		get { return preLenusTopLeague != lenusMyRankInfo.m_byTopLeague; }
+	}
+
+	/// <summary>
+	/// Cubic for raising the best Lenus rank from preLenusTopRank to the current top rank: the
+	/// top-rank rewards of the ranks passed (the arena top-rank table).
+	/// </summary>
+	public static int GetLenusTopRankReward()
+	{
+		int nReward = 0;
+		foreach (JDictRewardArenaTopRankInfo info in Reward.m_dictRewardArenaTopRank.Values)
+		{
+			if (info.m_nRank >= lenusMyRankInfo.m_nTopRank && (preLenusTopRank == 0 || info.m_nRank < preLenusTopRank))
+				nReward += info.m_nCubic;
+		}
+		return nReward;
+	}
+
+	/// <summary>
+	/// A friend battle link: go to Lenus (or use the open page) and match with the code.
+	/// </summary>
+	public static void GoPlayFriendPVP(string strCode)
+	{
+		if (accountLv < Statics.m_byReqLevel_Lenus)
+		{
+			PageMgr.AddSystemMessage(STR.Get("UI0060"));
+			return;
+		}
+		lenusFriendlyCode = strCode;
+		isGoPlayFriendPVP = true;
+		lenusRightTab = PageLenus.ETabPlayType.Friendly;
+		if (PageLenus.obj != null)
+			PageLenus.obj.PlayFriendPVP();
+		else
+			JNetClient.Obj.LenusList_REQ();
+	}
+	#endregion
+
+	#region GF365
+	public static bool JoinGF365()
+	{
+		return !string.IsNullOrEmpty(jAccountInfo.m_strGFGameRegId);
+	}
+
+	public static void ErrorMsgBoxGF365(string strErrMsg, string strGFGameRegID)
+	{
+		PageMsgBox msgbox = PageMgr.AddMsgBox();
+		msgbox.SetTitle("UI0000");
+		msgbox.SetText(STR.Get(strErrMsg, strGFGameRegID));
+		msgbox.SetBtnYes("UI0003", null);
+	}
+	#endregion
+
+	#region Facebook friends
+	// The game accounts of the listed Facebook friends (server answer, by Facebook id).
+	public static void SetFBFreindList(Dictionary<string, JFriend> dictFriend)
+	{
+		foreach (FBFriendInfo friend in FBFriendList)
+		{
+			JFriend jFriend;
+			if (dictFriend.TryGetValue(friend.strID, out jFriend))
+				friend.SetInfo(jFriend);
+		}
+		if (PageFriendList.obj != null)
+			PageFriendList.obj.SetList();
+	}
+
+	// One page of the Facebook friend list and its paging links; the ids go to the server.
+	public static void SetFBFriendData(FBFriendDataInfo data, List<string> listFriendID)
+	{
+		FBNextFriendURL = data.strNextURL ?? string.Empty;
+		FBPreviousFriendURL = data.strPreviousURL ?? string.Empty;
+		FBFriendList = data.listFriend ?? new List<FBFriendInfo>();
+		if (listFriendID != null && listFriendID.Count > 0)
+			JNetClient.Obj.FacebookFriend_List_REQ(listFriendID);
+	}
+	#endregion
+
+	#region quests, shop, misc
+	public static void GetQuestNameAndDesc(short sQuestID, byte byStep, int nGoalValue, ref string strName, ref string strDesc)
+	{
+		GetQuestNameAndDesc(Quest.GetQuestInfo(sQuestID), byStep, nGoalValue, ref strName, ref strDesc);
+	}
+
+	/// <summary>
+	/// A quest step's name and description with its goal filled in ({0} goal value 1 or the
+	/// given nGoalValue when positive, {1} goal value 2).
+	/// </summary>
+	public static void GetQuestNameAndDesc(JDictQuestInfo info, byte byStep, int nGoalValue, ref string strName, ref string strDesc)
+	{
+		JDictQuestStepInfo step;
+		if (info == null || !info.m_dictStep.TryGetValue(byStep, out step))
+			return;
+		string goal1 = (nGoalValue > 0 ? nGoalValue : step.m_nGoalValue1).ToString();
+		string goal2 = step.m_nGoalValue2.ToString();
+		strName = STR.Get(step.m_strQuestName, goal1, goal2);
+		strDesc = STR.Get(step.m_strQuestDesc, goal1, goal2);
+	}
+
+	// Completed quests waiting for their reward light the quest alarms.
+	public static void CheckQuestAlarm()
+	{
+		foreach (KeyValuePair<short, byte> pair in questCompList)
+		{
+			if (Quest.GetIsDailyQuest(pair.Key))
+				isGetRewardDaily = true;
+			else
+				isGetRewardQuest = true;
+		}
+	}
+
+	/// <summary>
+	/// Loot held that has no further use and is sold for gold: items (and pieces) that no
+	/// composition needs and that have a sell price. Returns the gold they bring.
+	/// </summary>
+	public static int GetSellItems(ref List<JRewardInfo> listSell)
+	{
+		listSell.Clear();
+		int nGold = 0;
+		foreach (JItemInfo item in jAccountInfo.m_dictItem.Values)
+		{
+			JDictItemInfo dict = Item.GetItem(item.m_sItemID);
+			if (dict == null || dict.m_sCompExpressionID > 0 || dict.m_nSellPrice <= 0 || item.m_nItemCnt <= 0)
+				continue;
+			listSell.Add(new JRewardInfo(EMoneyType.eItem, item.m_sItemID, item.m_nItemCnt));
+			nGold += dict.m_nSellPrice * item.m_nItemCnt;
+		}
+		foreach (JItemPieceInfo piece in jAccountInfo.m_dictItemPiece.Values)
+		{
+			JDictItemInfo dict = Item.GetItem(piece.m_sItemPieceID);
+			if (dict == null || dict.m_sCompExpressionID > 0 || dict.m_nPiecePrice <= 0 || piece.m_nItemPieceCnt <= 0)
+				continue;
+			listSell.Add(new JRewardInfo(EMoneyType.eItemPiece, piece.m_sItemPieceID, piece.m_nItemPieceCnt));
+			nGold += dict.m_nPiecePrice * piece.m_nItemPieceCnt;
+		}
+		return nGold;
+	}
+
+	/// <summary>
+	/// Opens the pack advertisement of the place just entered, if the account has one to show.
+	/// </summary>
+	public static void CheckShowPackAd()
+	{
+		if (PageAdvertise.obj != null || jAccountInfo.m_listPackAdInfo == null)
+			return;
+		if (!jAccountInfo.m_listPackAdInfo.Exists(ad => ad.m_bShow && ad.m_byType == (byte)curAdContentType))
+			return;
+		PageAdvertise.SetPackAdInfo(jAccountInfo.m_listPackAdInfo);
+		PageAdvertise page = PageMgr.Add("PopupAdvertisePack") as PageAdvertise;
+		if (page != null)
+			page.ShowAd();
+	}
+
+	// Portrait of the leader unit.
+	public static string GetLeaderSpriteName(bool bSmall)
+	{
+		DictUnitInfo info = Unit.GetUnit(GetCurrentLeader());
+		return (info != null) ? info.m_strIcon : string.Empty;
+	}
+
+	// The days a labyrinth kind is open, as its text says.
+	public static string GetLbyWeekdayString(ELbyType eType)
+	{
+		return STR.Get("LBY_WEEKDAY_" + eType.ToString());
+	}
+
+	public const short MAX_CANDLE_COUNT = 10;
+
+	public static short GetMaxCandleCount()
+	{
+		return MAX_CANDLE_COUNT;
+	}
+
+	public static byte GetDwarvenMineCount()
+	{
+		return Statics.m_byMineInitCount;
+	}
+	#endregion
 }

@@ -68,6 +68,7 @@ public class LenusReplayElt : MonoBehaviour {
     public enum EType : int {
         WeeklyPlay = 0,
         LastestPlay,
+        LastestWeek = WeeklyPlay,
     }
 
     public LenusReplayUser userLeft;

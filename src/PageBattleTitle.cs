@@ -32,9 +32,9 @@ public class PageBattleTitle : Page
 		listRwdID.Add(new RewardID(RewardCategory.GuildWar, material_type, amount, desc, both_left));
 	}
 
-	public void AddRewardLenusScore( int unitID, int add_score, float bonus_score, string nick, bool both_left )
+	public void AddRewardLenusScore( int unitID, int add_score, float bonus_score, string nick, bool isMe = false )
 	{
-		listRwdID.Add(new RewardID(RewardCategory.LenusScore, unitID, add_score, bonus_score, nick, both_left));
+		listRwdID.Add(new RewardID(RewardCategory.LenusScore, unitID, add_score, bonus_score, nick, isMe));
 	}
 
 	public void AddRewardLenusPoint( int add_point )

@@ -104,7 +104,7 @@ public	class PageEternityForestChangeGrade : PageTiny {
 		string	a	= PageEternityForest.ChangeColorGrade( this._cur_grade );
 		string	b	= PageEternityForest.ChangeColorGrade( this._change_grade );
 
-		PageMsgBox	box	= AddMsgBox();
+		PageMsgBox	box	= PageMgr.AddMsgBox();
 		box.SetTitle( "UI1189" );
 		box.SetText( STR.Get( "UI2173", a, b ) );
 		// The Yes command passes the floor number and the new grade as comma-separated values.

@@ -14,6 +14,15 @@ using ContainerSys;
 /// </summary>
 public class PageEventGrowthPack : PageTiny
 {
+    // Charge product types (JDictChargeInfo.m_byProductType) bought through a page of their own:
+    // a special product confirmed first, and a growth pack shown on this page. 0 is an ordinary
+    // cubic charge.
+    public enum EventGrowthProductType : byte
+    {
+        GP_SPECIAL = 1,
+        GP_EVENT = 2,
+    }
+
     public const string GROWTH_PACK = "ChargeCubic_7";
     public const string GROWTH_PACK2 = "ChargeCubic_8";
     public const string GROWTH_PACK3 = "ChargeCubic_9";

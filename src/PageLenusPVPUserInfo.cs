@@ -15,6 +15,7 @@ public class PageLenusPVPUserInfo : PagePVPUserInfo
 	public static PageLenusPVPUserInfo obj;
 
 	public static bool isElririaMatch;
+	public static bool isAdwaysMatch;
 
 	private Image m_iconLeague;
 	private Text m_txtScore;

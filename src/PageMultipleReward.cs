@@ -84,7 +84,8 @@ public class PageMultipleReward : PageTiny
     /// Converts a drop and money list into rewards. Money comes first with reward ID -1, then
     /// consumables, pieces, items, spirit stones, unit pieces and units, in that order.
     /// </summary>
-    public void SetReward(JDropInfo infoDrop, List<JMoneyInfo> listMoney, bool arrangeList = false)
+    // isComplete is false for the drops of a continuous use; they are shown the same way.
+    public void SetReward(JDropInfo infoDrop, List<JMoneyInfo> listMoney, bool arrangeList = false, bool isComplete = true)
     {
         // drop 정보 및 money 를 reward 형식으로 변환
         List<int> existUnitRewardIdxs = new List<int>();

@@ -171,7 +171,7 @@ public class PagePlayAtk : PagePlayMoving
 	/// Hiding stops input at once, while showing restores it only at full rate. A single running
 	/// animation reads the direction each frame.
 	/// </summary>
-	public void ShowAtkBtn(bool show)
+	public void ShowAtkBtn(bool show = true)
 	{
 		showAtkBtn = show;
 		if (!show)

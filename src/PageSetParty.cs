@@ -257,6 +257,11 @@ public class PageSetParty : PageSetPartyCommon
 			StartParty();
 			return;
 		}
+		if (cmd == "lby_skip" && m_basePartyType == PartyType.Labyrinth)
+		{
+			PageMgr.Add("PopupLabyrinthBattleSkip");
+			return;
+		}
 		base.ExcuteCommand(cmd);
 	}
 

@@ -1393,6 +1393,19 @@ public partial class PageTalkBox : PageTiny
     /// Each behaviour gets back the enabled state saved for it. Entries whose object has since been
     /// destroyed are skipped, and the list is cleared so a second rollback does nothing.
     /// </summary>
+    // Records the enabled state of every T under root and turns them off, except those on the
+    // except object and its children, which keep their state.
+    private void BackupEnable<T>(Transform root, ref List<KeyValuePair<T, bool>> listEnable, Transform except) where T : Behaviour
+    {
+        T[] comps = root.GetComponentsInChildren<T>(true);
+        for (int i = 0; i < comps.Length; ++i)
+        {
+            listEnable.Add(new KeyValuePair<T, bool>(comps[i], comps[i].enabled));
+            if (except != null && comps[i].transform.IsChildOf(except))
+                continue;
+            comps[i].enabled = false;
+        }
+    }
     private void RollbackEnable<T>(ref List<KeyValuePair<T, bool>> listEnable) where T : Behaviour
     {
         for (int i = 0; i < listEnable.Count; ++i)

@@ -5,6 +5,8 @@ using UnityEngine;
 /// requests that show the indicator; pages that open it themselves wait until a handler sets
 /// received (received_msg, when set, is shown as it closes). With use_time_limit it closes after
 /// TIME_LIMIT seconds from the last ResetTimeToStart and runs timeout_cmd.
+/// A purchase waits here without a time limit for the store's answer: an unpaid answer
+/// (VBPlugin.IAPPurchaseResult / IapManager.PaymentResult) closes it.
 /// </summary>
 public class PageWaiting : Page
 {
@@ -20,8 +22,24 @@ public class PageWaiting : Page
 	float timeToStart;
 	bool closed;
 
+	static bool s_storeHooked;
+
+	static void OnStoreAnswer(string productID, string payload, bool paid)
+	{
+		if (paid || obj == null)
+			return;
+		obj.received = true;
+		obj.received_msg = "Purchase cancelled.";
+	}
+
 	protected override void Awake()
 	{
+		if (!s_storeHooked)
+		{
+			s_storeHooked = true;
+			VBPlugin.IAPPurchaseResult += OnStoreAnswer;
+			IapManager.PaymentResult += OnStoreAnswer;
+		}
 		obj = this;
 		cmdEscape = "nothing";
 		base.Awake();

@@ -172,6 +172,7 @@ public class SkillButton : MonoBehaviour
 		SkillA,
 		SkillB,
 		SkillC,
-		NormalAttack
+		NormalAttack,
+		SK = SkillA,	// the first skill button; skill i is SK + i
 	}
 }

@@ -37,7 +37,7 @@ public class TowerRankElt : MonoBehaviour
 	public void SetInfo(JTowerSeasonInfo info)
 	{
 		textRank.text = info.m_nBestRank > 0 ? info.m_nBestRank.ToString() : "-";
-		slot.SetUnitIcon((short)Info.jAccountInfo.m_sLeaderUnitID);
+		slot.SetUnitIcon((short)Info.jAccountInfo.m_sUnitID);
 		textNick.text = STR.Get("UI0787", Info.accountLv.ToString(), Info.jAccountInfo.m_strNick);
 		textFloor.text = STR.Get("UI1416", info.m_byTopFloor.ToString());
 		textScore.text = info.m_nTotalScore.ToString();

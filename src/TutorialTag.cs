@@ -16,6 +16,10 @@ public class TutorialTag : MonoBehaviour
 
 	public new string tag = string.Empty;
 
+	// What the tutorial waits to be clicked on this object, when it is not a plain button.
+	[HideInInspector] public ContentPoint contentsClick;
+	[HideInInspector] public UnityEngine.UI.Toggle toggleClick;
+
 	public void SetTag(string tagTo)
 	{
 		tag = tagTo;
@@ -39,6 +43,8 @@ public class TutorialTag : MonoBehaviour
 
 	void Awake()
 	{
+		contentsClick = GetComponent<ContentPoint>();
+		toggleClick = GetComponent<UnityEngine.UI.Toggle>();
 		if (!listTag.Contains(this))
 			listTag.Add(this);
 	}

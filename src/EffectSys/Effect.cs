@@ -20,7 +20,7 @@ namespace EffectSys
 		[HideInInspector] public Transform transUnit;
 		/// <summary>Target the maker aimed at when the effect was made; "use_tar" hits only it.</summary>
 		[HideInInspector] public Transform transTarget;
-		/// <summary>Root of the elements without a parent; moving it moves the whole effect.</summary>
+		/// <summary>Child "Starter" placed at the effect's position; elements without a parent sit under it.</summary>
 		[HideInInspector] public Transform transStarter;
 		/// <summary>Camera the billboards of this effect face instead of EffManager's one.</summary>
 		[HideInInspector] public Transform custom_cam;
@@ -48,18 +48,20 @@ namespace EffectSys
 			{
 				eff_name = template.name;
 			}
-			if (transUnit != null)
-			{
-				transform.position = transUnit.position + pos;
-				transform.rotation = transUnit.rotation;
-			}
-			else
-			{
-				transform.position = pos;
-			}
+			// The root stays at the origin; the starter carries the effect's place (the unit's
+			// position and facing, or pos), so callers move the effect through transStarter.
 			GameObject starter = new GameObject("Starter");
 			transStarter = starter.transform;
 			transStarter.SetParent(transform, false);
+			if (transUnit != null)
+			{
+				transStarter.position = transUnit.position + pos;
+				transStarter.rotation = transUnit.rotation;
+			}
+			else
+			{
+				transStarter.position = pos;
+			}
 		}
 
 		public void AddChild(EffChild child)

@@ -780,6 +780,11 @@ namespace JClass
 			}
 		}
 		
+		public int InsertMoney( EMoneyType eType, int nValue )
+		{
+			return InsertMoney( (byte)eType, nValue );
+		}
+
 		public void InsertMoney( JMoneyInfo jMoneyInfo )
 		{	
 			InsertMoney( jMoneyInfo.m_byRewardType, jMoneyInfo.m_nRewardValue );

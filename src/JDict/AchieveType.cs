@@ -1,11 +1,11 @@
 namespace JDict
 {
     /// <summary>
-    /// Achieve type ids counted during battle (AchieveTag).
+    /// Achieve type ids counted during battle (AchieveTag); 101, 102 are JDefine.JAchieveContents'.
     /// </summary>
     public enum AchieveType
     {
-        eThisNomalCombo = 101,
+        eThisNomalCombo = 111,
         eThisEliteCombo,
         eThisHellCombo,
         ePvpMaxCombo,

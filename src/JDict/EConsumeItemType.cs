@@ -1,12 +1,13 @@
 namespace JDict
 {
     /// <summary>
-    /// Kind of a consume item (Type column of the consume item table).
+    /// Kind of a consume item (Type column of the consume item table). Type 1 is the sweep
+    /// ticket, which the code tests by number (PageSelectZone, Info.GetSweepTicketCount).
     /// </summary>
     public enum EConsumeItemType
     {
         eNone = 0,
-        eExp,
+        eExp = 2,
         eTrainingStone,
         eTrainingTicket,
         eCustomizing,

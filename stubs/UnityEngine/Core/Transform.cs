@@ -98,6 +98,14 @@ namespace UnityEngine
 			public void Reset() { m_Index = -1; }
 		}
 
+		// True when this is parent or one of its descendants.
+		public bool IsChildOf(Transform parent)
+		{
+			for (Transform t = this; (object)t != null; t = t.m_Parent)
+				if (t == parent) return true;
+			return false;
+		}
+
 		public int GetSiblingIndex()
 		{
 			if ((object)m_Parent == null) return SceneManagement.SceneManager.RootIndex(m_GameObject);

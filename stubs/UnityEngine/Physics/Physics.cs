@@ -86,7 +86,7 @@ namespace UnityEngine
 			float best = maxDistance;
 			foreach (Collider c in Collider.s_All.ToArray())
 			{
-				if (!c.enabled || !c.gameObject.activeInHierarchy) continue;
+				if (!c.enabled || !c.gameObject.IsLive) continue;
 				if (((1 << c.gameObject.layer) & layerMask) == 0) continue;
 				float d;
 				Vector3 n;

@@ -41,7 +41,7 @@ namespace UnityEngine
 		// Set only while a camera renders, and nothing renders here.
 		public static Camera current { get { return null; } }
 
-		// Enabled cameras on active objects, by depth.
+		// Enabled cameras on live (active, in-scene; not view-template) objects, by depth.
 		public static Camera[] allCameras
 		{
 			get
@@ -49,7 +49,7 @@ namespace UnityEngine
 				s_All.RemoveAll(c => c == null);
 				List<Camera> list = new List<Camera>();
 				foreach (Camera c in s_All)
-					if (c.enabled && c.gameObject.activeInHierarchy) list.Add(c);
+					if (c.enabled && c.gameObject.IsLive) list.Add(c);
 				return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(list, c => c.depth));
 			}
 		}

@@ -27,8 +27,8 @@ namespace UnityEngine.UI
 
 		// What the engine's CanvasRenderer would hold after CrossFadeAlpha/CrossFadeColor (applied at
 		// once; nothing is drawn, so there is no tween).
-		[SerializeField] float m_CrossFadeAlpha = 1f;
-		[SerializeField] Color m_CrossFadeColor = Color.white;
+		[System.NonSerialized] float m_CrossFadeAlpha = 1f;
+		[System.NonSerialized] Color m_CrossFadeColor = Color.white;
 
 		public virtual Color color
 		{

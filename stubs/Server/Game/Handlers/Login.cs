@@ -1,0 +1,91 @@
+// Stand-in for the game server: login, nickname, story progress and the top bar's check (boot and login job).
+using System;
+using System.Collections.Generic;
+using JClass;
+using JEvtSys;
+
+namespace Server
+{
+	static class Login
+	{
+		/// <summary>JNetClient.AccountLogin_REQ -> OnAccountLogin_ACK (JNetClient.3.cs).</summary>
+		[Handler(EEventID.eAccountLogin_REQ, Login = false)]
+		static JError AccountLogin(Call c)
+		{
+			string mail = string.Empty, token = string.Empty, device = string.Empty, adID = string.Empty, presto = string.Empty;
+			byte loginType = 0, market = 0;
+			c.Req.Get(ref mail).Get(ref loginType).Get(ref token).Get(ref device).Get(ref market).Get(ref adID).Get(ref presto);
+
+			c.Account = Accounts.Login(mail, loginType);
+
+			// Every switchable content is on.
+			List<JContentsOnOffInfo> onOff = new List<JContentsOnOffInfo>();
+			for (int i = (int)ELimitContentType.eNone + 1; i < (int)ELimitContentType.eMax; i++)
+				onOff.Add(new JContentsOnOffInfo { m_byContentsID = (byte)i, m_bIsContentsOn = true });
+
+			// No iOS coupon button, no server close time (default), empty error code = success.
+			c.Ack.Put(c.Data).Put(false).Put(onOff).Put(default(DateTime)).Put(string.Empty);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>JNetClient.AccountNickCreate_REQ -> OnAccountNickCreate_ACK (JNetClient.6.cs).</summary>
+		[Handler(EEventID.eAccountNickCreate_REQ)]
+		static JError AccountNickCreate(Call c)
+		{
+			string nick = string.Empty;
+			c.Req.Get(ref nick);
+			nick = nick.Trim();
+			if (nick.Length == 0)
+				return JError.eFRET_FAILED;
+			Account other = Accounts.FindByNick(nick);
+			if (other != null && other != c.Account)
+				return JError.eFRET_ACCOUNT_ALREADY_EXIST;
+
+			c.Data.m_strNick = nick;
+			c.Ack.Put(nick);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>JNetClient.Story_Update_REQ -> OnStory_Update_ACK (JNetClient.6.cs): the three progress words are stored and echoed.</summary>
+		[Handler(EEventID.eStory_Update_REQ)]
+		static JError StoryUpdate(Call c)
+		{
+			long h0 = 0, h64 = 0, h128 = 0;
+			c.Req.Get(ref h0).Get(ref h64).Get(ref h128);
+			c.Data.m_nStoryHistory0 = h0;
+			c.Data.m_nStoryHistory64 = h64;
+			c.Data.m_nStoryHistory128 = h128;
+			c.Ack.Put(h0).Put(h64).Put(h128);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>JNetClient.TopbarNewCheck_REQ -> OnTopbarNewCheck_ACK (JNetClient.3.cs): nothing new, no event open.</summary>
+		[Handler(EEventID.eTopbarNewCheck_REQ)]
+		static JError TopbarNewCheck(Call c)
+		{
+			c.Ack.Put(false)             // new post
+				.Put(false)              // reward by account
+				.Put(false)              // quest reward
+				.Put(false)              // daily reward
+				.Put(false)              // carnival open
+				.Put(false)              // reward by goal
+				.Put(false)              // reward by event
+				.Put(false)              // accrue-connect open
+				.Put(false)              // reward by accrue-connect
+				.Put(false)              // account event read
+				.Put(0)                  // guild war remain time
+				.Put(false)              // guild war started
+				.Put(-1)                 // lucky event UID
+				.Put((byte)0)            // lucky step
+				.Put(new JAlram())
+				.Put((byte)0)            // world raid state
+				.Put(false)              // reward by achievement
+				.Put(false)              // won special guild heltant
+				.Put(0)                  // world raid finish remain time
+				.Put(string.Empty)       // VIP7 popup image
+				.Put(new Dictionary<string, int>())	// period pack remain times
+				.Put(-1);                // VIP7 event UID
+			return JError.eFRET_OK;
+		}
+	}
+}

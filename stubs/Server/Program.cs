@@ -1,0 +1,46 @@
+// Stand-in for the game's servers: starts the web, game TCP, chat, PVP, guild war and boss raid stand-ins on 127.0.0.1 and runs until killed.
+using System;
+using System.Threading;
+
+namespace Server
+{
+	/// <summary>
+	/// Usage: Server [web-port]. Ports come from the argument or the environment (WEB_PORT,
+	/// GAME_PORT, CHAT_PORT, PVP_PORT, GW_PORT, BOSS_PORT), else the defaults in Ports;
+	/// 0 picks a free port. Runs until killed or Ctrl-C.
+	/// </summary>
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			int web = args.Length > 0 ? int.Parse(args[0]) : Env("WEB_PORT", Ports.Web);
+			StartAll(web, Env("GAME_PORT", Ports.Game), Env("CHAT_PORT", Ports.Chat), Env("PVP_PORT", Ports.Pvp), Env("GW_PORT", Ports.GuildWar), Env("BOSS_PORT", Ports.Boss));
+			Console.WriteLine("web " + Ports.Web + ", game " + Ports.Game + ", chat " + Ports.Chat + ", pvp " + Ports.Pvp
+				+ ", guild war " + Ports.GuildWar + ", boss " + Ports.Boss + " on " + Ports.Host + "; web root " + WebServer.Root);
+			Console.Out.Flush();
+
+			ManualResetEvent quit = new ManualResetEvent(false);
+			Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };
+			quit.WaitOne();
+			return 0;
+		}
+
+		/// <summary>Starts every server (0 = a free port); Ports then holds the ports bound. Services start before the web server, whose list names them.</summary>
+		public static void StartAll(int web, int game, int chat, int pvp, int guildWar, int boss)
+		{
+			GameServer.Start(game);
+			ChatServer.Start(chat);
+			PvpServer.Start(pvp);
+			GuildWarServer.Start(guildWar);
+			BossServer.Start(boss);
+			WebServer.Start(web);
+		}
+
+		static int Env(string name, int fallback)
+		{
+			string v = Environment.GetEnvironmentVariable(name);
+			int n;
+			return !string.IsNullOrEmpty(v) && int.TryParse(v, out n) ? n : fallback;
+		}
+	}
+}
