@@ -12,7 +12,7 @@ namespace UnityEngine
 	//   .view                 -> a GameObject template (see ViewLoader), or a component of its root
 	//   .txt .xml .json .bytes .csv .tsv ... -> TextAsset
 	//   .png .jpg .tga ...    -> Texture2D (or Sprite when a Sprite is asked for)
-	//   .wav .mp3 .ogg        -> AudioClip;  .anim .fbx -> AnimationClip;  .mat -> Material;  .shader -> Shader
+	//   .wav .mp3 .ogg        -> AudioClip (.wav: length from its header);  .anim .fbx -> AnimationClip (.anim: text, see ReadAnimText);  .mat -> Material;  .shader -> Shader
 	// any other engine asset type asked for is created empty and named after the file.
 	// Each file is loaded once per type (the same object comes back), like Unity's assets.
 	public static class AssetStore
@@ -125,10 +125,28 @@ namespace UnityEngine
 						Debug.LogError("Asset type " + made.FullName + " has no parameterless constructor (" + file + ")");
 						return null;
 					}
+					if (o is AudioClip && ext == ".wav") ((AudioClip)o).ReadWaveHeader(File.ReadAllBytes(file));
+					else if (o is AnimationClip && ext == ".anim") ReadAnimText((AnimationClip)o, File.ReadAllLines(file));
 				}
 				o.m_Name = name;
 				return o;
 			});
+		}
+
+		// A .anim file: "length: 0.8" (seconds) and "wrapMode: Once|Loop|ClampForever|PingPong|Default",
+		// one per line; other lines are ignored (an empty file: length 0, Default).
+		static void ReadAnimText(AnimationClip clip, string[] lines)
+		{
+			foreach (string line in lines)
+			{
+				int colon = line.IndexOf(':');
+				if (colon < 0) continue;
+				string key = line.Substring(0, colon).Trim(), value = line.Substring(colon + 1).Trim();
+				float length;
+				WrapMode mode;
+				if (key == "length" && float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out length)) clip.length = length;
+				else if (key == "wrapMode" && Enum.TryParse(value, true, out mode)) clip.wrapMode = mode;
+			}
 		}
 
 		static Object Cached(string key, Func<Object> make)

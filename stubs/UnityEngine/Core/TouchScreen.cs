@@ -251,7 +251,19 @@ namespace UnityEngine
 			if ((object)rt == null) return new Vector2(Screen.width / 2f, Screen.height / 2f);
 			Vector3[] c = new Vector3[4];
 			rt.GetWorldCorners(c);
-			return new Vector2((c[0].x + c[2].x) / 2f, (c[0].y + c[2].y) / 2f);
+			return RectTransformUtility.WorldToScreenPoint(CanvasCamera(go), (c[0] + c[2]) / 2f);
+		}
+		// The camera GraphicRaycaster uses for the object's root canvas (null: overlay, world units are pixels).
+		static Camera CanvasCamera(GameObject go)
+		{
+			Canvas canvas = go.GetComponentInParent<Canvas>();
+			if ((object)canvas == null) return null;
+			canvas = canvas.rootCanvas;
+			GraphicRaycaster gr = canvas.GetComponent<GraphicRaycaster>();
+			if ((object)gr != null) return gr.eventCamera;
+			if (canvas.renderMode == RenderMode.ScreenSpaceOverlay) return null;
+			if (canvas.renderMode == RenderMode.ScreenSpaceCamera) return canvas.worldCamera;
+			return canvas.worldCamera != null ? canvas.worldCamera : Camera.main;
 		}
 
 		// ---- type, key, tap ----

@@ -69,8 +69,8 @@ namespace UnityEngine.Events
 			}
 		}
 
-		// A method with exactly argc parameters; else one with no parameters.
-		static MethodInfo FindMethod(Type t, string name, int argc)
+		// A method (instance or static) with exactly argc parameters; else one with no parameters.
+		internal static MethodInfo FindMethod(Type t, string name, int argc)
 		{
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			MethodInfo fallback = null;
