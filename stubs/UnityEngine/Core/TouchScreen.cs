@@ -1,7 +1,7 @@
 // Part of the Unity engine stand-in: the touch screen, as typed console commands (click, type, key, tap, screen, tree, wait, quit).
 //
 // Commands (one per line; each is echoed as "> command" on the output):
-//   click <path>        taps an active object: PointerEnter/PointerDown (and OnMouseDown) now,
+//   click <path>        taps an active object (not under a disabled GraphicRaycaster): PointerEnter/PointerDown (and OnMouseDown) now,
 //                       PointerUp, PointerClick (Button.onClick, Toggle, EventTrigger ...), OnMouseUpAsButton,
 //                       OnMouseUp, PointerExit at the next frame. The next command waits for that frame.
 //   type <path> <text>  types into the InputField at path: sets its text (onValueChanged) and ends the edit (onEndEdit)
@@ -165,6 +165,7 @@ namespace UnityEngine
 		{
 			GameObject go = Resolve(path);
 			if ((object)go == null) { Engine.Print("click: no active object '" + path + "'"); return; }
+			if (RaycasterOff(go)) { Engine.Print("click: '" + path + "' takes no touch (its canvas's GraphicRaycaster is off)"); return; }
 			EventSystem es = EventSystem.current;
 			PointerEventData data = new PointerEventData(es) { button = PointerEventData.InputButton.Left, clickCount = 1, pointerEnter = go };
 			data.position = data.pressPosition = ScreenPoint(go);
@@ -200,6 +201,15 @@ namespace UnityEngine
 				foreach (GameObject e in entered)
 					if (Object.IsAlive(e) && e.IsLive) Send<IPointerExitHandler>(e, h => h.OnPointerExit(data));
 			};
+		}
+
+		// A disabled raycaster on the object's canvas lets no touch reach it (as in Unity).
+		static bool RaycasterOff(GameObject go)
+		{
+			for (Transform t = go.m_Transform; (object)t != null; t = t.m_Parent)
+				foreach (Component c in t.m_GameObject.m_Components)
+					if (c is GraphicRaycaster && !c.m_Destroyed) return !((Behaviour)c).isActiveAndEnabled;
+			return false;
 		}
 
 		static bool Wants(Component c) { Behaviour b = c as Behaviour; return (object)b == null || b.isActiveAndEnabled; }
@@ -353,10 +363,10 @@ namespace UnityEngine
 					Indent(sb, depth).Append("text ").Append(path = path ?? PathOf(go)).Append(" = ").Append(Quote(text.text)).Append('\n');
 				Button button = c as Button;
 				if ((object)button != null)
-					Indent(sb, depth).Append("button ").Append(path = path ?? PathOf(go)).Append(button.IsInteractable() ? "" : " (not interactable)").Append('\n');
+					Indent(sb, depth).Append("button ").Append(path = path ?? PathOf(go)).Append(button.IsInteractable() && !RaycasterOff(go) ? "" : " (not interactable)").Append('\n');
 				Toggle toggle = c as Toggle;
 				if ((object)toggle != null)
-					Indent(sb, depth).Append("toggle ").Append(path = path ?? PathOf(go)).Append(toggle.isOn ? " on" : " off").Append(toggle.IsInteractable() ? "" : " (not interactable)").Append('\n');
+					Indent(sb, depth).Append("toggle ").Append(path = path ?? PathOf(go)).Append(toggle.isOn ? " on" : " off").Append(toggle.IsInteractable() && !RaycasterOff(go) ? "" : " (not interactable)").Append('\n');
 				InputField input = c as InputField;
 				if ((object)input != null)
 					Indent(sb, depth).Append("input ").Append(path = path ?? PathOf(go)).Append(" = ").Append(Quote(input.text)).Append('\n');

@@ -1,24 +1,354 @@
 // Stand-in for the game server: arena (colosseum) requests (arena job).
+using System;
 using System.Collections.Generic;
 using JClass;
 using JEvtSys;
 
 namespace Server
 {
+	public partial class Account
+	{
+		/// <summary>Arena score, best rank and best score reached (0 = none yet).</summary>
+		public int ArenaScore, ArenaTopRank, ArenaTopScore;
+		/// <summary>Free arena plays left.</summary>
+		public short ArenaPlays = Arena.DailyPlays;
+		/// <summary>The defence teams 1..3 as ArenaTeamSet_REQ set them.</summary>
+		public Dictionary<byte, JArenaTeamInfo> ArenaTeam = new Dictionary<byte, JArenaTeamInfo>();
+		/// <summary>The rivals shown (drawn at the first list and at each refresh).</summary>
+		public List<JArenaOtherInfo> ArenaRivals;
+		/// <summary>Attacks and defences, newest first.</summary>
+		public List<JArenaRecordInfo> ArenaRecords = new List<JArenaRecordInfo>();
+	}
+
+	/// <summary>
+	/// Rules: ArenaStart takes one free play; a won match gives WinScore score and WinPoint arena
+	/// points, a lost one takes LoseScore (not below 0) and gives LosePoint. The rank is the place
+	/// by score among all accounts. Rivals are the accounts with a defence team closest in score,
+	/// topped up to three by bots (units 1..3). Each finish is recorded for the attacker and (a real
+	/// one) the defender, who may take revenge on a won attack. A play pack costs PlayPrice cubic and
+	/// gives Statics.ArenaPlay plays, up to the VIP step's buy count.
+	/// </summary>
 	static class Arena
 	{
-		/// <summary>Plays of the arena a day.</summary>
+		/// <summary>Plays of the arena a day (StaticInfo ArenaPaly).</summary>
 		public const short DailyPlays = 5;
+		public const int WinScore = 20, LoseScore = 10, WinPoint = 10, LosePoint = 2;
+		/// <summary>VIPRefreshPrice: every buy costs 10 cubic.</summary>
+		public const int PlayPrice = 10;
+		/// <summary>Bots' account UIDs start here (real accounts start at 100001).</summary>
+		const int BotUID = 900001;
 
-		/// <summary>ArenaList_REQ -> OnArenaList_ACK (JNetClient.4.cs): no rank yet, no opponents listed, all plays left.</summary>
+		static long s_nextRecord = 1;
+		/// <summary>The three round logs of each recorded match, by record UID.</summary>
+		static readonly Dictionary<long, List<byte>[]> s_replays = new Dictionary<long, List<byte>[]>();
+		/// <summary>The attacker of each recorded match, by record UID (a defender's revenge target).</summary>
+		static readonly Dictionary<long, int> s_attackers = new Dictionary<long, int>();
+
+		/// <summary>The VIP table's buy count of a refresh kind (BuyCnt1..24 are 3 at step 0, 4 at step 1).</summary>
+		public static int VipBuys(JAccountInfo d)
+		{
+			return d.m_byVIPStep >= 1 ? 4 : 3;
+		}
+
+		public static int Rank(Account a)
+		{
+			int rank = 1;
+			foreach (Account o in Accounts.All)
+				if (o != a && (o.ArenaScore > a.ArenaScore || (o.ArenaScore == a.ArenaScore && o.UID < a.UID)))
+					rank++;
+			return rank;
+		}
+
+		static bool HasTeam(Account a)
+		{
+			foreach (JArenaTeamInfo t in a.ArenaTeam.Values)
+				if (!t.isEmpty)
+					return true;
+			return false;
+		}
+
+		static JArenaMyInfo MyInfo(Account a)
+		{
+			return new JArenaMyInfo { m_nRank = Rank(a), m_nScore = a.ArenaScore, m_dictArenaTeam = a.ArenaTeam };
+		}
+
+		/// <summary>What a rival's panel and the battle show of an account: its defence teams' units.</summary>
+		public static JArenaOtherInfo Other(Account a)
+		{
+			JAccountInfo d = a.Data;
+			JArenaOtherInfo o = new JArenaOtherInfo();
+			o.m_nAccountUID = a.UID;
+			o.m_strNick = d.m_strNick;
+			o.m_nAccountExp = d.m_nExp;
+			o.m_nScore = a.ArenaScore;
+			o.m_sUnitID = d.m_sUnitID;
+			foreach (KeyValuePair<byte, JArenaTeamInfo> t in a.ArenaTeam)
+			{
+				List<JUnitInfo> units = new List<JUnitInfo>();
+				foreach (long uid in new[] { t.Value.m_nUnitUID1, t.Value.m_nUnitUID2, t.Value.m_nUnitUID3 })
+				{
+					JUnitInfo u;
+					if (uid != -1 && d.m_dictUnit.TryGetValue(uid, out u))
+						units.Add(u);
+				}
+				o.m_dictUnitInfo[t.Key] = units;
+			}
+			o.m_jGuildSkillInfo = d.m_jGuildSkillInfo;
+			o.m_dictAccountSkill = d.m_dictAccountSkill;
+			o.m_dictSpiritActive = d.m_dictSpiritActive;
+			return o;
+		}
+
+		/// <summary>A bot rival: three teams of the heroes 1, 2, 3 at the given score.</summary>
+		static JArenaOtherInfo Bot(int n, int score)
+		{
+			JArenaOtherInfo o = new JArenaOtherInfo();
+			o.m_nAccountUID = BotUID + n;
+			o.m_strNick = "Bot" + (n + 1);
+			o.m_nScore = Math.Max(0, score);
+			o.m_sUnitID = (short)(n % 3 + 1);
+			o.m_bBot = true;
+			for (byte t = 1; t <= 3; t++)
+			{
+				List<JUnitInfo> units = new List<JUnitInfo>();
+				for (short id = 1; id <= 3; id++)
+					units.Add(new JUnitInfo { m_nUnitUID = (long)o.m_nAccountUID * 10 + t * 3 + id, m_sUnitID = id, m_listSkillLv = { (byte)1 } });
+				o.m_dictUnitInfo[t] = units;
+			}
+			return o;
+		}
+
+		static List<JArenaOtherInfo> DrawRivals(Account a)
+		{
+			List<Account> others = new List<Account>();
+			foreach (Account o in Accounts.All)
+				if (o != a && HasTeam(o))
+					others.Add(o);
+			others.Sort((x, y) => Math.Abs(x.ArenaScore - a.ArenaScore).CompareTo(Math.Abs(y.ArenaScore - a.ArenaScore)));
+			List<JArenaOtherInfo> list = new List<JArenaOtherInfo>();
+			for (int i = 0; i < others.Count && list.Count < 3; i++)
+				list.Add(Other(others[i]));
+			for (int n = 0; list.Count < 3; n++)
+				list.Add(Bot(n, a.ArenaScore + (n - 1) * 50));
+			return list;
+		}
+
+		static JArenaOtherInfo FindRival(Account a, int uid)
+		{
+			if (a.ArenaRivals != null)
+				foreach (JArenaOtherInfo o in a.ArenaRivals)
+					if (o.m_nAccountUID == uid)
+						return o;
+			Account other = Accounts.Get(uid);
+			return other != null ? Other(other) : null;
+		}
+
+		/// <summary>ArenaList_REQ -> OnArenaList_ACK (JNetClient.4.cs): my rank/score/teams, the rivals, plays left, packs bought, arena points.</summary>
 		[Handler(EEventID.eArenaList_REQ)]
 		static JError ArenaList(Call c)
 		{
-			c.Ack.Put(new JArenaMyInfo())
-				.Put(new List<JArenaOtherInfo>())
-				.Put(DailyPlays)
+			Account a = c.Account;
+			if (a.ArenaRivals == null)
+				a.ArenaRivals = DrawRivals(a);
+			c.Ack.Put(MyInfo(a))
+				.Put(a.ArenaRivals)
+				.Put(a.ArenaPlays)
 				.Put(c.Data.m_byBuyArenaPlayCnt)
 				.Put(c.Data.m_nArenaPoint);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>ArenaTeamSet_REQ (teams by 1..3) -> OnArenaTeamSet_ACK: kept and echoed.</summary>
+		[Handler(EEventID.eArenaTeamSet_REQ)]
+		static JError ArenaTeamSet(Call c)
+		{
+			Dictionary<byte, JArenaTeamInfo> teams = new Dictionary<byte, JArenaTeamInfo>();
+			c.Req.Get(ref teams);
+			c.Account.ArenaTeam = teams;
+			c.Ack.Put(teams);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>ArenaTeamSwap_REQ (team, team) -> OnArenaTeamSwap_ACK: the two defence teams trade places.</summary>
+		[Handler(EEventID.eArenaTeamSwap_REQ)]
+		static JError ArenaTeamSwap(Call c)
+		{
+			byte t1 = 0, t2 = 0;
+			c.Req.Get(ref t1).Get(ref t2);
+			Dictionary<byte, JArenaTeamInfo> teams = c.Account.ArenaTeam;
+			JArenaTeamInfo a, b;
+			if (!teams.TryGetValue(t1, out a)) a = new JArenaTeamInfo();
+			if (!teams.TryGetValue(t2, out b)) b = new JArenaTeamInfo();
+			teams[t1] = b;
+			teams[t2] = a;
+			c.Ack.Put(teams);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>ArenaStart_REQ (rival UID) -> OnArenaStart_ACK (rival UID): takes a play.</summary>
+		[Handler(EEventID.eArenaStart_REQ)]
+		static JError ArenaStart(Call c)
+		{
+			int enemy = 0;
+			c.Req.Get(ref enemy);
+			if (c.Account.ArenaPlays <= 0)
+				return JError.eFRET_FAILED;
+			if (FindRival(c.Account, enemy) == null)
+				return JError.eFRET_FAILED;
+			c.Account.ArenaPlays--;
+			c.Ack.Put(enemy);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// ArenaFinish_REQ (rival UID, win, three round logs) -> OnArenaFinish_ACK: best rank
+		/// before/now, top-rank reward (none), multi reward (no), arena points, best score
+		/// before/now, score gained.
+		/// </summary>
+		[Handler(EEventID.eArenaFinish_REQ)]
+		static JError ArenaFinish(Call c)
+		{
+			int enemy = 0;
+			bool win = false;
+			List<byte> log1 = new List<byte>(), log2 = new List<byte>(), log3 = new List<byte>();
+			c.Req.Get(ref enemy).Get(ref win).Get(ref log1).Get(ref log2).Get(ref log3);
+			Account a = c.Account;
+			JArenaOtherInfo rival = FindRival(a, enemy);
+
+			int preTopRank = a.ArenaTopRank, preTopScore = a.ArenaTopScore;
+			int before = a.ArenaScore;
+			a.ArenaScore = win ? before + WinScore : Math.Max(0, before - LoseScore);
+			int gain = a.ArenaScore - before;
+			c.Data.m_nArenaPoint += win ? WinPoint : LosePoint;
+			int rank = Rank(a);
+			if (a.ArenaTopRank == 0 || rank < a.ArenaTopRank)
+				a.ArenaTopRank = rank;
+			a.ArenaTopScore = Math.Max(a.ArenaTopScore, a.ArenaScore);
+
+			long uid = s_nextRecord++;
+			bool replay = log1.Count > 0;
+			if (replay)
+				s_replays[uid] = new[] { log1, log2, log3 };
+			if (rival != null)
+			{
+				a.ArenaRecords.Insert(0, new JArenaRecordInfo { m_nUID = uid, m_strNick = rival.m_strNick, m_nAccountExp = rival.m_nAccountExp, m_bWin = win, m_sUnitID = rival.m_sUnitID, m_bIsReplay = replay, m_nGetScore = gain });
+				Account other = Accounts.Get(enemy);
+				if (other != null)
+					other.ArenaRecords.Insert(0, new JArenaRecordInfo { m_nUID = uid, m_strNick = a.Nick, m_nAccountExp = c.Data.m_nExp, m_bWin = !win, m_sUnitID = c.Data.m_sUnitID, m_bIsReplay = replay, m_bRevenge = win });
+				s_attackers[uid] = a.UID;
+			}
+
+			c.Ack.Put(preTopRank)
+				.Put(a.ArenaTopRank)
+				.Put(0)
+				.Put(false)
+				.Put(c.Data.m_nArenaPoint)
+				.Put(preTopScore)
+				.Put(a.ArenaTopScore)
+				.Put(gain);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>ArenaRecord_REQ -> OnArenaRecord_ACK: the records, newest first (the minutes since each are not kept: 0).</summary>
+		[Handler(EEventID.eArenaRecord_REQ)]
+		static JError ArenaRecord(Call c)
+		{
+			c.Ack.Put(c.Account.ArenaRecords);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>AlramArenaRead_REQ -> OnAlramArenaRead_ACK: nothing to read back.</summary>
+		[Handler(EEventID.eAlramArenaRead_REQ)]
+		static JError AlramArenaRead(Call c)
+		{
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>ArenaRefresh_REQ -> OnArenaRefresh_ACK: new rivals.</summary>
+		[Handler(EEventID.eArenaRefresh_REQ)]
+		static JError ArenaRefresh(Call c)
+		{
+			c.Account.ArenaRivals = DrawRivals(c.Account);
+			c.Ack.Put(c.Account.ArenaRivals);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>ArenaPlayBuy_REQ -> OnArenaPlayBuy_ACK: packs bought, plays, pay type (cubic), the cubic left.</summary>
+		[Handler(EEventID.eArenaPlayBuy_REQ)]
+		static JError ArenaPlayBuy(Call c)
+		{
+			JAccountInfo d = c.Data;
+			if (d.m_byBuyArenaPlayCnt >= VipBuys(d) || d.m_nCubic < PlayPrice)
+				return JError.eFRET_FAILED;
+			d.m_nCubic -= PlayPrice;
+			d.m_byBuyArenaPlayCnt++;
+			c.Account.ArenaPlays += DailyPlays;
+			c.Ack.Put(d.m_byBuyArenaPlayCnt).Put(c.Account.ArenaPlays).Put((byte)EMoneyType.eCubic).Put(d.m_nCubic);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>ArenaRank_REQ -> OnArenaRank_ACK: the first 100 accounts by score.</summary>
+		[Handler(EEventID.eArenaRank_REQ)]
+		static JError ArenaRank(Call c)
+		{
+			List<JArenaRankInfo> list = new List<JArenaRankInfo>();
+			foreach (Account a in Accounts.All)
+			{
+				if (a.Nick.Length == 0)
+					continue;
+				list.Add(new JArenaRankInfo { m_nAccountUID = a.UID, m_nRank = Rank(a), m_strNick = a.Nick, m_sUnitID = a.Data.m_sUnitID, m_nAccountExp = a.Data.m_nExp, m_nScore = a.ArenaScore });
+			}
+			list.Sort((x, y) => x.m_nRank.CompareTo(y.m_nRank));
+			if (list.Count > 100)
+				list.RemoveRange(100, list.Count - 100);
+			c.Ack.Put(list);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>ArenaReplayGet_REQ (record UID) -> OnArenaReplayGet_ACK: the three round logs.</summary>
+		[Handler(EEventID.eArenaReplayGet_REQ)]
+		static JError ArenaReplayGet(Call c)
+		{
+			long uid = 0;
+			c.Req.Get(ref uid);
+			List<byte>[] logs;
+			if (!s_replays.TryGetValue(uid, out logs))
+				return JError.eFRET_FAILED;
+			c.Ack.Put(logs[0]).Put(logs[1]).Put(logs[2]);
+			return JError.eFRET_OK;
+		}
+
+		static JArenaRecordInfo Revengeable(Account a, long recordUID)
+		{
+			return a.ArenaRecords.Find(r => r.m_nUID == recordUID && r.m_bRevenge);
+		}
+
+		/// <summary>ArenaRevengeInfo_REQ (record UID) -> OnArenaRevengeInfo_ACK: the attacker's UID and its rival info.</summary>
+		[Handler(EEventID.eArenaRevengeInfo_REQ)]
+		static JError ArenaRevengeInfo(Call c)
+		{
+			long uid = 0;
+			c.Req.Get(ref uid);
+			JArenaRecordInfo r = Revengeable(c.Account, uid);
+			Account other = r != null ? Accounts.Get(s_attackers[uid]) : null;
+			if (other == null)
+				return JError.eFRET_FAILED;
+			c.Ack.Put(other.UID).Put(new List<JArenaOtherInfo> { Other(other) });
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>ArenaRevengeStart_REQ (record UID) -> OnArenaRevengeStart_ACK (attacker's UID): takes a play; the record's revenge is used up.</summary>
+		[Handler(EEventID.eArenaRevengeStart_REQ)]
+		static JError ArenaRevengeStart(Call c)
+		{
+			long uid = 0;
+			c.Req.Get(ref uid);
+			JArenaRecordInfo r = Revengeable(c.Account, uid);
+			if (r == null || c.Account.ArenaPlays <= 0)
+				return JError.eFRET_FAILED;
+			r.m_bRevenge = false;
+			c.Account.ArenaPlays--;
+			c.Ack.Put(s_attackers[uid]);
 			return JError.eFRET_OK;
 		}
 	}

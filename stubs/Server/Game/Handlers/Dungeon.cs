@@ -1,0 +1,274 @@
+// Stand-in for the game server: adventure dungeon requests, normal / elite / hell (dungeons and battle job).
+using System;
+using System.Collections.Generic;
+using JClass;
+using JEvtSys;
+
+namespace Server
+{
+	/// <summary>
+	/// Plain rules from the Dungeon sheet: entering costs the dungeon's Gogi; a clear gives its
+	/// Gold, the Gogi as account exp (DictDungeon.GetDunAccountExp), UnitExp to each party unit,
+	/// the stars, and one pull of its random box; a loss gives nothing (the gogi stays spent).
+	/// Elite and hell dungeons have Statics' EliteClearCount / HellClearCount entries a day.
+	/// </summary>
+	static class Dungeon
+	{
+		/// <summary>DunAdvStart_REQ (short dunID, int helper account, short helper unit) -> OnDunAdvStart_ACK (JNetClient.3.cs).</summary>
+		[Handler(EEventID.eDunAdvStart_REQ)]
+		static JError AdvStart(Call c) { return Start(c, 1); }
+
+		[Handler(EEventID.eDunEliteStart_REQ)]
+		static JError EliteStart(Call c) { return Start(c, 2); }
+
+		[Handler(EEventID.eDunHellStart_REQ)]
+		static JError HellStart(Call c) { return Start(c, 3); }
+
+		/// <summary>DunAdvFinish_REQ (short dunID, bool success, byte stars, List&lt;long&gt; units, float elapsed) -> OnDunAdvFinish_ACK.</summary>
+		[Handler(EEventID.eDunAdvFinish_REQ)]
+		static JError AdvFinish(Call c) { return Finish(c, 1); }
+
+		[Handler(EEventID.eDunEliteFinish_REQ)]
+		static JError EliteFinish(Call c) { return Finish(c, 2); }
+
+		[Handler(EEventID.eDunHellFinish_REQ)]
+		static JError HellFinish(Call c) { return Finish(c, 3); }
+
+		/// <summary>The dungeon's row if it is of the given DunType (1 normal, 2 elite, 3 hell).</summary>
+		static Dictionary<string, string> Row(short dunID, int dunType)
+		{
+			Dictionary<string, string> row = Sheets.Find("Dungeon", "DunID", dunID.ToString());
+			return row != null && row.Int("DunType") == dunType ? row : null;
+		}
+
+		/// <summary>Entries a day of an elite (2) or hell (3) dungeon.</summary>
+		static short DailyEntries(int dunType)
+		{
+			Dictionary<string, string> row = Sheets.Rows("StaticInfo").Count > 0 ? Sheets.Rows("StaticInfo")[0] : null;
+			return (short)row.Int(dunType == 2 ? "EliteClearCount" : "HellClearCount", 0);
+		}
+
+		/// <summary>The account's entry record of a limited dungeon (made with a full day's entries).</summary>
+		static JDunLimitInfo Limit(JAccountInfo d, short dunID, int dunType)
+		{
+			Dictionary<short, JDunLimitInfo> dict = dunType == 2 ? d.m_dicEliteList : d.m_dicHellList;
+			JDunLimitInfo info;
+			if (!dict.TryGetValue(dunID, out info))
+			{
+				info = new JDunLimitInfo();
+				info.m_sDunID = dunID;
+				info.m_sRemainClearCount = DailyEntries(dunType);
+				dict[dunID] = info;
+			}
+			return info;
+		}
+
+		static JError Start(Call c, int dunType)
+		{
+			short dunID = 0, helperUnit = 0;
+			int helperAccount = 0;
+			c.Req.Get(ref dunID).Get(ref helperAccount).Get(ref helperUnit);
+
+			Dictionary<string, string> row = Row(dunID, dunType);
+			if (row == null)
+				return JError.eFRET_FAILED;
+			short gogi = (short)row.Int("Gogi");
+			if (c.Data.m_sGogi < gogi)
+				return JError.eFRET_FAILED;
+			if (dunType != 1 && Limit(c.Data, dunID, dunType).m_sRemainClearCount <= 0)
+				return JError.eFRET_FAILED;
+
+			c.Data.m_sGogi -= gogi;
+			// Nothing of the run's drops is held back (full inventory / gold cap).
+			c.Ack.Put(0).Put(0).Put(c.Data.m_sGogi);
+			return JError.eFRET_OK;
+		}
+
+		static JError Finish(Call c, int dunType)
+		{
+			short dunID = 0;
+			bool success = false;
+			byte star = 0;
+			List<long> units = new List<long>();
+			float elapsed = 0f;
+			c.Req.Get(ref dunID).Get(ref success).Get(ref star).Get(ref units).Get(ref elapsed);
+
+			Dictionary<string, string> row = Row(dunID, dunType);
+			if (row == null)
+				return JError.eFRET_FAILED;
+			JAccountInfo d = c.Data;
+
+			JDropInfo drop = new JDropInfo();
+			Dictionary<long, int> unitExp = new Dictionary<long, int>();
+			bool lvUp = false;
+			star = Math.Min(star, (byte)3);
+			if (success)
+			{
+				d.m_nGold += row.Int("Gold");
+				lvUp = BattleRewards.AddAccountExp(d, row.Int("Gogi"));
+				foreach (long uid in units)
+				{
+					JUnitInfo unit;
+					if (!d.m_dictUnit.TryGetValue(uid, out unit))
+						continue;
+					unit.m_nUnitExp = BattleRewards.CapUnitExp((int)unit.m_nUnitExp + row.Int("UnitExp"));
+					unitExp[uid] = (int)unit.m_nUnitExp;
+				}
+				BattleRewards.OpenRandomBox(d, (short)row.Int("RandomBoxID", -1), drop);
+			}
+
+			c.Ack.Put(success).Put(drop).Put(d.m_nGold).Put(d.m_nExp).Put(d.m_sGogi).Put(lvUp).Put(unitExp);
+			if (dunType == 1)
+			{
+				if (success)
+				{
+					byte old;
+					if (!d.m_dictDunList.TryGetValue(dunID, out old) || old < star)
+						d.m_dictDunList[dunID] = star;
+				}
+				c.Ack.Put(dunID).Put(star);
+			}
+			else
+			{
+				JDunLimitInfo limit = Limit(d, dunID, dunType);
+				if (success)
+				{
+					limit.m_sRemainClearCount--;
+					limit.m_byStar = Math.Max(limit.m_byStar, star);
+				}
+				c.Ack.Put(limit);
+			}
+			// Black market timer, coupon balance: neither is kept by this server.
+			c.Ack.Put(d.m_nBlackmarketRemainSec).Put(0);
+			return JError.eFRET_OK;
+		}
+	}
+
+	/// <summary>
+	/// The rewards a won battle gives, shared by the battle contents' finish handlers: account exp
+	/// (AccountLevel sheet), unit exp (UnitLevel sheet) and one pull of a random box (RandomBox
+	/// sheet: items, consume items, units) into the account and the reply's JDropInfo.
+	/// </summary>
+	public static class BattleRewards
+	{
+		static readonly Random s_random = new Random();
+
+		/// <summary>The level an exp total gives in a level sheet (TotalExp = the exp that ends the level).</summary>
+		public static int Level(string sheet, long exp)
+		{
+			int lv = 1;
+			foreach (Dictionary<string, string> row in Sheets.Rows(sheet))
+				if (row.Str("Release", "True") == "True" && exp >= row.Int("TotalExp") && row.Int("Level") + 1 > lv)
+					lv = row.Int("Level") + 1;
+			int max = 1;
+			foreach (Dictionary<string, string> row in Sheets.Rows(sheet))
+				if (row.Str("Release", "True") == "True")
+					max = Math.Max(max, row.Int("Level"));
+			return Math.Min(lv, max);
+		}
+
+		/// <summary>Adds account exp; true when the account level rose.</summary>
+		public static bool AddAccountExp(JAccountInfo d, int exp)
+		{
+			int before = Level("AccountLevel", d.m_nExp);
+			d.m_nExp += Math.Max(0, exp);
+			return Level("AccountLevel", d.m_nExp) > before;
+		}
+
+		/// <summary>Unit exp stops one short of the end of the last level.</summary>
+		public static int CapUnitExp(int exp)
+		{
+			int max = 0;
+			foreach (Dictionary<string, string> row in Sheets.Rows("UnitLevel"))
+				max = Math.Max(max, row.Int("TotalExp"));
+			return max > 0 ? Math.Min(exp, max - 1) : exp;
+		}
+
+		/// <summary>A new unique id for anything the account holds.</summary>
+		public static long NewUID(JAccountInfo d)
+		{
+			long uid = (long)d.m_nAccountUID * 100000;
+			foreach (long k in d.m_dictUnit.Keys) uid = Math.Max(uid, k);
+			foreach (long k in d.m_dictItem.Keys) uid = Math.Max(uid, k);
+			foreach (long k in d.m_dictUnitPiece.Keys) uid = Math.Max(uid, k);
+			foreach (long k in d.m_dictItemPiece.Keys) uid = Math.Max(uid, k);
+			foreach (long k in d.m_dictComsumeItem.Keys) uid = Math.Max(uid, k);
+			return uid + 1;
+		}
+
+		/// <summary>
+		/// One pull of random box boxID (-1 = none): a reward chosen by RewardProb_n, count in
+		/// MinCnt_n..MaxCnt_n, put into the account and (as the gained amount on the stack's uid)
+		/// into drop. Reward types (JClass.EMoneyType): 1 unit, 3 item, 5 consume item.
+		/// </summary>
+		public static void OpenRandomBox(JAccountInfo d, short boxID, JDropInfo drop)
+		{
+			Dictionary<string, string> row = boxID < 0 ? null : Sheets.Find("RandomBox", "RandomBoxID", boxID.ToString());
+			if (row == null)
+				return;
+			double roll = s_random.NextDouble(), sum = 0;
+			for (int n = 1; row.ContainsKey("RewardType_" + n) && row.Str("RewardType_" + n).Length > 0; n++)
+			{
+				double prob;
+				double.TryParse(row.Str("RewardProb_" + n, "0"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out prob);
+				sum += prob;
+				if (roll >= sum && row.ContainsKey("RewardType_" + (n + 1)) && row.Str("RewardType_" + (n + 1)).Length > 0)
+					continue;
+				int type = row.Int("RewardType_" + n);
+				short id = (short)row.Int("RewardID_" + n);
+				int cnt = s_random.Next(row.Int("MinCnt_" + n, 1), row.Int("MaxCnt_" + n, 1) + 1);
+				Give(d, type, id, cnt, drop);
+				return;
+			}
+		}
+
+		/// <summary>Gives cnt of item type/id (1 unit, 3 item, 5 consume item) and records it in drop.</summary>
+		public static void Give(JAccountInfo d, int type, short id, int cnt, JDropInfo drop)
+		{
+			switch (type)
+			{
+				case 1:
+					for (int i = 0; i < cnt; i++)
+					{
+						JUnitInfo unit = new JUnitInfo();
+						unit.m_nUnitUID = NewUID(d);
+						unit.m_sUnitID = (UtilSys.JShort)id;
+						unit.m_byUnitGrade = (UtilSys.JByte)(byte)1;
+						unit.m_byUpgStep = (UtilSys.JByte)(byte)1;
+						unit.m_listSkillLv.Add((UtilSys.JByte)(byte)1);
+						d.m_dictUnit[unit.m_nUnitUID] = unit;
+						drop.m_listUnitInfo.Add(unit);
+					}
+					break;
+				case 3:
+				{
+					JItemInfo have = null;
+					foreach (JItemInfo it in d.m_dictItem.Values)
+						if (it.m_sItemID == id) { have = it; break; }
+					if (have == null)
+					{
+						have = new JItemInfo { m_nItemUID = NewUID(d), m_sItemID = id };
+						d.m_dictItem[have.m_nItemUID] = have;
+					}
+					have.m_nItemCnt += cnt;
+					drop.m_listItemInfo.Add(new JItemInfo { m_nItemUID = have.m_nItemUID, m_sItemID = id, m_nItemCnt = cnt });
+					break;
+				}
+				case 5:
+				{
+					JConsumeItemInfo have = null;
+					foreach (JConsumeItemInfo it in d.m_dictComsumeItem.Values)
+						if (it.m_sConsumeItemID == id) { have = it; break; }
+					if (have == null)
+					{
+						have = new JConsumeItemInfo { m_nConsumeItemUID = NewUID(d), m_sConsumeItemID = id };
+						d.m_dictComsumeItem[have.m_nConsumeItemUID] = have;
+					}
+					have.m_nConsumeItemCnt += cnt;
+					drop.m_listConsumeItemInfo.Add(new JConsumeItemInfo { m_nConsumeItemUID = have.m_nConsumeItemUID, m_sConsumeItemID = id, m_nConsumeItemCnt = cnt });
+					break;
+				}
+			}
+		}
+	}
+}
