@@ -341,7 +341,7 @@ public class PageArena : PageMgr
 
     public void SetDefenceTeam()
     {
-        PageArenaSetParty.OpenSetParty(PartyType.Arena_1);
+        PageArenaSetParty.OpenSetParty(PartyType.Arena_1, true);
     }
 
     public void StartArena(int nEnemyUID)

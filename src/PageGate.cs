@@ -137,6 +137,23 @@ public class PageGate : PageMgr
             case "eternity_forest_list_req":
                 JNetClient.Obj.EternityForestList_REQ();
                 return;
+
+            // 이벤트 (the answers open their pages)
+            case "event_list_req":
+                JNetClient.Obj.EventList_REQ();
+                return;
+
+            case "event_carnival_req":
+                JNetClient.Obj.EventCarnival_REQ();
+                return;
+
+            case "lucky_event_get_req":
+                JNetClient.Obj.LuckyEventGet(Info.nLuckyEventUID);
+                return;
+
+            case "roulette_account_point_req":
+                JNetClient.Obj.RouletteAccountPoint_REQ();
+                return;
         }
 
         base.ExcuteCommand(cmd);

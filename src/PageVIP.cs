@@ -7,7 +7,7 @@ using JDict;
 /// <summary>
 /// "PopupVIP": the cubic charge shop and the VIP steps. OpenPopup(step) asks for the limited
 /// random boxes (their buy counts fill dicLimRandomBoxes) and the answer opens this page on that
-/// step: 0 is the charge list (ShopChargeElt rows, one per charge product), 1.. the benefits and
+/// step: 0 is the charge list (ShopChargeElt rows, one per charge product and random box product on sale), 1.. the benefits and
 /// the one-time product of that VIP step. "prev"/"next" move between steps, "buy_product" buys the
 /// shown step's product after a confirmation ("finish_buy_confirm,vip_product,step").
 /// </summary>
@@ -88,7 +88,11 @@ public class PageVIP : PageTiny
 
 		float y = 0f;
 		int n = 0;
-		foreach (JDictChargeInfo info in Info.Charge.m_dicChargeInfo.Values)
+		List<string> ids = new List<string>(Info.Charge.m_dicChargeInfo.Keys);
+		foreach (JDictConsumeProductInfo box in Info.Charge.m_dicConsumeInfo.Values)
+			if (box.m_bIsSell)
+				ids.Add(box.m_strProductID);
+		foreach (string id in ids)
 		{
 			GameObject go = Instantiate(UIContainer.single.Get("ShopChargeElt")) as GameObject;
 			go.name = "Elt" + (n++).ToString("00");
@@ -98,7 +102,7 @@ public class PageVIP : PageTiny
 			rt.anchorMin = rt.anchorMax = new Vector2(0.5f, 1f);
 			rt.anchoredPosition = new Vector2(0f, y - rt.rect.height * 0.5f);
 			y -= rt.rect.height + 4f;
-			go.GetComponent<ShopChargeElt>().SetInfo(info.m_strProductID);
+			go.GetComponent<ShopChargeElt>().SetInfo(id);
 		}
 		rtChargeList.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, -y);
 	}

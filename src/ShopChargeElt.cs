@@ -139,11 +139,11 @@ public class ShopChargeElt : MonoBehaviour
 
     public void Charge()
     {
-        // Charge products are handled first and always return. Types other than special and event
-        // do nothing.
+        // Charge products are handled first and always return: a growth pack (event) opens its
+        // page, every other product the charge confirmation.
         if (m_dictInfo != null)
         {
-            if (m_dictInfo.m_byProductType == (byte)PageEventGrowthPack.EventGrowthProductType.GP_SPECIAL)
+            if (m_dictInfo.m_byProductType != (byte)PageEventGrowthPack.EventGrowthProductType.GP_EVENT)
             {
                 PageConfirmCharge pcc = (PageConfirmCharge)PageMgr.Add("PopupConfirmCharge");
                 pcc.SetInfo(m_dictInfo);

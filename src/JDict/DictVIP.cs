@@ -117,13 +117,14 @@ namespace JDict
         }
 
         /// <summary>
-        /// Cubic price of times more purchases after buyCnt.
+        /// Cubic price of the purchases from index buyCnt to index lastCnt (both included; the
+        /// caller passes the last purchase's index, e.g. 0 for the first purchase of the day).
         /// </summary>
-        public int GetVIPRefreshTotalPrice(byte type, byte buyCnt, byte times)
+        public int GetVIPRefreshTotalPrice(byte type, byte buyCnt, byte lastCnt)
         {
             int total = 0;
-            for (int i = 0; i < times; ++i)
-                total += GetVIPRefreshPrice(type, (byte)(buyCnt + i));
+            for (int i = buyCnt; i <= lastCnt; ++i)
+                total += GetVIPRefreshPrice(type, (byte)i);
             return total;
         }
     }

@@ -30,4 +30,23 @@ public class ChatTests
 			server.Stop();
 		}
 	}
+
+	// Job "chat": from the gate the top bar's Chat button opens PopupChat; a line typed into its
+	// input goes through JChatClient to the chat server and comes back as the player's own line.
+	// Chat needs account level 5 (PageChat.CHAT_LEVEL_LIMIT): the test gives the account the exp.
+	[Fact]
+	public void ALineTypedOnTheChatPageComesBackAsOwnLine()
+	{
+		GameSession.EnsureAtGate();
+		Info.jAccountInfo.m_nExp = Info.Account.GetAccountMaxExp(4);	// the exp that ends level 4
+
+		GameSession.Click("TopBar/Menu/Chat");
+		Assert.True(GameSession.RunUntil(() => PageChat.obj != null && JChatClient.Obj.IsConnected(), 5f));
+		GameSession.Type("PopupChat/Board/BottomBar/Input", "hello guild");
+		Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("/Echo/Balloon/Desc = \"\\nhello guild\""), 5f), GameSession.Screen());
+		Assert.Equal(Info.ChatFrom.Echo, Info.listChatContent[^1].from);
+
+		GameSession.Click("PopupChat/Shadow");
+		Assert.True(GameSession.RunUntil(() => PageChat.obj == null, 3f));
+	}
 }

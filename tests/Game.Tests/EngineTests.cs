@@ -58,4 +58,26 @@ public class EngineTests
 		Assert.True(go.transform.Find("Shine").GetComponent<Image>().enabled);
 		Assert.Equal(90f, effect.eulerAngles.z, 1);
 	}
+
+	[Fact]
+	public void ClickedButtonTakesThePressFromATooltipCreatorParent()
+	{
+		Engine.Reset();
+		GameObject go = Spawn(@"Root
+  @RectTransform
+  Panel
+    @RectTransform
+    @TooltipCreator
+    Btn
+      @RectTransform
+      @Image
+      @Button
+        onClick: &Flag.SetActive(false)
+  Flag
+");
+		Engine.RunFrames(1);
+		Engine.Execute("click Root/Panel/Btn");
+		Engine.RunFrames(2);
+		Assert.False(go.transform.Find("Flag").gameObject.activeSelf);
+	}
 }

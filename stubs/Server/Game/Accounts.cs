@@ -66,6 +66,7 @@ namespace Server
 			d.m_sCandleCnt = 5;
 			if (SkipTutorial)
 				d.m_nStoryHistory0 = 0x3F;
+			Units.GiveStart(a);
 			return a;
 		}
 	}

@@ -14,8 +14,9 @@ namespace Server
 	/// form a P2P group (NetServer relays their peer messages); the first is the host. Each gets
 	/// BossMatchResult_NOT with the party (JBossUserInfo). The host's BossRaidStart_REQ starts
 	/// the raid for all, loading finishes are gathered (BossAllLoadingFinish_NOT), and the host's
-	/// BossRaidFinish_REQ ends it: every player gets BossRaidFinish_ACK (on a clear ClearGold more
-	/// gold, no item). A revival costs RevivalCubic cubic. A leaver is announced to the rest
+	/// BossRaidFinish_REQ ends it: every player gets BossRaidFinish_ACK (on a clear the Raid row's
+	/// RewardGold more gold and a pull of its RewardRandomBoxID). The start takes a boss raid play
+	/// of each player. A revival costs RevivalCubic cubic. A leaver is announced to the rest
 	/// (BossPartyLeave_NOT, with the new host when the host left).
 	/// </summary>
 	public class BossServer
@@ -41,6 +42,7 @@ namespace Server
 		{
 			public int UID;
 			public short BossLv;
+			public short RaidID = -1;
 			public DateTime Since = DateTime.Now;
 			public bool Closed;
 			public HostID Group;
@@ -188,8 +190,12 @@ namespace Server
 			Player p = Find(remote);
 			if (p == null || p.Party == null || !p.Party.Closed)
 				return true;
+			p.Party.RaidID = raidID;
 			foreach (Player o in p.Party.Players)
+			{
 				o.Loaded = false;
+				o.Account.RaidPlays = (short)Math.Max(0, o.Account.RaidPlays - 1);
+			}
 			m_proxy.BossRaidStart_NOT(Hosts(p.Party), (int)JError.PROTOCOL_RET_SUCCESS, raidID);
 			return true;
 		}
@@ -214,12 +220,17 @@ namespace Server
 			List<JBossUserDmgInfo> dmg = new List<JBossUserDmgInfo>();
 			buff.Get(ref dmg);
 			Party party = p.Party;
+			Dictionary<string, string> raid = Sheets.Find("Raid", "RaidID", party.RaidID.ToString()) ?? new Dictionary<string, string>();
 			foreach (Player o in party.Players)
 			{
 				JAccountInfo d = o.Account.Data;
+				JDropInfo drop = new JDropInfo();
 				if (success)
-					d.m_nGold += ClearGold;
-				JEventBuff b = new JEventBuff().Put(new JDropInfo()).Put(d.m_nGold).Put(success).Put(false).Put(dmg);
+				{
+					d.m_nGold += raid.Int("RewardGold", ClearGold);
+					BattleRewards.OpenRandomBox(d, (short)raid.Int("RewardRandomBoxID", -1), drop);
+				}
+				JEventBuff b = new JEventBuff().Put(drop).Put(d.m_nGold).Put(success).Put(false).Put(dmg);
 				m_proxy.BossRaidFinish_ACK(new[] { o.Host }, (int)JError.PROTOCOL_RET_SUCCESS, b);
 			}
 			return true;

@@ -22,6 +22,8 @@ namespace Server
 	{
 		public static int BotWaitSeconds = 5;
 		public const int WinScore = 10, WinPoint = 10, LosePoint = 2;
+		/// <summary>Added to the unit UIDs of a bot that copies the player's own team.</summary>
+		const long BotUnitUID = 1L << 40;
 
 		class Player
 		{
@@ -83,8 +85,8 @@ namespace Server
 			m_stub.PVPFriendMatchStart_NOT = (remote, ctx, buff) => Locked(() => MatchStart(remote, buff, true));
 			m_stub.PVPUnitSelect_NOT = (remote, ctx, buff) => Locked(() => UnitSelect(remote, buff));
 			m_stub.PVPLoadingFinish_NOT = (remote, ctx) => Locked(() => LoadingFinish(remote));
-			m_stub.PVPFinish_REQ = (remote, ctx, strangeWin, replayPoint, replay) => Locked(() => Finish(remote));
-			m_stub.PVPBotFinish_REQ = (remote, ctx, win, replayPoint, replay, buff) => Locked(() => BotFinish(remote, win));
+			m_stub.PVPFinish_REQ = (remote, ctx, strangeWin, replayPoint, replay) => Locked(() => Finish(remote, replay));
+			m_stub.PVPBotFinish_REQ = (remote, ctx, win, replayPoint, replay, buff) => Locked(() => BotFinish(remote, win, replay));
 			m_stub.PVPLeave_NOT = (remote, ctx) => Locked(() => Leave(remote, false));
 			m_stub.P2P_PVP_Host_Change_NOT = (remote, ctx) => Locked(() => HostChange(remote));
 			m_stub.HeartBeat_NOT = (remote, ctx) => true;
@@ -175,13 +177,20 @@ namespace Server
 			}
 		}
 
-		/// <summary>Another account with a Lenus team, else a copy of the player's own.</summary>
+		/// <summary>Another account with a Lenus team, else a copy of the player's own (its units under other UIDs, so both sides' units stay apart in the battle).</summary>
 		static JPVPUserInfo BotFor(Player p, int room)
 		{
 			foreach (Account a in Accounts.All)
 				if (a != p.Account && a.LenusTeam.Count > 0)
 					return UserInfo(a, a.LenusTeam, room);
-			return UserInfo(p.Account, p.Units, room);
+			JPVPUserInfo copy = UserInfo(p.Account, p.Units, room);
+			for (int i = 0; i < copy.m_listUnitList.Count; i++)
+			{
+				JUnitInfo u = new JUnitInfo(copy.m_listUnitList[i]);
+				u.m_nUnitUID += BotUnitUID;
+				copy.m_listUnitList[i] = u;
+			}
+			return copy;
 		}
 
 		/// <summary>What the opponent's screen shows of a player (JPVPUserInfo), with the units named.</summary>
@@ -190,7 +199,7 @@ namespace Server
 			JAccountInfo d = a.Data;
 			JPVPUserInfo u = new JPVPUserInfo();
 			u.m_nAccountUID = d.m_nAccountUID;
-			u.m_sAccountLv = 1;
+			u.m_sAccountLv = (short)BattleRewards.Level("AccountLevel", d.m_nExp);
 			u.m_byLeague = a.LenusRank.m_byLeague;
 			u.m_nScore = a.LenusRank.m_nScore;
 			foreach (long uid in units)
@@ -245,16 +254,16 @@ namespace Server
 		}
 
 		/// <summary>The reporter (a player of a match between players) lost; the room ends.</summary>
-		bool Finish(HostID remote)
+		bool Finish(HostID remote, List<byte> replay)
 		{
 			Player p = Find(remote);
 			if (p == null || p.Room == null || p.Room.Over)
 				return true;
-			End(p.Room, p);
+			End(p.Room, p, replay);
 			return true;
 		}
 
-		bool BotFinish(HostID remote, bool win)
+		bool BotFinish(HostID remote, bool win, List<byte> replay)
 		{
 			Player p = Find(remote);
 			if (p == null || p.Room == null || p.Room.Over)
@@ -262,16 +271,34 @@ namespace Server
 			Room r = p.Room;
 			r.Over = true;
 			Result(p, win, r.Friendly);
+			Lenus.Record(p.Account, Fighters(p), null, null, r.BotInfo, win, r.Friendly, replay);
 			Close(r);
 			return true;
 		}
 
-		void End(Room r, Player loser)
+		void End(Room r, Player loser, List<byte> replay)
 		{
 			r.Over = true;
 			foreach (Player me in r.Players)
 				Result(me, me != loser, r.Friendly);
+			Player first = r.Players[0];
+			Player second = r.Players.Count > 1 ? r.Players[1] : null;
+			if (second != null)
+				Lenus.Record(first.Account, Fighters(first), second.Account, Fighters(second), null, first != loser, r.Friendly, replay);
 			Close(r);
+		}
+
+		/// <summary>The units a player fought with: those selected, else those brought to the match.</summary>
+		static List<JUnitInfo> Fighters(Player p)
+		{
+			List<JUnitInfo> list = new List<JUnitInfo>();
+			foreach (long uid in p.Selected ?? p.Units)
+			{
+				JUnitInfo u;
+				if (p.Account.Data.m_dictUnit.TryGetValue(uid, out u))
+					list.Add(u);
+			}
+			return list;
 		}
 
 		void Result(Player me, bool win, bool friendly)
@@ -284,6 +311,7 @@ namespace Server
 				return;
 			}
 			JLenusMyRankInfo rank = a.LenusRank;
+			a.LenusPlays = (short)Math.Max(0, a.LenusPlays - 1);
 			int bonus = 0;
 			if (win)
 			{
@@ -298,6 +326,7 @@ namespace Server
 				rank.m_byStreakWin = 0;
 				a.Data.m_nLenusPoint += LosePoint;
 			}
+			Lenus.Refresh(a);
 			m_proxy.PVPFinish_ACK(me.Host, RmiContext.ReliableSend, true, win, rank.m_byLeague, rank.m_nScore, WinScore, bonus, a.Data.m_nLenusPoint);
 		}
 
@@ -330,7 +359,7 @@ namespace Server
 					Close(r);
 				}
 				else
-					End(r, p);
+					End(r, p, null);
 			}
 			if (gone)
 				m_players.Remove(remote);

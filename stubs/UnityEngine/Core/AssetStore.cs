@@ -68,6 +68,14 @@ namespace UnityEngine
 				int score = Fits(Path.GetExtension(f).ToLowerInvariant(), type) ? 1 : 0;
 				if (score > bestScore || score == bestScore && string.CompareOrdinal(f, best) < 0) { best = f; bestScore = score; }
 			}
+			if (best != null) return best;
+			// As in Unity (Resources.Load("UI/dynamicslot") finds "DynamicSlot"), names match ignoring case when no exact one does.
+			foreach (string f in Directory.GetFiles(dir))
+			{
+				if (!string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase)) continue;
+				int score = Fits(Path.GetExtension(f).ToLowerInvariant(), type) ? 1 : 0;
+				if (score > bestScore || score == bestScore && string.CompareOrdinal(f, best) < 0) { best = f; bestScore = score; }
+			}
 			return best;
 		}
 

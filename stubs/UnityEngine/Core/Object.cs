@@ -102,7 +102,11 @@ namespace UnityEngine
 		}
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return new List<Object>(Lifecycle.FindLive(type)).ToArray();
+			// As in Unity, the array's element type is the requested type (callers cast it: "as FieldEvent[]").
+			List<Object> list = new List<Object>(Lifecycle.FindLive(type));
+			Object[] arr = (Object[])Array.CreateInstance(type, list.Count);
+			for (int i = 0; i < list.Count; i++) arr[i] = list[i];
+			return arr;
 		}
 	}
 }

@@ -1,9 +1,11 @@
-// Part of the Unity engine stand-in: the touch screen, as typed console commands (click, type, key, tap, screen, tree, wait, quit).
+// Part of the Unity engine stand-in: the touch screen, as typed console commands (click, press, release, type, key, tap, screen, tree, wait, quit).
 //
 // Commands (one per line; each is echoed as "> command" on the output):
 //   click <path>        taps an active object (not under a disabled GraphicRaycaster): PointerEnter/PointerDown (and OnMouseDown) now,
 //                       PointerUp, PointerClick (Button.onClick, Toggle, EventTrigger ...), OnMouseUpAsButton,
 //                       OnMouseUp, PointerExit at the next frame. The next command waits for that frame.
+//   press <path>        the down half of click (the pointer stays down) ...
+//   release <path>      ... and its up half, for the path given to press: press X, wait 3, release X
 //   type <path> <text>  types into the InputField at path: sets its text (onValueChanged) and ends the edit (onEndEdit)
 //   key <KeyCode>       the key is down for one frame (key escape, key space ...)
 //   tap [x y]           mouse button 0 down for one frame at (x, y) (default: the screen centre)
@@ -60,6 +62,7 @@ namespace UnityEngine
 			string ignored;
 			while (s_Queue.TryDequeue(out ignored)) { }
 			s_PendingRelease = null;
+			s_Held.Clear();
 			s_WaitUntil = double.MinValue;
 		}
 
@@ -89,6 +92,8 @@ namespace UnityEngine
 			switch (verb)
 			{
 				case "click": Click(rest); break;
+				case "press": Hold(rest); break;
+				case "release": Release(rest); break;
 				case "type": TypeText(rest); break;
 				case "key": Key(rest); break;
 				case "tap": Tap(rest); break;
@@ -102,7 +107,7 @@ namespace UnityEngine
 				case "pause": Lifecycle.Broadcast("OnApplicationPause", true); break;
 				case "resume": Lifecycle.Broadcast("OnApplicationPause", false); break;
 				case "quit": Application.Quit(); break;
-				default: Engine.Print("unknown command '" + verb + "' (click, type, key, tap, screen, tree, wait, pause, resume, quit)"); break;
+				default: Engine.Print("unknown command '" + verb + "' (click, press, release, type, key, tap, screen, tree, wait, pause, resume, quit)"); break;
 			}
 		}
 
@@ -160,12 +165,31 @@ namespace UnityEngine
 			foreach (GameObject g in LiveRoots()) yield return g.m_Transform;
 		}
 
-		// ---- click ----
-		static void Click(string path)
+		// ---- click, press, release ----
+		static void Click(string path) { s_PendingRelease = Press("click", path); }
+
+		// Held presses by path, until `release`.
+		static readonly Dictionary<string, Action> s_Held = new Dictionary<string, Action>();
+
+		static void Hold(string path)
+		{
+			Action release = Press("press", path);
+			if (release != null) s_Held[path.Trim().Trim('/')] = release;
+		}
+		static void Release(string path)
+		{
+			Action release;
+			if (!s_Held.TryGetValue(path.Trim().Trim('/'), out release)) { Engine.Print("release: '" + path + "' is not pressed"); return; }
+			s_Held.Remove(path.Trim().Trim('/'));
+			release();
+		}
+
+		// The down half of a tap on the object at path (now); returns the up half, or null.
+		static Action Press(string verb, string path)
 		{
 			GameObject go = Resolve(path);
-			if ((object)go == null) { Engine.Print("click: no active object '" + path + "'"); return; }
-			if (RaycasterOff(go)) { Engine.Print("click: '" + path + "' takes no touch (its canvas's GraphicRaycaster is off)"); return; }
+			if ((object)go == null) { Engine.Print(verb + ": no active object '" + path + "'"); return null; }
+			if (RaycasterOff(go)) { Engine.Print(verb + ": '" + path + "' takes no touch (its canvas's GraphicRaycaster is off)"); return null; }
 			EventSystem es = EventSystem.current;
 			PointerEventData data = new PointerEventData(es) { button = PointerEventData.InputButton.Left, clickCount = 1, pointerEnter = go };
 			data.position = data.pressPosition = ScreenPoint(go);
@@ -184,9 +208,9 @@ namespace UnityEngine
 			}
 			bool mouse = SendMouse(go, "OnMouseDown");
 			if ((object)pressed == null && !mouse && entered.Count == 0)
-				Engine.Print("click: nothing on '" + path + "' takes a click");
+				Engine.Print(verb + ": nothing on '" + path + "' takes a click");
 
-			s_PendingRelease = () =>
+			return () =>
 			{
 				if (Object.IsAlive(pressed) && pressed.IsLive)
 				{

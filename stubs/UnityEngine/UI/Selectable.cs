@@ -50,7 +50,7 @@ namespace UnityEngine.UI
 	}
 
 	[DisallowMultipleComponent]
-	public class Selectable : UIBehaviour
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
 	{
 		public enum Transition
 		{
@@ -102,6 +102,12 @@ namespace UnityEngine.UI
 			}
 			return true;
 		}
+
+		// The selectable takes the press itself (as in Unity), so a pointer handler on a parent does not.
+		public virtual void OnPointerDown(PointerEventData eventData) { }
+		public virtual void OnPointerUp(PointerEventData eventData) { }
+		public virtual void OnPointerEnter(PointerEventData eventData) { }
+		public virtual void OnPointerExit(PointerEventData eventData) { }
 
 		public virtual void Select()
 		{

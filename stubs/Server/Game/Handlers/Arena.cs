@@ -25,16 +25,14 @@ namespace Server
 	/// points, a lost one takes LoseScore (not below 0) and gives LosePoint. The rank is the place
 	/// by score among all accounts. Rivals are the accounts with a defence team closest in score,
 	/// topped up to three by bots (units 1..3). Each finish is recorded for the attacker and (a real
-	/// one) the defender, who may take revenge on a won attack. A play pack costs PlayPrice cubic and
-	/// gives Statics.ArenaPlay plays, up to the VIP step's buy count.
+	/// one) the defender, who may take revenge on a won attack. A play pack costs the VIP refresh price and
+	/// gives a day's plays, as often as the VIP step allows (VIP BuyCnt, VIPRefreshPrice).
 	/// </summary>
 	static class Arena
 	{
-		/// <summary>Plays of the arena a day (StaticInfo ArenaPaly).</summary>
-		public const short DailyPlays = 5;
+		/// <summary>Plays of the arena a day and in a bought pack (StaticInfo ArenaPaly, as DictStatic reads it).</summary>
+		public static short DailyPlays { get { return (short)Static("ArenaPaly", 5); } }
 		public const int WinScore = 20, LoseScore = 10, WinPoint = 10, LosePoint = 2;
-		/// <summary>VIPRefreshPrice: every buy costs 10 cubic.</summary>
-		public const int PlayPrice = 10;
 		/// <summary>Bots' account UIDs start here (real accounts start at 100001).</summary>
 		const int BotUID = 900001;
 
@@ -44,10 +42,11 @@ namespace Server
 		/// <summary>The attacker of each recorded match, by record UID (a defender's revenge target).</summary>
 		static readonly Dictionary<long, int> s_attackers = new Dictionary<long, int>();
 
-		/// <summary>The VIP table's buy count of a refresh kind (BuyCnt1..24 are 3 at step 0, 4 at step 1).</summary>
-		public static int VipBuys(JAccountInfo d)
+		/// <summary>A StaticInfo value (def when the sheet has no row for it).</summary>
+		public static int Static(string type, int def)
 		{
-			return d.m_byVIPStep >= 1 ? 4 : 3;
+			Dictionary<string, string> row = Sheets.Find("StaticInfo", "Type", type);
+			return row != null ? row.Int("Value", def) : def;
 		}
 
 		public static int Rank(Account a)
@@ -231,7 +230,7 @@ namespace Server
 				s_replays[uid] = new[] { log1, log2, log3 };
 			if (rival != null)
 			{
-				a.ArenaRecords.Insert(0, new JArenaRecordInfo { m_nUID = uid, m_strNick = rival.m_strNick, m_nAccountExp = rival.m_nAccountExp, m_bWin = win, m_sUnitID = rival.m_sUnitID, m_bIsReplay = replay, m_nGetScore = gain });
+				a.ArenaRecords.Insert(0, new JArenaRecordInfo { m_nUID = uid, m_strNick = rival.m_strNick, m_nAccountExp = rival.m_nAccountExp, m_bWin = win, m_sUnitID = rival.m_sUnitID, m_bIsReplay = replay, m_nGetScore = Math.Abs(gain) });
 				Account other = Accounts.Get(enemy);
 				if (other != null)
 					other.ArenaRecords.Insert(0, new JArenaRecordInfo { m_nUID = uid, m_strNick = a.Nick, m_nAccountExp = c.Data.m_nExp, m_bWin = !win, m_sUnitID = c.Data.m_sUnitID, m_bIsReplay = replay, m_bRevenge = win });
@@ -278,9 +277,10 @@ namespace Server
 		static JError ArenaPlayBuy(Call c)
 		{
 			JAccountInfo d = c.Data;
-			if (d.m_byBuyArenaPlayCnt >= VipBuys(d) || d.m_nCubic < PlayPrice)
+			int price = Shop.RefreshPrice(JDict.ERefreshBuyType.eBuyArenaPlayCnt, d.m_byBuyArenaPlayCnt);
+			if (d.m_byBuyArenaPlayCnt >= Shop.VIPCount(d, JDict.ERefreshBuyType.eBuyArenaPlayCnt) || d.m_nCubic < price)
 				return JError.eFRET_FAILED;
-			d.m_nCubic -= PlayPrice;
+			d.m_nCubic -= price;
 			d.m_byBuyArenaPlayCnt++;
 			c.Account.ArenaPlays += DailyPlays;
 			c.Ack.Put(d.m_byBuyArenaPlayCnt).Put(c.Account.ArenaPlays).Put((byte)EMoneyType.eCubic).Put(d.m_nCubic);

@@ -1,6 +1,7 @@
 // Stand-in for the game server: adventure dungeon requests, normal / elite / hell (dungeons and battle job).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using JClass;
 using JEvtSys;
 
@@ -22,7 +23,7 @@ namespace Server
 		static JError EliteStart(Call c) { return Start(c, 2); }
 
 		[Handler(EEventID.eDunHellStart_REQ)]
-		static JError HellStart(Call c) { return Start(c, 3); }
+		static JError HellStart(Call c) { return Start(c, 12); }
 
 		/// <summary>DunAdvFinish_REQ (short dunID, bool success, byte stars, List&lt;long&gt; units, float elapsed) -> OnDunAdvFinish_ACK.</summary>
 		[Handler(EEventID.eDunAdvFinish_REQ)]
@@ -32,16 +33,16 @@ namespace Server
 		static JError EliteFinish(Call c) { return Finish(c, 2); }
 
 		[Handler(EEventID.eDunHellFinish_REQ)]
-		static JError HellFinish(Call c) { return Finish(c, 3); }
+		static JError HellFinish(Call c) { return Finish(c, 12); }
 
-		/// <summary>The dungeon's row if it is of the given DunType (1 normal, 2 elite, 3 hell).</summary>
+		/// <summary>The dungeon's row if it is of the given DunType (JDict.EDunType: 1 normal, 2 elite, 12 hell).</summary>
 		static Dictionary<string, string> Row(short dunID, int dunType)
 		{
 			Dictionary<string, string> row = Sheets.Find("Dungeon", "DunID", dunID.ToString());
 			return row != null && row.Int("DunType") == dunType ? row : null;
 		}
 
-		/// <summary>Entries a day of an elite (2) or hell (3) dungeon.</summary>
+		/// <summary>Entries a day of an elite (2) or hell (12) dungeon.</summary>
 		static short DailyEntries(int dunType)
 		{
 			Dictionary<string, string> row = Sheets.Rows("StaticInfo").Count > 0 ? Sheets.Rows("StaticInfo")[0] : null;
@@ -114,7 +115,7 @@ namespace Server
 					unit.m_nUnitExp = BattleRewards.CapUnitExp((int)unit.m_nUnitExp + row.Int("UnitExp"));
 					unitExp[uid] = (int)unit.m_nUnitExp;
 				}
-				BattleRewards.OpenRandomBox(d, (short)row.Int("RandomBoxID", -1), drop);
+				BattleRewards.OpenRandomBox(c.Account, (short)row.Int("RandomBoxID", -1), drop, null);
 			}
 
 			c.Ack.Put(success).Put(drop).Put(d.m_nGold).Put(d.m_nExp).Put(d.m_sGogi).Put(lvUp).Put(unitExp);
@@ -147,7 +148,7 @@ namespace Server
 	/// <summary>
 	/// The rewards a won battle gives, shared by the battle contents' finish handlers: account exp
 	/// (AccountLevel sheet), unit exp (UnitLevel sheet) and one pull of a random box (RandomBox
-	/// sheet: items, consume items, units) into the account and the reply's JDropInfo.
+	/// sheet) into the account and the reply's JDropInfo (through Rewards.Give).
 	/// </summary>
 	public static class BattleRewards
 	{
@@ -184,90 +185,33 @@ namespace Server
 			return max > 0 ? Math.Min(exp, max - 1) : exp;
 		}
 
-		/// <summary>A new unique id for anything the account holds.</summary>
-		public static long NewUID(JAccountInfo d)
+		/// <summary>OpenRandomBox for the account of these data (items into drop; money kept in the account only).</summary>
+		public static void OpenRandomBox(JAccountInfo d, short boxID, JDropInfo drop)
 		{
-			long uid = (long)d.m_nAccountUID * 100000;
-			foreach (long k in d.m_dictUnit.Keys) uid = Math.Max(uid, k);
-			foreach (long k in d.m_dictItem.Keys) uid = Math.Max(uid, k);
-			foreach (long k in d.m_dictUnitPiece.Keys) uid = Math.Max(uid, k);
-			foreach (long k in d.m_dictItemPiece.Keys) uid = Math.Max(uid, k);
-			foreach (long k in d.m_dictComsumeItem.Keys) uid = Math.Max(uid, k);
-			return uid + 1;
+			OpenRandomBox(Accounts.Get(d.m_nAccountUID), boxID, drop, null);
 		}
 
 		/// <summary>
 		/// One pull of random box boxID (-1 = none): a reward chosen by RewardProb_n, count in
-		/// MinCnt_n..MaxCnt_n, put into the account and (as the gained amount on the stack's uid)
-		/// into drop. Reward types (JClass.EMoneyType): 1 unit, 3 item, 5 consume item.
+		/// MinCnt_n..MaxCnt_n, given through Rewards.Give (items into drop, money into money).
 		/// </summary>
-		public static void OpenRandomBox(JAccountInfo d, short boxID, JDropInfo drop)
+		public static void OpenRandomBox(Account a, short boxID, JDropInfo drop, List<JMoneyInfo> money)
 		{
 			Dictionary<string, string> row = boxID < 0 ? null : Sheets.Find("RandomBox", "RandomBoxID", boxID.ToString());
 			if (row == null)
 				return;
 			double roll = s_random.NextDouble(), sum = 0;
-			for (int n = 1; row.ContainsKey("RewardType_" + n) && row.Str("RewardType_" + n).Length > 0; n++)
+			for (int n = 1; row.Str("RewardType_" + n).Length > 0; n++)
 			{
 				double prob;
-				double.TryParse(row.Str("RewardProb_" + n, "0"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out prob);
+				double.TryParse(row.Str("RewardProb_" + n, "0"), NumberStyles.Float, CultureInfo.InvariantCulture, out prob);
 				sum += prob;
-				if (roll >= sum && row.ContainsKey("RewardType_" + (n + 1)) && row.Str("RewardType_" + (n + 1)).Length > 0)
+				// The last reward takes what the probabilities leave.
+				if (roll >= sum && row.Str("RewardType_" + (n + 1)).Length > 0)
 					continue;
-				int type = row.Int("RewardType_" + n);
-				short id = (short)row.Int("RewardID_" + n);
 				int cnt = s_random.Next(row.Int("MinCnt_" + n, 1), row.Int("MaxCnt_" + n, 1) + 1);
-				Give(d, type, id, cnt, drop);
+				Rewards.Give(a, (byte)row.Int("RewardType_" + n), (short)row.Int("RewardID_" + n), cnt, drop, money);
 				return;
-			}
-		}
-
-		/// <summary>Gives cnt of item type/id (1 unit, 3 item, 5 consume item) and records it in drop.</summary>
-		public static void Give(JAccountInfo d, int type, short id, int cnt, JDropInfo drop)
-		{
-			switch (type)
-			{
-				case 1:
-					for (int i = 0; i < cnt; i++)
-					{
-						JUnitInfo unit = new JUnitInfo();
-						unit.m_nUnitUID = NewUID(d);
-						unit.m_sUnitID = (UtilSys.JShort)id;
-						unit.m_byUnitGrade = (UtilSys.JByte)(byte)1;
-						unit.m_byUpgStep = (UtilSys.JByte)(byte)1;
-						unit.m_listSkillLv.Add((UtilSys.JByte)(byte)1);
-						d.m_dictUnit[unit.m_nUnitUID] = unit;
-						drop.m_listUnitInfo.Add(unit);
-					}
-					break;
-				case 3:
-				{
-					JItemInfo have = null;
-					foreach (JItemInfo it in d.m_dictItem.Values)
-						if (it.m_sItemID == id) { have = it; break; }
-					if (have == null)
-					{
-						have = new JItemInfo { m_nItemUID = NewUID(d), m_sItemID = id };
-						d.m_dictItem[have.m_nItemUID] = have;
-					}
-					have.m_nItemCnt += cnt;
-					drop.m_listItemInfo.Add(new JItemInfo { m_nItemUID = have.m_nItemUID, m_sItemID = id, m_nItemCnt = cnt });
-					break;
-				}
-				case 5:
-				{
-					JConsumeItemInfo have = null;
-					foreach (JConsumeItemInfo it in d.m_dictComsumeItem.Values)
-						if (it.m_sConsumeItemID == id) { have = it; break; }
-					if (have == null)
-					{
-						have = new JConsumeItemInfo { m_nConsumeItemUID = NewUID(d), m_sConsumeItemID = id };
-						d.m_dictComsumeItem[have.m_nConsumeItemUID] = have;
-					}
-					have.m_nConsumeItemCnt += cnt;
-					drop.m_listConsumeItemInfo.Add(new JConsumeItemInfo { m_nConsumeItemUID = have.m_nConsumeItemUID, m_sConsumeItemID = id, m_nConsumeItemCnt = cnt });
-					break;
-				}
 			}
 		}
 	}

@@ -17,6 +17,7 @@ namespace Server
 			c.Req.Get(ref mail).Get(ref loginType).Get(ref token).Get(ref device).Get(ref market).Get(ref adID).Get(ref presto);
 
 			c.Account = Accounts.Login(mail, loginType);
+			Events.NewDay(c.Account);
 
 			// Every switchable content is on.
 			List<JContentsOnOffInfo> onOff = new List<JContentsOnOffInfo>();

@@ -1,30 +1,289 @@
-// Stand-in for the game server: boss raid and world raid requests (boss and world raid job).
+// Stand-in for the game server: boss raid and world raid requests (boss and world raid job; the boss raid party itself runs on BossServer).
+using System;
 using System.Collections.Generic;
 using JClass;
 using JEvtSys;
 
 namespace Server
 {
+	public partial class Account
+	{
+		/// <summary>Boss raid plays left (BossServer takes one at each raid start) and the team set.</summary>
+		public short RaidPlays = Raid.DailyPlays;
+		public JArenaTeamInfo RaidTeam = new JArenaTeamInfo();
+		/// <summary>World raid: plays left, plays bought, plays made, damage dealt and points donated.</summary>
+		public short WorldRaidPlays = Raid.WorldRaidDailyPlays, WorldRaidBuys, WorldRaidPlayed;
+		public long WorldRaidDamage, WorldRaidDonate;
+	}
+
+	/// <summary>
+	/// Boss raid: the raids of the day are every Raid row (the party forms on BossServer). World
+	/// raid: one raid shared by all accounts, whose phase follows the clock: donating (state 1)
+	/// from 0:00 to DonateHours, then open (state 2) to midnight. Donations add points (gold and
+	/// cubic by StaticInfo's units and points, materials by GroupBox WorldRaidDonatePoint) to the
+	/// shared buff, up to WorldRaidBuff MaxDonate; an attack takes a play and adds its damage.
+	/// Ranks are places by damage (world raid) and by points donated.
+	/// </summary>
 	static class Raid
 	{
-		/// <summary>Plays of the boss raid a day.</summary>
+		/// <summary>Plays a day (DictStatic's m_sRaidPlay and m_sWorldRaidPlayCnt; StaticInfo has no rows for them).</summary>
 		public const short DailyPlays = 3;
+		public const short WorldRaidDailyPlays = 2;
+		/// <summary>World raid plays that can be bought (m_sWorldRaidEnterMaxBuy).</summary>
+		public const short WorldRaidMaxBuys = 1;
+		/// <summary>Hours of the day spent donating before the world raid opens.</summary>
+		public const int DonateHours = 8;
+		/// <summary>The clock of the world raid's phases (tests may set it).</summary>
+		public static Func<DateTime> Now = () => DateTime.Now;
+
+		/// <summary>Points donated to the world raid buff and damage dealt to its boss, by everyone.</summary>
+		public static long TotalDonate, TotalDamage;
+
+		public static byte WorldRaidState(out int remainSec)
+		{
+			DateTime now = Now();
+			DateTime open = now.Date.AddHours(DonateHours);
+			if (now < open)
+			{
+				remainSec = (int)Math.Ceiling((open - now).TotalSeconds);
+				return (byte)JDict.EWorldRaidState.eDonate;
+			}
+			remainSec = (int)Math.Ceiling((now.Date.AddDays(1) - now).TotalSeconds);
+			return (byte)JDict.EWorldRaidState.eOpen;
+		}
+
+		static int DamageRank(Account a)
+		{
+			if (a.WorldRaidDamage <= 0)
+				return 0;
+			int rank = 1;
+			foreach (Account o in Accounts.All)
+				if (o != a && (o.WorldRaidDamage > a.WorldRaidDamage || (o.WorldRaidDamage == a.WorldRaidDamage && o.UID < a.UID)))
+					rank++;
+			return rank;
+		}
+
+		static JWorldRaidInfo WorldInfo(Account a)
+		{
+			JWorldRaidInfo w = new JWorldRaidInfo();
+			w.m_sPlayCnt = a.WorldRaidPlays;
+			w.m_sBuyCnt = a.WorldRaidBuys;
+			w.m_byState = WorldRaidState(out w.m_nRemainSec);
+			w.m_nBuffID = 1;
+			w.m_nRank = DamageRank(a);
+			w.m_nDonate = a.WorldRaidDonate;
+			return w;
+		}
+
+		/// <summary>The best donor and the totals.</summary>
+		static JWorldRaidExtraInfo Extra()
+		{
+			JWorldRaidExtraInfo e = new JWorldRaidExtraInfo();
+			Account best = null;
+			foreach (Account o in Accounts.All)
+				if (o.WorldRaidDonate > 0 && (best == null || o.WorldRaidDonate > best.WorldRaidDonate))
+					best = o;
+			if (best != null)
+			{
+				e.m_strNick = best.Nick;
+				e.m_nExp = best.Data.m_nExp;
+				e.m_sLeaderUnitID = best.Data.m_sUnitID;
+				e.m_nDonate = best.WorldRaidDonate;
+			}
+			e.m_nTotDamage = TotalDamage;
+			e.m_nTotDonate = TotalDonate;
+			return e;
+		}
 
 		/// <summary>
-		/// BossList_REQ -> OnBossList_ACK (JNetClient.6.cs): empty party, no boss of the day listed,
-		/// all plays left, open (-1), no world raid.
+		/// BossList_REQ -> OnBossList_ACK (JNetClient.6.cs): the boss raid team, the raids of the
+		/// day, plays left, plays bought, open (-1), the field buff draw, the world raid and its
+		/// totals.
 		/// </summary>
 		[Handler(EEventID.eBossList_REQ)]
 		static JError BossList(Call c)
 		{
-			c.Ack.Put(new JArenaTeamInfo())
-				.Put(new List<short>())
-				.Put(DailyPlays)
+			List<short> raids = new List<short>();
+			foreach (Dictionary<string, string> row in Sheets.Rows("Raid"))
+				raids.Add((short)row.Int("RaidID"));
+			c.Ack.Put(c.Account.RaidTeam)
+				.Put(raids)
+				.Put(c.Account.RaidPlays)
 				.Put(c.Data.m_byBuyRaidPlayCnt)
 				.Put(-1)
-				.Put(-1)
-				.Put(new JWorldRaidInfo())
-				.Put(new JWorldRaidExtraInfo());
+				.Put(Now().DayOfYear)
+				.Put(WorldInfo(c.Account))
+				.Put(Extra());
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>BossTeamSet_REQ (team) -> OnBossTeamSet_ACK: kept and echoed.</summary>
+		[Handler(EEventID.eBossTeamSet_REQ)]
+		static JError BossTeamSet(Call c)
+		{
+			JArenaTeamInfo team = new JArenaTeamInfo();
+			c.Req.Get(ref team);
+			c.Account.RaidTeam = team;
+			c.Ack.Put(team);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>BossPlayBuy_REQ -> OnBossPlayBuy_ACK: packs bought, plays left, pay type (cubic), the cubic left.</summary>
+		[Handler(EEventID.eBossPlayBuy_REQ)]
+		static JError BossPlayBuy(Call c)
+		{
+			JAccountInfo d = c.Data;
+			int price = Shop.RefreshPrice(JDict.ERefreshBuyType.eBuyRaidPlayCnt, d.m_byBuyRaidPlayCnt);
+			if (d.m_byBuyRaidPlayCnt >= Shop.VIPCount(d, JDict.ERefreshBuyType.eBuyRaidPlayCnt) || d.m_nCubic < price)
+				return JError.eFRET_FAILED;
+			d.m_nCubic -= price;
+			d.m_byBuyRaidPlayCnt++;
+			c.Account.RaidPlays += DailyPlays;
+			c.Ack.Put(d.m_byBuyRaidPlayCnt).Put(c.Account.RaidPlays).Put((byte)EMoneyType.eCubic).Put(d.m_nCubic);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>Donation points of one material (DictMgrCommon.GetWorldraidDonate's rule).</summary>
+		static long DonatePoints(JRewardInfo m)
+		{
+			long points = 0;
+			foreach (Dictionary<string, string> row in Sheets.Rows("GroupBox"))
+				if (row.Bool("WorldRaidMaterial") && row.Int("RewardType") == m.m_byRewardType && row.Int("RewardID_1") == m.m_sRewardID)
+					points += (long)row.Int("WorldRaidDonatePoint") * m.m_nRewardValue;
+			if (m.m_byRewardType == (byte)EMoneyType.eGold)
+				points += m.m_nRewardValue / Arena.Static("WorldRaidDonateUnit_Gold", 10000) * Arena.Static("WorldRaidDonatePoint_Gold", 10000);
+			else if (m.m_byRewardType == (byte)EMoneyType.eCubic)
+				points += m.m_nRewardValue / Arena.Static("WorldRaidDonateUnit_Cubic", 10) * Arena.Static("WorldRaidDonatePoint_Cubic", 20000);
+			return points;
+		}
+
+		/// <summary>
+		/// WorldRaidDonate_REQ (materials) -> OnWorldRaidDonate_ACK: the world raid's UID, the total
+		/// donated, what changed (gold/cubic totals, consume items left), the totals, my rank entry.
+		/// Only while donating; the materials are taken from the account.
+		/// </summary>
+		[Handler(EEventID.eWorldRaidDonate_REQ)]
+		static JError WorldRaidDonate(Call c)
+		{
+			List<JRewardInfo> materials = new List<JRewardInfo>();
+			c.Req.Get(ref materials);
+			int remain;
+			if (WorldRaidState(out remain) != (byte)JDict.EWorldRaidState.eDonate)
+				return JError.eFRET_FAILED;
+			JAccountInfo d = c.Data;
+			List<JResultInfo> changed = new List<JResultInfo>();
+			long points = 0;
+			foreach (JRewardInfo m in materials)
+			{
+				if (m.m_nRewardValue <= 0)
+					continue;
+				if (m.m_byRewardType == (byte)EMoneyType.eGold)
+				{
+					if (d.m_nGold < m.m_nRewardValue)
+						return JError.eFRET_FAILED;
+					d.m_nGold -= m.m_nRewardValue;
+					changed.Add(new JResultInfo { m_byRewardType = (byte)ERewardType.eMoney, m_nCurCount = d.m_nGold });
+				}
+				else if (m.m_byRewardType == (byte)EMoneyType.eCubic)
+				{
+					if (d.m_nCubic < m.m_nRewardValue)
+						return JError.eFRET_FAILED;
+					d.m_nCubic -= m.m_nRewardValue;
+					changed.Add(new JResultInfo { m_byRewardType = (byte)ERewardType.eToken, m_nCurCount = d.m_nCubic });
+				}
+				else
+				{
+					JConsumeItemInfo item = null;
+					foreach (JConsumeItemInfo ci in d.m_dictComsumeItem.Values)
+						if (ci.m_sConsumeItemID == m.m_sRewardID)
+							item = ci;
+					if (item == null || item.m_nConsumeItemCnt < m.m_nRewardValue)
+						return JError.eFRET_FAILED;
+					item.m_nConsumeItemCnt -= m.m_nRewardValue;
+					changed.Add(new JResultInfo { m_byRewardType = (byte)JConst.RewardType.eCONSUME_ITEM, m_nUID = item.m_nConsumeItemUID, m_sID = item.m_sConsumeItemID, m_nCurCount = item.m_nConsumeItemCnt });
+				}
+				points += DonatePoints(m);
+			}
+			Dictionary<string, string> buff = Sheets.Rows("WorldRaidBuff").Count > 0 ? Sheets.Rows("WorldRaidBuff")[0] : new Dictionary<string, string>();
+			TotalDonate = Math.Min(TotalDonate + points, buff.Int("MaxDonate", int.MaxValue));
+			c.Account.WorldRaidDonate += points;
+
+			JWorldRaidRankInfo me = RankEntry(c.Account);
+			c.Ack.Put((long)Now().DayOfYear).Put(TotalDonate).Put(changed).Put(Extra()).Put(me);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>WorldRaidStart_REQ -> OnWorldRaidStart_ACK (nothing to read): takes a play; only while the raid is open.</summary>
+		[Handler(EEventID.eWorldRaidStart_REQ)]
+		static JError WorldRaidStart(Call c)
+		{
+			int remain;
+			if (WorldRaidState(out remain) != (byte)JDict.EWorldRaidState.eOpen || c.Account.WorldRaidPlays <= 0)
+				return JError.eFRET_FAILED;
+			c.Account.WorldRaidPlays--;
+			c.Account.WorldRaidPlayed++;
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>WorldRaidFinish_REQ (damage) -> OnWorldRaidFinish_ACK: my damage in total.</summary>
+		[Handler(EEventID.eWorldRaidFinish_REQ)]
+		static JError WorldRaidFinish(Call c)
+		{
+			long damage = 0;
+			c.Req.Get(ref damage);
+			damage = Math.Max(0, damage);
+			c.Account.WorldRaidDamage += damage;
+			TotalDamage += damage;
+			c.Ack.Put(c.Account.WorldRaidDamage);
+			return JError.eFRET_OK;
+		}
+
+		static JWorldRaidRankInfo RankEntry(Account a)
+		{
+			return new JWorldRaidRankInfo { m_nAccountUID = a.UID, m_strNick = a.Nick, m_nAccountExp = a.Data.m_nExp, m_sLeaderUnitID = a.Data.m_sUnitID, m_sTotPlayCnt = a.WorldRaidPlayed, m_nRank = DamageRank(a), m_nDamage = a.WorldRaidDamage, m_nRankScore = a.WorldRaidDamage, m_nDonate = a.WorldRaidDonate };
+		}
+
+		/// <summary>WorldRaidRank_REQ (current or last) -> OnWorldRaidRank_ACK: everyone who dealt damage by rank, then my entry (one world raid is kept).</summary>
+		[Handler(EEventID.eWorldRaidRank_REQ)]
+		static JError WorldRaidRank(Call c)
+		{
+			bool cur = false;
+			c.Req.Get(ref cur);
+			List<JWorldRaidRankInfo> list = new List<JWorldRaidRankInfo>();
+			foreach (Account a in Accounts.All)
+				if (a.WorldRaidDamage > 0)
+					list.Add(RankEntry(a));
+			list.Sort((x, y) => x.m_nRank.CompareTo(y.m_nRank));
+			c.Ack.Put(list).Put(RankEntry(c.Account));
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>WorldRaidDonateRank_REQ -> OnWorldRaidDonateRank_ACK: the donors, most first, and the totals.</summary>
+		[Handler(EEventID.eWorldRaidDonateRank_REQ)]
+		static JError WorldRaidDonateRank(Call c)
+		{
+			List<JWorldRaidDonateRankInfo> list = new List<JWorldRaidDonateRankInfo>();
+			foreach (Account a in Accounts.All)
+				if (a.WorldRaidDonate > 0)
+					list.Add(new JWorldRaidDonateRankInfo { m_nAccountUID = a.UID, m_strNick = a.Nick, m_nAccountExp = a.Data.m_nExp, m_sLeaderUnitID = a.Data.m_sUnitID, m_nDonate = a.WorldRaidDonate });
+			list.Sort((x, y) => y.m_nDonate.CompareTo(x.m_nDonate));
+			c.Ack.Put(list).Put(Extra());
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>WorldRaidBuyPlayCnt_REQ -> OnWorldRaidBuyPlayCnt_ACK: pay type (cubic), plays recovered (1), the cubic left.</summary>
+		[Handler(EEventID.eWorldRaidBuyPlayCnt_REQ)]
+		static JError WorldRaidBuyPlayCnt(Call c)
+		{
+			Account a = c.Account;
+			JAccountInfo d = c.Data;
+			int price = Shop.RefreshPrice(JDict.ERefreshBuyType.eBuyWorldRaidPlayCnt, a.WorldRaidBuys);
+			if (a.WorldRaidBuys >= WorldRaidMaxBuys || d.m_nCubic < price)
+				return JError.eFRET_FAILED;
+			d.m_nCubic -= price;
+			a.WorldRaidBuys++;
+			a.WorldRaidPlays++;
+			c.Ack.Put((byte)EMoneyType.eCubic).Put(1).Put(d.m_nCubic);
 			return JError.eFRET_OK;
 		}
 	}

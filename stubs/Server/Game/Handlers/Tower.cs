@@ -1,29 +1,178 @@
 // Stand-in for the game server: tower requests (tower job).
+using System;
+using System.Collections.Generic;
 using JClass;
 using JEvtSys;
 
 namespace Server
 {
+	/// <summary>
+	/// The tower of one season (season 1, TowerStatic SeasonDay days long): floors of the Tower
+	/// sheet in order, DailyEnters battles a day. A battle's score comes from the floor's score
+	/// columns: BaseScore, ClearScore on a win, HPScoreMax x the heroes' HP left, TimeScoreMax x the
+	/// time left, DamageScoreMax x the enemies' HP taken. A win opens the next floor.
+	/// </summary>
 	static class Tower
 	{
-		/// <summary>Tower_Enter_REQ (JNetClient.TowerEnter) -> OnTower_Enter_ACK (JNetClient.7.cs): no floor climbed today; the client then enters floor 1.</summary>
+		/// <summary>Tower battles a day.</summary>
+		public const short DailyEnters = 5;
+
+		/// <summary>Tower_Enter_REQ (JNetClient.TowerEnter) -> OnTower_Enter_ACK (JNetClient.7.cs): today's tower; the client then enters the floor after today's top one.</summary>
 		[Handler(EEventID.eTower_Enter_REQ)]
 		static JError TowerEnter(Call c)
 		{
-			c.Ack.Put(new JTowerMyInfo()).Put(new JTowerFloorMyInfo());
+			c.Ack.Put(Today(c.Account)).Put(new JTowerFloorMyInfo());
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>Tower_Floor_Enter_REQ (byte floor) -> OnTower_Floor_Enter_ACK (JNetClient.7.cs): the floor, not yet tried.</summary>
+		/// <summary>Tower_Floor_Enter_REQ (byte floor) -> OnTower_Floor_Enter_ACK (JNetClient.7.cs): the floor with its enemies (m_listBot) and best score.</summary>
 		[Handler(EEventID.eTower_Floor_Enter_REQ)]
 		static JError TowerFloorEnter(Call c)
 		{
 			byte floor = 0;
 			c.Req.Get(ref floor);
-			JTowerFloorMyInfo info = new JTowerFloorMyInfo();
-			info.m_byFloor = floor;
-			c.Ack.Put(floor).Put(info);
+			if (Row(floor) == null)
+				return JError.eFRET_FAILED;
+			c.Ack.Put(floor).Put(Floor(c.Account, floor));
 			return JError.eFRET_OK;
 		}
+
+		/// <summary>Tower_Floor_Start_REQ (byte floor) -> OnTower_Floor_Start_ACK (JNetClient.7.cs): one of today's entries is used; the client starts the floor's battle.</summary>
+		[Handler(EEventID.eTower_Floor_Start_REQ)]
+		static JError TowerFloorStart(Call c)
+		{
+			byte floor = 0;
+			c.Req.Get(ref floor);
+			JTowerMyInfo today = Today(c.Account);
+			if (Row(floor) == null || today.m_sRemainEnterCnt <= 0 || floor > today.m_byTodayTopFloor + 1)
+				return JError.eFRET_FAILED;
+			today.m_sRemainEnterCnt--;
+			today.m_byLastFloor = floor;
+			c.Ack.Put(floor).Put(today.m_sRemainEnterCnt);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// Tower_Floor_Finish_REQ (byte floor, bool win, heroes' HP rates, enemies' HP rates, float
+		/// time left rate, short season) -> OnTower_Floor_Finish_ACK (JNetClient.7.cs): the floor,
+		/// today's tower, no rank reward, the battle's score (the floor's best is kept).
+		/// </summary>
+		[Handler(EEventID.eTower_Floor_Finish_REQ)]
+		static JError TowerFloorFinish(Call c)
+		{
+			byte floor = 0;
+			bool win = false;
+			Dictionary<long, float> heroHP = new Dictionary<long, float>(), enemyHP = new Dictionary<long, float>();
+			float timeRate = 0f;
+			short season = 0;
+			c.Req.Get(ref floor).Get(ref win).Get(ref heroHP).Get(ref enemyHP).Get(ref timeRate).Get(ref season);
+
+			Dictionary<string, string> row = Row(floor);
+			if (row == null)
+				return JError.eFRET_FAILED;
+			JTowerMyInfo today = Today(c.Account);
+
+			JScoreInfo score = new JScoreInfo();
+			score.m_nBaseScore = row.Int("BaseScore");
+			if (win)
+			{
+				score.m_nClearScore = row.Int("ClearScore");
+				score.m_nHPScore = (int)(row.Int("HPScoreMax") * Average(heroHP, 0f));
+				score.m_nTimeScore = (int)(row.Int("TimeScoreMax") * Math.Min(1f, Math.Max(0f, timeRate)));
+			}
+			score.m_nDamageScore = (int)(row.Int("DamageScoreMax") * (1f - Average(enemyHP, 1f)));
+
+			JTowerFloorMyInfo info = Floor(c.Account, floor);
+			if (score.m_nTotalScore > info.m_jTopScore.m_nTotalScore)
+				info.m_jTopScore = score;
+			today.m_nTodayScore += score.m_nTotalScore;
+			today.m_jSeasonoinfo.m_nTotalScore += score.m_nTotalScore;
+			today.m_jSeasonoinfo.m_nBestScore = Math.Max(today.m_jSeasonoinfo.m_nBestScore, score.m_nTotalScore);
+			foreach (KeyValuePair<long, float> hp in heroHP)
+				today.m_dicUnitHP[hp.Key] = hp.Value;
+			if (win)
+			{
+				today.m_byTodayTopFloor = Math.Max(today.m_byTodayTopFloor, floor);
+				today.m_jSeasonoinfo.m_byTopFloor = Math.Max(today.m_jSeasonoinfo.m_byTopFloor, floor);
+			}
+
+			c.Ack.Put(floor).Put(today).Put(false).Put(score);
+			return JError.eFRET_OK;
+		}
+
+		static float Average(Dictionary<long, float> rates, float empty)
+		{
+			if (rates.Count == 0)
+				return empty;
+			float sum = 0f;
+			foreach (float r in rates.Values)
+				sum += r;
+			return sum / rates.Count;
+		}
+
+		/// <summary>The released Tower sheet row of a floor, else null.</summary>
+		static Dictionary<string, string> Row(byte floor)
+		{
+			Dictionary<string, string> row = Sheets.Find("Tower", "FloorIdx", floor.ToString());
+			return row != null && row.Bool("Release") ? row : null;
+		}
+
+		/// <summary>The account's tower of today (made on first use: season 1, all entries left).</summary>
+		static JTowerMyInfo Today(Account a)
+		{
+			if (a.TowerToday == null)
+			{
+				a.TowerToday = new JTowerMyInfo();
+				a.TowerToday.m_sRemainEnterCnt = DailyEnters;
+				a.TowerToday.m_jSeasonoinfo.m_sSeasonIdx = 1;
+				a.TowerToday.m_jSeasonoinfo.m_byTopFloor = 0;
+				int days = 0;
+				foreach (Dictionary<string, string> s in Sheets.FindAll("TowerStatic", "Type", "SeasonDay"))
+					days = s.Int("Value");
+				a.TowerToday.m_jSeasonoinfo.m_nSnRemainSec = days * 24 * 3600;
+			}
+			return a.TowerToday;
+		}
+
+		/// <summary>The account's record of a floor, with the floor's enemies (UnitID1..3 at EnemyLevel/EnemyGrade, full HP).</summary>
+		static JTowerFloorMyInfo Floor(Account a, byte floor)
+		{
+			JTowerFloorMyInfo info;
+			if (!a.TowerFloors.TryGetValue(floor, out info))
+			{
+				info = new JTowerFloorMyInfo();
+				info.m_byFloor = floor;
+				Dictionary<string, string> row = Row(floor);
+				for (int i = 1; row != null && row.Int("UnitID" + i, -1) > 0; i++)
+				{
+					JUnitHPInfo bot = new JUnitHPInfo();
+					bot.m_nUnitUID = -(floor * 10 + i);
+					bot.m_sUnitID = (short)row.Int("UnitID" + i);
+					bot.m_nUnitExp = Math.Max(0, LevelStartExp(row.Int("EnemyLevel", 1)));
+					bot.m_byUnitGrade = (byte)row.Int("EnemyGrade", 1);
+					bot.m_byUpgStep = 1;
+					bot.m_listSkillLv.Add((byte)1);
+					bot.m_fHP = 1f;
+					info.m_listBot.Add(bot);
+				}
+				a.TowerFloors[floor] = info;
+			}
+			return info;
+		}
+
+		/// <summary>The exp a unit of level lv starts with (UnitLevel: TotalExp ends a level).</summary>
+		static int LevelStartExp(int lv)
+		{
+			Dictionary<string, string> prev = Sheets.Find("UnitLevel", "Level", (lv - 1).ToString());
+			return prev != null ? prev.Int("TotalExp") : 0;
+		}
+	}
+
+	public partial class Account
+	{
+		/// <summary>Today's tower (Tower handlers; null until the tower is entered).</summary>
+		public JTowerMyInfo TowerToday;
+		/// <summary>The account's record of each tower floor.</summary>
+		public Dictionary<byte, JTowerFloorMyInfo> TowerFloors = new Dictionary<byte, JTowerFloorMyInfo>();
 	}
 }
