@@ -138,21 +138,9 @@ public class PageGate : PageMgr
                 JNetClient.Obj.EternityForestList_REQ();
                 return;
 
-            // 이벤트 (the answers open their pages)
+            // 이벤트 (the answer opens the event list)
             case "event_list_req":
                 JNetClient.Obj.EventList_REQ();
-                return;
-
-            case "event_carnival_req":
-                JNetClient.Obj.EventCarnival_REQ();
-                return;
-
-            case "lucky_event_get_req":
-                JNetClient.Obj.LuckyEventGet(Info.nLuckyEventUID);
-                return;
-
-            case "roulette_account_point_req":
-                JNetClient.Obj.RouletteAccountPoint_REQ();
                 return;
         }
 

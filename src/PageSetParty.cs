@@ -307,6 +307,9 @@ public class PageSetParty : PageSetPartyCommon
 
 			case PartyType.Labyrinth:
 				PageMgr.RemoveTop(this);
+				// The battle is the met monster's dungeon (World.Start reads curSelectedDunID).
+				Info.curSelectedDunID = Info.curLbyBattle.encountDunID;
+				Info.curLbyBattle.BattleStart();
 				Info.StartBattle(PartyType.Labyrinth);
 				break;
 

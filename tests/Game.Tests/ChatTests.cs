@@ -49,4 +49,36 @@ public class ChatTests
 		GameSession.Click("PopupChat/Shadow");
 		Assert.True(GameSession.RunUntil(() => PageChat.obj == null, 3f));
 	}
+
+	// Job "voice clips": holding the chat page's Talk button records (the microphone stand-in
+	// gives silence), VoiceChatRecorder encodes it with Opus and sends it as a link line; tapping
+	// the line's link fetches the clip (ChatVoiceGet_REQ) and VoiceChatPlayer plays it.
+	[Fact]
+	public void AHeldTalkButtonSendsAVoiceClipThatPlaysFromItsLink()
+	{
+		GameSession.EnsureAtGate();
+		GameSession.Click("TopBar/Menu/Chat");
+		Assert.True(GameSession.RunUntil(() => PageChat.obj != null && JChatClient.Obj.IsConnected(), 5f));
+		int lines = Info.listChatContent.Count;
+
+		Engine.Execute("press PopupChat/Board/BottomBar/BtnPushToTalk");
+		GameSession.Wait(3f);
+		Engine.Execute("release PopupChat/Board/BottomBar/BtnPushToTalk");
+		Assert.True(GameSession.RunUntil(() => Info.listChatContent.Count > lines && Info.listChatContent[^1].contType == JClass.JChatMsg.ContentType.eVoice, 5f), GameSession.Screen());
+		long link = Info.listChatContent[^1].link_uid;
+		Assert.True(link > 0);
+
+		// The newest line's link (the last link word the page lists).
+		string row = null;
+		foreach (string l in GameSession.Screen().Split('\n'))
+			if (l.Trim().StartsWith("button ") && l.Contains("/Echo/Balloon/linkWord"))
+				row = l.Trim().Substring(7);
+		GameSession.Click(row);
+		Assert.True(GameSession.RunUntil(() => VoiceChatPlayer.obj != null && VoiceChatPlayer.obj.IsActivePlay, 5f), GameSession.Screen());
+		Assert.Contains("/Echo/Balloon/linkWord = \"[Playing]\"", GameSession.Screen());
+		Assert.True(GameSession.RunUntil(() => !VoiceChatPlayer.obj.IsActivePlay, 10f));
+
+		GameSession.Click("PopupChat/Shadow");
+		Assert.True(GameSession.RunUntil(() => PageChat.obj == null, 3f));
+	}
 }

@@ -40,6 +40,7 @@ public class CoreTests
 	public void AccountLoginGoesThroughJNetClientsEncryptedFrameAndIsDispatched()
 	{
 		Engine.Reset();
+		int gamePort = Server.Ports.Game;	// the session's game server (the server list names it) stays the one to use
 		Server.GameServer server = Server.GameServer.Start(0);
 		try
 		{
@@ -57,6 +58,7 @@ public class CoreTests
 		{
 			Net("Clear");
 			server.Stop();
+			Server.Ports.Game = gamePort;
 		}
 	}
 

@@ -24,7 +24,7 @@ namespace Server
 			return uid;
 		}
 
-		/// <summary>ChatVoiceGet_REQ (long link UID) -> OnChatVoiceGet_ACK (JNetClient.9.cs): the clip's lengths, then its data.</summary>
+		/// <summary>ChatVoiceGet_REQ (long link UID) -> OnChatVoiceGet_ACK (JNetClient.9.cs): the clip's data, then its lengths (VoiceChatPlayer.saveVoice(data, lengths)).</summary>
 		[Handler(EEventID.eChatVoiceGet_REQ)]
 		static JError ChatVoiceGet(Call c)
 		{
@@ -33,7 +33,7 @@ namespace Server
 			VoiceClip clip;
 			if (!s_clips.TryGetValue(uid, out clip))
 				return JError.eFRET_FAILED;
-			c.Ack.Put(clip.Lengths).Put(clip.Data);
+			c.Ack.Put(clip.Data).Put(clip.Lengths);
 			return JError.eFRET_OK;
 		}
 	}

@@ -45,8 +45,7 @@ namespace Server
 		/// <summary>Entries a day of an elite (2) or hell (12) dungeon.</summary>
 		static short DailyEntries(int dunType)
 		{
-			Dictionary<string, string> row = Sheets.Rows("StaticInfo").Count > 0 ? Sheets.Rows("StaticInfo")[0] : null;
-			return (short)row.Int(dunType == 2 ? "EliteClearCount" : "HellClearCount", 0);
+			return (short)Units.Static(dunType == 2 ? "EliteClearCount" : "HellClearCount", 0);
 		}
 
 		/// <summary>The account's entry record of a limited dungeon (made with a full day's entries).</summary>

@@ -38,7 +38,7 @@ namespace Server
 	/// (GuildTribute row of the level). A guild's info is sent as its member sees it: grade, own
 	/// donations, gifts.
 	/// </summary>
-	static class Guild
+	public static class Guild
 	{
 		public const byte Master = 1, Member = (byte)JDefine.EGuildGrade.Normal, SubMaster = (byte)JDefine.EGuildGrade.SubMaster;
 		/// <summary>Every guild by UID, as GuildList_ACK sends it (name, points, members...).</summary>
@@ -137,7 +137,8 @@ namespace Server
 			Daily(a);
 		}
 
-		static void Leave(Account a)
+		/// <summary>Takes the account out of its guild.</summary>
+		public static void Leave(Account a)
 		{
 			JGuildInfo g = Of(a);
 			if (g != null)

@@ -60,17 +60,17 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>JNetClient.TopbarNewCheck_REQ -> OnTopbarNewCheck_ACK (JNetClient.3.cs): nothing new, no event open.</summary>
+		/// <summary>JNetClient.TopbarNewCheck_REQ -> OnTopbarNewCheck_ACK (JNetClient.3.cs): new mail, quest/daily/event/achievement rewards waiting; no other event open.</summary>
 		[Handler(EEventID.eTopbarNewCheck_REQ)]
 		static JError TopbarNewCheck(Call c)
 		{
-			c.Ack.Put(false)             // new post
+			c.Ack.Put(Posts.HasNew(c.Account))	// new post
 				.Put(false)              // reward by account
-				.Put(false)              // quest reward
-				.Put(false)              // daily reward
+				.Put(Quests.HasReward(c.Account, false))	// quest reward
+				.Put(Quests.HasReward(c.Account, true))	// daily reward
 				.Put(false)              // carnival open
 				.Put(false)              // reward by goal
-				.Put(false)              // reward by event
+				.Put(Events.HasReward(c.Account))	// reward by event
 				.Put(false)              // accrue-connect open
 				.Put(false)              // reward by accrue-connect
 				.Put(false)              // account event read
@@ -80,7 +80,7 @@ namespace Server
 				.Put((byte)0)            // lucky step
 				.Put(new JAlram())
 				.Put((byte)0)            // world raid state
-				.Put(false)              // reward by achievement
+				.Put(Quests.HasAchieveReward(c.Account))	// reward by achievement
 				.Put(false)              // won special guild heltant
 				.Put(0)                  // world raid finish remain time
 				.Put(string.Empty)       // VIP7 popup image

@@ -55,7 +55,8 @@ namespace Server
 		/// <summary>
 		/// Tower_Floor_Finish_REQ (byte floor, bool win, heroes' HP rates, enemies' HP rates, float
 		/// time left rate, short season) -> OnTower_Floor_Finish_ACK (JNetClient.7.cs): the floor,
-		/// today's tower, no rank reward, the battle's score (the floor's best is kept).
+		/// today's tower, the win (the client reads it as bIsRankReward and passes it on as
+		/// PageBattleTitle.SetTowerReward's bSuccess), the battle's score (the floor's best is kept).
 		/// </summary>
 		[Handler(EEventID.eTower_Floor_Finish_REQ)]
 		static JError TowerFloorFinish(Call c)
@@ -96,7 +97,7 @@ namespace Server
 				today.m_jSeasonoinfo.m_byTopFloor = Math.Max(today.m_jSeasonoinfo.m_byTopFloor, floor);
 			}
 
-			c.Ack.Put(floor).Put(today).Put(false).Put(score);
+			c.Ack.Put(floor).Put(today).Put(win).Put(score);
 			return JError.eFRET_OK;
 		}
 

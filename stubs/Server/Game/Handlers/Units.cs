@@ -12,6 +12,8 @@ namespace Server
 	{
 		/// <summary>When the next skill point comes back (one per SkillPointCooltime minutes while below MaxSkillPoint).</summary>
 		public DateTime SkillPointAt;
+		/// <summary>Each unit's last training result (base stat 1..3 -> value), kept until it is saved.</summary>
+		public Dictionary<long, Dictionary<JByte, JShort>> TrainingResult = new Dictionary<long, Dictionary<JByte, JShort>>();
 	}
 
 	static class Units
@@ -67,6 +69,10 @@ namespace Server
 			u.m_byUnitGrade = (byte)row.Int("CreateGrade", 1);
 			u.m_byUpgStep = (byte)1;
 			u.m_byAwakenGrade = (byte)0;
+			// Training starts at its first step with the three base stats (STR, DEX, WIS) at 0.
+			u.m_byTrainingStep = 1;
+			for (byte stat = 1; stat <= 3; stat++)
+				u.m_dictTrainingStatVal[stat] = (short)0;
 			for (int n = 1; row.Int("Skill" + n, -1) > 0; n++)
 				u.m_listSkillLv.Add((byte)1);
 			foreach (Dictionary<string, string> eq in Sheets.FindAll("Equip", "UnitID", id.ToString()))
@@ -443,6 +449,127 @@ namespace Server
 			e.m_byUpgStep = (byte)next;
 
 			c.Ack.Put(uid).Put(equipID).Put(e).Put(c.Data.m_nGold).Put(used);
+			return JError.eFRET_OK;
+		}
+
+		// ------------------------------------------------------------------ training
+
+		/// <summary>
+		/// Training_REQ (unit UID, type) -> OnTraining_ACK: one training of a type the unit's step
+		/// allows (Training MaxTrainingType, ReqUnitLv), paid with a held free training item
+		/// (consume type 20), else the TrainingType Gold / Cash / ItemCount (training stones,
+		/// consume type 4) times the step's PriceRate, rounded up. Each base stat gets a new
+		/// value: the current one plus a random change from -RandMaxAdd * RandMinRate to
+		/// +RandMaxAdd, within 0..MaxStatVal; it waits for TraingingSave_REQ.
+		/// </summary>
+		[Handler(EEventID.eTraining_REQ)]
+		static JError Training(Call c)
+		{
+			long uid = 0; byte type = 0;
+			c.Req.Get(ref uid).Get(ref type);
+			JUnitInfo u = Unit(c, uid);
+			Dictionary<string, string> step = u != null ? Sheets.Find("Training", "Step", u.m_byTrainingStep.ToString()) : null;
+			Dictionary<string, string> kind = Sheets.Find("TrainingType", "Type", type.ToString());
+			if (step == null || kind == null || type > step.Int("MaxTrainingType") || UnitLevel(u.m_nUnitExp) < step.Int("ReqUnitLv"))
+				return JError.eFRET_FAILED;
+
+			JMoneyInfo money = new JMoneyInfo();
+			JResultInfo used = new JResultInfo();
+			short free = ConsumeOfType(c.Account, 20), stone = ConsumeOfType(c.Account, 4);
+			if (free > 0)
+			{
+				Rewards.Pay(c.Account, (byte)EMoneyType.eConsumeItem, free, 1, null);
+				used = Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, free);
+			}
+			else
+			{
+				float rate = float.Parse(step.Str("PriceRate", "1"), System.Globalization.CultureInfo.InvariantCulture);
+				int gold = (int)Math.Ceiling((decimal)(kind.Int("Gold") * rate));
+				int cubic = (int)Math.Ceiling((decimal)(kind.Int("Cash") * rate));
+				int stones = (int)Math.Ceiling((decimal)(kind.Int("ItemCount") * rate));
+				if (c.Data.m_nGold < gold || c.Data.m_nCubic < cubic || (stones > 0 && Rewards.Amount(c.Account, (byte)EMoneyType.eConsumeItem, stone) < stones))
+					return JError.eFRET_FAILED;
+				c.Data.m_nGold -= gold;
+				c.Data.m_nCubic -= cubic;
+				if (stones > 0)
+				{
+					Rewards.Pay(c.Account, (byte)EMoneyType.eConsumeItem, stone, stones, null);
+					used = Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, stone);
+				}
+				money.m_byRewardType = (byte)(cubic > 0 ? EMoneyType.eCubic : EMoneyType.eGold);
+				money.m_nRewardValue = cubic > 0 ? c.Data.m_nCubic : c.Data.m_nGold;
+				money.m_nGetValue = cubic > 0 ? -cubic : -gold;
+			}
+
+			float minRate = float.Parse(kind.Str("RandMinRate", "0"), System.Globalization.CultureInfo.InvariantCulture);
+			int add = kind.Int("RandMaxAdd");
+			Dictionary<JByte, JShort> result = new Dictionary<JByte, JShort>();
+			foreach (KeyValuePair<JByte, JShort> stat in u.m_dictTrainingStatVal)
+			{
+				int change = s_random.Next(-(int)Math.Floor(add * minRate), add + 1);
+				result[stat.Key] = (short)Math.Max(0, Math.Min(step.Int("MaxStatVal"), (short)stat.Value + change));
+			}
+			c.Account.TrainingResult[uid] = result;
+			c.Data.m_bFreeTraning = false;
+
+			c.Ack.Put(uid).Put(result).Put(money).Put(used);
+			return JError.eFRET_OK;
+		}
+
+		static readonly Random s_random = new Random();
+
+		/// <summary>The id of a held consume item of a ConsumeItem Type (-1 if none).</summary>
+		static short ConsumeOfType(Account a, int type)
+		{
+			foreach (JConsumeItemInfo i in a.Data.m_dictComsumeItem.Values)
+			{
+				Dictionary<string, string> row = Sheets.Find("ConsumeItem", "ConsumeItemID", i.m_sConsumeItemID.ToString());
+				if (i.m_nConsumeItemCnt > 0 && row != null && row.Int("Type") == type)
+					return i.m_sConsumeItemID;
+			}
+			return -1;
+		}
+
+		/// <summary>TraingingSave_REQ (unit UID) -> OnTraingingSave_ACK: the last training result becomes the unit's stats.</summary>
+		[Handler(EEventID.eTraingingSave_REQ)]
+		static JError TrainingSave(Call c)
+		{
+			long uid = 0;
+			c.Req.Get(ref uid);
+			JUnitInfo u = Unit(c, uid);
+			Dictionary<JByte, JShort> result;
+			if (u == null || !c.Account.TrainingResult.TryGetValue(uid, out result))
+				return JError.eFRET_FAILED;
+			c.Account.TrainingResult.Remove(uid);
+			foreach (KeyValuePair<JByte, JShort> stat in result)
+				u.m_dictTrainingStatVal[stat.Key] = stat.Value;
+			c.Ack.Put(uid).Put(u.m_dictTrainingStatVal);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// TrainingStepUp_REQ (unit UID) -> OnTrainingStepUp_ACK: when a base stat has reached the
+		/// step's MaxStatVal and the unit has the next step's ReqUnitLv, the next step's ReqCount
+		/// training stones (consume type 4) raise the unit's training step; the stones' stack.
+		/// </summary>
+		[Handler(EEventID.eTrainingStepUp_REQ)]
+		static JError TrainingStepUp(Call c)
+		{
+			long uid = 0;
+			c.Req.Get(ref uid);
+			JUnitInfo u = Unit(c, uid);
+			Dictionary<string, string> step = u != null ? Sheets.Find("Training", "Step", u.m_byTrainingStep.ToString()) : null;
+			Dictionary<string, string> next = u != null ? Sheets.Find("Training", "Step", (u.m_byTrainingStep + 1).ToString()) : null;
+			if (step == null || next == null || UnitLevel(u.m_nUnitExp) < next.Int("ReqUnitLv"))
+				return JError.eFRET_FAILED;
+			bool reached = false;
+			foreach (JShort v in u.m_dictTrainingStatVal.Values)
+				reached |= (short)v >= step.Int("MaxStatVal");
+			short stone = ConsumeOfType(c.Account, 4);
+			if (!reached || (next.Int("ReqCount") > 0 && !Rewards.Pay(c.Account, (byte)EMoneyType.eConsumeItem, stone, next.Int("ReqCount"), null)))
+				return JError.eFRET_FAILED;
+			u.m_byTrainingStep++;
+			c.Ack.Put(uid).Put(u.m_byTrainingStep).Put(next.Int("ReqCount") > 0 ? Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, stone) : new JResultInfo());
 			return JError.eFRET_OK;
 		}
 	}

@@ -1,0 +1,108 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Job "arena": the gate's arena building -> ArenaList_REQ -> scene "Arena" (PageArena): rank,
+// score, plays, three rivals; defence team, rivals refresh, records.
+public class ArenaTests
+{
+	[Fact]
+	public void ArenaBuildingOpensTheArenaWithPlaysAndThreeRivals()
+	{
+		Lobby.Enter("TopWar", "Arena", () => PageArena.obj != null);
+		try
+		{
+			string screen = GameSession.Screen();
+			Assert.Contains("text PageArena/Board/EnemyInfo/Remain/RamainCntVal = \"" + Info.Statics.m_sArenaPlay + " / " + Info.Statics.m_sArenaPlay + "\"", screen);
+			Assert.Equal(3, PageArena.listArenaOtherInfo.Count);
+			for (int i = 0; i < 3; i++)
+				Assert.Contains("button PageArena/Board/EnemyInfo/PanelEnemy" + i + "/BtnStart", screen);
+		}
+		finally
+		{
+			Lobby.Back();
+		}
+	}
+
+	[Fact]
+	public void DefenceTeamsPickedInThePopupAreSavedAndShown()
+	{
+		Lobby.Enter("TopWar", "Arena", () => PageArena.obj != null);
+		try
+		{
+			GameSession.Click("PageArena/Board/DefenceInfo/TeamInfo/Panel/BtnSet");
+			Assert.True(GameSession.RunUntil(() => PageArenaSetParty.obj != null, 5f));
+			// One unit in each team (tabs 1..3), then Set and the confirmation.
+			for (int team = 1; team <= 3; team++)
+			{
+				if (team > 1)
+					GameSession.Click("PopupArenaSetParty/Board/TabTeam" + team);
+				GameSession.Click("PopupArenaSetParty/Board/Inven/Scroll/Content/Elt00" + (team - 1));
+			}
+			GameSession.Click("PopupArenaSetParty/Board/BtnSet");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => PageArenaSetParty.obj == null, 10f), GameSession.Screen());
+
+			Server.Account a;
+			lock (Server.Accounts.Sync)
+				a = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID);
+			Assert.Equal(3, a.ArenaTeam.Count);
+			for (byte team = 1; team <= 3; team++)
+			{
+				Assert.Equal(a.ArenaTeam[team].m_nUnitUID1, PageArena.jMyInfo.m_dictArenaTeam[team].m_nUnitUID1);
+				Assert.NotEqual(-1, a.ArenaTeam[team].m_nUnitUID1);
+				Assert.Contains("text PageArena/Board/DefenceInfo/TeamInfo/Panel/Party" + (team - 1) + "/Party/Unit0/Lv", GameSession.Screen());
+			}
+		}
+		finally
+		{
+			Lobby.Back();
+		}
+	}
+}
+
+/// <summary>The hub's content buildings, as a player taps them (shared by the arena, Lenus, Letti arena and raid tests).</summary>
+public static class Lobby
+{
+	/// <summary>
+	/// From the gate, taps Lobby/building and waits until scene is up and ready holds. The
+	/// building takes taps only while the gate's camera rests (ContentPoint.OnMouseDown), so
+	/// the tap is repeated every 2 s while the gate is still up. Popups an earlier test left
+	/// open over the gate are closed first (escape).
+	/// </summary>
+	public static void Enter(string building, string scene, Func<bool> ready)
+	{
+		GameSession.EnsureAtGate();
+		ClosePopups();
+		float sinceTap = 2f;
+		if (!GameSession.RunUntil(() =>
+		{
+			if (GameSession.AtGate && PageMgr.onlyRootPage && (sinceTap += GameSession.FRAME) >= 2f)
+			{
+				sinceTap = 0f;
+				Engine.Execute("click Lobby/" + building);
+			}
+			return SceneManager.GetActiveScene().name == scene && ready();
+		}, 30f))
+			throw new Exception("The " + building + " building did not open " + scene + ". Last screen:\n" + GameSession.Screen());
+		GameSession.Wait(0.5f);
+	}
+
+	static void ClosePopups()
+	{
+		for (int i = 0; i < 10 && PageMgr.onlyRootPage == false; i++)
+		{
+			Engine.Execute("key escape");
+			GameSession.Wait(0.5f);
+		}
+	}
+
+	/// <summary>Closes the popups and leaves the content scene by escape (its page's "back_scene"), back to the gate.</summary>
+	public static void Back()
+	{
+		ClosePopups();
+		Engine.Execute("key escape");
+		GameSession.RunUntil(() => GameSession.AtGate, 30f);
+	}
+}

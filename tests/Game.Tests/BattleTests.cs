@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Job "dungeons and battle": gate -> Adventure (scene SelectZone) -> chapter -> dungeon 1
+// (PopupDunInfo) -> party (PopupSetParty) -> DunAdvStart_REQ -> scene "Battle" (World, units, AI,
+// hits, buffs) -> DunAdvFinish_REQ -> PopupBattleTitle -> back to SelectZone and the gate.
+public class BattleTests
+{
+	[Fact]
+	public void AdventureDungeonIsFoughtOnAutoAndItsRewardsAreShown()
+	{
+		Adventure.StartDungeon1();
+		try
+		{
+			int gold = Info.jAccountInfo.m_nGold;
+			Dictionary<string, string> row = Server.Sheets.Find("Dungeon", "DunID", "1");
+
+			Adventure.SetAuto();
+			Assert.True(GameSession.RunUntil(() => PageBattleTitle.obj != null && Info.jAccountInfo.m_nGold != gold, 180f),
+				"The dungeon did not end with a reward. Last screen:\n" + GameSession.Screen());
+
+			// Every monster fell; the clear is recorded with its stars and the dungeon's gold.
+			foreach (UnitBattle u in World.listAllUnit)
+				if (u != null && !u.friendly)
+					Assert.Equal(UnitBattle.State.Die, u.state);
+			Assert.True(Info.GetDunStar(1) > 0);
+			Assert.Equal(gold + Server.Sheets.Int(row, "Gold"), Info.jAccountInfo.m_nGold);
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the result's button");
+			Assert.Contains("text PopupBattleTitle/PageBattleTitle/RwdClipGold/Amount = \"+" + Server.Sheets.Int(row, "Gold") + "\"", GameSession.Screen());
+
+			// The result's button goes back to the zone map, where dungeon 2 is now open.
+			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+			Assert.True(GameSession.RunUntil(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null, 30f));
+			Assert.True(Info.CheckPlayableDungeon(2));
+		}
+		finally
+		{
+			Adventure.BackToGate();
+		}
+	}
+
+	[Fact]
+	public void AHitKeyDamagesTheTargetAndPutsTheSkillsBuffOnIt()
+	{
+		// issue 8: an effect's "hit" key runs EventKey -> World.EventHit between two units of a
+		// running battle. A monster's skill hit (monster_skill0_hit: inc_buff 0 = skill 1001's
+		// magic effect 3, EltType 16 -0.1 for 5 s) lands on the hero: HP falls and the buff is on.
+		Adventure.StartDungeon1();
+		try
+		{
+			// Auto walks the hero into the first zone, whose monsters then join the fight.
+			Adventure.SetAuto();
+			UnitBattle monster = null;
+			Assert.True(GameSession.RunUntil(() => (monster = World.single.listEnemyZone.Find(u => u.state != UnitBattle.State.Die)) != null, 60f),
+				"No monster joined the fight");
+
+			// The brains stop so that only this key hits; the hero stands 1 m before the monster.
+			World.enableUnitBrain = false;
+			UnitBattle hero = World.mainHero;
+			float hp = hero.hp;
+			float elt = hero.buffVal[16];
+			for (int i = 0; i < 5 && hero.hp == hp; i++)	// a dodge ("MISS") leaves HP as it was
+			{
+				GameSession.Wait(0.5f);
+				hero.transform.localPosition = monster.transform.localPosition + monster.transform.forward;
+				EffectSys.Effect effect = EffectSys.EffManager.single.Add("monster_skill0_hit", monster.transform);
+				effect.aniCreated = UnitBase.AniCat.SelSkill00;
+				GameSession.Wait(0.3f);
+			}
+
+			Assert.True(hero.hp < hp, "hp " + hero.hp + " of " + hp);
+			Assert.Contains(World.single.TryGetUnitBuffForIcon(hero), b => (short)b.info.m_sID == 3);
+			Assert.Equal(elt - 0.1f, hero.buffVal[16], 3);
+		}
+		finally
+		{
+			World.enableUnitBrain = true;
+			Adventure.BackToGate();
+		}
+	}
+}
+
+/// <summary>The adventure content as a player goes through it (shared by the battle and replay tests).</summary>
+public static class Adventure
+{
+	/// <summary>From the gate: Adventure building -> chapter 1 -> dungeon 1 -> a party of the account's first three units -> Start; returns when the battle's units are placed.</summary>
+	public static void StartDungeon1()
+	{
+		OpenZoneMap();
+		GameSession.Click("PageSelectZone/FrameChapter/List/Contents/Elt001");
+		GameSession.Wait(1f);
+		GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Nomal01");
+		Expect(() => PageDunInfo.obj != null, "PopupDunInfo");
+		GameSession.Click("PopupDunInfo/Board/BtnStart");
+		Expect(() => PageSetParty.obj != null, "PopupSetParty");
+
+		StartParty();
+	}
+
+	/// <summary>In the open PopupSetParty: taps units into the party until it has three (the party is kept between runs, so only units not in it yet), then Start; returns when the battle's units are placed.</summary>
+	public static void StartParty()
+	{
+		SetPartyInven inven = PageSetParty.obj.uiInven;
+		Expect(() => inven.listInvenSlot.Count > 0, "the party's units");
+		for (int i = 0; i < inven.listInvenSlot.Count && Info.partyList.GetPartyCount() < 3; i++)
+			if (!Info.partyList.IsExist(inven.listInvenSlot[i].slotUID))
+				GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + inven.listInvenSlot[i].name);
+		GameSession.Click("PopupSetParty/Board/BtnStart");
+
+		Expect(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null && World.mainHero != null
+			&& World.single.heroes != null && PageLoading.obj == null && !World.single.IsStarting(), "the battle");
+		GameSession.Wait(1f);
+	}
+
+	/// <summary>Switches the battle's auto fight on with its button (the setting is kept between runs, so it may be on already).</summary>
+	public static void SetAuto()
+	{
+		for (int i = 0; i < 3 && !World.single.is_auto; i++)
+			GameSession.Click("PagePlayDungeon/ClipRD/Auto");
+		if (!World.single.is_auto)
+			throw new Exception("Auto did not switch on. Last screen:\n" + GameSession.Screen());
+	}
+
+	/// <summary>From the gate, taps the Adventure building once the lobby camera takes taps, until SelectZone is up.</summary>
+	public static void OpenZoneMap()
+	{
+		GameSession.EnsureAtGate();
+		CameraGate gate = UnityEngine.Object.FindObjectOfType<CameraGate>();
+		GameSession.RunUntil(() => gate.CheckContentPointEnable(), 10f);
+		GameSession.Click("Lobby/Adventure");
+		Expect(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null, "SelectZone");
+		GameSession.Wait(1f);
+	}
+
+	/// <summary>Leaves a battle (its result button or the escape box) and the zone map, back to the gate.</summary>
+	public static void BackToGate()
+	{
+		World.enableUnitBrain = true;
+		for (int i = 0; i < 6 && !GameSession.AtGate; i++)
+		{
+			if (SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null && PageMgr.onlyRootPage)
+				GameSession.Click("PageSelectZone/BtnBack");
+			else if (SceneManager.GetActiveScene().name == "Tower" && PageTower.obj != null && PageMgr.onlyRootPage)
+				GameSession.Click("PageTower/BtnBack");
+			else if (SceneManager.GetActiveScene().name == "GreatMaze" && PageLabyrinth.obj != null && PageMgr.onlyRootPage)
+				GameSession.Click("PageLabyrinth/BtnBack");
+			else if (PageBattleTitle.obj != null && GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"))
+				GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+			else if (World.single != null && PageMgr.obj != null)
+				PageMgr.obj.ExcuteCommand("back_scene");
+			else
+				Engine.Execute("key escape");
+			GameSession.RunUntil(() => GameSession.AtGate || (PageMgr.obj != null && PageLoading.obj == null && PageChangeScene.obj == null), 30f);
+			GameSession.Wait(1f);
+		}
+		// The lobby camera zooms out after a return; its buildings take taps once it is done.
+		CameraGate gate = UnityEngine.Object.FindObjectOfType<CameraGate>();
+		if (gate != null)
+			GameSession.RunUntil(() => gate.CheckContentPointEnable(), 10f);
+	}
+
+	public static void Expect(Func<bool> cond, string what, float seconds = 30f)
+	{
+		if (!GameSession.RunUntil(cond, seconds))
+			throw new Exception("Did not reach " + what + ". Last screen:\n" + GameSession.Screen());
+	}
+}

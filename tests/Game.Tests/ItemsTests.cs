@@ -1,0 +1,101 @@
+using System;
+using JClass;
+using Server;
+using Xunit;
+
+// Job "inventory and items": the top bar's Bag -> PopupInven; a cell shows its item; Use of a random
+// box -> PopupRandomBoxUse -> Open (RandomBoxUse_REQ) -> PopupMultipleReward; Sell -> PopupItemSell ->
+// confirm (ItemSell_REQ); Use of the account level-up book (ConsumeItemAccountLvUp_REQ) -> PopupLevelUp.
+public class ItemsTests
+{
+	const string Cells = "PopupInven/Right/ItemList/ScrollGroup/ScrollRect/Elt";
+	const string Selected = "PopupInven/Left/SelectedItem/";
+
+	/// <summary>Opens the bag and taps the cell of a consume item (its name in the selection), false if the bag has none.</summary>
+	static bool OpenBagAt(short consumeID)
+	{
+		Popups.Open("TopBar/Menu/Bag", () => PageInven.obj != null && GameSession.Buttons().Contains(Cells + 0));
+		for (int i = 0; GameSession.Buttons().Contains(Cells + i); i++)
+		{
+			GameSession.Click(Cells + i);
+			if (GameSession.Screen().Contains(Selected + "Info/Name = \"CONSUME_NAME_" + consumeID + "\""))
+				return true;
+		}
+		return false;
+	}
+
+	static int Have(EMoneyType type, short id) { return Info.jAccountInfo.GetAmount(type, id); }
+
+	[Fact]
+	public void RandomBoxOpensIntoItemOrPotionAndShowsTheReward()
+	{
+		try
+		{
+			Assert.True(OpenBagAt(26), GameSession.Screen());
+			int boxes = Have(EMoneyType.eConsumeItem, 26);
+			int items = Have(EMoneyType.eItem, 1), potions = Have(EMoneyType.eConsumeItem, 2);
+			GameSession.Click(Selected + "BtnUse");
+			Assert.True(GameSession.RunUntil(() => PageRandomBoxUse.obj != null, 5f));
+			Assert.Contains("PopupRandomBoxUse/Board/ItemInfo/Amount = \"x" + boxes + "\"", GameSession.Screen());
+			GameSession.Click("PopupRandomBoxUse/Board/BtnOpen");
+			Assert.True(GameSession.RunUntil(() => PageMultipleReward.obj != null, 10f), GameSession.Screen());
+			Assert.Equal(boxes - 1, Have(EMoneyType.eConsumeItem, 26));
+			// Random box 1 gives one item 1 or one exp potion.
+			Assert.Equal(1, Have(EMoneyType.eItem, 1) - items + Have(EMoneyType.eConsumeItem, 2) - potions);
+			lock (Accounts.Sync)
+				Assert.Equal(boxes - 1, Rewards.Amount(Popups.ServerAccount, (byte)EMoneyType.eConsumeItem, 26));
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+
+	[Fact]
+	public void SellingAPotionPaysItsSellPrice()
+	{
+		try
+		{
+			Assert.True(OpenBagAt(2), GameSession.Screen());
+			int gold = Info.jAccountInfo.m_nGold, potions = Have(EMoneyType.eConsumeItem, 2);
+			Assert.Contains(Selected + "Price/PriceText = \"10\"", GameSession.Screen());
+			GameSession.Click(Selected + "BtnSell");
+			Assert.True(GameSession.RunUntil(() => PageItemSell.obj != null, 5f));
+			GameSession.Click("PopupItemSell/Board/BtnSell");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => Have(EMoneyType.eConsumeItem, 2) == potions - 1, 10f), GameSession.Screen());
+			Assert.Equal(gold + 10, Info.jAccountInfo.m_nGold);
+			Assert.True(GameSession.RunUntil(() => PageItemSell.obj == null, 5f));
+			lock (Accounts.Sync)
+				Assert.Equal(gold + 10, Popups.ServerAccount.Data.m_nGold);
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+
+	[Fact]
+	public void AccountLevelUpBookBringsTheAccountToItsLevel()
+	{
+		try
+		{
+			// The book (consume item 27, Value 5) is used at most once per account. A level-up offers the
+			// growth pack next (PageMgr.CheckGrowthPack): without its view every later frame fails.
+			GameSession.EnsureAtGate();
+			if (UnityEngine.Resources.Load<UnityEngine.GameObject>("UI/PopupEventGrowthPack") == null || Info.accountLv >= 5 || !OpenBagAt(27))
+				return;
+			GameSession.Click(Selected + "BtnUse");
+			Assert.True(GameSession.RunUntil(() => PageLevelUp.obj != null, 10f), GameSession.Screen());
+			Assert.Equal(5, Info.accountLv);
+			Assert.Contains("PopupLevelUp/Board/CurLv = \"Lv.5\"", GameSession.Screen());
+			Assert.Equal(0, Have(EMoneyType.eConsumeItem, 27));
+			lock (Accounts.Sync)
+				Assert.Equal(Info.jAccountInfo.m_nExp, Popups.ServerAccount.Data.m_nExp);
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+}

@@ -1,0 +1,49 @@
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Job "Lenus PVP": the gate's PVP building -> LenusList_REQ -> scene "Lenus" (PageLenus); the
+// Lenus team (PopupSetParty -> LenusTeamSet_REQ); matching through JP2PClient on the PVP
+// stand-in (alone: a bot match) -> PopupLenusPVPUserInfo with the rival; the pick -> battle.
+public class LenusTests
+{
+	[Fact]
+	public void LenusTeamIsSetAndMatchingAloneGivesABotRivalThenTheBattle()
+	{
+		int wait = Server.PvpServer.BotWaitSeconds;
+		Server.PvpServer.BotWaitSeconds = 0;
+		Lobby.Enter("PVP", "Lenus", () => PageLenus.obj != null);
+		try
+		{
+			Assert.Contains("button PageLenus/Board/PanelRight/PanelStart/BtnFind", GameSession.Screen());
+
+			GameSession.Click("PageLenus/Board/PanelLeft/LenusInfo/LenusParty/BtnSetParty");
+			Assert.True(GameSession.RunUntil(() => PageSetParty.obj != null, 5f));
+			for (int i = 0; i < 3; i++)
+				GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/Elt00" + i);
+			GameSession.Click("PopupSetParty/Board/BtnStart");
+			Assert.True(GameSession.RunUntil(() => PageSetParty.obj == null && Info.listLenusTeam.FindAll(u => u != -1).Count == 3, 10f), GameSession.Screen());
+			Assert.Contains("text PageLenus/Board/PanelLeft/LenusInfo/LenusParty/PartyInfo/Slot3/Lv", GameSession.Screen());
+
+			GameSession.Click("PageLenus/Board/PanelRight/PanelStart/BtnFind");
+			Assert.True(GameSession.RunUntil(() => PageLenusPVPUserInfo.obj != null, 60f), GameSession.Screen());
+			GameSession.Step();
+			// Alone on the server, the rival is a bot with the player's own team.
+			Assert.True(Info.isBotPVP);
+			Assert.Equal(3, Info.lenusMatchingInfo.m_listUnitList.Count);
+			Assert.Contains("text PopupLenusPVPUserInfo/Board/PVPUserInfo/Name = \"" + GameSession.Nick + "\"", GameSession.Screen());
+
+			// The pick: three of the five prepared slots, then Ready; the battle scene loads.
+			for (int i = 1; i <= 3; i++)
+				GameSession.Click("PopupLenusPVPUserInfo/Board/UserInfo/PartyInfo/Slot" + i);
+			GameSession.Click("PopupLenusPVPUserInfo/Board/UserInfo/BtnSelect");
+			Assert.True(GameSession.RunUntil(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null, 30f), GameSession.Screen());
+			Assert.Equal(World.Type.PVP, World.single.m_eWorldType);
+		}
+		finally
+		{
+			Server.PvpServer.BotWaitSeconds = wait;
+			if (SceneManager.GetActiveScene().name == "Lenus")
+				Lobby.Back();
+		}
+	}
+}

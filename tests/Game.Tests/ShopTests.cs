@@ -1,0 +1,126 @@
+using System;
+using Server;
+using UnityEngine;
+using Xunit;
+
+// Job "shop and charge": the top bar's Shop -> PopupShop (ShopList_REQ) -> a listing -> PopupShopItemBuy
+// (ShopBuy_REQ) and the refresh; the top bar's Cash -> PopupVIP -> a charge product -> PopupConfirmCharge
+// -> ChargeCubicStart_REQ -> the store answers unpaid; a random box product bought with cubic.
+public class ShopTests
+{
+	[Fact]
+	public void ShopListingIsBoughtForItsPriceAndMarkedSoldThenTheRefreshCostsCubic()
+	{
+		Popups.Open("TopBar/Menu/Shop", () => PageShop.obj != null && GameSession.Buttons().Contains(Popups.ShopElt(1) + "/BuyButton"));
+		try
+		{
+			int gold = Info.jAccountInfo.m_nGold;
+			int have = Info.jAccountInfo.GetAmount(JClass.EMoneyType.eConsumeItem, 1);
+			Assert.Contains("text " + Popups.ShopElt(1) + "/Name = \"CONSUME_NAME_1\"", GameSession.Screen());
+
+			GameSession.Click(Popups.ShopElt(1) + "/BuyButton");
+			GameSession.Click("PopupShopItemBuy/Board/BtnBuy");
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("text " + Popups.ShopElt(1) + "/SoldOut"), 10f));
+			Assert.Equal(gold - 100, Info.jAccountInfo.m_nGold);
+			Assert.Equal(have + 1, Info.jAccountInfo.GetAmount(JClass.EMoneyType.eConsumeItem, 1));
+			Assert.DoesNotContain("button " + Popups.ShopElt(1) + "/BuyButton", GameSession.Screen());
+
+			// The refresh (asked in a message box) costs the VIP refresh price and lists the shop again, unsold.
+			int cubic = Info.jAccountInfo.m_nCubic;
+			GameSession.Click("PopupShop/Board/BtnRefresh");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => Info.jAccountInfo.m_nCubic == cubic - 10 && !GameSession.Screen().Contains("/SoldOut"), 10f));
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+
+	[Fact]
+	public void ChargeWaitsForTheStoreWhichAnswersUnpaidAndNothingIsAdded()
+	{
+		Popups.Open("TopBar/Menu/Cash", () => PageVIP.obj != null);
+		try
+		{
+			int cubic = Info.jAccountInfo.m_nCubic;
+			GameSession.Click("PopupVIP/Board/ChargePanel/List/Elt00/BtnCharge");
+			Assert.NotNull(PageConfirmCharge.obj);
+			GameSession.Click("PopupConfirmCharge/Board/BtnOK");
+			// A guest is asked first; going on waits for the store (PopupWaiting without a time limit).
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("Purchase cancelled."), 10f));
+			Assert.Null(PageWaiting.obj);
+			Assert.Equal(cubic, Info.jAccountInfo.m_nCubic);
+			lock (Accounts.Sync)
+				Assert.Equal(cubic, Popups.ServerAccount.Data.m_nCubic);
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+
+	[Fact]
+	public void RandomBoxProductIsBoughtWithCubicAndRefusedWithoutEnough()
+	{
+		Popups.Open("TopBar/Menu/Cash", () => PageVIP.obj != null);
+		try
+		{
+			lock (Accounts.Sync)
+				Popups.ServerAccount.Data.m_nCubic = Info.jAccountInfo.m_nCubic = 150;
+			int have = Info.jAccountInfo.GetAmount(JClass.EMoneyType.eConsumeItem, 14);
+			GameSession.Click("PopupVIP/Board/ChargePanel/List/Elt01/BtnCharge");
+			Assert.Contains("text PopupRandomBoxBuy/Board/Elt0/Price/Text = \"100\"", GameSession.Screen());
+			GameSession.Click("PopupRandomBoxBuy/Board/Elt0/Buy");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => PageMultipleReward.obj != null, 10f));
+			Assert.Equal(50, Info.jAccountInfo.m_nCubic);
+			Assert.Equal(have + 1, Info.jAccountInfo.GetAmount(JClass.EMoneyType.eConsumeItem, 14));
+			GameSession.Click("PopupMultipleReward/Board/BtnClose");
+
+			// 50 cubic is not enough: the page says so and sends nothing.
+			GameSession.Click("PopupRandomBoxBuy/Board/Elt0/Buy");
+			Assert.Null(PageMsgBox.obj);
+			lock (Accounts.Sync)
+				Assert.Equal(50, Popups.ServerAccount.Data.m_nCubic);
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+}
+
+/// <summary>The hub's menus and popups, as a player taps them (shared by the shop, event, quest, mail, friend and ranking tests).</summary>
+public static class Popups
+{
+	/// <summary>The server's copy of the session's account (touch it under Accounts.Sync).</summary>
+	public static Account ServerAccount { get { return Accounts.Get(Info.jAccountInfo.m_nAccountUID); } }
+
+	public static string ShopElt(int idx)
+	{
+		return "PopupShop/Board/ItemList/ScrollGroup/ScrollRect/Elt" + idx.ToString("000");
+	}
+
+	/// <summary>From the gate, taps path and waits until ready holds (a reply may have to come first).</summary>
+	public static void Open(string path, Func<bool> ready)
+	{
+		GameSession.EnsureAtGate();
+		CloseAll();
+		GameSession.Click(path);
+		if (!GameSession.RunUntil(ready, 15f))
+			throw new Exception(path + " did not open. Last screen:\n" + GameSession.Screen());
+		GameSession.Wait(0.3f);
+	}
+
+	/// <summary>Closes the popups (escape, as the back key does) until only the gate is left.</summary>
+	public static void CloseAll()
+	{
+		for (int i = 0; i < 12 && !PageMgr.onlyRootPage; i++)
+		{
+			Engine.Execute("key escape");
+			GameSession.Wait(0.4f);
+		}
+	}
+}
