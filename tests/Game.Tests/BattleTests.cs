@@ -35,6 +35,15 @@ public class BattleTests
 			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
 			Assert.True(GameSession.RunUntil(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null, 30f));
 			Assert.True(Info.CheckPlayableDungeon(2));
+
+			// The chapter's first star reward (a third of its stars) is claimed from the progress gauge.
+			gold = Info.jAccountInfo.m_nGold;
+			GameSession.Click("PageSelectZone/FrameZone/FrameBox/ChapterProgress/RewardElt001/BoxImage");
+			Adventure.Expect(() => PageMultipleReward.obj != null, "the chapter reward");
+			Assert.Equal(gold + 1000, Info.jAccountInfo.m_nGold);
+			Assert.Single(Info.jAccountInfo.m_listChapterReward);
+			Engine.Execute("key escape");
+			GameSession.Wait(0.5f);
 		}
 		finally
 		{
@@ -78,6 +87,44 @@ public class BattleTests
 		finally
 		{
 			World.enableUnitBrain = true;
+			Adventure.BackToGate();
+		}
+	}
+}
+
+public class TutorialBattleTests
+{
+	[Fact]
+	public void TheTutorialBattleFightsWithItsOwnHeroesAndItsExitGoesToTheGate()
+	{
+		// A login whose tutorial is not done offers battle 8001 in this box
+		// (JNetClient.CheckTutorialAndEnterContentsGate); the session's account has it done
+		// (Accounts.SkipTutorial), so the test opens the same box and taps yes.
+		GameSession.EnsureAtGate();
+		PageMsgBox box = PageMgr.AddMsgBox();
+		box.SetTitle("UI0000");
+		box.SetText("UI1095");
+		box.SetBtnYes(STR.Get("UI0128"), "start_tutorial_battle");
+		box.SetBtnNo(STR.Get("UI1096"), "enter_contents_gate");
+		GameSession.Wait(0.5f);
+		GameSession.Click("MsgBox/Board/BtnYes");
+		try
+		{
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null && World.single.heroes != null
+				&& World.mainHero != null && PageLoading.obj == null, "the tutorial battle");
+			Assert.True(World.single.isTutorial);
+			Assert.Equal(new short[] { 1, 5, 2 }, Array.ConvertAll(World.single.heroes, h => (short)h.info.m_sUnitID));
+			Assert.False(World.single.is_auto);
+
+			// Its menu asks to leave; yes reports the tutorial finished, which enters the gate.
+			Adventure.Expect(() => !World.single.IsStarting() && GameSession.Buttons().Contains("PagePlayDungeon/ClipRU/BtnMenu"), "the battle's menu");
+			GameSession.Click("PagePlayDungeon/ClipRU/BtnMenu");
+			Adventure.Expect(() => GameSession.Buttons().Contains("MsgBox/Board/BtnYes"), "the leave box");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => GameSession.AtGate, "the gate");
+		}
+		finally
+		{
 			Adventure.BackToGate();
 		}
 	}

@@ -23,6 +23,16 @@ public class TowerTests
 			short enters = PageTower.infoToday.m_sRemainEnterCnt;
 			Assert.Equal(PageTower.infoToday.m_byTodayTopFloor + 1, floor);
 
+			// The floor's reward box: the first opening is free.
+			int cubic = Info.jAccountInfo.m_nCubic;
+			GameSession.Click("PageTower/FloorInfo/BtnRewardBox");
+			Adventure.Expect(() => PageMultipleReward.obj != null, "the box's reward");
+			Assert.Equal(1, PageTower.infoCurFloor.m_byRewardOpenCnt);
+			Assert.Equal(cubic, Info.jAccountInfo.m_nCubic);
+			GameSession.Wait(1f);
+			GameSession.Click("PopupMultipleReward/Board/BtnClose");
+			Adventure.Expect(() => PageMgr.onlyRootPage, "the tower");
+
 			GameSession.Click("PageTower/FloorInfo/BtnEnter");
 			Adventure.Expect(() => PageTowerFloorInfo.obj != null, "PopupTowerFloorInfo");
 			Assert.Contains("TOWER_FLOOR_" + floor, GameSession.Screen());

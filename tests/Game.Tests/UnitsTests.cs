@@ -5,7 +5,8 @@ using Xunit;
 
 // Job "units and training": the top bar's Units -> PopupUnitList -> a unit's row -> PopupUnitInfo;
 // Level up -> PopupUnitLevelUp -> a potion's Use (UnitExpPotion_REQ); the skill tab's level up
-// (Skill_LevelUp_REQ); an equipment slot -> PopupItemUpgrade -> "To max" (EquipItemLvUpMax_REQ).
+// (Skill_LevelUp_REQ); an equipment slot -> PopupItemUpgrade -> "To max" (EquipItemLvUpMax_REQ);
+// Training -> PopupTraining -> a training (Training_REQ) -> Save (TraingingSave_REQ).
 public class UnitsTests
 {
 	const string Use = "PopupUnitLevelUp/Board/ItemList/UnitLevelUpElt0/BtnUse";
@@ -108,6 +109,45 @@ public class UnitsTests
 			Assert.Equal(gold - 200, Info.jAccountInfo.m_nGold);
 			Assert.Equal(2, OnServer(d => (byte)d.m_dictUnit[unit.m_nUnitUID].m_dictEquipment[0].m_byLv));
 			Assert.Contains("PopupItemUpgrade/Board/Select/Level = \"Lv.2\"", GameSession.Screen());
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+	[Fact]
+	public void TrainingChangesTheBaseStatsForGoldAndAStoneAndSaveKeepsThem()
+	{
+		JUnitInfo unit = OpenFirstUnit(() => 0);
+		try
+		{
+			GameSession.Click("PopupUnitInfo/Board/BtnTraining");
+			Assert.True(GameSession.RunUntil(() => GameSession.Buttons().Contains("PopupTraining/Board/TrainingCenter/BtnStart1"), 5f), GameSession.Screen());
+			int gold = Info.jAccountInfo.m_nGold, stones = Info.jAccountInfo.GetAmount(EMoneyType.eConsumeItem, 4);
+			// Training 1 of step 1: TrainingType Gold 1000 and ItemCount 1 (PriceRate 1).
+			GameSession.Click("PopupTraining/Board/TrainingCenter/BtnStart1");
+			Assert.True(GameSession.RunUntil(() => Info.jAccountInfo.GetAmount(EMoneyType.eConsumeItem, 4) == stones - 1, 10f), GameSession.Screen());
+			Assert.Equal(gold - 1000, Info.jAccountInfo.m_nGold);
+			System.Collections.Generic.Dictionary<UtilSys.JByte, UtilSys.JShort> result;
+			lock (Accounts.Sync)
+				result = Popups.ServerAccount.TrainingResult[unit.m_nUnitUID];
+			Assert.All(result.Values, v => Assert.InRange((short)v, 0, 10));
+			GameSession.Wait(1.5f);
+			Assert.Contains("PopupTraining/Board/ChangeInfo/Info/DEX/AfterVal = \"" + (short)result[(byte)2] + "\"", GameSession.Screen());
+
+			// Save asks first, and keeps the result only when a stat goes up (else it says so).
+			bool up = System.Linq.Enumerable.Any(result, kv => (short)kv.Value > (short)unit.m_dictTrainingStatVal[kv.Key]);
+			GameSession.Click("PopupTraining/Board/ChangeInfo/BtnSave");
+			if (!up)
+			{
+				Assert.Null(PageMsgBox.obj);
+				return;
+			}
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => (short)unit.m_dictTrainingStatVal[(byte)2] == (short)result[(byte)2]
+				&& (short)unit.m_dictTrainingStatVal[(byte)1] == (short)result[(byte)1], 10f), GameSession.Screen());
+			lock (Accounts.Sync)
+				Assert.Equal((short)result[(byte)3], (short)Popups.ServerAccount.Data.m_dictUnit[unit.m_nUnitUID].m_dictTrainingStatVal[(byte)3]);
 		}
 		finally
 		{

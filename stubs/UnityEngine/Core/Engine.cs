@@ -148,6 +148,7 @@ namespace UnityEngine
 			SceneManagement.SceneManager.Reset();
 			Lifecycle.Reset();
 			TouchScreen.Reset();
+			Input.ClearTouches();
 			Input.BeginFrame();
 			Input.BeginFrame();
 			Time.Reset();

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: UnityEngine.Input, Touch, KeyCode (driven by the console commands `key` and `tap`).
+// Part of the Unity engine stand-in: UnityEngine.Input, Touch, KeyCode (driven by the console commands `key`, `tap` and `touch`).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -23,15 +23,16 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_KeyHeld = new HashSet<KeyCode>();
 		static bool s_MouseDown, s_MouseHeld;
 		static Vector3 s_MousePosition;
-		static readonly Touch[] s_NoTouches = new Touch[0];
+		static readonly List<Touch> s_Touches = new List<Touch>();
+		static readonly List<double> s_TouchEnds = new List<double>();
 
 		public static bool GetKeyDown(KeyCode key) { return s_KeyDown.Contains(key); }
 		public static bool GetKey(KeyCode key) { return s_KeyHeld.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
 		public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
 		public static Vector3 mousePosition { get { return s_MousePosition; } }
-		// No touch screen: taps come as mouse button 0.
-		public static Touch[] touches { get { return s_NoTouches; } }
+		// Fingers held by the console command `touch` (taps come as mouse button 0).
+		public static Touch[] touches { get { return s_Touches.ToArray(); } }
 
 		static readonly HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
 		static bool s_PendingTap;
@@ -45,7 +46,18 @@ namespace UnityEngine
 			s_PendingKeys.Clear();
 			s_MouseDown = s_MouseHeld = s_PendingTap;
 			s_PendingTap = false;
+			for (int i = s_Touches.Count - 1; i >= 0; i--)
+				if (s_TouchEnds[i] <= Time.s_UnscaledTime) { s_Touches.RemoveAt(i); s_TouchEnds.RemoveAt(i); }
 		}
+		// A finger (the lowest free fingerId) down at position from now until seconds have passed.
+		internal static void HoldTouch(Vector2 position, float seconds)
+		{
+			int id = 0;
+			while (s_Touches.Exists(t => t.fingerId == id)) id++;
+			s_Touches.Add(new Touch { fingerId = id, position = position });
+			s_TouchEnds.Add(Time.s_UnscaledTime + seconds);
+		}
+		internal static void ClearTouches() { s_Touches.Clear(); s_TouchEnds.Clear(); }
 		// Given during a frame (a command read at its start), the press counts for that frame.
 		internal static void PressKey(KeyCode key)
 		{

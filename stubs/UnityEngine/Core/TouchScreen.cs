@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: the touch screen, as typed console commands (click, press, release, type, key, tap, screen, tree, wait, quit).
+// Part of the Unity engine stand-in: the touch screen, as typed console commands (click, press, release, type, key, tap, touch, screen, tree, wait, quit).
 //
 // Commands (one per line; each is echoed as "> command" on the output):
 //   click <path>        taps an active object (not under a disabled GraphicRaycaster): PointerEnter/PointerDown (and OnMouseDown) now,
@@ -9,6 +9,8 @@
 //   type <path> <text>  types into the InputField at path: sets its text (onValueChanged) and ends the edit (onEndEdit)
 //   key <KeyCode>       the key is down for one frame (key escape, key space ...)
 //   tap [x y]           mouse button 0 down for one frame at (x, y) (default: the screen centre)
+//   touch x y seconds   a finger (Input.touches) held at screen point (x, y) for that long; the next
+//                       commands run meanwhile (touch 200 150 3, then wait 3)
 //   screen              prints the open pages and their visible texts, buttons, toggles and input fields
 //   tree [path]         prints the object tree (inactive objects too) with components
 //   wait <seconds>      runs frames for that long before the next command
@@ -97,6 +99,7 @@ namespace UnityEngine
 				case "type": TypeText(rest); break;
 				case "key": Key(rest); break;
 				case "tap": Tap(rest); break;
+				case "touch": TouchHold(rest); break;
 				case "screen": Engine.Print(ScreenText()); break;
 				case "tree": Tree(rest); break;
 				case "wait":
@@ -107,7 +110,7 @@ namespace UnityEngine
 				case "pause": Lifecycle.Broadcast("OnApplicationPause", true); break;
 				case "resume": Lifecycle.Broadcast("OnApplicationPause", false); break;
 				case "quit": Application.Quit(); break;
-				default: Engine.Print("unknown command '" + verb + "' (click, press, release, type, key, tap, screen, tree, wait, pause, resume, quit)"); break;
+				default: Engine.Print("unknown command '" + verb + "' (click, press, release, type, key, tap, touch, screen, tree, wait, pause, resume, quit)"); break;
 			}
 		}
 
@@ -343,6 +346,20 @@ namespace UnityEngine
 				y = float.Parse(p[1], CultureInfo.InvariantCulture);
 			}
 			Input.Tap(new Vector3(x, y, 0f));
+		}
+
+		static void TouchHold(string rest)
+		{
+			string[] p = rest.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+			float x, y, s;
+			if (p.Length != 3 || !float.TryParse(p[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+				|| !float.TryParse(p[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)
+				|| !float.TryParse(p[2], NumberStyles.Float, CultureInfo.InvariantCulture, out s))
+			{
+				Engine.Print("touch: x y seconds expected");
+				return;
+			}
+			Input.HoldTouch(new Vector2(x, y), s);
 		}
 
 		// ---- screen ----

@@ -35,6 +35,118 @@ namespace Server
 		[Handler(EEventID.eDunHellFinish_REQ)]
 		static JError HellFinish(Call c) { return Finish(c, 12); }
 
+		/// <summary>
+		/// SweepDunAdvFinish_REQ (short dunID, short runs) -> OnSweepDunAdvFinish_ACK
+		/// (JNetClient.3.cs): a three-star normal dungeon is run again without a battle, one sweep
+		/// ticket (consume item type 1) and the dungeon's Gogi per run; each run gives what a clear
+		/// gives (gold, account exp, one pull of the random box; no unit exp) plus SweepCount of
+		/// its SweepItem. Reply: the drops of each run, the gold and exp totals, the gogi left, the
+		/// level-up, the tickets used, the extra consume rewards, the black market timer, the
+		/// coupons, the dungeon.
+		/// </summary>
+		[Handler(EEventID.eSweepDunAdvFinish_REQ)]
+		static JError AdvSweep(Call c)
+		{
+			short dunID = 0, runs = 0;
+			c.Req.Get(ref dunID).Get(ref runs);
+			Dictionary<string, string> row = Row(dunID, 1);
+			JAccountInfo d = c.Data;
+			byte star;
+			short gogi = row != null ? (short)row.Int("Gogi") : (short)0;
+			if (row == null || runs <= 0 || !d.m_dictDunList.TryGetValue(dunID, out star) || star < 3
+				|| d.m_sGogi < gogi * runs || Tickets(d) < runs)
+				return JError.eFRET_FAILED;
+
+			UseTickets(d, runs);
+			List<JDropInfo> drops = new List<JDropInfo>();
+			List<JConsumeItemInfo> extra = new List<JConsumeItemInfo>();
+			bool lvUp = false;
+			for (int i = 0; i < runs; i++)
+			{
+				d.m_sGogi -= gogi;
+				d.m_nGold += row.Int("Gold");
+				lvUp |= BattleRewards.AddAccountExp(d, row.Int("Gogi"));
+				JDropInfo drop = new JDropInfo();
+				BattleRewards.OpenRandomBox(c.Account, (short)row.Int("RandomBoxID", -1), drop, null);
+				drops.Add(drop);
+				int cnt = (int)Math.Floor(double.Parse(row.Str("SweepCount", "0"), System.Globalization.CultureInfo.InvariantCulture));
+				if (row.Int("SweepItem", -1) > 0 && cnt > 0)
+				{
+					JDropInfo more = new JDropInfo();
+					Rewards.Give(c.Account, (byte)EMoneyType.eConsumeItem, (short)row.Int("SweepItem"), cnt, more, null);
+					extra.AddRange(more.m_listConsumeItemInfo);
+				}
+			}
+			c.Ack.Put(drops).Put(d.m_nGold).Put(d.m_nExp).Put(d.m_sGogi).Put(lvUp).Put(runs).Put(extra)
+				.Put(d.m_nBlackmarketRemainSec).Put(0).Put(dunID);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// ChapterReward_REQ (JChapterRewardinfo: chapter, dungeon type, reward 1..3) ->
+		/// OnChapterReward_ACK (JNetClient.5.cs): the reward of the Chapter sheet's
+		/// Nor/Elite/Hell Type/ID/Cnt columns of that index, once a chapter's stars of the type
+		/// reach the index's third of all of them (3 stars a dungeon); each is given once.
+		/// </summary>
+		[Handler(EEventID.eChapterReward_REQ)]
+		static JError ChapterReward(Call c)
+		{
+			JChapterRewardinfo req = new JChapterRewardinfo();
+			c.Req.Get(ref req);
+			JAccountInfo d = c.Data;
+			Dictionary<string, string> row = Sheets.Find("Chapter", "ChapterID", req.m_sChapter.ToString());
+			string col = req.m_byDunType == 1 ? "Nor" : req.m_byDunType == 2 ? "Elite" : req.m_byDunType == 12 ? "Hell" : null;
+			if (row == null || col == null || req.m_byRewardIndex < 1 || req.m_byRewardIndex > 3
+				|| d.m_listChapterReward.Exists(r => r.m_sChapter == req.m_sChapter && r.m_byDunType == req.m_byDunType && r.m_byRewardIndex == req.m_byRewardIndex))
+				return JError.eFRET_FAILED;
+
+			int stars = 0, duns = 0;
+			foreach (Dictionary<string, string> dun in Sheets.FindAll("Dungeon", "ChapterID", req.m_sChapter.ToString()))
+			{
+				if (dun.Int("DunType") != req.m_byDunType)
+					continue;
+				duns++;
+				short id = (short)dun.Int("DunID");
+				byte star;
+				JDunLimitInfo limit;
+				if (d.m_dictDunList.TryGetValue(id, out star)) stars += star;
+				else if (d.m_dicEliteList.TryGetValue(id, out limit) || d.m_dicHellList.TryGetValue(id, out limit)) stars += limit.m_byStar;
+			}
+			if (stars < (int)(duns * 3 * (req.m_byRewardIndex / 3.0f)))
+				return JError.eFRET_FAILED;
+
+			JDropInfo drop = new JDropInfo();
+			List<JMoneyInfo> money = new List<JMoneyInfo>();
+			Rewards.Give(c.Account, (byte)row.Int(col + "Type" + req.m_byRewardIndex), (short)row.Int(col + "ID" + req.m_byRewardIndex), row.Int(col + "Cnt" + req.m_byRewardIndex), drop, money);
+			d.m_listChapterReward.Add(req);
+			c.Ack.Put(req).Put(drop).Put(money);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>Sweep tickets held (consume items of type 1).</summary>
+		static int Tickets(JAccountInfo d)
+		{
+			int n = 0;
+			foreach (JConsumeItemInfo i in d.m_dictComsumeItem.Values)
+				if (Sheets.Find("ConsumeItem", "ConsumeItemID", i.m_sConsumeItemID.ToString()).Int("Type") == 1)
+					n += i.m_nConsumeItemCnt;
+			return n;
+		}
+
+		static void UseTickets(JAccountInfo d, int n)
+		{
+			foreach (JConsumeItemInfo i in d.m_dictComsumeItem.Values)
+			{
+				if (n <= 0)
+					break;
+				if (Sheets.Find("ConsumeItem", "ConsumeItemID", i.m_sConsumeItemID.ToString()).Int("Type") != 1)
+					continue;
+				int use = Math.Min(n, i.m_nConsumeItemCnt);
+				i.m_nConsumeItemCnt -= use;
+				n -= use;
+			}
+		}
+
 		/// <summary>The dungeon's row if it is of the given DunType (JDict.EDunType: 1 normal, 2 elite, 12 hell).</summary>
 		static Dictionary<string, string> Row(short dunID, int dunType)
 		{

@@ -33,6 +33,7 @@ namespace Server
 			c.Req.Get(ref floor);
 			if (Row(floor) == null)
 				return JError.eFRET_FAILED;
+			c.Account.TowerCurFloor = floor;
 			c.Ack.Put(floor).Put(Floor(c.Account, floor));
 			return JError.eFRET_OK;
 		}
@@ -99,6 +100,44 @@ namespace Server
 
 			c.Ack.Put(floor).Put(today).Put(win).Put(score);
 			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// Tower_Reward_Open_REQ (short season) -> OnTower_Reward_Open_ACK (JNetClient.7.cs): the
+		/// current floor's reward box is opened once more (TowerStatic: at most MaxBoxOpen times,
+		/// the first free, then BoxOpenCubic of the opens so far); it gives BaseRewardCnt pulls of
+		/// the floor's random box. Reply: the opens allowed, the opens so far, the cubic total, the drop.
+		/// </summary>
+		[Handler(EEventID.eTower_Reward_Open_REQ)]
+		static JError TowerRewardOpen(Call c)
+		{
+			short season = 0;
+			c.Req.Get(ref season);
+			Dictionary<string, string> row = Row(c.Account.TowerCurFloor);
+			if (row == null)
+				return JError.eFRET_FAILED;
+			JTowerFloorMyInfo info = Floor(c.Account, c.Account.TowerCurFloor);
+			int max = Static("MaxBoxOpen", 0), price = 0;
+			for (int k = 1; Static("BoxOpenCnt" + k, -1) >= 0; k++)
+				if (Static("BoxOpenCnt" + k, -1) <= info.m_byRewardOpenCnt)
+					price = Static("BoxOpenCubic" + k, 0);
+			if (info.m_byRewardOpenCnt >= max || c.Data.m_nCubic < price)
+				return JError.eFRET_FAILED;
+
+			c.Data.m_nCubic -= price;
+			info.m_byRewardOpenCnt++;
+			JDropInfo drop = new JDropInfo();
+			for (int i = 0; i < row.Int("BaseRewardCnt", 1); i++)
+				BattleRewards.OpenRandomBox(c.Account, (short)row.Int("RandomBoxID", -1), drop, null);
+			c.Ack.Put((byte)max).Put(info.m_byRewardOpenCnt).Put(c.Data.m_nCubic).Put(drop);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>A TowerStatic value (def when missing).</summary>
+		static int Static(string type, int def)
+		{
+			Dictionary<string, string> row = Sheets.Find("TowerStatic", "Type", type);
+			return row != null ? row.Int("Value", def) : def;
 		}
 
 		static float Average(Dictionary<long, float> rates, float empty)
@@ -173,6 +212,8 @@ namespace Server
 	{
 		/// <summary>Today's tower (Tower handlers; null until the tower is entered).</summary>
 		public JTowerMyInfo TowerToday;
+		/// <summary>The tower floor last entered (its reward box opens).</summary>
+		public byte TowerCurFloor;
 		/// <summary>The account's record of each tower floor.</summary>
 		public Dictionary<byte, JTowerFloorMyInfo> TowerFloors = new Dictionary<byte, JTowerFloorMyInfo>();
 	}
