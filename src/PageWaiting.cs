@@ -6,7 +6,8 @@ using UnityEngine;
 /// received (received_msg, when set, is shown as it closes). With use_time_limit it closes after
 /// TIME_LIMIT seconds from the last ResetTimeToStart and runs timeout_cmd.
 /// A purchase waits here without a time limit for the store's answer: an unpaid answer
-/// (VBPlugin.IAPPurchaseResult / IapManager.PaymentResult) closes it.
+/// (VBPlugin.IAPPurchaseResult / IapManager.PaymentResult) closes it, as the push service's answer
+/// (VBPlugin.PushServiceResult) does.
 /// </summary>
 public class PageWaiting : Page
 {
@@ -24,6 +25,13 @@ public class PageWaiting : Page
 
 	static bool s_storeHooked;
 
+	// The push service's answer to the option change (SelectOption.ChangeOption opens the wait first).
+	static void OnPushAnswer(bool enabled)
+	{
+		if (obj != null)
+			obj.received = true;
+	}
+
 	static void OnStoreAnswer(string productID, string payload, bool paid)
 	{
 		if (paid || obj == null)
@@ -39,6 +47,7 @@ public class PageWaiting : Page
 			s_storeHooked = true;
 			VBPlugin.IAPPurchaseResult += OnStoreAnswer;
 			IapManager.PaymentResult += OnStoreAnswer;
+			VBPlugin.PushServiceResult += OnPushAnswer;
 		}
 		obj = this;
 		cmdEscape = "nothing";

@@ -17,6 +17,19 @@ public class SkirmishUnit : MonoBehaviour
     }
 
     /// <summary>
+    /// A tap on the rival while the ring turns freely opens his board and turns the camera to him.
+    /// </summary>
+    void OnMouseDown()
+    {
+        if (Info.skirmishState != Info.SkirmishState.eShow || PageMgr.onlyRootPage == false || PageSkirmish.obj == null)
+            return;
+
+        PageSkirmish.obj.ShowUserInfo(jInfo, idx);
+        if (WorldSkirmish.single)
+            WorldSkirmish.single.CalcAngle(idx);
+    }
+
+    /// <summary>
     /// World height of the unit's top: twice the height of its "core" bone above its feet, or two
     /// units when the model has no core.
     /// </summary>

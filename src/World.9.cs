@@ -222,9 +222,9 @@ public partial class World : MonoBehaviour
 			break;
 
 		case Type.EternityForest:
-			// Counts disabled units as well, so a side still holding inactive but living units
-			// does not finish.
-			int remain = GetAliveCount(friendly, false);
+			// The enemies count their disabled units as well (the waves still to tag in); the
+			// party's benched units never enter by themselves, so only its active ones count.
+			int remain = GetAliveCount(friendly, friendly);
 			if(remain <= 0)
 			{
 				StartCoroutine(DelayedReportFinish(!friendly, 1));

@@ -109,7 +109,8 @@ public class ZoneElt : MonoBehaviour
 		JDictGuildRaidInfo raid = Info.Raid.GetGuildRaidInfo(PageSelectZone.playGuildRaidID);
 		if (raid != null && PageSelectZone.playGuildRaidUID != -1)
 		{
-			int idx = raid.m_listDunInfo.FindIndex(d => d.m_sDunID == m_sDunID);
+			// The boss comes after the dungeons: its index is the dungeon count.
+			int idx = m_sDunID == raid.m_sBossDunID ? raid.m_listDunInfo.Count : raid.m_listDunInfo.FindIndex(d => d.m_sDunID == m_sDunID);
 			int progress = PageSelectZone.GetProgressRaidDunIdx();
 			if (raid.m_eRaidPattern == ERaidPattern.eInParallel && !m_bLastRaid)
 				playable = idx >= 0;

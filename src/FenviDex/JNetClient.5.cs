@@ -141,7 +141,7 @@ namespace FenviDex
             }
 
             PageBattleTitle popup = (PageBattleTitle)PageMgr.Add("PopupBattleTitle");
-            popup.SetMineRobReward(bSuccess, bNotSuccessReward, nGuildAddPoint, cubic, jConsumeItemInfo, money);
+            popup.SetMineRobReward(bSuccess, bNotSuccessReward, nGold, cubic, jConsumeItemInfo, money);
 
             // Account values change only on a real rewarded success; a failure or the no-reward
             // case still updates the candle count and, for any success, the success counter.

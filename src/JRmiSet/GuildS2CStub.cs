@@ -143,6 +143,9 @@ namespace JRmiSet
         protected bool GWarMatchApply_ACK(HostID remote, RmiContext rmiContext, int nRet, int nGuildDonatePoint)
         {
             _remove_waiting();
+            // The confirmation box ("guild_war_match_start" / "_cancel") stays under the waiting page until the reply.
+            if (PageMsgBox.obj)
+                PageMgr.RemoveTop(PageMsgBox.obj);
             if (!_ok(nRet))
             {
                 _error(nRet);
@@ -157,6 +160,9 @@ namespace JRmiSet
         protected bool GWarMatchCancel_ACK(HostID remote, RmiContext rmiContext, int nRet, int nGuildDonatePoint)
         {
             _remove_waiting();
+            // The confirmation box ("guild_war_match_start" / "_cancel") stays under the waiting page until the reply.
+            if (PageMsgBox.obj)
+                PageMgr.RemoveTop(PageMsgBox.obj);
             if (!_ok(nRet))
             {
                 _error(nRet);
@@ -598,6 +604,9 @@ namespace JRmiSet
 
             short sStar = 0;
             jBuff.Get(ref sStar);
+            // Back in the skirmish ring, WorldSkirmish turns to this rival and shows the new stars.
+            Info.skirmish_final_battle_enemy_uid = Info.jSkirmishEnemyInfo.m_nAccountUID;
+            Info.skirmish_final_battle_get_star = sStar;
 
             int nWin = Info.skirmishResult.winCount;
             int nLose = Info.skirmishResult.loseCount;

@@ -46,6 +46,12 @@ public class VBPlugin
 	/// </summary>
 	public static event IAPPurchaseResultDelegate IAPPurchaseResult;
 
+	/// <summary>
+	/// Where the push service's answer to IgaEnablePushService goes (on the phone: the plugin's
+	/// callback message once the device is (un)registered); the stand-in answers at once.
+	/// </summary>
+	public static event Action<bool> PushServiceResult;
+
 	static void Log(string text)
 	{
 		Debug.Log("[VBPlugin] " + text);
@@ -106,6 +112,7 @@ public class VBPlugin
 	{
 		pushServiceEnabled = enable;
 		Log("IgaEnablePushService " + enable);
+		if (PushServiceResult != null) PushServiceResult(enable);
 	}
 
 	public void IgaLocalPush(long delaySec, string message, int id)

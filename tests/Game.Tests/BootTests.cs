@@ -1,8 +1,11 @@
+using System;
+using Server;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job "boot and data loading; login and server select": Introduce -> Launcher (packs) -> Home
-// (terms, guest login, server list, tables) -> Start -> nickname -> ContentsGate.
+// (terms, guest login, server list, tables) -> Start -> nickname -> ContentsGate. A later login of
+// the account (Options -> Log out) skips the nickname page; an empty nickname is refused there.
 public class BootTests
 {
 	[Fact]
@@ -21,5 +24,57 @@ public class BootTests
 		Assert.Contains("page PageGate (PageGate)", screen);
 		Assert.Contains("text TopBar/Money/Gold/Text = \"" + Info.jAccountInfo.m_nGold + "\"", screen);
 		Assert.Contains("text Lobby/Labels/Adventure/Name", screen);
+	}
+
+	/// <summary>Options -> Log out -> Yes (the sign-in choice is forgotten, the app restarts), then the boot's prompts are answered until stop holds (or the gate is up); true if the nickname page showed meanwhile.</summary>
+	static bool LogOutAndLogIn(Func<bool> stop)
+	{
+		Popups.Open("TopBar/Menu/Option", () => PageSystemOption.obj != null);
+		GameSession.Click("PopupSystemOption/Board/Tabs/Tab2");
+		GameSession.Click("PopupSystemOption/Board/ForCustomer/BtnLogout");
+		GameSession.Click("MsgBox/Board/BtnYes");
+		Assert.NotEqual("ContentsGate", SceneManager.GetActiveScene().name);
+		bool nickPage = false;
+		Assert.True(GameSession.RunUntil(() =>
+		{
+			nickPage |= PageInputNick.obj != null;
+			if (stop() || GameSession.AtGate)
+				return true;
+			GameSession.AnswerPrompt();
+			return false;
+		}, 180f), GameSession.Screen());
+		return nickPage;
+	}
+
+	[Fact]
+	public void ASecondLoginOfTheAccountGoesToTheGateWithoutTheNicknamePage()
+	{
+		GameSession.EnsureAtGate();
+		int uid = Info.jAccountInfo.m_nAccountUID;
+
+		Assert.False(LogOutAndLogIn(() => false));
+		Assert.Equal(uid, Info.jAccountInfo.m_nAccountUID);
+		Assert.Equal(GameSession.Nick, Info.jAccountInfo.m_strNick);
+	}
+
+	[Fact]
+	public void AnEmptyNicknameIsRefusedAndThePageStays()
+	{
+		GameSession.EnsureAtGate();
+		// An account whose nickname was never made (e.g. the first login was left at the nickname page).
+		lock (Accounts.Sync)
+			Popups.ServerAccount.Data.m_strNick = string.Empty;
+
+		Assert.True(LogOutAndLogIn(() => PageInputNick.obj != null));
+		GameSession.Wait(0.3f);
+		GameSession.Click("PopupInputNick/Board/BtnOK");
+		Assert.NotNull(PageInputNick.obj);
+		Assert.Contains(STR.Get("UI0833"), GameSession.Screen());
+		lock (Accounts.Sync)
+			Assert.Equal(string.Empty, Popups.ServerAccount.Data.m_strNick);
+
+		// The harness types the nickname; the login goes on to the gate.
+		Assert.True(GameSession.RunUntil(() => { GameSession.AnswerPrompt(); return GameSession.AtGate; }, 60f), GameSession.Screen());
+		Assert.Equal(GameSession.Nick, Info.jAccountInfo.m_strNick);
 	}
 }

@@ -95,7 +95,8 @@ public static class GameSession
 
 	static int s_Frame;
 
-	static void AnswerPrompt()
+	/// <summary>Answers the prompt on screen (read every fifth call), as EnsureAtGate does: for tests that drive a login themselves.</summary>
+	public static void AnswerPrompt()
 	{
 		// The screen is read every fifth frame, enough for prompts that wait for a player.
 		if (++s_Frame % 5 != 0)

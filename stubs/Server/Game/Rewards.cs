@@ -166,6 +166,18 @@ namespace Server
 				default:
 					if (type == 1 && NewUnit != null)
 					{
+						// The account holds one unit of an id (Info.GetDictUnitScore): an owned one comes as its
+						// CreateGrade's UnitGrade CreateUnitReturnCnt pieces, marked m_bUnit (PageMultipleReward).
+						foreach (JUnitInfo o in d.m_dictUnit.Values)
+							if ((short)o.m_sUnitID == id)
+							{
+								Dictionary<string, string> grade = Sheets.Find("UnitGrade", "Grade", Sheets.Find("Unit", "UnitID", id.ToString()).Str("CreateGrade", "1"));
+								int before = drop.m_listUnitPieceInfo.Count;
+								Give(a, (byte)EMoneyType.eUnitPiece, id, grade != null ? grade.Int("CreateUnitReturnCnt") : 0, drop, money);
+								if (drop.m_listUnitPieceInfo.Count > before)
+									drop.m_listUnitPieceInfo[before].m_bUnit = true;
+								return;
+							}
 						JUnitInfo u = NewUnit(a, id);
 						if (u != null)
 						{

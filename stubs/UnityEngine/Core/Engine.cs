@@ -132,10 +132,12 @@ namespace UnityEngine
 		// What the `screen` command prints.
 		public static string Screen() { return TouchScreen.ScreenText(); }
 
-		// OnApplicationQuit for every live script, then PlayerPrefs.Save.
+		// OnApplicationQuit for every live script, then (as Unity quits) every object is destroyed
+		// (OnDisable, OnDestroy), then PlayerPrefs.Save.
 		public static void Shutdown()
 		{
 			Lifecycle.Broadcast("OnApplicationQuit", null);
+			SceneManagement.SceneManager.Reset();
 			PlayerPrefs.Save();
 		}
 

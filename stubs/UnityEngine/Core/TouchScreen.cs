@@ -209,7 +209,7 @@ namespace UnityEngine
 				Selectable sel = go.GetComponentInParent<Selectable>();
 				es.SetSelectedGameObject((object)sel != null ? sel.gameObject : null);
 			}
-			bool mouse = SendMouse(go, "OnMouseDown");
+			bool mouse = SendMouse(go, "OnMouseDown") | HasMouse(go, "OnMouseUpAsButton") | HasMouse(go, "OnMouseUp");
 			if ((object)pressed == null && !mouse && entered.Count == 0)
 				Engine.Print(verb + ": nothing on '" + path + "' takes a click");
 
@@ -268,6 +268,13 @@ namespace UnityEngine
 				foreach (Component c in t.m_GameObject.m_Components)
 					if (c is T && !c.m_Destroyed && Wants(c)) return t.m_GameObject;
 			return null;
+		}
+		// Unity sends OnMouseUpAsButton/OnMouseUp to a script that has them, with or without OnMouseDown.
+		static bool HasMouse(GameObject go, string message)
+		{
+			foreach (Component c in go.m_Components)
+				if (c is MonoBehaviour && !c.m_Destroyed && Lifecycle.FindMethod(c.GetType(), message, 0) != null) return true;
+			return false;
 		}
 		static bool SendMouse(GameObject go, string message)
 		{

@@ -45,19 +45,45 @@ namespace Server
 		/// coupons, the dungeon.
 		/// </summary>
 		[Handler(EEventID.eSweepDunAdvFinish_REQ)]
-		static JError AdvSweep(Call c)
+		static JError AdvSweep(Call c) { return Sweep(c, 1); }
+
+		/// <summary>
+		/// SweepDunEliteFinish_REQ / SweepDunHellFinish_REQ (short dunID, short runs) ->
+		/// OnSweepDunEliteFinish_ACK (JNetClient.4.cs) / OnSweepDunHellFinish_ACK (JNetClient.8.cs):
+		/// as the normal sweep, and each run also uses one of today's entries of the dungeon (its
+		/// three stars are the limited record's). Reply as the normal one up to the tickets used,
+		/// then the dungeon's entry record, the extra consume rewards, the black market timer, a
+		/// money total (elite: the user donate points, hell: the cubic; both read as totals), the dungeon.
+		/// </summary>
+		[Handler(EEventID.eSweepDunEliteFinish_REQ)]
+		static JError EliteSweep(Call c) { return Sweep(c, 2); }
+
+		[Handler(EEventID.eSweepDunHellFinish_REQ)]
+		static JError HellSweep(Call c) { return Sweep(c, 12); }
+
+		static JError Sweep(Call c, int dunType)
 		{
 			short dunID = 0, runs = 0;
 			c.Req.Get(ref dunID).Get(ref runs);
-			Dictionary<string, string> row = Row(dunID, 1);
+			Dictionary<string, string> row = Row(dunID, dunType);
 			JAccountInfo d = c.Data;
-			byte star;
+			byte star = 0;
+			JDunLimitInfo limit = null;
+			if (row != null && dunType == 1)
+				d.m_dictDunList.TryGetValue(dunID, out star);
+			else if (row != null)
+			{
+				limit = Limit(d, dunID, dunType);
+				star = limit.m_byStar;
+			}
 			short gogi = row != null ? (short)row.Int("Gogi") : (short)0;
-			if (row == null || runs <= 0 || !d.m_dictDunList.TryGetValue(dunID, out star) || star < 3
-				|| d.m_sGogi < gogi * runs || Tickets(d) < runs)
+			if (row == null || runs <= 0 || star < 3 || d.m_sGogi < gogi * runs || Tickets(d) < runs
+				|| (limit != null && limit.m_sRemainClearCount < runs))
 				return JError.eFRET_FAILED;
 
 			UseTickets(d, runs);
+			if (limit != null)
+				limit.m_sRemainClearCount -= runs;
 			List<JDropInfo> drops = new List<JDropInfo>();
 			List<JConsumeItemInfo> extra = new List<JConsumeItemInfo>();
 			bool lvUp = false;
@@ -77,8 +103,42 @@ namespace Server
 					extra.AddRange(more.m_listConsumeItemInfo);
 				}
 			}
-			c.Ack.Put(drops).Put(d.m_nGold).Put(d.m_nExp).Put(d.m_sGogi).Put(lvUp).Put(runs).Put(extra)
-				.Put(d.m_nBlackmarketRemainSec).Put(0).Put(dunID);
+			c.Ack.Put(drops).Put(d.m_nGold).Put(d.m_nExp).Put(d.m_sGogi).Put(lvUp).Put(runs);
+			if (limit == null)
+				c.Ack.Put(extra).Put(d.m_nBlackmarketRemainSec).Put(0);
+			else
+				c.Ack.Put(limit).Put(extra).Put(d.m_nBlackmarketRemainSec).Put(dunType == 2 ? d.m_nUserDonatePoint : d.m_nCubic);
+			c.Ack.Put(dunID);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// EliteDunInitBuy_REQ / DunHellInitBuy_REQ (short dunID) -> OnEliteDunInitBuy_ACK
+		/// (JNetClient.5.cs) / OnDunHellInitBuy_ACK (JNetClient.8.cs): a full day's entries of the
+		/// dungeon again, for VIPRefreshPrice cubic of the purchases so far (eBuyEliteDunCnt /
+		/// eBuyHellDunCnt), at most the VIP step's BuyCnt of them a day. Reply: the entries left, the
+		/// purchases, the money type paid, its total.
+		/// </summary>
+		[Handler(EEventID.eEliteDunInitBuy_REQ)]
+		static JError EliteInitBuy(Call c) { return InitBuy(c, 2); }
+
+		[Handler(EEventID.eDunHellInitBuy_REQ)]
+		static JError HellInitBuy(Call c) { return InitBuy(c, 12); }
+
+		static JError InitBuy(Call c, int dunType)
+		{
+			short dunID = 0;
+			c.Req.Get(ref dunID);
+			if (Row(dunID, dunType) == null)
+				return JError.eFRET_FAILED;
+			JDict.ERefreshBuyType kind = dunType == 2 ? JDict.ERefreshBuyType.eBuyEliteDunCnt : JDict.ERefreshBuyType.eBuyHellDunCnt;
+			JDunLimitInfo limit = Limit(c.Data, dunID, dunType);
+			if (limit.m_byInitCount >= Shop.VIPCount(c.Data, kind)
+				|| !Rewards.Pay(c.Account, (byte)EMoneyType.eCubic, 0, Shop.RefreshPrice(kind, limit.m_byInitCount), null))
+				return JError.eFRET_FAILED;
+			limit.m_byInitCount++;
+			limit.m_sRemainClearCount = DailyEntries(dunType);
+			c.Ack.Put(limit.m_sRemainClearCount).Put(limit.m_byInitCount).Put((byte)EMoneyType.eCubic).Put(c.Data.m_nCubic);
 			return JError.eFRET_OK;
 		}
 

@@ -20,9 +20,10 @@ namespace Server
 	/// <summary>
 	/// Guild raids: an officer opens a raid (GuildRaid row) at a level (GuildRaidLevel, the guild's
 	/// level at least LimitGuildLv) for OpenDonatePt x MaxOpenRatio guild points. Its dungeons
-	/// (DunID1.., each cleared PlayCnt1.. times) are played in order, then the boss (BossDunID),
-	/// whose HP (0..10000) each fight lowers by the damage rate reported; a start plays the first
-	/// dungeon not yet cleared, else the boss. Each member has GuildRaidDailyPlay plays a day per
+	/// (DunID1..4, each cleared PlayCnt1.. x MaxDunCntRatio times, at least once) are played in
+	/// order, then the boss (BossDunID), whose HP (a rate, 1 = full; the client reads it as 0..1)
+	/// each fight lowers by the damage rate reported; a start plays the first dungeon not yet
+	/// cleared, else the boss. Each member has GuildRaidDailyPlay plays a day per
 	/// raid and may buy more (GetGuildRaidPlayCntBuyCubic cubic). When the boss dies every member
 	/// gets the raid's reward to take: ceil(RewardDonatePt x MaxRewardRatio / 100) x 100 guild war
 	/// points. Members lend a team (GuildRaidTeamSet) that others take along as helpers.
@@ -142,10 +143,10 @@ namespace Server
 			g.m_nDonatePoint -= cost;
 
 			Raid raid = new Raid();
-			raid.Info = new JGuildRaidInfo { m_nGuildRaidUID = s_nextUID++, m_sGuildRaidID = id, m_sGuildRaidLv = lv, m_fRemainHP = 10000f };
+			raid.Info = new JGuildRaidInfo { m_nGuildRaidUID = s_nextUID++, m_sGuildRaidID = id, m_sGuildRaidLv = lv, m_fRemainHP = 1f };
 			raid.Info.m_nInitRemainTime = row.Int("DunProgressTime") * 60;
 			for (int n = 1; row.Str("DunID" + n).Length > 0 && row.Int("DunID" + n) > 0; n++)
-				raid.Clears.Add((short)row.Int("PlayCnt" + n, 1));
+				raid.Clears.Add((short)Math.Max(1, (int)(row.Int("PlayCnt" + n, 1) * Ratio(lvRow, "MaxDunCntRatio"))));
 			RaidsOf(c.Account).Add(raid);
 			c.Ack.Put(View(c.Account, raid)).Put(g.m_nDonatePoint);
 			return JError.eFRET_OK;
@@ -257,7 +258,7 @@ namespace Server
 				float dmg;
 				r.Damage.TryGetValue(c.Account.UID, out dmg);
 				r.Damage[c.Account.UID] = dmg + rate;
-				r.Info.m_fRemainHP = Math.Max(0f, r.Info.m_fRemainHP - rate * 10000f);
+				r.Info.m_fRemainHP = Math.Max(0f, r.Info.m_fRemainHP - rate);
 				bossDie = r.Info.m_fRemainHP <= 0f;
 				if (bossDie)
 					foreach (int member in Guild.Of(c.Account).m_dictGuildUserInfo.Keys)
@@ -296,7 +297,11 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>GuildRaidUserDamageList_REQ (raid UID) -> each member's plays, boss damage and dungeon clears.</summary>
+		/// <summary>
+		/// GuildRaidUserDamageList_REQ (raid UID) -> each member's plays, boss damage and dungeon
+		/// clears. The client shows the damage as a whole number: it is given in 1/10000 of the
+		/// boss's HP (the scale JGuildRaidInfo's comment names), e.g. 9000 for a rate of 0.9.
+		/// </summary>
 		[Handler(EEventID.eGuildRaidUserDamageList_REQ)]
 		static JError GuildRaidUserDamageList(Call c)
 		{
@@ -318,7 +323,7 @@ namespace Server
 				o.GuildRaidPlayed.TryGetValue(uid, out played);
 				if (played == 0 && dmg == 0 && clears == 0)
 					continue;
-				list.Add(new JRaidUserDamageInfo { m_nAccountUID = member, m_strNick = o.Nick, m_nAccountExp = o.Data.m_nExp, m_sLeaderUnitID = o.Data.m_sUnitID, m_sPlayCnt = played, m_fDamage = dmg, m_sDunClearCnt = clears });
+				list.Add(new JRaidUserDamageInfo { m_nAccountUID = member, m_strNick = o.Nick, m_nAccountExp = o.Data.m_nExp, m_sLeaderUnitID = o.Data.m_sUnitID, m_sPlayCnt = played, m_fDamage = dmg * 10000f, m_sDunClearCnt = clears });
 			}
 			c.Ack.Put(list);
 			return JError.eFRET_OK;

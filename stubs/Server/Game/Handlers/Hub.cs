@@ -89,5 +89,17 @@ namespace Server
 			c.Ack.Put(state);
 			return JError.eFRET_OK;
 		}
+
+		/// <summary>DynamicDataUpdate_REQ -> OnDynamicDataUpdate_ACK (JNetClient.3.cs; sent by JNetRobot): the account's refillable values and their timers as the account has them.</summary>
+		[Handler(EEventID.eDynamicDataUpdate_REQ)]
+		static JError DynamicDataUpdate(Call c)
+		{
+			JAccountInfo d = c.Data;
+			c.Ack.Put(d.m_sGogi).Put(d.m_nGogiRemainSec).Put(d.m_jLabyUpdateInfo).Put(d.m_nSkillPoint).Put(d.m_nSkillPointRemainSec)
+				.Put(d.m_sCandleCnt).Put(d.m_nCandleRemainSec).Put(d.m_byDailyFreeGoldPullCnt).Put(d.m_nFreeGoldRemainSec).Put(d.m_nFreeCubicRemainSec)
+				.Put(d.m_nBlackmarketRemainSec).Put(d.m_nCurRestPoint).Put(false).Put(d.m_bFreePremiumCubic)	// no iOS coupon button
+				.Put(d.m_nFreePremiumCubicRemainSec).Put(d.m_nGuildRank);
+			return JError.eFRET_OK;
+		}
 	}
 }

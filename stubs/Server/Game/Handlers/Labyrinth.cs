@@ -143,6 +143,41 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
+		/// <summary>
+		/// SweepLabyrinthFinish_REQ (short lbyID) -> OnSweepLabyrinthFinish_ACK (JNetClient.6.cs): a
+		/// floor below the highest one (PageLabyrinthFloorInfo offers it only there) is cleared
+		/// without playing: one of today's entries of its type and the floor's LabyrinthStatic
+		/// LbySweepCost labyrinth points (the only money the reply sets) go, then it gives what a
+		/// finished floor gives. Reply: the drop, the next floor, the swept floor, the labyrinth
+		/// point total, a last score (the client files it under no money), the highest floor.
+		/// </summary>
+		[Handler(EEventID.eSweepLabyrinthFinish_REQ)]
+		static JError Sweep(Call c)
+		{
+			short lbyID = 0;
+			c.Req.Get(ref lbyID);
+			Dictionary<string, string> row = Row(lbyID);
+			JLabyrinthUpdateInfo u = c.Data.m_jLabyUpdateInfo;
+			if (row == null || row.Int("Floor") >= u.m_byMaxFloor || Count(u, row.Int("LbyType")) == 0)
+				return JError.eFRET_FAILED;
+			Dictionary<string, string> floor = Sheets.Find("LabyrinthStatic", "Floor", row.Str("Floor"));
+			if (!Rewards.Pay(c.Account, LabyrinthPoint, -1, floor != null ? floor.Int("LbySweepCost") : 0, null))
+				return JError.eFRET_FAILED;
+			SetCount(u, row.Int("LbyType"), (byte)(Count(u, row.Int("LbyType")) - 1));
+
+			JDropInfo drop = new JDropInfo();
+			BattleRewards.OpenRandomBox(c.Account, (short)row.Int("ClearReward", -1), drop, null);
+			Rewards.Give(c.Account, LabyrinthPoint, -1, row.Int("ClearLabyrinthPoint"), drop, null);
+			if (!c.Data.m_listLabyHistory.Contains(lbyID))
+				c.Data.m_listLabyHistory.Add(lbyID);
+			short next = NextFloor(row);
+			u.m_sLastLbyID = lbyID;
+			u.m_sLbyID = next != -1 ? next : lbyID;
+
+			c.Ack.Put(drop).Put(u.m_sLbyID).Put(lbyID).Put(c.Data.m_nLabyrinthPoint).Put(0).Put(u.m_byMaxFloor);
+			return JError.eFRET_OK;
+		}
+
 		/// <summary>LabyrinthGiveup_REQ (short lbyID) -> OnLabyrinthGiveup_ACK (JNetClient.4.cs): the run is dropped; the labyrinth is back to choosing a type.</summary>
 		[Handler(EEventID.eLabyrinthGiveup_REQ)]
 		static JError Giveup(Call c)

@@ -18,6 +18,7 @@ namespace Server
 
 			c.Account = Accounts.Login(mail, loginType);
 			Events.NewDay(c.Account);
+			Mine.CandleTimer(c.Account);
 
 			// Every switchable content is on.
 			List<JContentsOnOffInfo> onOff = new List<JContentsOnOffInfo>();
@@ -78,7 +79,7 @@ namespace Server
 				.Put(false)              // guild war started
 				.Put(-1)                 // lucky event UID
 				.Put((byte)0)            // lucky step
-				.Put(new JAlram())
+				.Put(EternityForest.Alarm(c.Account))	// alarms (Eternity Forest all-clear reward)
 				.Put((byte)0)            // world raid state
 				.Put(Quests.HasAchieveReward(c.Account))	// reward by achievement
 				.Put(false)              // won special guild heltant

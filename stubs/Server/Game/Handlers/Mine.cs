@@ -111,6 +111,13 @@ namespace Server
 			}
 		}
 
+		/// <summary>At login: the candles brought up to now and the seconds to the next one (m_nCandleRemainSec, which the client counts down).</summary>
+		public static void CandleTimer(Account a)
+		{
+			RefreshCandles(a);
+			a.Data.m_nCandleRemainSec = Math.Max(0, (int)(a.MineCandleAt - DateTime.Now).TotalSeconds);
+		}
+
 		static Dictionary<long, JMineGatherInfo> State(Account a)
 		{
 			Dictionary<long, JMineGatherInfo> dict = new Dictionary<long, JMineGatherInfo>();
@@ -140,7 +147,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// MineGatherChangeUnit_REQ (mine UID or -1 for a new team, type, unit UIDs) ->
+		/// MineGatherChangeUnit_REQ (mine UID or -1 for a new team, type, the three seats' unit UIDs) ->
 		/// OnMineGatherChangeUnit_ACK: the team as it starts gathering now. A new team needs a free
 		/// mine (StaticInfo MineInitCount); a unit may gather in one team only.
 		/// </summary>
@@ -164,12 +171,16 @@ namespace Server
 			else if (!a.MineTeams.TryGetValue(mineUID, out t))
 				return JError.eFRET_FAILED;
 
-			if (units.Count == 0 || units.Count > 3)
+			// The client sends its three party seats, -1 for an empty one (PartyList.GetPartyAsList(true)),
+			// and shows the team's seats from this list as it is.
+			if (units.Count > 3 || !units.Exists(x => x != -1))
 				return JError.eFRET_FAILED;
 			t.Units.Clear();
 			int score = 0;
 			foreach (long uid in units)
 			{
+				if (uid == -1)
+					continue;
 				JUnitInfo u;
 				if (!c.Data.m_dictUnit.TryGetValue(uid, out u))
 					return JError.eFRET_FAILED;
@@ -251,7 +262,7 @@ namespace Server
 			return row != null ? row.Int("Cost") : 0;
 		}
 
-		/// <summary>A bot's team of the heroes 1, 2, 3 at the searcher's level, holding half a day's gold.</summary>
+		/// <summary>A bot's team of the heroes 1, 2, 3 at the searcher's level, holding half a day's gold (unit UIDs -2..-4: -1 is an empty seat).</summary>
 		static Team Bot(Account a)
 		{
 			Team t = new Team();
@@ -260,7 +271,7 @@ namespace Server
 			int exp = Units.TotalExp("UnitLevel", Units.AccountLevel(a) - 1);
 			for (short id = 1; id <= 3; id++)
 			{
-				JUnitInfo u = new JUnitInfo { m_nUnitUID = -id, m_sUnitID = id, m_nUnitExp = exp };
+				JUnitInfo u = new JUnitInfo { m_nUnitUID = -1 - id, m_sUnitID = id, m_nUnitExp = exp };
 				u.m_listSkillLv.Add((byte)1);
 				t.Units.Add(u);
 				t.Info.m_listUnitUID.Add(u.m_nUnitUID);

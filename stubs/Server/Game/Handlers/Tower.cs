@@ -133,6 +133,87 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
+		/// <summary>
+		/// Tower_Floor_Skip_REQ (byte floor, short season) -> OnTower_Floor_Skip_ACK (JNetClient.7.cs):
+		/// the sweep of a floor beaten before in the season (PageTower.OnSweepFloor: at most the
+		/// season's top floor), the next one of today: it counts as beaten today with the floor's
+		/// best score, no entry is used. Reply: the floor, today's tower (the client then enters
+		/// the next floor, which chains the sweep up to its target).
+		/// </summary>
+		[Handler(EEventID.eTower_Floor_Skip_REQ)]
+		static JError TowerFloorSkip(Call c)
+		{
+			byte floor = 0;
+			short season = 0;
+			c.Req.Get(ref floor).Get(ref season);
+			JTowerMyInfo today = Today(c.Account);
+			if (Row(floor) == null || floor > today.m_jSeasonoinfo.m_byTopFloor || floor != today.m_byTodayTopFloor + 1)
+				return JError.eFRET_FAILED;
+			today.m_byTodayTopFloor = floor;
+			today.m_nTodayScore += Floor(c.Account, floor).m_jTopScore.m_nTotalScore;
+			c.Ack.Put(floor).Put(today);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// Tower_PlayBuy_REQ -> OnTower_PlayBuy_ACK (JNetClient.7.cs): one more battle today for
+		/// VIPRefreshPrice cubic (eBuyTowerPlayCnt) of the purchases so far, at most TowerStatic
+		/// BuyEnterMax a day. Reply: the purchases, the entries left, the money type paid, its total.
+		/// </summary>
+		[Handler(EEventID.eTower_PlayBuy_REQ)]
+		static JError TowerPlayBuy(Call c)
+		{
+			JTowerMyInfo today = Today(c.Account);
+			if (today.m_byBuyEnterCnt >= Static("BuyEnterMax", 0)
+				|| !Rewards.Pay(c.Account, (byte)EMoneyType.eCubic, 0, Shop.RefreshPrice(JDict.ERefreshBuyType.eBuyTowerPlayCnt, today.m_byBuyEnterCnt), null))
+				return JError.eFRET_FAILED;
+			today.m_byBuyEnterCnt++;
+			today.m_sRemainEnterCnt++;
+			c.Ack.Put(today.m_byBuyEnterCnt).Put(today.m_sRemainEnterCnt).Put((byte)EMoneyType.eCubic).Put(c.Data.m_nCubic);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>Tower_Rank_REQ -> OnTower_Rank_ACK (JNetClient.7.cs): the season's ranking of the accounts that climbed, by season score (then top floor).</summary>
+		[Handler(EEventID.eTower_Rank_REQ)]
+		static JError TowerRank(Call c)
+		{
+			List<Account> climbers = new List<Account>();
+			foreach (Account a in Accounts.All)
+				if (a.TowerToday != null && a.TowerToday.m_jSeasonoinfo.m_nTotalScore > 0)
+					climbers.Add(a);
+			climbers.Sort((x, y) => x.TowerToday.m_jSeasonoinfo.m_nTotalScore != y.TowerToday.m_jSeasonoinfo.m_nTotalScore
+				? y.TowerToday.m_jSeasonoinfo.m_nTotalScore.CompareTo(x.TowerToday.m_jSeasonoinfo.m_nTotalScore)
+				: y.TowerToday.m_jSeasonoinfo.m_byTopFloor.CompareTo(x.TowerToday.m_jSeasonoinfo.m_byTopFloor));
+			List<JTowerFloorRankInfo> list = new List<JTowerFloorRankInfo>();
+			foreach (Account a in climbers)
+				list.Add(new JTowerFloorRankInfo
+				{
+					m_nRank = list.Count + 1,
+					m_nAccountUID = a.UID,
+					m_sLeaderUnitID = a.Data.m_sUnitID,
+					m_strNick = a.Nick,
+					m_nAccountExp = a.Data.m_nExp,
+					m_nScore = a.TowerToday.m_jSeasonoinfo.m_nTotalScore,
+					m_byTopFloor = a.TowerToday.m_jSeasonoinfo.m_byTopFloor,
+				});
+			c.Ack.Put(list);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>Tower_My_All_Record_REQ -> OnTower_My_All_Record_ACK (JNetClient.7.cs): the best score of every floor the account has played, by floor.</summary>
+		[Handler(EEventID.eTower_My_All_Record_REQ)]
+		static JError TowerMyAllRecord(Call c)
+		{
+			List<byte> floors = new List<byte>(c.Account.TowerFloors.Keys);
+			floors.Sort();
+			List<JTowerFloorRecord> list = new List<JTowerFloorRecord>();
+			foreach (byte f in floors)
+				if (c.Account.TowerFloors[f].m_jTopScore.m_nTotalScore > 0)
+					list.Add(new JTowerFloorRecord { m_byFloor = f, m_jBestScore = c.Account.TowerFloors[f].m_jTopScore });
+			c.Ack.Put(list);
+			return JError.eFRET_OK;
+		}
+
 		/// <summary>A TowerStatic value (def when missing).</summary>
 		static int Static(string type, int def)
 		{

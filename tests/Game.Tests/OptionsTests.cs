@@ -1,0 +1,223 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs "sound and music" and "local push, app restart, quality": the top bar's Options ->
+// PopupSystemOption: music off/on stops and restarts the music player's AudioSource, sound off
+// silences the effects (SoundContainer's one-shot clips), graphics Low sets the shadow level now and
+// quality level 0 at the next launch, notifications off unregisters the push service and cancels the
+// scheduled guild war pushes; Log out restarts the app (AppRestart -> Introduce -> login -> gate).
+// Job "help, notice and story talk box": Options -> Account -> Notice (NoticeGet_REQ -> the posted
+// notices); a content's help button -> PopupHelp; the story talk box that auto-starts over the
+// second dungeon's info, and the zone map's story player that replays the stories reached.
+public class OptionsTests
+{
+	const string Game = "PopupSystemOption/Board/GameOption/";
+
+	[Fact]
+	public void MusicAndSoundOptionsReachTheAudioSources()
+	{
+		Popups.Open("TopBar/Menu/Option", () => PageSystemOption.obj != null);
+		try
+		{
+			AudioSource music = ContainerSys.MusicContainer.single.GetComponent<AudioSource>();
+			Assert.True(music.isPlaying);
+			Assert.Equal(ContainerSys.MusicContainer.single.now, music.clip.name);
+
+			GameSession.Click(Game + "Music/Opt0");
+			Assert.False(music.isPlaying);
+			Assert.Equal(0, PlayerPrefs.GetInt("Option_Music"));
+			GameSession.Click(Game + "Music/Opt1");
+			Assert.True(music.isPlaying);
+
+			// A button's click sound is a one-shot clip while sound is on, and none is played while it is off.
+			GameSession.Click(Game + "Sound/Opt0");
+			Popups.CloseAll();
+			Engine.Execute("click TopBar/Menu/Option");
+			Assert.False(ClickSoundPlaying());
+			Assert.True(GameSession.RunUntil(() => PageSystemOption.obj != null, 5f));
+			GameSession.Click(Game + "Sound/Opt1");
+			Popups.CloseAll();
+			Engine.Execute("click TopBar/Menu/Option");
+			Assert.True(ClickSoundPlaying());
+			Assert.True(GameSession.RunUntil(() => PageSystemOption.obj != null, 5f));
+		}
+		finally
+		{
+			SelectOption.ChangeOption(JOptionInfo.EOptionType.Music, 1);
+			SelectOption.ChangeOption(JOptionInfo.EOptionType.Sound, 1);
+			Popups.CloseAll();
+		}
+	}
+
+	static bool ClickSoundPlaying()
+	{
+		return Object.FindObjectsOfType<AudioSource>().Any(s => s.clip != null && s.clip.name == "btnclick" && s.isPlaying);
+	}
+
+	[Fact]
+	public void GraphicsAndPushOptionsHoldOverALogOutRestart()
+	{
+		Popups.Open("TopBar/Menu/Option", () => PageSystemOption.obj != null);
+		try
+		{
+			// A guild war push is scheduled (as TopbarNewCheck does while a war is 20 min away).
+			LocalPush.SetPush(LocalPush.EPushType.eGuildWar, 1200);
+			Assert.Equal(2, VBPlugin.localPushes.Count(p => p.id == "PushID1".GetHashCode() || p.id == "PushID2".GetHashCode()));
+
+			GameSession.Click(Game + "Graphic/Opt3");
+			Assert.Equal(0, Info.quality_shadow);
+
+			// Notifications off: the wait closes on the push service's answer; the pushes are cancelled.
+			GameSession.Click(Game + "PushAlarm/Opt0");
+			Assert.True(GameSession.RunUntil(() => PageWaiting.obj == null, 2f));
+			Assert.False(VBPlugin.pushServiceEnabled);
+			Assert.DoesNotContain(VBPlugin.localPushes, p => p.id == "PushID1".GetHashCode() || p.id == "PushID2".GetHashCode());
+			LocalPush.SetPush(LocalPush.EPushType.eGuildWar, 1200);
+			Assert.DoesNotContain(VBPlugin.localPushes, p => p.id == "PushID2".GetHashCode());
+
+			// Log out -> yes: the app restarts through AppRestart and boots from Introduce with low quality.
+			GameSession.Click("PopupSystemOption/Board/Tabs/Tab2");
+			GameSession.Click("PopupSystemOption/Board/ForCustomer/BtnLogout");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => SceneManager.GetActiveScene().name == "Introduce" || SceneManager.GetActiveScene().name == "Launcher", 10f));
+			Info.quality_shadow = 2;
+			GameSession.EnsureAtGate();
+			// The options were saved with the restart and Home applied the graphics again (the quality
+			// level itself is set once per process, by Info.InitScreen at the next launch).
+			Assert.Equal(3, PlayerPrefs.GetInt("Option_Graphic"));
+			Assert.Equal(0, PlayerPrefs.GetInt("Option_PushAlarm"));
+			Assert.Equal(0, Info.quality_shadow);
+		}
+		finally
+		{
+			SelectOption.ChangeOption(JOptionInfo.EOptionType.Graphic, 1);
+			SelectOption.ChangeOption(JOptionInfo.EOptionType.PushAlarm, 1);
+			GameSession.Wait(0.3f);
+			Popups.CloseAll();
+		}
+	}
+
+	[Fact]
+	public void NoticeListShowsThePostedNoticesAndOneOpens()
+	{
+		Popups.Open("TopBar/Menu/Option", () => PageSystemOption.obj != null);
+		try
+		{
+			GameSession.Click("PopupSystemOption/Board/Tabs/Tab2");
+			GameSession.Click("PopupSystemOption/Board/ForCustomer/BtnNotice");
+			Assert.True(GameSession.RunUntil(() => PageNotice.obj != null && !PageNotice.obj.objWaiting.activeSelf, 10f));
+			string screen = GameSession.Screen();
+			for (int i = 0; i < Server.Notices.List.Count; i++)
+				Assert.Contains("text PopupNoticeList/Board/List/Notice" + i + "/Title = \"" + Server.Notices.List[i].Title + "\"", screen);
+			Assert.DoesNotContain("PopupNoticeList/Board/List/Notice" + Server.Notices.List.Count + "/", screen);
+
+			// The second notice has a link: its text shows above the contents.
+			GameSession.Click("PopupNoticeList/Board/List/Notice1");
+			screen = GameSession.Screen();
+			Assert.Contains("text PopupNoticeList/Board/Contents/Scroll/Content/Text = \"" + Server.Notices.List[1].Contents + "\"", screen);
+			Assert.Contains("text PopupNoticeList/Board/Contents/Scroll/Content/Link = \"" + Server.Notices.List[1].ContentsLinkText + "\"", screen);
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+
+	[Fact]
+	public void ArenaHelpButtonShowsTheArenaHelpWithTheRank()
+	{
+		Lobby.Enter("TopWar", "Arena", () => PageArena.obj != null);
+		try
+		{
+			GameSession.Click("PageArena/Board/Menu/BtnHelp");
+			Assert.True(GameSession.RunUntil(() => PageHelp.obj != null, 5f));
+			GameSession.Wait(0.3f);
+			Assert.Contains("text PopupHelp/Board/EltList/ScrollGroup/ScrollRect/HelpSimpleTextElt(Clone)/Text = \""
+				+ STR.Get("HELP_DESC_2", PageArena.jMyInfo.m_nRank.ToString()) + "\"", GameSession.Screen());
+			Assert.Equal(0, Info.byHelpContent);
+			Engine.Execute("key escape");
+			GameSession.Wait(0.4f);
+		}
+		finally
+		{
+			Lobby.Back();
+		}
+	}
+
+	[Fact]
+	public void StoryTalkBoxStartsOnceOverTheSecondDungeon()
+	{
+		GameSession.EnsureAtGate();
+		try
+		{
+			if (!Info.CheckPlayableDungeon(2))
+			{
+				// The second dungeon opens with the first one's clear.
+				Adventure.StartDungeon1();
+				Adventure.SetAuto();
+				Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the result's button", 180f);
+				GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+				Adventure.Expect(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null, "SelectZone");
+				GameSession.Wait(1f);
+			}
+			else
+				Adventure.OpenZoneMap();
+
+			// Talk group 9 (xls.TalkBox) starts with the info of dungeon 2: the Elder enters and speaks.
+			GameSession.Click("PageSelectZone/FrameChapter/List/Contents/Elt001");
+			GameSession.Wait(1f);
+			GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Nomal02");
+			Adventure.Expect(() => PageDunInfo.obj != null && PageTalkBox.obj != null, "the talk box over PopupDunInfo");
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupTalkBox/Box"), "the talk line");
+			GameSession.Click("PopupTalkBox/Box");	// the first tap shows the whole line
+			string screen = GameSession.Screen();
+			Assert.Contains("text PopupTalkBox/Box/Title = \"" + STR.Get("TALK_UNIT_NAME_1") + "\"", screen);
+			Assert.Contains("text PopupTalkBox/Box/Contents = \"" + STR.Get("TALK_9_3") + "\"", screen);
+			GameSession.Click("PopupTalkBox/Box");
+			Adventure.Expect(() => PageTalkBox.obj == null, "the talk's end");
+			Assert.Equal(9L, Info.jAccountInfo.m_nStoryHistory128);
+			lock (Server.Accounts.Sync)
+				Assert.Equal(9L, Popups.ServerAccount.Data.m_nStoryHistory128);
+
+			// Seen once: the dungeon's info opens again without it.
+			GameSession.Click("PopupDunInfo/Board/BtnClose");
+			Adventure.Expect(() => PageDunInfo.obj == null, "PopupDunInfo closed");
+			GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Nomal02");
+			Adventure.Expect(() => PageDunInfo.obj != null, "PopupDunInfo");
+			GameSession.Wait(1f);
+			Assert.Null(PageTalkBox.obj);
+			GameSession.Click("PopupDunInfo/Board/BtnClose");
+			Adventure.Expect(() => PageDunInfo.obj == null, "PopupDunInfo closed");
+
+			// The story player replays the chapter's stories reached so far (TalkBoxReplay 1: groups 7 and 9).
+			GameSession.Click("PageSelectZone/BtnStory");
+			Adventure.Expect(() => PageTalkPlayer.obj != null, "PopupTalkPlayer");
+			GameSession.Click("PopupTalkPlayer/Board/Chapters/List/ChapterElt0");
+			Assert.Contains("text PopupTalkPlayer/Board/Talks/List/TalkElt0/Count = \"2/2\"", GameSession.Screen());
+			GameSession.Click("PopupTalkPlayer/Board/Talks/List/TalkElt0");
+			System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
+			Adventure.Expect(() =>
+			{
+				if (PageTalkBox.obj != null && GameSession.Buttons().Contains("PopupTalkBox/Box"))
+				{
+					GameSession.Click("PopupTalkBox/Box");
+					string line = PageTalkBox.obj != null ? PageTalkBox.obj.transform.Find("Box/Contents").GetComponent<UnityEngine.UI.Text>().text : null;
+					if (line != null && (lines.Count == 0 || lines[lines.Count - 1] != line))
+						lines.Add(line);
+				}
+				// Between two talks the box is gone for a moment; the story's mark stays until the last one ends.
+				return lines.Count > 0 && PageTalkBox.obj == null
+					&& !PageTalkPlayer.obj.transform.Find("Board/Talks/List/TalkElt0").GetComponent<TalkStoryElt>().isSelected;
+			}, "the replay's end", 60f);
+			Assert.Equal(new[] { STR.Get("TALK_7_3"), STR.Get("TALK_9_3") }, lines.Distinct().ToArray());
+			Engine.Execute("key escape");
+			GameSession.Wait(0.5f);
+		}
+		finally
+		{
+			Adventure.BackToGate();
+		}
+	}
+}
