@@ -991,11 +991,12 @@ public class JGuildWarManager : JClass.JGuildWarMapInfo
 	}
 
 	/// <summary>
-	/// The two sides (JGuildWarUser.m_byTeam), in EGuildWarTeam's order.
+	/// The two sides (JGuildWarUser.m_byTeam; 0 = no team on a tile): team 1 (red, camp tile -9)
+	/// and team 2 (blue, camp -8), as _check_move and TestInit use them.
 	/// </summary>
 	public enum ETeam
 	{
-		Vanargand = 0,
+		Vanargand = 2,
 		Heinetzhof = 1,
 	}
 

@@ -142,6 +142,16 @@ public class PageGate : PageMgr
             case "event_list_req":
                 JNetClient.Obj.EventList_REQ();
                 return;
+
+            // Lucky event (the answer opens PopupLuckyEvent)
+            case "lucky_event_get_req":
+                JNetClient.Obj.LuckyEventGet(Info.nLuckyEventUID);
+                return;
+
+            // Carnival (the answer opens PopupDailyEventList)
+            case "event_carnival_req":
+                JNetClient.Obj.EventCarnival_REQ();
+                return;
         }
 
         base.ExcuteCommand(cmd);

@@ -246,4 +246,85 @@ public class GuildWarTests
 			BackToGate();
 		}
 	}
+
+	/// <summary>The path of a war map tile for a click: tiles are named by their value, so Name[k] among same-named ones.</summary>
+	static string TilePath(byte x, byte y)
+	{
+		UnityEngine.Transform tile = GuildWarWorld.obj.GetGuildWarTile(x, y).transform, map = tile.parent;
+		int k = 0;
+		for (int i = 0; i < map.childCount && map.GetChild(i) != tile; i++)
+			if (map.GetChild(i).name == tile.name)
+				k++;
+		return "GuildWarWorld/Map/" + tile.name + "[" + k + "]";
+	}
+
+	// The war map: the war party set in the lobby -> at war time the lobby counts down and joins
+	// (GWarBattleJoin_ACK) -> scene "BattleGuildWar" (GuildWarWorld: tiles, PagePlayGuildWar) -> the
+	// pick of three war units (PopupGuildWarPVPUserInfo, GWarUnitSelect_ACK) -> the piece on its camp
+	// -> a tap on the next tile moves it there and conquers it (GWarBattleMove_NOT, score) -> the
+	// war's time is up -> GWarBattleFinish_NOT: PopupBattleTitle with the result -> back to the guild.
+	[Fact]
+	public void AtWarTimeTheMemberEntersTheMapWithThreeUnitsMovesConquersAndSeesTheEnd()
+	{
+		Account rival = ReadyForWar();
+		int guild;
+		lock (Accounts.Sync)
+			guild = Popups.ServerAccount.GuildUID;
+		GuildTests.BackToGate();
+		GuildTests.OpenGuild();
+		try
+		{
+			EnterLobby();
+			GameSession.Click(Lobby + "Right/TabGuildWar");
+			GameSession.Click(Lobby + "Right/GuildWarInfo/BtnSetParty");
+			Assert.True(GameSession.RunUntil(() => PageSetParty.obj != null, 5f), GameSession.Screen());
+			SetPartyInven inven = PageSetParty.obj.uiInven;
+			for (int i = 0; i < inven.listInvenSlot.Count && Info.partyList.GetPartyCount() < 3; i++)
+				if (!Info.partyList.IsExist(inven.listInvenSlot[i].slotUID))
+					GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + inven.listInvenSlot[i].name);
+			GameSession.Click("PopupSetParty/Board/BtnStart");
+			Assert.True(GameSession.RunUntil(() => Info.listGuildWarTeam.FindAll(u => u != -1).Count == 3, 5f), GameSession.Screen());
+			BackToGate();
+
+			// A soldier (the positions test may have made him the commander, who holds the camp without units).
+			lock (Accounts.Sync)
+			{
+				Popups.ServerAccount.GWarJob = (byte)JDict.EGWarJob.eSoldier;
+				GuildWars.Pair(guild, rival.GuildUID, DateTime.Now.AddSeconds(-1));
+			}
+			GuildTests.OpenGuild();
+			GameSession.Click("PageGuildInfo/Board/BoardGuildInfo/GuildInfo/BtnGroup/GuildBattle");
+			Assert.True(GameSession.RunUntil(() => SceneManager.GetActiveScene().name == "BattleGuildWar" && GuildWarWorld.obj != null
+				&& PageGuildWarPVPUserInfo.obj != null && PageLoading.obj == null, 30f), GameSession.Screen());
+			for (int i = 1; i <= 3; i++)
+				GameSession.Click("PopupGuildWarPVPUserInfo/Board/UserInfo/PartyInfo/Slot" + i);
+			GameSession.Click("PopupGuildWarPVPUserInfo/Board/UserInfo/BtnSelect");
+			Assert.True(GameSession.RunUntil(() => PageGuildWarPVPUserInfo.obj == null, 5f), GameSession.Screen());
+			JGuildWarUser own = Info.GuildWarManager.ownUser;
+			Assert.Equal(3, own.m_listUnitInfo.Count);
+			byte team = (byte)(guild < rival.GuildUID ? 1 : 2), x = own.m_byPosX, y = own.m_byPosY;
+			Assert.Equal(team == 1 ? -9 : -8, Info.GuildWarManager.m_dicMap[x][y].m_sValue);
+			Assert.Contains(GuildWarWorld.obj.listGuildWarUnit, u => u.IsCompareUID(own.m_nUID));
+
+			byte nx = (byte)(team == 1 ? x + 1 : x - 1);
+			GameSession.Click(TilePath(nx, y));
+			Assert.True(GameSession.RunUntil(() => Info.GuildWarManager.ownUser.m_byPosX == nx, 5f), GameSession.Screen());
+			Assert.Equal(team, Info.GuildWarManager.m_dicMap[nx][y].m_byTeam);
+			Assert.True(GameSession.RunUntil(() => Info.GuildWarManager.own_guild.score == 1, 5f), GameSession.Screen());
+
+			lock (Accounts.Sync)
+			{
+				GuildWars.Of(guild).EndAt = DateTime.Now;
+				GuildWars.Of(rival.GuildUID).EndAt = DateTime.Now;
+			}
+			Assert.True(GameSession.RunUntil(() => Info.GuildWarManager.isFinish && PageBattleTitle.obj != null, 60f), GameSession.Screen());
+			Assert.Equal((byte)EGWarResult.eWin, Info.GuildWarManager.GetFinishInfo().byResult);
+			lock (Accounts.Sync)
+				Assert.Equal(JDict.EGWarstate.eFinishWar, GuildWars.Of(guild).State);
+		}
+		finally
+		{
+			BackToGate();
+		}
+	}
 }

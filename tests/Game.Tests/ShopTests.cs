@@ -70,7 +70,7 @@ public class ShopTests
 			lock (Accounts.Sync)
 				Popups.ServerAccount.Data.m_nCubic = Info.jAccountInfo.m_nCubic = 150;
 			int have = Info.jAccountInfo.GetAmount(JClass.EMoneyType.eConsumeItem, 14);
-			GameSession.Click("PopupVIP/Board/ChargePanel/List/Elt01/BtnCharge");
+			GameSession.Click("PopupVIP/Board/ChargePanel/List/Elt02/BtnCharge");
 			Assert.Contains("text PopupRandomBoxBuy/Board/Elt0/Price/Text = \"100\"", GameSession.Screen());
 			GameSession.Click("PopupRandomBoxBuy/Board/Elt0/Buy");
 			GameSession.Click("MsgBox/Board/BtnYes");

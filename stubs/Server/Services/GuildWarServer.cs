@@ -16,16 +16,17 @@ namespace Server
 	/// GWarMatchCancel_REQ cancels it. While the skirmish runs, GWarSkirmishEnemyList_REQ lists the
 	/// rival guild's members with a defence team, GWarSkirmishStart_REQ counts a play (at most
 	/// GuildWarSkirmishMaxPlay), GWarSkirmishFinish_REQ scores it (GuildWars). In the preparation
-	/// GWarBuffDonate_REQ adds to one of the four buffs. Joining the war map
-	/// and choosing war units are refused (eFRET_FAILED): the map war is not played here; boards
+	/// GWarBuffDonate_REQ adds to one of the four buffs. The war map: GuildWarMapServer; boards
 	/// and history are empty. All-chat lines go to every client of the same guild.
 	/// </summary>
-	public class GuildWarServer
+	public partial class GuildWarServer
 	{
 		class Client
 		{
 			public HostID Host;
 			public Account Account;
+			/// <summary>The war map the client is on (GuildWarMapServer), null in the lobby.</summary>
+			public WarMap OnMap;
 		}
 
 		NetServer m_net;
@@ -52,6 +53,7 @@ namespace Server
 
 		public void Stop()
 		{
+			m_finishTimer.Dispose();
 			m_net.Stop();
 		}
 
@@ -68,9 +70,7 @@ namespace Server
 			m_stub.GWarStatusBoard_REQ = (remote, ctx) => Locked(() => { m_proxy.GWarStatusBoard_ACK(remote, Rc, new JEventBuff().Put(new List<JGuildWarStatusBoard>()).Put(new List<JGuildWarStatusBoard>())); return true; });
 			m_stub.GWarUserHistory_REQ = (remote, ctx, info) => Locked(() => { m_proxy.GWarUserHistory_ACK(remote, Rc, Ok, new List<byte>()); return true; });
 			m_stub.GWarAllChat_REQ = (remote, ctx, msg) => Locked(() => AllChat(remote, msg));
-			m_stub.GWarBattleJoin_REQ = (remote, ctx) => Locked(() => { m_proxy.GWarBattleJoin_ACK(remote, Rc, Failed, new List<byte>()); return true; });
-			m_stub.GWarBattleLeave_REQ = (remote, ctx) => Locked(() => { m_proxy.GWarBattleLeave_ACK(remote, Rc, Ok); return true; });
-			m_stub.GWarUnitSelect_REQ = (remote, ctx, buff) => Locked(() => { m_proxy.GWarUnitSelect_ACK(remote, Rc, Failed, new JEventBuff()); return true; });
+			BindMap();
 			m_stub.GWarSkirmishEnemyList_REQ = (remote, ctx, buff) => Locked(() => SkirmishEnemyList(remote));
 			m_stub.GWarSkirmishStart_REQ = (remote, ctx, buff) => Locked(() => SkirmishStart(remote, buff));
 			m_stub.GWarSkirmishFinish_REQ = (remote, ctx, buff) => Locked(() => SkirmishFinish(remote, buff));

@@ -38,7 +38,8 @@ namespace Server
 		/// while the free cubic timer is out (then FreeCashCooltime minutes) (PageDimension.Purchase
 		/// takes a free pull before a ticket); else a gacha ticket of the pull (consume item of its
 		/// EConsumeItemType) is used when the account has one; else the row's Cost of its MoneyType is paid. Its RandomBoxID1 is opened Count1 times. Reply:
-		/// the money's new total, what came out, the free pulls and timers, the premium pulls so far.
+		/// the money's new total, what came out, the free pulls and timers, the used ticket's stack
+		/// (JResultInfo, written over the client's), the premium pulls so far.
 		/// </summary>
 		[Handler(EEventID.eDimensionPull_REQ)]
 		static JError DimensionPull(Call c)
@@ -53,6 +54,7 @@ namespace Server
 			List<JMoneyInfo> money = new List<JMoneyInfo>();
 			short ticket = Ticket(d, type);
 			DateTime now = DateTime.Now;
+			JResultInfo used = new JResultInfo();
 			if (type == 1 && now >= a.FreeGoldAt && d.m_byDailyFreeGoldPullCnt < Units.Static("DailyFreeGoldCnt", 0))
 			{
 				d.m_byDailyFreeGoldPullCnt++;
@@ -61,7 +63,10 @@ namespace Server
 			else if (type == 3 && now >= a.FreeCubicAt)
 				a.FreeCubicAt = now.AddMinutes(Units.Static("FreeCashCooltime", 0));
 			else if (ticket > 0)
+			{
 				Rewards.Pay(a, (byte)EMoneyType.eConsumeItem, ticket, 1, null);
+				used = Units.Stack(a, JConst.RewardType.eCONSUME_ITEM, ticket);
+			}
 			else if (!Rewards.Pay(a, (byte)row.Int("MoneyType"), 0, row.Int("Cost"), money))
 				return JError.eFRET_FAILED;
 			if (type == 6 || type == 7)
@@ -74,7 +79,7 @@ namespace Server
 				Items.OpenBox(a, (short)row.Int("RandomBoxID1"), drop);
 			JMoneyInfo total = money.Count > 0 ? money[0] : new JMoneyInfo { m_byRewardType = (byte)row.Int("MoneyType"), m_nRewardValue = Rewards.Amount(a, (byte)row.Int("MoneyType"), 0) };
 			c.Ack.Put(type).Put(total).Put(drop).Put(d.m_byDailyFreeGoldPullCnt)
-				.Put(d.m_nFreeGoldRemainSec).Put(d.m_nFreeCubicRemainSec).Put(new JResultInfo()).Put(d.m_bFreePremiumCubic)
+				.Put(d.m_nFreeGoldRemainSec).Put(d.m_nFreeCubicRemainSec).Put(used).Put(d.m_bFreePremiumCubic)
 				.Put(d.m_nFreePremiumCubicRemainSec).Put(a.PremiumPulls);
 			return JError.eFRET_OK;
 		}

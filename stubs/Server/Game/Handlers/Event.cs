@@ -14,6 +14,12 @@ namespace Server
 		public DateTime ReturnAttendDate = DateTime.MinValue;
 		/// <summary>The account events (xls.Event groups) by group id, started at the player's first look.</summary>
 		public Dictionary<short, JEventAccountInfo> Events;
+		/// <summary>The lucky event's step (xls.LuckyEvent) and the day it belongs to (the steps run once a day).</summary>
+		/// <summary>The carnival's steps (xls.Event rows with a CarnivalOpenDay) and its start, at the player's first look.</summary>
+		public List<JEventBaseInfo> Carnival;
+		public DateTime CarnivalStart;
+		public byte LuckyStep = 1;
+		public DateTime LuckyDate = DateTime.MinValue;
 	}
 
 	/// <summary>
@@ -153,14 +159,18 @@ namespace Server
 		/// <summary>Adds value to every running event step of the type (JDict.ELocalEvent).</summary>
 		public static void Progress(Account a, byte eventType, int value)
 		{
+			List<JEventBaseInfo> steps = new List<JEventBaseInfo>();
 			foreach (JEventAccountInfo info in Of(a).Values)
-				foreach (JEventBaseInfo e in info.m_listEventInfo)
-				{
-					if (e.m_byEventType != eventType || e.m_bAchieve)
-						continue;
-					e.m_nValue += value;
-					e.m_bAchieve = e.m_nValue >= Row(e.m_sGroupID, e.m_byEventType, e.m_byStep).Int("GoalValue1");
-				}
+				steps.AddRange(info.m_listEventInfo);
+			if (Carnival(a) != null)
+				steps.AddRange(a.Carnival);
+			foreach (JEventBaseInfo e in steps)
+			{
+				if (e.m_byEventType != eventType || e.m_bAchieve)
+					continue;
+				e.m_nValue += value;
+				e.m_bAchieve = e.m_nValue >= Row(e.m_sGroupID, e.m_byEventType, e.m_byStep).Int("GoalValue1");
+			}
 		}
 
 		/// <summary>True while an achieved event step's reward is not taken.</summary>
@@ -195,7 +205,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>EventRewardRecipt_REQ -> OnEventRewardRecipt_ACK (JNetClient.6.cs): an achieved step's rewards (RewardTypeN/IDN/ValueN, SpecialBonusGogi).</summary>
+		/// <summary>EventRewardRecipt_REQ -> OnEventRewardRecipt_ACK (JNetClient.6.cs): an achieved step's (account event or carnival) rewards (RewardTypeN/IDN/ValueN, SpecialBonusGogi).</summary>
 		[Handler(EEventID.eEventRewardRecipt_REQ)]
 		static JError EventRewardRecipt(Call c)
 		{
@@ -203,9 +213,9 @@ namespace Server
 			byte type = 0, step = 0;
 			c.Req.Get(ref group).Get(ref type).Get(ref step);
 			JEventAccountInfo info;
-			if (!Of(c.Account).TryGetValue(group, out info))
-				return JError.eFRET_FAILED;
-			JEventBaseInfo e = info.m_listEventInfo.Find(x => x.m_byEventType == type && x.m_byStep == step);
+			List<JEventBaseInfo> steps = Of(c.Account).TryGetValue(group, out info) ? info.m_listEventInfo
+				: Carnival(c.Account) != null ? c.Account.Carnival : new List<JEventBaseInfo>();
+			JEventBaseInfo e = steps.Find(x => x.m_sGroupID == group && x.m_byEventType == type && x.m_byStep == step);
 			Dictionary<string, string> row = Row(group, type, step);
 			if (e == null || row == null || !e.m_bAchieve || e.m_bReward)
 				return JError.eFRET_FAILED;
@@ -217,6 +227,173 @@ namespace Server
 			e.m_bReward = true;
 
 			c.Ack.Put(group).Put(type).Put(step).Put(drop).Put(money);
+			return JError.eFRET_OK;
+		}
+
+		// ---- lucky event ----
+
+		/// <summary>The one lucky event (the client's Info.nLuckyEventUID), running while xls.LuckyEvent has steps.</summary>
+		public const int LUCKY_EVENT_UID = 1;
+		static DictLuckyEvent s_lucky;
+		static readonly Random s_random = new Random();
+
+		/// <summary>xls.LuckyEvent in the game's own table class, whose RollLuckyEvent draws the win.</summary>
+		static DictLuckyEvent Lucky()
+		{
+			if (s_lucky == null)
+			{
+				DictLuckyEvent d = new DictLuckyEvent();
+				foreach (Dictionary<string, string> row in Sheets.Rows("LuckyEvent"))
+				{
+					JDictLuckyEventInfo info = new JDictLuckyEventInfo
+					{
+						m_byStep = (byte)row.Int("Step"),
+						m_nCubicMin = row.Int("MinCubic"),
+						m_nCubicMax = row.Int("MaxCubic"),
+						m_byVIPStep = (byte)row.Int("VipStep"),
+						m_nCubicProbility = row.Int("Probility"),
+						m_nNoticeCubic = row.Int("NoticeCubic"),
+					};
+					d.m_dictLuckyEvent[info.m_byStep] = info;
+				}
+				s_lucky = d;
+			}
+			return s_lucky;
+		}
+
+		/// <summary>The lucky event UID the top bar check reports: -1 when the table has no step.</summary>
+		public static int LuckyUID()
+		{
+			return Lucky().m_dictLuckyEvent.Count > 0 ? LUCKY_EVENT_UID : -1;
+		}
+
+		/// <summary>The account's lucky event state: a new day starts the steps again; the day's end closes the run.</summary>
+		public static JLuckyEventInfo LuckyInfo(Account a)
+		{
+			if (a.LuckyDate.Date != DateTime.Today)
+			{
+				a.LuckyDate = DateTime.Today;
+				a.LuckyStep = 1;
+			}
+			JLuckyEventInfo info = new JLuckyEventInfo();
+			info.m_nLuckyEventUID = LuckyUID();
+			info.m_nRemainSec = (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds;
+			info.m_byCurStep = a.LuckyStep;
+			return info;
+		}
+
+		/// <summary>LuckyEventGet_REQ -> OnLuckyEventGet_ACK (JNetClient.7.cs): the event's state; the answer opens PopupLuckyEvent.</summary>
+		[Handler(EEventID.eLuckyEventGet_REQ)]
+		static JError LuckyEventGet(Call c)
+		{
+			int uid = 0;
+			c.Req.Get(ref uid);
+			if (uid != LuckyUID())
+				return JError.eFRET_FAILED;
+			c.Ack.Put(LuckyInfo(c.Account));
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// RollLuckyEvent_REQ -> OnRollLuckyEvent_ACK (JNetClient.7.cs): the current step's roll. The
+		/// player stakes the step's MinCubic (what PageLuckyEvent asks to hold) and wins MinCubic plus
+		/// DictLuckyEvent.RollLuckyEvent's draw (up to MaxCubic); the step goes on by one (past the
+		/// last step the run is complete). The step's VipStep is required.
+		/// </summary>
+		[Handler(EEventID.eRollLuckyEvent_REQ)]
+		static JError RollLuckyEvent(Call c)
+		{
+			int uid = 0;
+			byte step = 0;
+			c.Req.Get(ref uid).Get(ref step);
+			JLuckyEventInfo info = LuckyInfo(c.Account);
+			JDictLuckyEventInfo row = Lucky().GetEventInfo(step);
+			if (uid != info.m_nLuckyEventUID || step != info.m_byCurStep || row == null
+				|| c.Data.m_byVIPStep < row.m_byVIPStep || c.Data.m_nCubic < row.m_nCubicMin)
+				return JError.eFRET_FAILED;
+			int win = row.m_nCubicMin + Lucky().RollLuckyEvent(s_random, step);
+			c.Data.m_nCubic += win - row.m_nCubicMin;
+			c.Account.LuckyStep = (byte)(step + 1);
+			info.m_byCurStep = c.Account.LuckyStep;
+
+			c.Ack.Put((byte)0).Put(win).Put(c.Data.m_nCubic).Put(info);
+			return JError.eFRET_OK;
+		}
+
+		// ---- growth packs ----
+
+		static int s_growthPaymentID = 1;
+
+		/// <summary>
+		/// ChargeGrowthPackStart_REQ -> OnChargeGrowthPackStart_ACK (JNetClient.6.cs): a payment id for
+		/// a growth pack (xls.Charge); the client then asks the store, which answers unpaid here, so
+		/// no finish follows and the pack stays unbought.
+		/// </summary>
+		[Handler(EEventID.eChargeGrowthPackStart_REQ)]
+		static JError ChargeGrowthPackStart(Call c)
+		{
+			string product = string.Empty;
+			c.Req.Get(ref product);
+			if (Sheets.Find("Charge", "ProductID", product) == null)
+				return JError.eFRET_FAILED;
+			c.Ack.Put(s_growthPaymentID++).Put(product);
+			return JError.eFRET_OK;
+		}
+
+		// ---- carnival ----
+
+		/// <summary>
+		/// The carnival (PopupDailyEventList): the first xls.Event group whose rows have a
+		/// CarnivalOpenDay, started at the player's first look; day n of its run opens the rows of
+		/// CarnivalOpenDay n; it ends (rewards included) after the group's ProgressPeriod days. Null
+		/// when the table has no carnival or the account's run is over.
+		/// </summary>
+		public static JEventCarnivalInfo Carnival(Account a)
+		{
+			List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
+			int lastDay = 0;
+			foreach (Dictionary<string, string> row in Sheets.Rows("Event"))
+				if (row.Bool("Release") && row.Int("CarnivalOpenDay") > 0 && (rows.Count == 0 || row.Int("GroupID") == rows[0].Int("GroupID")))
+				{
+					rows.Add(row);
+					lastDay = Math.Max(lastDay, row.Int("CarnivalOpenDay"));
+				}
+			if (rows.Count == 0)
+				return null;
+			if (a.Carnival == null)
+			{
+				a.CarnivalStart = DateTime.Now;
+				a.Carnival = new List<JEventBaseInfo>();
+				foreach (Dictionary<string, string> row in rows)
+					a.Carnival.Add(new JEventBaseInfo
+					{
+						m_sGroupID = (short)row.Int("GroupID"),
+						m_byEventType = (byte)row.Int("EventType"),
+						m_byStep = (byte)row.Int("Step"),
+					});
+			}
+			JEventCarnivalInfo info = new JEventCarnivalInfo();
+			info.m_listEventInfo = a.Carnival;
+			info.m_byLastDay = (byte)Math.Min(lastDay, (DateTime.Today - a.CarnivalStart.Date).Days + 1);
+			info.m_nFinishReaminTime = (int)(a.CarnivalStart.AddDays(Math.Max(1, rows[0].Int("ProgressPeriod", 1))) - DateTime.Now).TotalSeconds;
+			info.m_nReceiptRemainTime = info.m_nFinishReaminTime;
+			return info.m_nFinishReaminTime > 0 ? info : null;
+		}
+
+		/// <summary>True while an achieved carnival step's reward is not taken.</summary>
+		public static bool HasCarnivalReward(Account a)
+		{
+			return Carnival(a) != null && a.Carnival.Exists(e => e.m_bAchieve && !e.m_bReward);
+		}
+
+		/// <summary>EventCarnival_REQ -> OnEventCarnival_ACK (JNetClient.6.cs): the carnival; the answer opens PopupDailyEventList.</summary>
+		[Handler(EEventID.eEventCarnival_REQ)]
+		static JError EventCarnival(Call c)
+		{
+			JEventCarnivalInfo info = Carnival(c.Account);
+			if (info == null)
+				return JError.eFRET_FAILED;
+			c.Ack.Put(info);
 			return JError.eFRET_OK;
 		}
 	}

@@ -31,6 +31,8 @@ namespace Server
 		/// <summary>The guild's skirmish stars and plays in this war.</summary>
 		public short Star;
 		public byte PlayCnt;
+		/// <summary>The values of the war-map tiles the guild holds (GuildWarMapServer).</summary>
+		public int MapScore;
 		/// <summary>Skirmish plays by member, stars taken from each rival member, the best attacker's nick and round logs on each rival member.</summary>
 		public Dictionary<int, byte> Plays = new Dictionary<int, byte>();
 		public Dictionary<int, short> StarsOn = new Dictionary<int, short>();
@@ -47,7 +49,7 @@ namespace Server
 	/// matched with another guild matching by then (else it goes back to none). The preparation
 	/// lasts one day (the client's SKIRMISH_PROGRESS_TIME): the skirmish runs in it until ten
 	/// minutes before the war. The war lasts GuildWarFinishTime hours; its result compares the two
-	/// guilds' skirmish stars and goes into both records; the finish state lasts
+	/// guilds' skirmish stars plus war-map scores and goes into both records; the finish state lasts
 	/// GuildWarCooltimeHour hours, then the guild can ask again. Times move on at each request.
 	/// A member plays GuildWarSkirmishMaxPlay skirmishes; a skirmish against a rival member gives
 	/// the stars (rounds won) above the best his guild took from him before, GuildWarSkirmishGetPoint
@@ -103,6 +105,7 @@ namespace Server
 				w.BuffDonate = new int[4];
 				w.Star = 0;
 				w.PlayCnt = 0;
+				w.MapScore = 0;
 				w.Plays.Clear();
 				w.StarsOn.Clear();
 				w.BestNick.Clear();
@@ -120,7 +123,7 @@ namespace Server
 				if (me.State != EGWarstate.eWar)
 					continue;
 				int otherUID = me == w ? w.Rival : guildUID;
-				EGWarResult result = me.Star > other.Star ? EGWarResult.eWin : me.Star < other.Star ? EGWarResult.eLose : EGWarResult.eDraw;
+				EGWarResult result = me.Star + me.MapScore > other.Star + other.MapScore ? EGWarResult.eWin : me.Star + me.MapScore < other.Star + other.MapScore ? EGWarResult.eLose : EGWarResult.eDraw;
 				if (result == EGWarResult.eWin) me.Win++;
 				else if (result == EGWarResult.eLose) me.Lose++;
 				else me.Draw++;

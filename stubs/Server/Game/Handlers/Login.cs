@@ -69,16 +69,16 @@ namespace Server
 				.Put(false)              // reward by account
 				.Put(Quests.HasReward(c.Account, false))	// quest reward
 				.Put(Quests.HasReward(c.Account, true))	// daily reward
-				.Put(false)              // carnival open
-				.Put(false)              // reward by goal
+				.Put(Events.Carnival(c.Account) != null)	// carnival open
+				.Put(Events.HasCarnivalReward(c.Account))	// reward by goal
 				.Put(Events.HasReward(c.Account))	// reward by event
 				.Put(false)              // accrue-connect open
 				.Put(false)              // reward by accrue-connect
 				.Put(false)              // account event read
 				.Put(0)                  // guild war remain time
 				.Put(false)              // guild war started
-				.Put(-1)                 // lucky event UID
-				.Put((byte)0)            // lucky step
+				.Put(Events.LuckyUID())	// lucky event UID
+				.Put(Events.LuckyInfo(c.Account).m_byCurStep)	// lucky step
 				.Put(EternityForest.Alarm(c.Account))	// alarms (Eternity Forest all-clear reward)
 				.Put((byte)0)            // world raid state
 				.Put(Quests.HasAchieveReward(c.Account))	// reward by achievement
