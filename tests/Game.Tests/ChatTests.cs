@@ -1,3 +1,4 @@
+using System;
 using FenviDex;
 using Server;
 using UnityEngine;
@@ -37,17 +38,29 @@ public class ChatTests
 	[Fact]
 	public void ALineTypedOnTheChatPageComesBackAsOwnLine()
 	{
-		GameSession.EnsureAtGate();
-		Info.jAccountInfo.m_nExp = Info.Account.GetAccountMaxExp(4);	// the exp that ends level 4
-
-		GameSession.Click("TopBar/Menu/Chat");
-		Assert.True(GameSession.RunUntil(() => PageChat.obj != null && JChatClient.Obj.IsConnected(), 5f));
+		int exp = OpenChat();
+		try
+		{
 		GameSession.Type("PopupChat/Board/BottomBar/Input", "hello guild");
 		Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("/Echo/Balloon/Desc = \"\\nhello guild\""), 5f), GameSession.Screen());
 		Assert.Equal(Info.ChatFrom.Echo, Info.listChatContent[^1].from);
 
 		GameSession.Click("PopupChat/Shadow");
 		Assert.True(GameSession.RunUntil(() => PageChat.obj == null, 3f));
+		}
+		finally { Info.jAccountInfo.m_nExp = exp; }
+	}
+
+	// Opens the chat page at account level 5 (the exp that ends level 4, on the client only);
+	// returns the exp to put back, since later tests scale their battles by the account level.
+	static int OpenChat()
+	{
+		GameSession.EnsureAtGate();
+		int exp = Info.jAccountInfo.m_nExp;
+		Info.jAccountInfo.m_nExp = Math.Max(exp, Info.Account.GetAccountMaxExp(4));
+		GameSession.Click("TopBar/Menu/Chat");
+		Assert.True(GameSession.RunUntil(() => PageChat.obj != null && JChatClient.Obj.IsConnected(), 5f));
+		return exp;
 	}
 
 	// Job "voice clips": holding the chat page's Talk button records (the microphone stand-in
@@ -56,9 +69,9 @@ public class ChatTests
 	[Fact]
 	public void AHeldTalkButtonSendsAVoiceClipThatPlaysFromItsLink()
 	{
-		GameSession.EnsureAtGate();
-		GameSession.Click("TopBar/Menu/Chat");
-		Assert.True(GameSession.RunUntil(() => PageChat.obj != null && JChatClient.Obj.IsConnected(), 5f));
+		int exp = OpenChat();
+		try
+		{
 		int lines = Info.listChatContent.Count;
 
 		Engine.Execute("press PopupChat/Board/BottomBar/BtnPushToTalk");
@@ -80,5 +93,7 @@ public class ChatTests
 
 		GameSession.Click("PopupChat/Shadow");
 		Assert.True(GameSession.RunUntil(() => PageChat.obj == null, 3f));
+		}
+		finally { Info.jAccountInfo.m_nExp = exp; }
 	}
 }

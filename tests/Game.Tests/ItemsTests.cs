@@ -78,11 +78,14 @@ public class ItemsTests
 	[Fact]
 	public void AccountLevelUpBookBringsTheAccountToItsLevel()
 	{
+		GameSession.EnsureAtGate();
+		int exp = Info.jAccountInfo.m_nExp, serverExp;
+		lock (Accounts.Sync)
+			serverExp = Popups.ServerAccount.Data.m_nExp;
 		try
 		{
 			// The book (consume item 27, Value 5) is used at most once per account. A level-up offers the
 			// growth pack next (PageMgr.CheckGrowthPack): without its view every later frame fails.
-			GameSession.EnsureAtGate();
 			if (UnityEngine.Resources.Load<UnityEngine.GameObject>("UI/PopupEventGrowthPack") == null || Info.accountLv >= 5 || !OpenBagAt(27))
 				return;
 			GameSession.Click(Selected + "BtnUse");
@@ -96,6 +99,10 @@ public class ItemsTests
 		finally
 		{
 			Popups.CloseAll();
+			// Later tests scale their battles by the account level: back to the level before the book.
+			lock (Accounts.Sync)
+				Popups.ServerAccount.Data.m_nExp = serverExp;
+			Info.jAccountInfo.m_nExp = exp;
 		}
 	}
 }

@@ -24,8 +24,16 @@ public class LenusTests
 			Assert.True(GameSession.RunUntil(() => PageSetParty.obj == null && Info.listLenusTeam.FindAll(u => u != -1).Count == 3, 10f), GameSession.Screen());
 			Assert.Contains("text PageLenus/Board/PanelLeft/LenusInfo/LenusParty/PartyInfo/Slot3/Lv", GameSession.Screen());
 
+			// The PVP stand-in answers on its own thread: wait for the connection, and on a loaded
+			// machine the high-ping box may ask first (Yes goes on matching).
+			Assert.True(GameSession.RunUntil(() => FenviDex.JP2PClient.Obj.IsConnected(), 600f), GameSession.Screen());
 			GameSession.Click("PageLenus/Board/PanelRight/PanelStart/BtnFind");
-			Assert.True(GameSession.RunUntil(() => PageLenusPVPUserInfo.obj != null, 60f), GameSession.Screen());
+			Assert.True(GameSession.RunUntil(() =>
+			{
+				if (PageMsgBox.obj != null && Info.isHighPingPVP)
+					GameSession.Click("MsgBox/Board/BtnYes");
+				return PageLenusPVPUserInfo.obj != null;
+			}, 600f), GameSession.Screen());
 			GameSession.Step();
 			// Alone on the server, the rival is a bot with the player's own team.
 			Assert.True(Info.isBotPVP);

@@ -1,0 +1,326 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JClass;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Job "dungeons and battle", the rest: the abyss (gate -> Abyss -> SelectZone in abyss mode ->
+// a step's rival (PopupAbyssEnemyInfo) -> party -> AbyssStart_REQ -> battle -> AbyssFinish_REQ;
+// or its exploration: AbyssExplore_REQ -> PopupAbyssExploreResult), the dimension gacha, sweeps
+// and entry purchases.
+public class DungeonExtrasTests
+{
+	[Fact]
+	public void AnAbyssStepIsWonAndTheNextStepShows()
+	{
+		EnterAbyss();
+		try
+		{
+			// The step to beat (an earlier test may have cleared some); a finished run is reset.
+			if (CurrentAbyssStep() == 0)
+				ResetAbyss();
+			byte step = CurrentAbyssStep();
+			int gold = Info.jAccountInfo.m_nGold, point = Info.jAccountInfo.m_nAbyssPoint;
+			Dictionary<string, string> reward = Server.Sheets.Rows("RewardAbyss").First(r => Server.Sheets.Int(r, "Step") == step);
+
+			GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Abyss0" + step);
+			Adventure.Expect(() => PageAbyssEnemyInfo.obj != null, "PopupAbyssEnemyInfo");
+			Assert.Contains("text PopupAbyssEnemyInfo/Board/RewardInfo/GoldVal = \"" + Server.Sheets.Int(reward, "Gold") + "\"", GameSession.Screen());
+			GameSession.Click("PopupAbyssEnemyInfo/Board/BtnOK");
+			Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
+			Adventure.StartParty();
+			Assert.Equal(World.Type.Abyss, World.single.m_eWorldType);
+			Assert.Equal(step, Info.jAbyssInfo.m_byStep);
+
+			// A tag battle against the rival's team; at the time limit the side with more HP wins.
+			Adventure.SetAuto();
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the abyss result", 150f);
+			Assert.Equal(gold + Server.Sheets.Int(reward, "Gold"), Info.jAccountInfo.m_nGold);
+
+			// Back lists the abyss again: the step is beaten, the next one is open, the points are in.
+			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null && Info.jAbyssInfo == null, "the abyss map");
+			Assert.True(Info.dictOtherAbyssInfo[step].m_bReward);
+			Assert.Equal(point + Server.Sheets.Int(reward, "AbyssPoint"), Info.jAccountInfo.m_nAbyssPoint);
+			if (step < Info.Abyss.m_dictAbyssSearchInfo.Count)
+				Assert.False(Info.dictOtherAbyssInfo[(byte)(step + 1)].m_bReward);
+		}
+		finally
+		{
+			Adventure.BackToGate();
+		}
+	}
+
+	[Fact]
+	public void AnAbyssExplorationClearsTheStepsThePartysScoreReaches()
+	{
+		EnterAbyss();
+		try
+		{
+			// Exploring starts only from a new run (PageSelectZone.AbyssExplore, the explore button).
+			if (Info.dictOtherAbyssInfo.Count > 1 || CurrentAbyssStep() != 1)
+				ResetAbyss();
+			int gold = Info.jAccountInfo.m_nGold;
+
+			GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Abyss01");
+			Adventure.Expect(() => PageAbyssEnemyInfo.obj != null, "PopupAbyssEnemyInfo");
+			GameSession.Click("PopupAbyssEnemyInfo/Board/Explore/BtnExplore");
+			Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
+			SetPartyInven inven = PageSetParty.obj.uiInven;
+			Adventure.Expect(() => inven.listInvenSlot.Count > 0, "the party's units");
+			for (int i = 0; i < inven.listInvenSlot.Count && Info.partyList.GetPartyCount() < 3; i++)
+				if (!Info.partyList.IsExist(inven.listInvenSlot[i].slotUID))
+					GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + inven.listInvenSlot[i].name);
+			int score = Info.partyList.GetPartyAsList().Sum(uid => Info.Dict.GetUnitBattleScore(Info.GetUnitInfo(uid)));
+			byte reach = Info.Reward.GetAbyssExploreStep(Info.accountLv, score);
+			Assert.True(reach >= 1 && reach < Info.Abyss.m_dictAbyssSearchInfo.Count, "battle score " + score + " reaches step " + reach);
+			GameSession.Click("PopupSetParty/Board/BtnStart");
+
+			// One row per step cleared; those steps are beaten and the next is open.
+			Adventure.Expect(() => PageAbyssExploreResult.obj != null && GameSession.Screen().Contains("PopupAbyssExploreResult/Board/Scroll/Content/Elt" + (reach - 1).ToString("000")), "the exploration's result");
+			int rewardGold = Server.Sheets.Rows("RewardAbyss").Where(r => Server.Sheets.Int(r, "Step") <= reach).Sum(r => Server.Sheets.Int(r, "Gold"));
+			Assert.Equal(gold + rewardGold, Info.jAccountInfo.m_nGold);
+			Assert.Contains("text PopupAbyssExploreResult/Board/TotalGold = \"" + rewardGold + "\"", GameSession.Screen());
+			Assert.Equal(reach + 1, Info.dictOtherAbyssInfo.Count);
+			Assert.Equal(reach + 1, CurrentAbyssStep());
+			GameSession.Click("PopupAbyssExploreResult/Board/BtnOK");
+		}
+		finally
+		{
+			Adventure.BackToGate();
+		}
+	}
+
+	[Fact]
+	public void AnEliteDungeonIsSweptWithABoughtTicketAndItsEntriesAreBoughtBack()
+	{
+		// Elite dungeons open at account level 5 (PageSelectZone._ChangeDunType): the account gets
+		// the exp that ends level 4, on both ends (as ChatTests does on the client).
+		// The level is put back afterwards: other contents scale their monsters with it (Heltant).
+		GameSession.EnsureAtGate();
+		int exp0 = Info.jAccountInfo.m_nExp, serverExp0;
+		lock (Server.Accounts.Sync)
+			serverExp0 = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).Data.m_nExp;
+		if (Info.accountLv < 5)
+			SetAccountExp(Info.Account.GetAccountMaxExp(4), Info.Account.GetAccountMaxExp(4));
+		const short dunID = 101;
+		OpenEliteDungeon();
+		try
+		{
+			// Sweeping needs the dungeon's three stars: won first when missing.
+			if (Info.GetDunStar(dunID) < 3)
+			{
+				GameSession.Click("PopupDunInfo/Board/BtnStart");
+				Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
+				Adventure.StartParty();
+				Adventure.SetAuto();
+				Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the elite result", 180f);
+				GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+				Adventure.Expect(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null, "SelectZone");
+				GameSession.Wait(1f);
+				OpenEliteDungeon();
+			}
+			Assert.Equal(3, Info.GetDunStar(dunID));
+
+			// Without a ticket Sweep offers tickets for cubic instead (JDunSweep.Sweep); one is bought.
+			int entries = Info.GetRemainDunClearCnt(dunID);
+			if (Info.GetSweepTicketCount() == 0)
+			{
+				GameSession.Click("PopupDunInfo/Board/BtnSweep");
+				Adventure.Expect(() => PageItemBuy.obj != null, "PopupItemBuy");
+				Assert.Equal(entries, Info.GetRemainDunClearCnt(dunID));
+				GameSession.Click("PopupItemBuy/Board/BtnBuy");
+				Adventure.Expect(() => GameSession.Buttons().Contains("MsgBox/Board/BtnYes"), "the purchase box");
+				GameSession.Click("MsgBox/Board/BtnYes");
+				Adventure.Expect(() => Info.GetSweepTicketCount() > 0 && PageItemBuy.obj == null && PageMsgBox.obj == null, "the ticket");
+			}
+			int tickets = Info.GetSweepTicketCount(), gold = Info.jAccountInfo.m_nGold;
+			short gogi = Info.jAccountInfo.m_sGogi;
+			Dictionary<string, string> row = Server.Sheets.Find("Dungeon", "DunID", dunID.ToString());
+
+			// A sweep of one run: a ticket, an entry and the gogi go; the run's gold comes in.
+			GameSession.Click("PopupDunInfo/Board/BtnSweep");
+			Adventure.Expect(() => PageSweepResult.obj != null && GameSession.Screen().Contains("PopupSweepResult/Board/Inner/ScrollGroup/ScrollRect/"), "the sweep's result");
+			Assert.Equal(tickets - 1, Info.GetSweepTicketCount());
+			Assert.Equal(entries - 1, Info.GetRemainDunClearCnt(dunID));
+			Assert.Equal(gogi - Server.Sheets.Int(row, "Gogi"), Info.jAccountInfo.m_sGogi);
+			Assert.Equal(gold + Server.Sheets.Int(row, "Gold"), Info.jAccountInfo.m_nGold);
+			GameSession.Click("PopupSweepResult/Board/BtnOK");
+			Adventure.Expect(() => PageSweepResult.obj == null && PageDunInfo.obj != null, "PopupDunInfo");
+
+			// Buying entries (cubic, VIPRefreshPrice) gives the dungeon a full day's entries again.
+			int cubic = Info.jAccountInfo.m_nCubic;
+			int price = Info.GetVIPRefreshPrice(JDict.ERefreshBuyType.eBuyEliteDunCnt);
+			GameSession.Click("PopupDunInfo/Board/BtnBuyCount");
+			Adventure.Expect(() => GameSession.Buttons().Contains("MsgBox/Board/BtnYes"), "the entry purchase box");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => Info.GetRemainDunClearCnt(dunID) == Info.Statics.m_sEliteClearCount && PageMsgBox.obj == null, "the bought entries");
+			Assert.Equal(cubic - price, Info.jAccountInfo.m_nCubic);
+			Assert.Equal(Info.Statics.m_sEliteClearCount.ToString(), GameSession.Screen().Split('\n').First(l => l.Contains("PopupDunInfo/Board/BtnSweepMulti/Count")).Split('"')[1]);
+			Engine.Execute("key escape");
+			GameSession.Wait(0.5f);
+		}
+		finally
+		{
+			// The zone map keeps the last tab (Info.curAdvDunType): back to Normal for the next tests.
+			if (PageSelectZone.obj != null && PageMgr.onlyRootPage && GameSession.Buttons().Contains("PageSelectZone/FrameZone/Tabs/Normal"))
+				GameSession.Click("PageSelectZone/FrameZone/Tabs/Normal");
+			Adventure.BackToGate();
+			Info.curAdvDunType = JDict.EDunType.eDunNomal;
+			SetAccountExp(exp0, serverExp0);
+		}
+	}
+
+	static void SetAccountExp(int exp, int serverExp)
+	{
+		lock (Server.Accounts.Sync)
+			Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).Data.m_nExp = serverExp;
+		Info.jAccountInfo.m_nExp = exp;
+	}
+
+	/// <summary>From the gate (or the zone map): chapter 1, the Elite tab, its first dungeon's PopupDunInfo.</summary>
+	static void OpenEliteDungeon()
+	{
+		if (PageSelectZone.obj == null)
+			Adventure.OpenZoneMap();
+		GameSession.Click("PageSelectZone/FrameChapter/List/Contents/Elt001");
+		GameSession.Wait(1f);
+		GameSession.Click("PageSelectZone/FrameZone/Tabs/Elite");
+		GameSession.Wait(1f);
+		GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Elite01");
+		Adventure.Expect(() => PageDunInfo.obj != null, "PopupDunInfo of the elite dungeon");
+	}
+
+	[Fact]
+	public void ADimensionGoldPullIsFreeWhileItsTimerIsOutThenPaidAndAnOwnedUnitComesAsPieces()
+	{
+		Lobby.Enter("RandomBox", "Dimension", () => PageDimension.obj != null);
+		try
+		{
+			GameSession.Wait(1f);
+			int cost = Info.Reward.m_dictDimensionInfo[1].m_nPrice;
+			// The free gold pull (its timer is out while the day's free pulls last): no gold goes.
+			if (GameSession.Screen().Contains("text PageDimension/Gold/Purchase1/Price = \"" + STR.Get("UI0727") + "\""))
+			{
+				int free = Info.remainFreeGoldGacha, gold0 = Info.jAccountInfo.m_nGold;
+				GameSession.Click("PageDimension/Gold/Purchase1");
+				Adventure.Expect(() => PageMultipleReward.obj != null, "the free draw's reward");
+				Assert.Equal(gold0, Info.jAccountInfo.m_nGold);
+				Assert.Equal(free - 1, Info.remainFreeGoldGacha);
+				CloseReward();
+			}
+
+			// Then the free timer runs: the pull takes a gold gacha ticket when there is one (the shop
+			// sells them; more than one would open the ticket popup), else the row's gold. Its box (2)
+			// draws one of the units 1..3, which the account owns: it comes as the pieces a unit of
+			// its grade returns.
+			int tickets = Info.GetGachaTicketCount(1);
+			Assert.True(tickets <= 1, tickets + " gold gacha tickets");
+			Assert.Contains("text PageDimension/Gold/Purchase1/Price = \"" + (tickets > 0 ? "X " + tickets : cost.ToString()) + "\"", GameSession.Screen());
+			int gold = Info.jAccountInfo.m_nGold, units = Info.jAccountInfo.m_dictUnit.Count;
+			int pieces = Info.jAccountInfo.m_dictUnitPiece.Values.Sum(p => p.m_nUnitPieceCnt);
+			Assert.True(gold >= cost, "gold " + gold);
+			GameSession.Click("PageDimension/Gold/Purchase1");
+			Adventure.Expect(() => PageMultipleReward.obj != null, "the draw's reward");
+			Assert.Equal(tickets > 0 ? gold : gold - cost, Info.jAccountInfo.m_nGold);
+			Assert.Equal(0, Info.GetGachaTicketCount(1));
+			Assert.Equal(units, Info.jAccountInfo.m_dictUnit.Count);
+			Assert.Equal(pieces + Server.Sheets.Int(Server.Sheets.Find("UnitGrade", "Grade", "1"), "CreateUnitReturnCnt"),
+				Info.jAccountInfo.m_dictUnitPiece.Values.Sum(p => p.m_nUnitPieceCnt));
+			CloseReward();
+		}
+		finally
+		{
+			if (SceneManager.GetActiveScene().name == "Dimension")
+				Lobby.Back();
+		}
+	}
+
+	[Fact]
+	public void TheTowerRankListsTheSeasonsClimbersAndTheRecordsTheFloorsPlayed()
+	{
+		GameSession.EnsureAtGate();
+		CameraGate gate = UnityEngine.Object.FindObjectOfType<CameraGate>();
+		GameSession.RunUntil(() => gate.CheckContentPointEnable(), 10f);
+		GameSession.Click("Lobby/Tower");
+		Adventure.Expect(() => SceneManager.GetActiveScene().name == "Tower" && PageTower.obj != null, "the tower");
+		try
+		{
+			GameSession.Wait(1f);
+			// The season's ranking (Tower_Rank_REQ): a row per account that scored, the player's among them once it has.
+			int score = PageTower.infoToday.m_jSeasonoinfo.m_nTotalScore;
+			GameSession.Click("PageTower/Board/BtnRank");
+			Adventure.Expect(() => PageTowerRank.obj != null, "PopupTowerRank");
+			GameSession.Wait(0.5f);
+			string screen = GameSession.Screen();
+			if (score > 0)
+				Assert.Contains("/Score = \"" + score + "\"", screen.Substring(screen.IndexOf("PopupTowerRank/Board/Scroll/List")));
+			GameSession.Click("PopupTowerRank/Board/BtnClose");
+			Adventure.Expect(() => PageTowerRank.obj == null, "the tower");
+
+			// The records (Tower_My_All_Record_REQ): each floor played with its best score, and the floor to try next.
+			GameSession.Click("PageTower/Board/BtnOtherFloor");
+			Adventure.Expect(() => PageTowerRecordList.obj != null, "PopupTowerRecordList");
+			GameSession.Wait(0.5f);
+			int rows;
+			byte next = (byte)(PageTower.infoToday.m_byTodayTopFloor + 1);
+			lock (Server.Accounts.Sync)
+			{
+				List<JTowerFloorMyInfo> played = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).TowerFloors.Values.Where(f => f.m_jTopScore.m_nTotalScore > 0).ToList();
+				rows = played.Count + (played.Any(f => f.m_byFloor == next) ? 0 : 1);
+			}
+			Assert.Equal(Math.Min(10, rows), PageTowerRecordList.obj.rtRecordList.childCount);
+			GameSession.Click("PopupTowerRecordList/Board/BtnClose");
+			Adventure.Expect(() => PageTowerRecordList.obj == null, "the tower");
+		}
+		finally
+		{
+			Adventure.BackToGate();
+		}
+	}
+
+	/// <summary>Taps the reward list's OK (once a second: it takes taps once its rewards are shown) until it and the draw's dice are gone.</summary>
+	static void CloseReward()
+	{
+		float since = 0f;
+		Adventure.Expect(() =>
+		{
+			if ((since += GameSession.FRAME) >= 1f && PageMultipleReward.obj != null)
+			{
+				since = 0f;
+				Engine.Execute("click PopupMultipleReward/Board/BtnClose");
+			}
+			return PageMultipleReward.obj == null && PageDimension.obj != null && !PageDimension.obj.canNotEscape;
+		}, "the dimension page");
+	}
+
+	static void EnterAbyss()
+	{
+		Lobby.Enter("Abyss", "SelectZone", () => PageSelectZone.obj != null && Info.zoneType == Info.EZoneType.eAbyss);
+		GameSession.Wait(1f);
+	}
+
+	/// <summary>The first shown step not beaten yet (0 when the run is over).</summary>
+	static byte CurrentAbyssStep()
+	{
+		foreach (JAbyssInfo info in Info.dictOtherAbyssInfo.Values.OrderBy(i => i.m_byStep))
+			if (!info.m_bReward)
+				return info.m_byStep;
+		return 0;
+	}
+
+	/// <summary>The abyss map's reset (one a day): a new run from step 1.</summary>
+	static void ResetAbyss()
+	{
+		byte resets = Info.abyssResetCnt;
+		Assert.True(resets > 0, "no abyss reset left");
+		GameSession.Click("PageSelectZone/FrameZone/FrameBox/GroupAbyss/BtnReset");
+		Adventure.Expect(() => GameSession.Buttons().Contains("MsgBox/Board/BtnYes"), "the reset box");
+		GameSession.Click("MsgBox/Board/BtnYes");
+		Adventure.Expect(() => Info.abyssResetCnt == resets - 1 && PageSelectZone.obj != null && PageMgr.onlyRootPage, "the reset abyss");
+		GameSession.Wait(1f);
+		Assert.Equal(1, CurrentAbyssStep());
+	}
+}
