@@ -320,26 +320,6 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		// ---- growth packs ----
-
-		static int s_growthPaymentID = 1;
-
-		/// <summary>
-		/// ChargeGrowthPackStart_REQ -> OnChargeGrowthPackStart_ACK (JNetClient.6.cs): a payment id for
-		/// a growth pack (xls.Charge); the client then asks the store, which answers unpaid here, so
-		/// no finish follows and the pack stays unbought.
-		/// </summary>
-		[Handler(EEventID.eChargeGrowthPackStart_REQ)]
-		static JError ChargeGrowthPackStart(Call c)
-		{
-			string product = string.Empty;
-			c.Req.Get(ref product);
-			if (Sheets.Find("Charge", "ProductID", product) == null)
-				return JError.eFRET_FAILED;
-			c.Ack.Put(s_growthPaymentID++).Put(product);
-			return JError.eFRET_OK;
-		}
-
 		// ---- carnival ----
 
 		/// <summary>

@@ -158,7 +158,7 @@ namespace Server
 		{
 			byte type = 0;
 			c.Req.Get(ref type);
-			ERefreshBuyType kind = RefreshKind(type);
+			ERefreshBuyType kind = Info.GetVIPRefreshType((EShopType)type);
 			byte count = RefreshCount(c.Data, kind);
 			if (kind == ERefreshBuyType.eNone || count >= VIPCount(c.Data, kind))
 				return JError.eFRET_FAILED;
@@ -358,10 +358,13 @@ namespace Server
 		static int s_paymentID = 1;
 
 		/// <summary>
-		/// ChargeCubicStart_REQ -> OnChargeCubicStart_ACK (JNetClient.6.cs): a payment id for a charge
-		/// product; the client then asks the store, which answers unpaid here, so no finish follows.
+		/// ChargeCubicStart_REQ -> OnChargeCubicStart_ACK and ChargeGrowthPackStart_REQ ->
+		/// OnChargeGrowthPackStart_ACK (JNetClient.6.cs): a payment id for a charge product (a growth
+		/// pack is one too); the client then asks the store, which answers unpaid here, so no finish
+		/// follows and nothing is bought.
 		/// </summary>
 		[Handler(EEventID.eChargeCubicStart_REQ)]
+		[Handler(EEventID.eChargeGrowthPackStart_REQ)]
 		static JError ChargeCubicStart(Call c)
 		{
 			string product = string.Empty;
@@ -373,26 +376,6 @@ namespace Server
 		}
 
 		// ---- VIP refresh purchases (Info.GetVIPRefreshType / GetVIPCount / GetVIPRefreshPrice) ----
-
-		static ERefreshBuyType RefreshKind(byte shopType)
-		{
-			switch ((EShopType)shopType)
-			{
-				case EShopType.eShop: return ERefreshBuyType.eBuyNormalShopCnt;
-				case EShopType.eShopLenus: return ERefreshBuyType.eBuyLenusShopCnt;
-				case EShopType.eShopLabyrinth: return ERefreshBuyType.eBuyLabyrinthShopCnt;
-				case EShopType.eShopGuild: return ERefreshBuyType.eBuyGuildShopCnt;
-				case EShopType.eShopAbyss: return ERefreshBuyType.eBuyAbyssShopCnt;
-				case EShopType.eShopArena: return ERefreshBuyType.eBuyArenaShopCnt;
-				case EShopType.eShopRest: return ERefreshBuyType.eBuyRestShopCnt;
-				case EShopType.eShopBlackMarket: return ERefreshBuyType.eBuyBlackMarketShopCnt;
-				case EShopType.eShopGuildWar: return ERefreshBuyType.eBuyGuildWarShopCnt;
-				case EShopType.eShopLetti: return ERefreshBuyType.eBuyLettiShopCnt;
-				case EShopType.eShopHeltantDef: return ERefreshBuyType.eBuyHeltantDefShopCnt;
-				case EShopType.eShopEternityForest: return ERefreshBuyType.eBuyEternityForestShopCnt;
-			}
-			return ERefreshBuyType.eNone;
-		}
 
 		static byte RefreshCount(JAccountInfo d, ERefreshBuyType kind)
 		{
