@@ -5,6 +5,7 @@ using Xunit;
 
 // Job "arena": the gate's arena building -> ArenaList_REQ -> scene "Arena" (PageArena): rank,
 // score, plays, three rivals; defence team, rivals refresh, records.
+[CleanLog]
 public class ArenaTests
 {
 	[Fact]

@@ -7,6 +7,7 @@ using Xunit;
 // Job "dungeons and battle": gate -> Adventure (scene SelectZone) -> chapter -> dungeon 1
 // (PopupDunInfo) -> party (PopupSetParty) -> DunAdvStart_REQ -> scene "Battle" (World, units, AI,
 // hits, buffs) -> DunAdvFinish_REQ -> PopupBattleTitle -> back to SelectZone and the gate.
+[CleanLog]
 public class BattleTests
 {
 	[Fact]
@@ -92,6 +93,7 @@ public class BattleTests
 	}
 }
 
+[CleanLog]
 public class TutorialBattleTests
 {
 	[Fact]

@@ -6,6 +6,7 @@ using Xunit;
 // Job "boot and data loading; login and server select": Introduce -> Launcher (packs) -> Home
 // (terms, guest login, server list, tables) -> Start -> nickname -> ContentsGate. A later login of
 // the account (Options -> Log out) skips the nickname page; an empty nickname is refused there.
+[CleanLog]
 public class BootTests
 {
 	[Fact]

@@ -5,6 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // Issue 9: the chat client against the chat stand-in.
+[CleanLog]
 public class ChatTests
 {
 	[Fact]

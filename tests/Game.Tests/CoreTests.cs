@@ -10,6 +10,7 @@ using UtilSys;
 using Xunit;
 
 // Issue 5: the wire format, the game TCP frame and the tab-separated tables.
+[CleanLog]
 public class CoreTests
 {
 	// JNetClient is internal: its public methods are called by name (Clear is static).

@@ -9,6 +9,7 @@ using Xunit;
 // Issue 6 (data): the sheets of Assets/Data read through DictMgrUnity's TextAssets into the Dicts,
 // the core file the web stand-in serves read by Info.InitCore, and the server list by
 // Info.SetServerInfo for an admin and a player.
+[CleanLog]
 public class DataTests
 {
 	/// <summary>

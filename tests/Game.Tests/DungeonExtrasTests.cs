@@ -10,6 +10,7 @@ using Xunit;
 // a step's rival (PopupAbyssEnemyInfo) -> party -> AbyssStart_REQ -> battle -> AbyssFinish_REQ;
 // or its exploration: AbyssExplore_REQ -> PopupAbyssExploreResult), the dimension gacha, sweeps
 // and entry purchases.
+[CleanLog]
 public class DungeonExtrasTests
 {
 	[Fact]

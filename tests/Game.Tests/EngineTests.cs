@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Issue 3: first-commit MonoBehaviours run by the engine stand-in (lifecycle, coroutines, views, touch screen).
+[CleanLog]
 public class EngineTests
 {
 	static GameObject Spawn(string view)

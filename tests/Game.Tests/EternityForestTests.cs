@@ -8,6 +8,7 @@ using Xunit;
 // (PageEternityForest: one forest per hero, its bots) -> Start (PopupSetParty, two units) ->
 // EternityForestStart_REQ -> an EternityForest battle in scene "Battle" (bots tag in one by one) ->
 // EternityForestFinish_REQ -> the title with the grade's gold and points -> the forest list again.
+[CleanLog]
 public class EternityForestTests
 {
 	[Fact]

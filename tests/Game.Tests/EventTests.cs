@@ -5,6 +5,7 @@ using Xunit;
 // Job "events and attendance": the gate's Attendance -> PopupAttend -> OnAttend (Attend_REQ), once a
 // day; the gate's Events -> EventList_REQ -> PopupEventList: the daily cubic row, the account events
 // (EventRead_REQ) and a step's reward (EventRewardRecipt_REQ).
+[CleanLog]
 public class EventTests
 {
 	[Fact]

@@ -2,6 +2,7 @@ using Xunit;
 
 // Job "friends": the gate's Friends -> PopupFriendList; Facebook is not logged in, so the list is empty
 // with its notice, and the Facebook button's login is cancelled.
+[CleanLog]
 public class FriendTests
 {
 	[Fact]

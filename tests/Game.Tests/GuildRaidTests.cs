@@ -14,6 +14,7 @@ using Xunit;
 // GuildRaidStart_REQ -> scene "Battle" -> GuildRaidFinish_REQ -> PopupBattleTitle -> back to the
 // map; after the four dungeons the boss (World.Type.GuildRaid, its HP kept between fights); the
 // reward of a dead boss (GuildRaidRewardList_REQ, GuildRaidRewardReceipt_REQ).
+[CleanLog]
 public class GuildRaidTests
 {
 	const string Map = "PageSelectZone/FrameZone/ZoneIcon/";

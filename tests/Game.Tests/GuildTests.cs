@@ -7,6 +7,7 @@ using Xunit;
 
 // Job "guild": the gate's Guild building -> scene "Guild" (PageGuildInfo): create a guild, donate,
 // level the lobby up; join another player's guild from the list; send a member a gift.
+[CleanLog]
 public class GuildTests
 {
 	const string Root = "PageGuildInfo/Board/";

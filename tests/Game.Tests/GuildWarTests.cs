@@ -12,6 +12,7 @@ using Xunit;
 // "Skirmish" (PageSkirmish + WorldSkirmish: the rival members' leaders in a ring) -> a tap on a
 // rival -> Attack -> PopupArenaSetParty -> GWarSkirmishStart_REQ -> three rounds in "BattleTeam"
 // (FieldSkirmish) -> GWarSkirmishFinish_REQ -> PopupBattleTitle (stars) -> back in the ring.
+[CleanLog]
 public class GuildWarTests
 {
 	const string Lobby = "PageGuildWar/Board/";

@@ -10,6 +10,7 @@ using Xunit;
 // it the players' and its conquer reward waits in the reward list (HeltantDefRewardReceipt_REQ).
 // Once out of protection, an own area comes under attack (state OCCUPY): the player moves onto it
 // (HeltantDefMove_REQ) and fights the defence battle (World type HeltantDef, field FieldForestDef).
+[CleanLog]
 public class HeltantTests
 {
 	[Fact]

@@ -6,6 +6,7 @@ using Xunit;
 // Job "hub and account options": the top bar's Account -> PopupAccountInfo (an account skill's level
 // up, Change -> PopupAllMyUnit -> a unit becomes the leader); Options -> PopupSystemOption (who sees
 // my units, music; linking the guest account, which the sign-in stand-in refuses).
+[CleanLog]
 public class HubTests
 {
 	const string Skill0 = "PopupAccountInfo/Board/AccountSkill/SkillPos/AccountSkillElt0/";

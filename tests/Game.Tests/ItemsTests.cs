@@ -6,6 +6,7 @@ using Xunit;
 // Job "inventory and items": the top bar's Bag -> PopupInven; a cell shows its item; Use of a random
 // box -> PopupRandomBoxUse -> Open (RandomBoxUse_REQ) -> PopupMultipleReward; Sell -> PopupItemSell ->
 // confirm (ItemSell_REQ); Use of the account level-up book (ConsumeItemAccountLvUp_REQ) -> PopupLevelUp.
+[CleanLog]
 public class ItemsTests
 {
 	const string Cells = "PopupInven/Right/ItemList/ScrollGroup/ScrollRect/Elt";

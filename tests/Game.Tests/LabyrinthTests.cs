@@ -9,6 +9,7 @@ using Xunit;
 // each monster that meets the hero opens the party) -> a labyrinth battle in scene "Battle" ->
 // LabyrinthDunFinish_REQ -> back to the field ... the boss -> LabyrinthFinish_REQ -> the clear's
 // reward -> back to GreatMaze.
+[CleanLog]
 public class LabyrinthTests
 {
 	[Fact]

@@ -4,6 +4,7 @@ using Xunit;
 // Job "Lenus PVP": the gate's PVP building -> LenusList_REQ -> scene "Lenus" (PageLenus); the
 // Lenus team (PopupSetParty -> LenusTeamSet_REQ); matching through JP2PClient on the PVP
 // stand-in (alone: a bot match) -> PopupLenusPVPUserInfo with the rival; the pick -> battle.
+[CleanLog]
 public class LenusTests
 {
 	[Fact]

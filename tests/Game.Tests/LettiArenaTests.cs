@@ -4,6 +4,7 @@ using Xunit;
 // Job "Letti arena": the gate's Letti building -> LettiArena_List_REQ -> scene "LettiArena"
 // (PageLettiArena: the enemy deck, plays, history); Start -> PopupSetPartyLettiArena -> confirm
 // -> LettiArena_Start_REQ (a play is taken) -> the team battle.
+[CleanLog]
 public class LettiArenaTests
 {
 	[Fact]

@@ -5,6 +5,7 @@ using Xunit;
 
 // Job "mail": a letter with an attachment in the server's mailbox; the gate's Mail -> PopupPostList
 // (PostList_REQ) -> the letter (PostDetail_REQ) -> Receive (PostListReceipt_REQ).
+[CleanLog]
 public class MailTests
 {
 	[Fact]

@@ -13,6 +13,7 @@ using Xunit;
 // back in the mine. BtnHistory -> PopupGatherRobHistory (MineRobHistoryGet_REQ), its candle
 // button -> MineRobCandleGet_REQ. BtnAutoAttack -> PopupGatherAuto -> PopupResearchMineAuto: the
 // searches and attacks by themselves.
+[CleanLog]
 public class MineTests
 {
 	const string Card = "PageDwarvenMine/Board/Inner/ScrollRect/Contents/Elt1/";

@@ -7,6 +7,7 @@ using Nettention.Proud;
 using Xunit;
 
 // Issue 4: the network library, QuickLZ and Opus as the first commit's code uses them.
+[CleanLog]
 public class NetLibraryTests
 {
 	// Polls until done (5 s), so a broken job fails instead of hanging.

@@ -11,6 +11,7 @@ using Xunit;
 // Job "help, notice and story talk box": Options -> Account -> Notice (NoticeGet_REQ -> the posted
 // notices); a content's help button -> PopupHelp; the story talk box that auto-starts over the
 // second dungeon's info, and the zone map's story player that replays the stories reached.
+[CleanLog]
 public class OptionsTests
 {
 	const string Game = "PopupSystemOption/Board/GameOption/";

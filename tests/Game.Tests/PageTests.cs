@@ -6,6 +6,7 @@ using Xunit;
 // through the touch screen, and what the page did. The coupon page (the options keep its button
 // hidden, so only code opens it): a code is typed and sent, the reply closes the page and says
 // the reward went to the mailbox; an unknown code keeps the page open with the error.
+[CleanLog]
 public class PageTests
 {
 	[Fact]

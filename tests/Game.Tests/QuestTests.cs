@@ -4,6 +4,7 @@ using Xunit;
 // Job "quests and achievements": a quest goal done on the server (a gold purchase for cubic) comes back
 // in the reply's header -> QuestAlarm; the gate's Quests -> PopupQuestList (QuestList_REQ) -> Receive
 // (QuestReward_REQ); the achievements tab (AchieveList_REQ, AchieveReward_REQ).
+[CleanLog]
 public class QuestTests
 {
 	const string LIST = "PopupQuestList/Board/List/ScrollGroup/ScrollRect/";

@@ -5,6 +5,7 @@ using Xunit;
 // the raid of the day, plays, party); the party (PopupSetParty -> BossTeamSet_REQ); Find party ->
 // JBossClient on the boss stand-in (the party closes after BossWaitSeconds) ->
 // PopupRaidMatchingInfo -> the host starts the raid -> battle. The world raid tab.
+[CleanLog]
 public class RaidTests
 {
 	[Fact]

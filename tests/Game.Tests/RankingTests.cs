@@ -2,6 +2,7 @@ using Xunit;
 
 // Job "ranking": the gate's Ranking -> PopupRanking: its category -> RankingList_REQ -> the ranked
 // players; the daily rewards popup.
+[CleanLog]
 public class RankingTests
 {
 	[Fact]

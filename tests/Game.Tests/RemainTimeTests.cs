@@ -3,6 +3,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+[CleanLog]
 public class RemainTimeTests
 {
 	[Fact]

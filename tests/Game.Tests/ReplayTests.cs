@@ -9,6 +9,7 @@ using Xunit;
 // queued like the *ReplayGet ACKs queue a stored one (PageReplayDungeon.listReplay, scene
 // "BattleReplay"); the replay world (World type Replay, _start_replay) rebuilds the recorded units
 // from the log, plays it, and its end box goes back.
+[CleanLog]
 public class ReplayTests
 {
 	[Fact]

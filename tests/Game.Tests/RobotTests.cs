@@ -11,6 +11,7 @@ using Xunit;
 // (the data tables and RobotMgr). RobotMgr starts its JNetRobots; each logs its account in on the
 // game server (nickname and top bar check follow), then sends its requests in its loop (dungeons,
 // potions, equipment, compose, units, dimension pulls) until RobotMgr is destroyed.
+[CleanLog]
 public class RobotTests
 {
 	[Fact]

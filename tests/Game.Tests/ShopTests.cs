@@ -6,6 +6,7 @@ using Xunit;
 // Job "shop and charge": the top bar's Shop -> PopupShop (ShopList_REQ) -> a listing -> PopupShopItemBuy
 // (ShopBuy_REQ) and the refresh; the top bar's Cash -> PopupVIP -> a charge product -> PopupConfirmCharge
 // -> ChargeCubicStart_REQ -> the store answers unpaid; a random box product bought with cubic.
+[CleanLog]
 public class ShopTests
 {
 	[Fact]

@@ -6,6 +6,7 @@ using Xunit;
 // "Tower" (PageTower) -> Enter (PopupTowerFloorInfo) -> Start (PopupSetParty) ->
 // Tower_Floor_Start_REQ -> a TWR_Battle in scene "Battle" -> Tower_Floor_Finish_REQ -> the score
 // title -> next floor (Tower_Floor_Enter_REQ) back in the tower.
+[CleanLog]
 public class TowerTests
 {
 	[Fact]

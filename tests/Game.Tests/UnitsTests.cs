@@ -7,6 +7,7 @@ using Xunit;
 // Level up -> PopupUnitLevelUp -> a potion's Use (UnitExpPotion_REQ); the skill tab's level up
 // (Skill_LevelUp_REQ); an equipment slot -> PopupItemUpgrade -> "To max" (EquipItemLvUpMax_REQ);
 // Training -> PopupTraining -> a training (Training_REQ) -> Save (TraingingSave_REQ).
+[CleanLog]
 public class UnitsTests
 {
 	const string Use = "PopupUnitLevelUp/Board/ItemList/UnitLevelUpElt0/BtnUse";
