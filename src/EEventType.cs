@@ -3,5 +3,5 @@
 /// </summary>
 public enum EEventType
 {
-	eEvtRelayAllClear = 1,
+	eEvtRelayAllClear = 18,	// PageCarnivalReward reads these rows as type 18
 }

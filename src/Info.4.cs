@@ -1144,7 +1144,7 @@ public partial class Info
 	public static bool						bCarnivalAchieve			= false;
 	public static bool						bAccrueConnectOpen			= false;
 	public static bool						bAccrueConnectAchieve		= false;
-	public static bool						bLuckyEventOpen				= false;
+	public static bool						bLuckyEventOpen				{ get { return nLuckyEventUID > 0; } }	// the top bar check names a running one
 	public static byte						byLuckyCurStep				= 0;
 	public static int						nLuckyEventUID				= 0;
 	public static bool						showCouponBtn_IOS			= false;

@@ -140,6 +140,7 @@ public class PageGate : PageMgr
 
             // 이벤트 (the answer opens the event list)
             case "event_list_req":
+                PageEventList.bOpenFromAccrueConnect = false;
                 JNetClient.Obj.EventList_REQ();
                 return;
 

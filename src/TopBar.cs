@@ -28,6 +28,7 @@ public class TopBar : MonoBehaviour
 
 	public string[] menuCmds;			// page command per EMenuType index
 	public RectTransform rtMenu;		// the menu buttons, laid out right to left
+	public RectTransform rtEvent;		// the event buttons (shown while their event runs), laid out right to left
 
 	TextFit textGold;
 	TextFit textCubic;
@@ -97,6 +98,21 @@ public class TopBar : MonoBehaviour
 	/// <summary>Lays the shown menu buttons out right to left without gaps, after some were hidden or shown.</summary>
 	public void RefreshButtonPos()
 	{
+		if (rtEvent != null)
+		{
+			System.Action<string, bool> show = (name, on) => rtEvent.FindChild(name).gameObject.SetActive(on);
+			show("Carnival", Info.bCarnivalOpen);
+			show("AccrueConnect", Info.bAccrueConnectOpen);
+			show("FirstPay", !Info.AlreadyVIPProductBuy(1));
+			show("Lucky", Info.bLuckyEventOpen);
+			show("BuyCubicRepeat", PageEventBuyCubicRepeat.eventUID > 0);
+			LayOut(rtEvent);
+		}
+		LayOut(rtMenu);
+	}
+
+	static void LayOut(RectTransform rtMenu)
+	{
 		if (rtMenu == null)
 			return;
 
@@ -116,6 +132,7 @@ public class TopBar : MonoBehaviour
 	{
 		foreach (AlarmIcon icon in GetComponentsInChildren<AlarmIcon>(true))
 			icon.CheckVisible();
+		RefreshButtonPos();
 	}
 
 	void Update()
@@ -188,5 +205,32 @@ public class TopBar : MonoBehaviour
 		}
 
 		FenviDex.JNetClient.Obj.GogiBuy_REQ();
+	}
+
+	// The event buttons of the bar (their badges: AlarmIcon._CheckAlarms_Topbar).
+
+	/// <summary>Attendance: a returning player's own while his return run lasts (JAccountInfo.isAttendReward reads the same).</summary>
+	public static void OpenAttend()
+	{
+		PageMgr.Add(Info.jAccountInfo.m_nReturnRemainSec > 0 ? "PopupAttendReturn" : "PopupAttend");
+	}
+
+	/// <summary>The seven-day connection event: the event list's reply opens PopupEventAccrueConnect.</summary>
+	public static void OpenAccrueConnect()
+	{
+		PageEventList.bOpenFromAccrueConnect = true;
+		FenviDex.JNetClient.Obj.EventList_REQ();
+	}
+
+	/// <summary>The roulette: the points' reply opens PopupRoulette.</summary>
+	public static void OpenRoulette()
+	{
+		FenviDex.JNetClient.Obj.RouletteAccountPoint_REQ();
+	}
+
+	/// <summary>The micro-charge event the top bar check named: its reply opens PopupEventBuyCubicRepeat.</summary>
+	public static void OpenBuyCubicRepeat()
+	{
+		FenviDex.JNetClient.Obj.MicroChargeEventGet(PageEventBuyCubicRepeat.eventUID);
 	}
 }

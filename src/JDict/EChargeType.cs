@@ -8,7 +8,7 @@ namespace JDict
     {
         CHARGE = 0,
         eAdvertisePack = 1,
-        eLvLimitPack,
+        eLvLimitPack = 3,	// the condition PageMgr.CheckPeriodPackOpen sends after a level-up (4: a unit collected)
         eUnitCollectPack,
         CHAT,
         eMAX,

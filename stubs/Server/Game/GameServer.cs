@@ -196,7 +196,11 @@ namespace Server
 			}
 			try
 			{
-				return e.Fn(c);
+				Progress.State before = Progress.Take(c.Account);
+				JError r = e.Fn(c);
+				if (r == JError.eFRET_OK)
+					Progress.After(c, before);
+				return r;
 			}
 			catch (Exception ex)
 			{

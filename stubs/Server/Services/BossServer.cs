@@ -229,6 +229,7 @@ namespace Server
 				{
 					d.m_nGold += raid.Int("RewardGold", ClearGold);
 					BattleRewards.OpenRandomBox(d, (short)raid.Int("RewardRandomBoxID", -1), drop);
+					Progress.Play(new Call { Account = o.Account }, EContentType.eRaid, JDict.EQuestGoalType.eDaily_raid_dun_clear_count);
 				}
 				JEventBuff b = new JEventBuff().Put(drop).Put(d.m_nGold).Put(success).Put(false).Put(dmg);
 				m_proxy.BossRaidFinish_ACK(new[] { o.Host }, (int)JError.PROTOCOL_RET_SUCCESS, b);

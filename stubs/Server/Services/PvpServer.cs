@@ -327,6 +327,8 @@ namespace Server
 				a.Data.m_nLenusPoint += LosePoint;
 			}
 			Lenus.Refresh(a);
+			Progress.Play(new Call { Account = a }, JClass.EContentType.eLenus, JDict.EQuestGoalType.eDaily_lenus_play_count);
+			Events.Progress(a, (byte)JDict.ELocalEvent.eLenusLeague, rank.m_byLeague);
 			m_proxy.PVPFinish_ACK(me.Host, RmiContext.ReliableSend, true, win, rank.m_byLeague, rank.m_nScore, WinScore, bonus, a.Data.m_nLenusPoint);
 		}
 

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: UnityEngine.Input, Touch, KeyCode (driven by the console commands `key`, `tap` and `touch`).
+// Part of the Unity engine stand-in: UnityEngine.Input, Touch, KeyCode (driven by the console commands `key`, `tap`, `drag` and `touch`).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -46,6 +46,14 @@ namespace UnityEngine
 			s_PendingKeys.Clear();
 			s_MouseDown = s_MouseHeld = s_PendingTap;
 			s_PendingTap = false;
+			if (s_DragEnd >= 0)
+			{
+				if (s_DragStart < 0) { s_DragStart = Time.s_UnscaledTime; s_DragEnd += s_DragStart; s_MouseDown = true; }
+				float k = s_DragEnd > s_DragStart ? Mathf.Clamp01((float)((Time.s_UnscaledTime - s_DragStart) / (s_DragEnd - s_DragStart))) : 1f;
+				s_MousePosition = s_DragFrom + (s_DragTo - s_DragFrom) * k;
+				s_MouseHeld = true;
+				if (k >= 1f) s_DragEnd = -1;
+			}
 			for (int i = s_Touches.Count - 1; i >= 0; i--)
 				if (s_TouchEnds[i] <= Time.s_UnscaledTime) { s_Touches.RemoveAt(i); s_TouchEnds.RemoveAt(i); }
 		}
@@ -63,6 +71,13 @@ namespace UnityEngine
 		{
 			if (Engine.s_InFrame) { s_KeyDown.Add(key); s_KeyHeld.Add(key); }
 			else s_PendingKeys.Add(key);
+		}
+		static Vector3 s_DragFrom, s_DragTo;
+		static double s_DragStart, s_DragEnd = -1;
+		// Mouse button 0 down at from from the next frame, moved evenly to to over seconds, then up.
+		internal static void Drag(Vector3 from, Vector3 to, float seconds)
+		{
+			s_DragFrom = from; s_DragTo = to; s_DragStart = -1; s_DragEnd = seconds;
 		}
 		internal static void Tap(Vector3 position)
 		{

@@ -9,6 +9,8 @@
 //   type <path> <text>  types into the InputField at path: sets its text (onValueChanged) and ends the edit (onEndEdit)
 //   key <KeyCode>       the key is down for one frame (key escape, key space ...)
 //   tap [x y]           mouse button 0 down for one frame at (x, y) (default: the screen centre)
+//   drag <path> dx dy [seconds]  mouse button 0 down at the object's centre, moved by (dx, dy) screen
+//                       pixels (y up) over seconds (default 0.5), then up; the next commands run meanwhile
 //   touch x y seconds   a finger (Input.touches) held at screen point (x, y) for that long; the next
 //                       commands run meanwhile (touch 200 150 3, then wait 3)
 //   screen              prints the open pages and their visible texts, buttons, toggles and input fields
@@ -99,6 +101,7 @@ namespace UnityEngine
 				case "type": TypeText(rest); break;
 				case "key": Key(rest); break;
 				case "tap": Tap(rest); break;
+				case "drag": Drag(rest); break;
 				case "touch": TouchHold(rest); break;
 				case "screen": Engine.Print(ScreenText()); break;
 				case "tree": Tree(rest); break;
@@ -353,6 +356,27 @@ namespace UnityEngine
 				y = float.Parse(p[1], CultureInfo.InvariantCulture);
 			}
 			Input.Tap(new Vector3(x, y, 0f));
+		}
+
+		static void Drag(string rest)
+		{
+			// path dx dy [seconds]: the numbers are the last three tokens when three parse, else the last two.
+			List<string> p = new List<string>(rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+			float[] n = new float[3];
+			int count = 0;
+			for (int i = p.Count - 1; i >= 1 && count < 3 && float.TryParse(p[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[2 - count]); i--)
+				count++;
+			GameObject go = count >= 2 ? Resolve(string.Join(" ", p.GetRange(0, p.Count - count))) : null;
+			if ((object)go == null)
+			{
+				Engine.Print("drag: <path> dx dy [seconds] expected");
+				return;
+			}
+			Vector2 from = ScreenPoint(go);
+			if (count == 2)
+				Input.Drag(from, from + new Vector2(n[1], n[2]), 0.5f);
+			else
+				Input.Drag(from, from + new Vector2(n[0], n[1]), n[2]);
 		}
 
 		static void TouchHold(string rest)

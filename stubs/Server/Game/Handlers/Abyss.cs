@@ -91,6 +91,7 @@ namespace Server
 				point = reward.m_nAbyssPoint;
 			}
 			c.Ack.Put(info.m_byStep).Put(win).Put(c.Data.m_nGold).Put(drop).Put(point);
+			Progress.Play(c, JClass.EContentType.eAbyss, JDict.EQuestGoalType.eDaily_abyss_play_count);
 			return JError.eFRET_OK;
 		}
 

@@ -245,6 +245,7 @@ namespace Server
 				.Put(preTopScore)
 				.Put(a.ArenaTopScore)
 				.Put(gain);
+			Progress.Play(c, JClass.EContentType.eArena, JDict.EQuestGoalType.eDaily_arena_paly_count);
 			return JError.eFRET_OK;
 		}
 

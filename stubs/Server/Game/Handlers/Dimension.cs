@@ -81,6 +81,7 @@ namespace Server
 			c.Ack.Put(type).Put(total).Put(drop).Put(d.m_byDailyFreeGoldPullCnt)
 				.Put(d.m_nFreeGoldRemainSec).Put(d.m_nFreeCubicRemainSec).Put(used).Put(d.m_bFreePremiumCubic)
 				.Put(d.m_nFreePremiumCubicRemainSec).Put(a.PremiumPulls);
+			Quests.Progress(c, JDict.EQuestGoalType.eDaily_random_buy_count, 1);
 			return JError.eFRET_OK;
 		}
 

@@ -109,6 +109,8 @@ namespace Server
 			else
 				c.Ack.Put(limit).Put(extra).Put(d.m_nBlackmarketRemainSec).Put(dunType == 2 ? d.m_nUserDonatePoint : d.m_nCubic);
 			c.Ack.Put(dunID);
+			Progress.DungeonClear(c, row, star, runs);
+			Quests.Progress(c, JDict.EQuestGoalType.eDaily_ticket_sweep_count, runs);
 			return JError.eFRET_OK;
 		}
 
@@ -312,6 +314,8 @@ namespace Server
 			}
 			// Black market timer, coupon balance: neither is kept by this server.
 			c.Ack.Put(d.m_nBlackmarketRemainSec).Put(0);
+			if (success)
+				Progress.DungeonClear(c, row, star, 1);
 			return JError.eFRET_OK;
 		}
 	}

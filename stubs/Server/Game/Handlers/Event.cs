@@ -20,6 +20,12 @@ namespace Server
 		public DateTime CarnivalStart;
 		public byte LuckyStep = 1;
 		public DateTime LuckyDate = DateTime.MinValue;
+		/// <summary>When the account was first seen and last logged in; the start of its return run; the days it logged in on.</summary>
+		public DateTime Since, LastLogin, ReturnStart = DateTime.MinValue;
+		public int ConnectDays;
+		/// <summary>The micro-charge event: its start (first look), the cubic spent since the account began, the boxes opened.</summary>
+		public DateTime MicroStart;
+		public int MicroAccrue, MicroTimes;
 	}
 
 	/// <summary>
@@ -32,9 +38,41 @@ namespace Server
 	/// </summary>
 	public static class Events
 	{
-		/// <summary>At login: a new day makes the day's attendance reward available again (JAttendInfo starts "taken").</summary>
-		public static void NewDay(Account a)
+		/// <summary>
+		/// Days a new account counts as made and last seen before its first login (setting AWAY_DAYS,
+		/// default 0): the in-memory accounts have no history, so a returning player or a carnival
+		/// in its later days is played with it.
+		/// </summary>
+		public static int AwayDays = Convert.ToInt32(Environment.GetEnvironmentVariable("AWAY_DAYS") ?? "0");
+
+		/// <summary>
+		/// At login: a new day makes the day's attendance reward available again (JAttendInfo starts
+		/// "taken") and counts a day of connection (achievement eGame_connect_acc_count, the seven-day
+		/// steps); a player away AttendReturnUserRequireDay1 (2, 3) days or more starts a return run
+		/// of reward type 1 (2, 3) lasting AttendReturnLimitDay days (xls.StaticInfo).
+		/// </summary>
+		public static void NewDay(Call c)
 		{
+			Account a = c.Account;
+			if (a.Since == default(DateTime))
+				a.Since = a.LastLogin = DateTime.Now.AddDays(-AwayDays);
+			int away = (int)(DateTime.Now - a.LastLogin).TotalDays;
+			if (away >= Units.Static("AttendReturnUserRequireDay1", 15))
+			{
+				a.ReturnStart = DateTime.Now;
+				a.ReturnAttendDate = DateTime.MinValue;
+				a.Data.m_jReturnAttendinfo.m_byAttendDay = 0;
+				a.Data.m_byReturnRewardType = (byte)(away >= Units.Static("AttendReturnUserRequireDay3", 60) ? 3 : away >= Units.Static("AttendReturnUserRequireDay2", 30) ? 2 : 1);
+			}
+			a.Data.m_nReturnRemainSec = Math.Max(0, (int)(a.ReturnStart.AddDays(Units.Static("AttendReturnLimitDay", 35)) - DateTime.Now).TotalSeconds);
+			if (a.ConnectDays == 0 || a.LastLogin.Date != DateTime.Today)
+			{
+				a.ConnectDays++;
+				Quests.Achieve(c, (short)EAchieveType.eGame_connect_acc_count, 1);
+				Progress(a, (byte)ELocalEvent.eSevenDay, row => a.ConnectDays >= row.Int("GoalValue1") ? 1 : 0);
+			}
+			a.LastLogin = DateTime.Now;
+
 			JAttendInfo att = a.Data.m_jAttendinfo;
 			att.m_bIsReward = a.AttendDate.Date == DateTime.Today;
 			att.m_sYear = (short)DateTime.Today.Year;
@@ -156,31 +194,62 @@ namespace Server
 			return null;
 		}
 
-		/// <summary>Adds value to every running event step of the type (JDict.ELocalEvent).</summary>
+		/// <summary>A value reached for every running event step of the type (JDict.ELocalEvent): a dungeon, a league, a count.</summary>
 		public static void Progress(Account a, byte eventType, int value)
+		{
+			Progress(a, eventType, row => value);
+		}
+
+		/// <summary>
+		/// The value each running step of the type (account event or carnival) has reached, from its
+		/// row; a step keeps its highest. It is achieved at its goal: GoalValue1 (what
+		/// EventListInnerElt shows), 1 for the types done at once (an elite boss or a unit defeated,
+		/// a notice, a day of the seven).
+		/// </summary>
+		public static void Progress(Account a, byte eventType, Func<Dictionary<string, string>, int> value)
 		{
 			List<JEventBaseInfo> steps = new List<JEventBaseInfo>();
 			foreach (JEventAccountInfo info in Of(a).Values)
 				steps.AddRange(info.m_listEventInfo);
 			if (Carnival(a) != null)
 				steps.AddRange(a.Carnival);
+			bool once = eventType <= (byte)ELocalEvent.eUnitDefeat || eventType == (byte)ELocalEvent.eLocalNotice || eventType == (byte)ELocalEvent.eSevenDay;
 			foreach (JEventBaseInfo e in steps)
 			{
 				if (e.m_byEventType != eventType || e.m_bAchieve)
 					continue;
-				e.m_nValue += value;
-				e.m_bAchieve = e.m_nValue >= Row(e.m_sGroupID, e.m_byEventType, e.m_byStep).Int("GoalValue1");
+				Dictionary<string, string> row = Row(e.m_sGroupID, e.m_byEventType, e.m_byStep);
+				e.m_nValue = Math.Max(e.m_nValue, value(row));
+				e.m_bAchieve = e.m_nValue >= (once ? 1 : row.Int("GoalValue1"));
 			}
 		}
 
-		/// <summary>True while an achieved event step's reward is not taken.</summary>
-		public static bool HasReward(Account a)
+		/// <summary>The seven-day connection group (PageEventList.ACCRUE_CONNECT_GROUP_ID), opened from its own top bar button.</summary>
+		public const short ACCRUE_CONNECT_GROUP = 6;
+
+		/// <summary>True while an achieved event step's reward is not taken (of the seven-day group, or of the others).</summary>
+		public static bool HasReward(Account a, bool accrueConnect = false)
 		{
-			foreach (JEventAccountInfo info in Of(a).Values)
-				foreach (JEventBaseInfo e in info.m_listEventInfo)
-					if (e.m_bAchieve && !e.m_bReward)
+			foreach (KeyValuePair<short, JEventAccountInfo> kv in Of(a))
+				foreach (JEventBaseInfo e in kv.Value.m_listEventInfo)
+					if ((kv.Key == ACCRUE_CONNECT_GROUP) == accrueConnect && e.m_bAchieve && !e.m_bReward)
 						return true;
 			return false;
+		}
+
+		/// <summary>True while the seven-day group runs.</summary>
+		public static bool AccrueConnectOpen(Account a)
+		{
+			return Of(a).ContainsKey(ACCRUE_CONNECT_GROUP);
+		}
+
+		/// <summary>True when every account event but the seven-day one was read.</summary>
+		public static bool AllRead(Account a)
+		{
+			foreach (KeyValuePair<short, JEventAccountInfo> kv in Of(a))
+				if (kv.Key != ACCRUE_CONNECT_GROUP && !kv.Value.m_bRead)
+					return false;
+			return true;
 		}
 
 		/// <summary>EventList_REQ -> OnEventList_ACK (JNetClient.5.cs): no game-wide notice events; the account's event groups.</summary>
@@ -324,9 +393,12 @@ namespace Server
 
 		/// <summary>
 		/// The carnival (PopupDailyEventList): the first xls.Event group whose rows have a
-		/// CarnivalOpenDay, started at the player's first look; day n of its run opens the rows of
-		/// CarnivalOpenDay n; it ends (rewards included) after the group's ProgressPeriod days. Null
-		/// when the table has no carnival or the account's run is over.
+		/// CarnivalOpenDay, started when the account was first seen; day n of its run opens the rows
+		/// of CarnivalOpenDay n; it ends (rewards included) after the group's ProgressPeriod days. Null
+		/// when the table has no carnival or the account's run is over. Its completion reward
+		/// (EEventType.eEvtRelayAllClear rows, PopupCarnivalReward) can be taken once the last day is
+		/// over (the receipt time): the last such row whose GoalValue2 is below the percentage of the
+		/// other steps achieved, one of them only.
 		/// </summary>
 		public static JEventCarnivalInfo Carnival(Account a)
 		{
@@ -342,7 +414,7 @@ namespace Server
 				return null;
 			if (a.Carnival == null)
 			{
-				a.CarnivalStart = DateTime.Now;
+				a.CarnivalStart = a.Since;
 				a.Carnival = new List<JEventBaseInfo>();
 				foreach (Dictionary<string, string> row in rows)
 					a.Carnival.Add(new JEventBaseInfo
@@ -356,7 +428,13 @@ namespace Server
 			info.m_listEventInfo = a.Carnival;
 			info.m_byLastDay = (byte)Math.Min(lastDay, (DateTime.Today - a.CarnivalStart.Date).Days + 1);
 			info.m_nFinishReaminTime = (int)(a.CarnivalStart.AddDays(Math.Max(1, rows[0].Int("ProgressPeriod", 1))) - DateTime.Now).TotalSeconds;
-			info.m_nReceiptRemainTime = info.m_nFinishReaminTime;
+			info.m_nReceiptRemainTime = (int)(a.CarnivalStart.Date.AddDays(lastDay) - DateTime.Now).TotalSeconds;
+			List<JEventBaseInfo> steps = a.Carnival.FindAll(e => e.m_byEventType != (byte)EEventType.eEvtRelayAllClear);
+			int percent = (int)(steps.FindAll(e => e.m_bAchieve || e.m_bReward).Count * 100f / Math.Max(1, steps.Count));
+			List<JEventBaseInfo> all = a.Carnival.FindAll(e => e.m_byEventType == (byte)EEventType.eEvtRelayAllClear);
+			JEventBaseInfo best = all.FindLast(e => Row(e.m_sGroupID, e.m_byEventType, e.m_byStep).Int("GoalValue2") < percent);
+			foreach (JEventBaseInfo e in all)
+				e.m_bAchieve = e == best && info.m_nReceiptRemainTime <= 0 && !all.Exists(x => x.m_bReward);
 			return info.m_nFinishReaminTime > 0 ? info : null;
 		}
 
@@ -374,6 +452,128 @@ namespace Server
 			if (info == null)
 				return JError.eFRET_FAILED;
 			c.Ack.Put(info);
+			return JError.eFRET_OK;
+		}
+
+		// ---- roulette ----
+
+		/// <summary>RouletteAccountPoint_REQ -> OnRouletteAccountPoint_ACK (JNetClient.10.cs): the account's roulette points; the answer opens PopupRoulette.</summary>
+		[Handler(EEventID.eRouletteAccountPoint_REQ)]
+		static JError RouletteAccountPoint(Call c)
+		{
+			c.Ack.Put(c.Account.RoulettePoint);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// RoulettePull_REQ -> OnRoulettePull_ACK: a spin costs RouletteCost points and gives one
+		/// pull of the RouletteRandomBoxID box (xls.StaticInfo), whose rewards are the wheel's slots.
+		/// </summary>
+		[Handler(EEventID.eRoulettePull_REQ)]
+		static JError RoulettePull(Call c)
+		{
+			int cost = Units.Static("RouletteCost", 100);
+			if (c.Account.RoulettePoint < cost)
+				return JError.eFRET_FAILED;
+			c.Account.RoulettePoint -= cost;
+			JDropInfo drop = new JDropInfo();
+			BattleRewards.OpenRandomBox(c.Account, (short)Units.Static("RouletteRandomBoxID", 549), drop, null);
+			c.Ack.Put(c.Account.RoulettePoint).Put(drop);
+			return JError.eFRET_OK;
+		}
+
+		// ---- micro-charge (buy cubic repeat) ----
+
+		/// <summary>
+		/// The micro-charge event (PopupEventBuyCubicRepeat) of xls.MicroChargeEvent: it runs Days
+		/// days from the player's first look; each Cost of cubic spent opens one RandomBoxID box,
+		/// whose rewards are its products; every tenth box is a jackpot (twice the box) with
+		/// JackpotProb percent. Null when the table has none or the run is over.
+		/// </summary>
+		static JMicroChargeEventInfo MicroCharge(Account a)
+		{
+			Dictionary<string, string> row = Sheets.Find("MicroChargeEvent", "EventUID", "1");
+			if (row == null)
+				return null;
+			if (a.MicroStart == default(DateTime))
+			{
+				a.MicroStart = DateTime.Now;
+				a.MicroAccrue = 0;
+			}
+			JMicroChargeEventInfo info = new JMicroChargeEventInfo
+			{
+				m_nEventUID = row.Int("EventUID"),
+				m_nRemainSec = (int)(a.MicroStart.AddDays(row.Int("Days", 1)) - DateTime.Now).TotalSeconds,
+				m_fJackpotProb = row.Int("JackpotProb") / 100f,
+				m_nCost = Math.Max(1, row.Int("Cost")),
+				m_nTimes = a.MicroTimes,
+				m_nAccrueCubic = a.MicroAccrue,
+			};
+			Dictionary<string, string> box = Sheets.Find("RandomBox", "RandomBoxID", row.Str("RandomBoxID"));
+			for (int n = 1; box != null && box.Str("RewardType_" + n).Length > 0; n++)
+				info.m_listProduct.Add(new JMicroChargeProductInfo { m_byProductType = (byte)box.Int("RewardType_" + n), m_sProductID = (short)box.Int("RewardID_" + n), m_nProductValue = box.Int("MaxCnt_" + n, 1) });
+			return info.m_nRemainSec > 0 ? info : null;
+		}
+
+		/// <summary>The running micro-charge event's UID for the top bar check, else -1.</summary>
+		public static int MicroChargeUID(Account a)
+		{
+			JMicroChargeEventInfo info = MicroCharge(a);
+			return info != null ? info.m_nEventUID : -1;
+		}
+
+		/// <summary>MicroChargeEventGet_REQ (int uid) -> OnMicroChargeEventGet_ACK (JNetClient.10.cs): the event; the answer opens PopupEventBuyCubicRepeat.</summary>
+		[Handler(EEventID.eMicroChargeEventGet_REQ)]
+		static JError MicroChargeEventGet(Call c)
+		{
+			int uid = 0;
+			c.Req.Get(ref uid);
+			JMicroChargeEventInfo info = MicroCharge(c.Account);
+			if (info == null || info.m_nEventUID != uid)
+				return JError.eFRET_FAILED;
+			c.Ack.Put(info);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>RollMicroChargeEvent_REQ (int uid) -> OnRollMicroChargeEvent_ACK: one box of the cubic spent (see MicroCharge).</summary>
+		[Handler(EEventID.eRollMicroChargeEvent_REQ)]
+		static JError RollMicroChargeEvent(Call c)
+		{
+			int uid = 0;
+			c.Req.Get(ref uid);
+			JMicroChargeEventInfo info = MicroCharge(c.Account);
+			if (info == null || info.m_nEventUID != uid || info.m_nRemainTimes < 1)
+				return JError.eFRET_FAILED;
+			JDropInfo drop = new JDropInfo();
+			List<JMoneyInfo> money = new List<JMoneyInfo>();
+			short box = (short)Sheets.Find("MicroChargeEvent", "EventUID", "1").Int("RandomBoxID");
+			bool jackpot = info.m_nTimes % 10 == 9 && s_random.NextDouble() < info.m_fJackpotProb;
+			for (int i = jackpot ? 2 : 1; i > 0; i--)
+				BattleRewards.OpenRandomBox(c.Account, box, drop, money);
+			info.m_nTimes = ++c.Account.MicroTimes;
+			c.Ack.Put(info).Put(drop).Put(money);
+			return JError.eFRET_OK;
+		}
+
+		// ---- period packs ----
+
+		/// <summary>
+		/// ChargePeriodPackOpen_REQ (byte condition: 3 after a level-up, 4 after a unit collected,
+		/// PageMgr.CheckPeriodPackOpen) -> OnChargePeriodPackOpen_ACK (JNetClient.10.cs): the packs of
+		/// xls.PeriodPackage whose PackType is the condition and whose GoalValue (account level, units
+		/// held) is reached join the account's offers; the answer carries the condition and the offers.
+		/// </summary>
+		[Handler(EEventID.eChargePeriodPackOpen_REQ)]
+		static JError ChargePeriodPackOpen(Call c)
+		{
+			byte condition = 0;
+			c.Req.Get(ref condition);
+			List<JChargePeriodPack> list = c.Data.m_listPeriodPackList;
+			int reached = condition == 3 ? Shop.Level(c.Account) : condition == 4 ? c.Data.m_dictUnit.Count : 0;
+			foreach (Dictionary<string, string> row in Sheets.FindAll("PeriodPackage", "PackType", condition.ToString()))
+				if (reached >= row.Int("GoalValue") && !list.Exists(p => p.m_strProductID == row.Str("ProductID")))
+					list.Add(new JChargePeriodPack { m_strProductID = row.Str("ProductID"), m_byPackType = condition });
+			c.Ack.Put(condition).Put(list);
 			return JError.eFRET_OK;
 		}
 	}

@@ -404,6 +404,7 @@ namespace Server
 			c.Data.m_nUserDonatePoint += point;
 			me.m_nTodayDonatePoint += point;
 			c.Ack.Put(c.Data.m_nGold).Put(g.m_nDonatePoint).Put(c.Data.m_nUserDonatePoint);
+			Quests.Progress(c, JDict.EQuestGoalType.eDaily_guild_donate_count, 1);
 			return JError.eFRET_OK;
 		}
 

@@ -64,6 +64,7 @@ namespace Server
 
 			c.Account.LbyProg = prog;
 			c.Ack.Put(prog);
+			Progress.Play(c, JClass.EContentType.eGreatMaze, JDict.EQuestGoalType.eDaily_labyrinth_join_count);
 			return JError.eFRET_OK;
 		}
 

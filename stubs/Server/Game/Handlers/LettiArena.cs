@@ -141,6 +141,7 @@ namespace Server
 				a.LettiHistory.RemoveAt(MaxHistory);
 
 			c.Ack.Put(c.Data.m_nLettiMoney).Put(MyInfo(a)).Put(score).Put(best).Put(a.LettiHistory);
+			Progress.Play(c, JClass.EContentType.eLettiArena, JDict.EQuestGoalType.eDaily_Letti_play_count);
 			return JError.eFRET_OK;
 		}
 

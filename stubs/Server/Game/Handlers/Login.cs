@@ -17,7 +17,7 @@ namespace Server
 			c.Req.Get(ref mail).Get(ref loginType).Get(ref token).Get(ref device).Get(ref market).Get(ref adID).Get(ref presto);
 
 			c.Account = Accounts.Login(mail, loginType);
-			Events.NewDay(c.Account);
+			Events.NewDay(c);
 			Mine.CandleTimer(c.Account);
 
 			// Every switchable content is on.
@@ -72,9 +72,9 @@ namespace Server
 				.Put(Events.Carnival(c.Account) != null)	// carnival open
 				.Put(Events.HasCarnivalReward(c.Account))	// reward by goal
 				.Put(Events.HasReward(c.Account))	// reward by event
-				.Put(false)              // accrue-connect open
-				.Put(false)              // reward by accrue-connect
-				.Put(false)              // account event read
+				.Put(Events.AccrueConnectOpen(c.Account))	// accrue-connect open
+				.Put(Events.HasReward(c.Account, true))	// reward by accrue-connect
+				.Put(Events.AllRead(c.Account))	// account event read
 				.Put(0)                  // guild war remain time
 				.Put(false)              // guild war started
 				.Put(Events.LuckyUID())	// lucky event UID
@@ -86,7 +86,7 @@ namespace Server
 				.Put(0)                  // world raid finish remain time
 				.Put(string.Empty)       // VIP7 popup image
 				.Put(new Dictionary<string, int>())	// period pack remain times
-				.Put(-1);                // VIP7 event UID
+				.Put(Events.MicroChargeUID(c.Account));	// VIP7 event UID (the micro-charge event)
 			return JError.eFRET_OK;
 		}
 	}

@@ -240,6 +240,7 @@ namespace Server
 			s_taken.Remove(t);
 
 			c.Ack.Put(mineUID).Put(points).Put(c.Data.m_nGold).Put(item).Put(cubic).Put(c.Data.m_nCubic);
+			Progress.Play(c, JClass.EContentType.eMine, JDict.EQuestGoalType.eDaily_mine_harvest_count);
 			return JError.eFRET_OK;
 		}
 

@@ -53,13 +53,17 @@ namespace Server
 			return null;
 		}
 
-		/// <summary>Reports value for a quest goal: every quest of that goal type moves on; finished steps go to the reply's header.</summary>
-		public static void Progress(Call c, EQuestGoalType goal, int value)
+		/// <summary>
+		/// Reports value for a quest goal: every quest of that goal type moves on; finished steps go
+		/// to the reply's header. A dungeon clear count's Value2 names the dungeon kind it counts
+		/// (1 any, else kind: 2 normal, 3 elite, 4 hell).
+		/// </summary>
+		public static void Progress(Call c, EQuestGoalType goal, int value, int kind = 0)
 		{
 			foreach (JQuestInfo q in Of(c.Account).Values)
 			{
 				Dictionary<string, string> first = StepRow(q.m_sQuestID, 1);
-				if (first == null || first.Int("GoalType") != (int)goal)
+				if (first == null || first.Int("GoalType") != (int)goal || (kind > 0 && first.Int("Value2") > 1 && first.Int("Value2") != kind))
 					continue;
 				bool cumul = first.Int("ProgType") == CUMUL;
 				q.m_nCurValue = cumul ? q.m_nCurValue + value : Math.Max(q.m_nCurValue, value);

@@ -99,6 +99,7 @@ namespace Server
 			}
 
 			c.Ack.Put(floor).Put(today).Put(win).Put(score);
+			Progress.Play(c, JClass.EContentType.eTower, JDict.EQuestGoalType.eDaily_tower_play_count);
 			return JError.eFRET_OK;
 		}
 

@@ -316,6 +316,7 @@ namespace Server
 			int remain = RefillSkillPoints(c.Account);
 
 			c.Ack.Put(uid).Put((short)u.m_sUnitID).Put((byte)idx).Put(c.Data.m_nSkillPoint).Put(c.Data.m_nGold).Put(remain);
+			Quests.Progress(c, JDict.EQuestGoalType.eDaily_skill_level_up_count, 1);
 			return JError.eFRET_OK;
 		}
 
@@ -375,6 +376,7 @@ namespace Server
 			if (e == null || !EquipLevelUp(c, u, e, (byte)e.m_byLv + 1))
 				return JError.eFRET_FAILED;
 			c.Ack.Put(uid).Put(c.Data.m_nGold).Put(e);
+			Quests.Progress(c, JDict.EQuestGoalType.eDaily_equip_updgrade_count, 1);
 			return JError.eFRET_OK;
 		}
 
@@ -389,6 +391,7 @@ namespace Server
 			if (e == null || !EquipLevelUp(c, u, e, int.MaxValue))
 				return JError.eFRET_FAILED;
 			c.Ack.Put(uid).Put(c.Data.m_nGold).Put(e);
+			Quests.Progress(c, JDict.EQuestGoalType.eDaily_equip_updgrade_count, 1);
 			return JError.eFRET_OK;
 		}
 
@@ -410,6 +413,7 @@ namespace Server
 			if (ups.Count == 0)
 				return JError.eFRET_FAILED;
 			c.Ack.Put(uid).Put(c.Data.m_nGold).Put(ups);
+			Quests.Progress(c, JDict.EQuestGoalType.eDaily_equip_updgrade_count, 1);
 			return JError.eFRET_OK;
 		}
 
@@ -513,6 +517,7 @@ namespace Server
 			c.Data.m_bFreeTraning = false;
 
 			c.Ack.Put(uid).Put(result).Put(money).Put(used);
+			Quests.Progress(c, JDict.EQuestGoalType.eDaily_training_count, 1);
 			return JError.eFRET_OK;
 		}
 
