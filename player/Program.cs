@@ -17,6 +17,8 @@ public static class Program
 
 	public static void FillSceneTable()
 	{
+		// The scripts the scenes run (a relaunch of the app starts their statics afresh).
+		Engine.ScriptAssembly = typeof(Info).Assembly;
 		string scenes = Path.Combine(AssetStore.Root, "Scenes");
 		foreach (string dir in Directory.GetDirectories(scenes))
 		{

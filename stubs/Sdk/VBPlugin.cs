@@ -1,8 +1,7 @@
-// Stand-in for the phone's native plugin bridge (VBPlugin): analytics and ads record nothing, local pushes are kept in a list, purchases answer unpaid, restart reloads through the AppRestart scene.
+// Stand-in for the phone's native plugin bridge (VBPlugin): analytics and ads record nothing, local pushes are kept in a list, purchases answer unpaid, restart relaunches the app (Engine.Relaunch).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 public class VBPlugin
 {
@@ -58,11 +57,11 @@ public class VBPlugin
 	}
 
 	// ---- app ----
-	/// <summary>Restarts the game: the engine stand-in cannot relaunch the process, so the AppRestart scene resets it.</summary>
+	/// <summary>Restarts the app as the phone does: its process ends and starts again from the first scene (Engine.Relaunch).</summary>
 	public void AppRestart()
 	{
 		Log("AppRestart");
-		SceneManager.LoadScene("AppRestart");
+		Engine.Relaunch();
 	}
 
 	public void AppRestartWithSavePlayerPrefs()

@@ -2,6 +2,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 
 namespace UnityEngine
@@ -25,6 +26,11 @@ namespace UnityEngine
 		// Run ends when standard input has ended and every command read has been carried out
 		// (including waits). false: the loop goes on until Application.Quit or `quit`.
 		public static bool QuitOnEndOfInput = true;
+		// The scene Run starts from, which Relaunch loads again.
+		public static string FirstScene;
+		// The scripts' assembly (the host sets it): Relaunch gives its static fields their first values again.
+		public static Assembly ScriptAssembly;
+		static bool s_RelaunchPending;
 
 		internal static volatile bool s_QuitRequested;
 		internal static bool s_InFrame;
@@ -37,6 +43,7 @@ namespace UnityEngine
 		// is saved. Frames take the real time that passed (as Unity's deltaTime).
 		public static void Run(string firstScene)
 		{
+			FirstScene = firstScene;
 			SceneManagement.SceneManager.LoadScene(firstScene);
 			TouchScreen.StartReader(Console.In);
 			// Ctrl-C quits like Application.Quit (OnApplicationQuit, PlayerPrefs saved).
@@ -63,6 +70,7 @@ namespace UnityEngine
 		public static void Step(float dt)
 		{
 			if (s_InFrame) throw new InvalidOperationException("Engine.Step called from inside a frame");
+			if (s_RelaunchPending) Relaunch();
 			s_InFrame = true;
 			try
 			{
@@ -155,6 +163,29 @@ namespace UnityEngine
 			Input.BeginFrame();
 			Time.Reset();
 			s_QuitRequested = false;
+		}
+
+		// The app's process ends and starts again, as a phone restarts an app (asked for inside a
+		// frame, it happens before the next one): every object goes without OnApplicationQuit, the
+		// static fields of ScriptAssembly get the values a new process gives them (cleared, then each
+		// type's static initializer runs again: called through its code, as reflection runs one only
+		// once) and FirstScene loads. What the device keeps stays:
+		// PlayerPrefs, the clocks, the typed commands not yet carried out.
+		public static unsafe void Relaunch()
+		{
+			if (s_InFrame) { s_RelaunchPending = true; return; }
+			s_RelaunchPending = false;
+			SceneManagement.SceneManager.Reset();
+			Lifecycle.Reset();
+			if (ScriptAssembly != null)
+				foreach (Type t in ScriptAssembly.GetTypes())
+				{
+					if (t.ContainsGenericParameters) continue;
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+					if (t.TypeInitializer != null) ((delegate* managed<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())();
+				}
+			SceneManagement.SceneManager.LoadScene(FirstScene);
 		}
 
 		internal static void Print(string line)
