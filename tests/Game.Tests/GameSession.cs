@@ -11,8 +11,8 @@ using UnityEngine.SceneManagement;
 /// The shared harness of the job tests: one game session per test process, driven like the
 /// player from the first scene. Start() (once) runs the stand-in servers in this process on free
 /// ports, points the engine's HTTP at the web stand-in, gives the process its own PlayerPrefs
-/// folder and fills the scene table as the player does. EnsureAtGate() boots from "Introduce"
-/// (or restarts through "AppRestart" when an earlier session was torn down, e.g. by
+/// folder and fills the scene table as the player does. EnsureAtGate() (re)launches the app from
+/// "Introduce" (Engine.Relaunch, as a phone restarts it, when no session is up, e.g. after
 /// Engine.Reset) and answers the boot path's prompts with typed commands, as a player would:
 /// data permission, download, service terms, guest login, Start, nickname, credits, until the
 /// hub ("ContentsGate") is up. Frames advance 1/30 s each with a short real pause, so replies
@@ -23,7 +23,6 @@ public static class GameSession
 	public const float FRAME = 1f / 30f;
 
 	static bool s_Started;
-	static bool s_Booted;
 	static int s_NickTyped;
 	static int s_CreditSkipped;
 
@@ -37,17 +36,21 @@ public static class GameSession
 			return;
 		s_Started = true;
 
+		string prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+		if (Directory.Exists(prefs))
+			Directory.Delete(prefs, true);
+		Directory.CreateDirectory(prefs);
+		// The accounts' file of this process (a test run starts with none).
+		Server.Accounts.File = Path.Combine(prefs, "accounts.json");
 		Server.Program.StartAll(0, 0, 0, 0, 0, 0);
 		// WWW's HttpClient follows the default proxy: every host the game names reaches the web stand-in.
 		string proxy = "http://127.0.0.1:" + Server.Ports.Web;
 		Environment.SetEnvironmentVariable("http_proxy", proxy);
 		HttpClient.DefaultProxy = new WebProxy(proxy);
 
-		string prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
-		if (Directory.Exists(prefs))
-			Directory.Delete(prefs, true);
 		Engine.PersistentDataPath = prefs;
 		Engine.QuitOnEndOfInput = false;
+		Engine.FirstScene = "Introduce";
 
 		global::Program.FillSceneTable();
 	}
@@ -70,8 +73,7 @@ public static class GameSession
 			return;
 
 		Engine.Reset();
-		SceneManager.LoadScene(s_Booted ? "AppRestart" : "Introduce");
-		s_Booted = true;
+		Engine.Relaunch();
 
 		if (!RunUntil(() => { AnswerPrompt(); return AtGate; }, maxSeconds))
 			throw new Exception("The boot did not reach ContentsGate in " + maxSeconds + " s. Last screen:\n" + Screen());

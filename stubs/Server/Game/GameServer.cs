@@ -164,7 +164,10 @@ namespace Server
 
 			JError result;
 			lock (Accounts.Sync)
+			{
 				result = Run(c);
+				Accounts.Dirty = true;
+			}
 			if (result != JError.eSUCCESS)
 				c.Ack = new JEventBuff();
 			Log.Info("game", c.ReqID + " uid=" + uid + " -> " + c.AckID + " " + result);
