@@ -28,7 +28,7 @@ public class BootTests
 	}
 
 	/// <summary>Options -> Log out -> Yes (the sign-in choice is forgotten, the app restarts), then the boot's prompts are answered until stop holds (or the gate is up); true if the nickname page showed meanwhile.</summary>
-	static bool LogOutAndLogIn(Func<bool> stop)
+	internal static bool LogOutAndLogIn(Func<bool> stop)
 	{
 		Popups.Open("TopBar/Menu/Option", () => PageSystemOption.obj != null);
 		GameSession.Click("PopupSystemOption/Board/Tabs/Tab2");
@@ -47,19 +47,28 @@ public class BootTests
 		return nickPage;
 	}
 
+	// The game server starts again between the two (its accounts read back from its file).
 	[Fact]
 	public void ASecondLoginOfTheAccountGoesToTheGateWithoutTheNicknamePage()
 	{
 		GameSession.EnsureAtGate();
 		int uid = Info.jAccountInfo.m_nAccountUID;
+		lock (Accounts.Sync)
+		{
+			Accounts.Save();
+			Accounts.Load();
+		}
 
 		Assert.False(LogOutAndLogIn(() => false));
 		Assert.Equal(uid, Info.jAccountInfo.m_nAccountUID);
 		Assert.Equal(GameSession.Nick, Info.jAccountInfo.m_strNick);
 	}
 
+	// The page announces 4 to 8 characters (half the NickNameLimit to it): an empty name is refused
+	// by the page, a shorter one by the server with the wrong-length message (two characters or
+	// fewer get their own text).
 	[Fact]
-	public void AnEmptyNicknameIsRefusedAndThePageStays()
+	public void AnEmptyOrWrongLengthNicknameIsRefusedAndThePageStays()
 	{
 		GameSession.EnsureAtGate();
 		// An account whose nickname was never made (e.g. the first login was left at the nickname page).
@@ -71,6 +80,13 @@ public class BootTests
 		GameSession.Click("PopupInputNick/Board/BtnOK");
 		Assert.NotNull(PageInputNick.obj);
 		Assert.Contains(STR.Get("UI0833"), GameSession.Screen());
+		GameSession.Type("PopupInputNick/Board/Input", "Zq");
+		GameSession.Click("PopupInputNick/Board/BtnOK");
+		Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains(STR.Get("UI1040")), 3f), GameSession.Screen());
+		GameSession.Type("PopupInputNick/Board/Input", "Abc");
+		GameSession.Click("PopupInputNick/Board/BtnOK");
+		Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains(STR.Get("eFRET_FRIEND_SEARCH_WRONG_NICK_LEN", "4", "8")), 3f), GameSession.Screen());
+		Assert.NotNull(PageInputNick.obj);
 		lock (Accounts.Sync)
 			Assert.Equal(string.Empty, Popups.ServerAccount.Data.m_strNick);
 

@@ -75,7 +75,7 @@ public class HubTests
 			GameSession.Click("PopupSystemOption/Board/Tabs/Tab2");
 			GameSession.Click("PopupSystemOption/Board/ForCustomer/GuestLink/BtnGoogle");
 			GameSession.Click("MsgBox/Board/BtnYes");
-			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("MsgBox/Board/Inner/Text = \"UI0917\""), 10f), GameSession.Screen());
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("MsgBox/Board/Inner/Text = \"" + STR.Get("UI0917") + "\""), 10f), GameSession.Screen());
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Assert.Equal(ELoginType.eGuest, Info.eLoginType);
 			Assert.False(PageSystemOption.obj.waiting.activeSelf);

@@ -1,4 +1,6 @@
 using System.Linq;
+using JEvtSys;
+using Server;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -7,7 +9,7 @@ using Xunit;
 // PopupSystemOption: music off/on stops and restarts the music player's AudioSource, sound off
 // silences the effects (SoundContainer's one-shot clips), graphics Low sets the shadow level now and
 // quality level 0 at the next launch, notifications off unregisters the push service and cancels the
-// scheduled guild war pushes; Log out restarts the app (AppRestart -> Introduce -> login -> gate).
+// guild war pushes the login scheduled; Log out restarts the app (Introduce -> login -> gate).
 // Job "help, notice and story talk box": Options -> Account -> Notice (NoticeGet_REQ -> the posted
 // notices); a content's help button -> PopupHelp; the story talk box that auto-starts over the
 // second dungeon's info, and the zone map's story player that replays the stories reached.
@@ -57,39 +59,54 @@ public class OptionsTests
 		return Object.FindObjectsOfType<AudioSource>().Any(s => s.clip != null && s.clip.name == "btnclick" && s.isPlaying);
 	}
 
+	// The player's guild is matched for a war 20 minutes away: the top bar's check at the login
+	// brings its remaining time and the two reminders (15 minutes before, at the start) are
+	// scheduled; notifications off cancels them and no login schedules them again.
 	[Fact]
-	public void GraphicsAndPushOptionsHoldOverALogOutRestart()
+	public void AGuildWarSchedulesItsPushesNotificationsOffCancelsThemAndOptionsHoldOverARestart()
 	{
-		Popups.Open("TopBar/Menu/Option", () => PageSystemOption.obj != null);
+		GameSession.EnsureAtGate();
+		Account me = Popups.ServerAccount, rival = GuildTests.OtherWithGuild("Foe" + System.Environment.TickCount % 10000);
+		JEvent create = new JEvent(EEventID.eGuildCreate_REQ);
+		create.Write().Put("Ours" + System.Environment.TickCount % 10000);
+		lock (Accounts.Sync)
+		{
+			Guild.Leave(me);
+			me.Data.m_nGold += Info.Statics.m_nGuildCreateReqGold;
+		}
+		Assert.Equal(JError.eFRET_OK, GameClient.Request(Ports.Game, create, me.UID, (short)me.Data.m_sAuthCode).m_eRetValue);
+		lock (Accounts.Sync)
+			GuildWars.Pair(me.GuildUID, rival.GuildUID, System.DateTime.Now.AddMinutes(20));
+		int id15 = "PushID1".GetHashCode(), id0 = "PushID2".GetHashCode();
+		VBPlugin.localPushes.Clear();
 		try
 		{
-			// A guild war push is scheduled (as TopbarNewCheck does while a war is 20 min away).
-			LocalPush.SetPush(LocalPush.EPushType.eGuildWar, 1200);
-			Assert.Equal(2, VBPlugin.localPushes.Count(p => p.id == "PushID1".GetHashCode() || p.id == "PushID2".GetHashCode()));
+			BootTests.LogOutAndLogIn(() => false);
+			GameSession.Wait(1f);
+			Assert.InRange(VBPlugin.localPushes.Single(p => p.id == id0).delaySec, 1190, 1200);
+			Assert.InRange(VBPlugin.localPushes.Single(p => p.id == id15).delaySec, 290, 300);
 
+			Popups.Open("TopBar/Menu/Option", () => PageSystemOption.obj != null);
 			GameSession.Click(Game + "Graphic/Opt3");
 			Assert.Equal(0, Info.quality_shadow);
-
 			// Notifications off: the wait closes on the push service's answer; the pushes are cancelled.
 			GameSession.Click(Game + "PushAlarm/Opt0");
 			Assert.True(GameSession.RunUntil(() => PageWaiting.obj == null, 2f));
 			Assert.False(VBPlugin.pushServiceEnabled);
-			Assert.DoesNotContain(VBPlugin.localPushes, p => p.id == "PushID1".GetHashCode() || p.id == "PushID2".GetHashCode());
-			LocalPush.SetPush(LocalPush.EPushType.eGuildWar, 1200);
-			Assert.DoesNotContain(VBPlugin.localPushes, p => p.id == "PushID2".GetHashCode());
+			Assert.Empty(VBPlugin.localPushes);
 
-			// Log out -> yes: the app restarts through AppRestart and boots from Introduce with low quality.
-			GameSession.Click("PopupSystemOption/Board/Tabs/Tab2");
-			GameSession.Click("PopupSystemOption/Board/ForCustomer/BtnLogout");
-			GameSession.Click("MsgBox/Board/BtnYes");
-			Assert.True(GameSession.RunUntil(() => SceneManager.GetActiveScene().name == "Introduce" || SceneManager.GetActiveScene().name == "Launcher", 10f));
+			// Log out -> yes: the app restarts and boots from Introduce with low quality and no push.
+			Popups.CloseAll();
+			BootTests.LogOutAndLogIn(() => SceneManager.GetActiveScene().name == "Launcher");
 			Info.quality_shadow = 2;
 			GameSession.EnsureAtGate();
+			GameSession.Wait(1f);
 			// The options were saved with the restart and Home applied the graphics again (the quality
 			// level itself is set once per process, by Info.InitScreen at the next launch).
 			Assert.Equal(3, PlayerPrefs.GetInt("Option_Graphic"));
 			Assert.Equal(0, PlayerPrefs.GetInt("Option_PushAlarm"));
 			Assert.Equal(0, Info.quality_shadow);
+			Assert.Empty(VBPlugin.localPushes);
 		}
 		finally
 		{
@@ -97,6 +114,91 @@ public class OptionsTests
 			SelectOption.ChangeOption(JOptionInfo.EOptionType.PushAlarm, 1);
 			GameSession.Wait(0.3f);
 			Popups.CloseAll();
+			lock (Accounts.Sync)
+			{
+				GuildWars.Of(me.GuildUID).State = JDict.EGWarstate.eNone;
+				GuildWars.Of(rival.GuildUID).State = JDict.EGWarstate.eNone;
+				Guild.Leave(me);
+			}
+		}
+	}
+
+	// The language page (Options -> Language) lists a button per string table (English, Korean);
+	// picking another one restarts the game in it, picking the one in use is refused.
+	[Fact]
+	public void TheLanguagePickedRestartsTheGameInIt()
+	{
+		try
+		{
+			PickLanguage(1);
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => { GameSession.AnswerPrompt(); return GameSession.AtGate; }, 180f), GameSession.Screen());
+			Assert.Equal("확인", STR.Get("UI0003"));
+			PickLanguage(1);
+			Assert.Contains(STR.Get("UI2212"), GameSession.Screen());
+			GameSession.Click("PopupChangeLanguage/Board/BtnClose");
+			Popups.CloseAll();
+		}
+		finally
+		{
+			PlayerPrefs.SetInt(STR.PlayerPrefsLanguage, (int)SystemLanguage.English);
+			STR.Clear();
+		}
+		Assert.Equal("OK", STR.Get("UI0003"));
+	}
+
+	static void PickLanguage(int button)
+	{
+		Popups.Open("TopBar/Menu/Option", () => PageSystemOption.obj != null);
+		GameSession.Click(Game + "Language/BtnLanguage");
+		Assert.NotNull(PageChangeLanguage.obj);
+		GameSession.Click("PopupChangeLanguage/Board/Inner/Btn" + button);
+	}
+
+	// Account tab, on another guest of the device: leaving the game, once the word shown is typed,
+	// deletes the account, and the next login of the guest makes a new one (the nickname page shows).
+	[Fact]
+	public void LeavingTheGameDeletesTheAccountAndTheNextLoginMakesANewOne()
+	{
+		GameSession.EnsureAtGate();
+		string mail = PlayerPrefs.GetString("GuestMail");
+		Account leaver;
+		lock (Accounts.Sync)
+		{
+			leaver = Accounts.Login("leaver@guest", (byte)JClass.ELoginType.eGuest);
+			leaver.Data.m_strNick = "Leaver01";
+		}
+		PlayerPrefs.SetString("GuestMail", "leaver@guest");
+		try
+		{
+			BootTests.LogOutAndLogIn(() => false);
+			Assert.Equal(leaver.UID, Info.jAccountInfo.m_nAccountUID);
+			Popups.Open("TopBar/Menu/Option", () => PageSystemOption.obj != null);
+			GameSession.Click("PopupSystemOption/Board/Tabs/Tab2");
+			// (HubTests: the link's sign-in is refused on this host.) The server moves no account onto a login that has one.
+			JEvent link = new JEvent(EEventID.eAccountChange_REQ);
+			link.Write().Put("leaver@guest").Put((short)leaver.Data.m_sAuthCode).Put(mail).Put((byte)JClass.ELoginType.eGuest).Put(string.Empty);
+			Assert.Equal(JError.eFRET_ACCOUNT_ALREADY_EXIST, GameClient.Request(Ports.Game, link, leaver.UID, (short)leaver.Data.m_sAuthCode).m_eRetValue);
+
+			GameSession.Click("PopupSystemOption/Board/ForCustomer/BtnWithdraw");
+			GameSession.Type("PopupConfirmWithdraw/Board/Input", "stay");
+			GameSession.Click("PopupConfirmWithdraw/Board/BtnYes");
+			Assert.Contains(STR.Get("UI1477", STR.Get("UI1476")), GameSession.Screen());
+			GameSession.Type("PopupConfirmWithdraw/Board/Input", STR.Get("UI1476"));
+			GameSession.Click("PopupConfirmWithdraw/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => PageConfirmWithdraw.obj == null && PageMsgBox.obj != null, 5f), GameSession.Screen());
+			lock (Accounts.Sync)
+				Assert.Null(Accounts.Get(leaver.UID));
+			// Its OK logs out: the app restarts and the guest's login makes a new account.
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => { GameSession.AnswerPrompt(); return PageInputNick.obj != null; }, 180f), GameSession.Screen());
+			Assert.NotEqual(leaver.UID, Info.jAccountInfo.m_nAccountUID);
+		}
+		finally
+		{
+			PlayerPrefs.SetString("GuestMail", mail);
+			PlayerPrefs.Save();
+			Engine.Reset();
 		}
 	}
 

@@ -2,10 +2,17 @@
 using System;
 using System.Collections.Generic;
 using JClass;
+using JDict;
 using JEvtSys;
 
 namespace Server
 {
+	public partial class Account
+	{
+		/// <summary>The new player's tutorial reward was given (TUTORIAL_COMPLETE, once).</summary>
+		public bool TutorialRewarded;
+	}
+
 	static class Login
 	{
 		/// <summary>JNetClient.AccountLogin_REQ -> OnAccountLogin_ACK (JNetClient.3.cs).</summary>
@@ -39,12 +46,52 @@ namespace Server
 			nick = nick.Trim();
 			if (nick.Length == 0)
 				return JError.eFRET_FAILED;
+			// PageInputNick announces half the limit to the limit (xls.StaticInfo NickNameLimit, 8: 4 to 8 characters).
+			int limit = Units.Static("NickNameLimit", 8);
+			if (nick.Length < limit / 2 || nick.Length > limit)
+				return JError.eFRET_FRIEND_SEARCH_WRONG_NICK_LEN;
 			Account other = Accounts.FindByNick(nick);
 			if (other != null && other != c.Account)
 				return JError.eFRET_ACCOUNT_ALREADY_EXIST;
 
 			c.Data.m_strNick = nick;
 			c.Ack.Put(nick);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>JNetClient.AccountWithdraw_REQ (PageConfirmWithdraw) -> OnAccountWithdraw_ACK (JNetClient.6.cs): the account is deleted.</summary>
+		[Handler(EEventID.eAccountWithdraw_REQ)]
+		static JError AccountWithdraw(Call c)
+		{
+			Accounts.Remove(c.Account);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>JNetClient.AccountChange_REQ (PageSystemOption.AccountLink: guest mail, auth code, new mail, login type, token) -> OnAccountChange_ACK: the guest account moves to the signed-in login, unless that login has an account already.</summary>
+		[Handler(EEventID.eAccountChange_REQ)]
+		static JError AccountChange(Call c)
+		{
+			string guestMail = string.Empty, mail = string.Empty, token = string.Empty;
+			short auth = 0;
+			byte loginType = 0;
+			c.Req.Get(ref guestMail).Get(ref auth).Get(ref mail).Get(ref loginType).Get(ref token);
+			if (c.Account.LoginType != (byte)ELoginType.eGuest || c.Account.Mail != guestMail || auth != (short)c.Data.m_sAuthCode || mail.Length == 0)
+				return JError.eFRET_FAILED;
+			if (!Accounts.ChangeLogin(c.Account, mail, loginType))
+				return JError.eFRET_ACCOUNT_ALREADY_EXIST;
+			c.Ack.Put(mail).Put(loginType);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>JNetClient.TutorialComplete (PageTalkBox, the first end of talk group 13 while StaticInfo SpecialRewardForNewUser is on) -> OnTutorial_Complete_ACK: TutorialCompleteGogi gogi once, the total sent.</summary>
+		[Handler(EEventID.eTutorial_Complete_REQ)]
+		static JError TutorialComplete(Call c)
+		{
+			if (c.Account.TutorialRewarded)
+				return JError.eFRET_FAILED;
+			c.Account.TutorialRewarded = true;
+			c.Data.m_sGogi += (short)Units.Static("TutorialCompleteGogi", 0);
+			c.Ack.Put(c.Data.m_sGogi);
 			return JError.eFRET_OK;
 		}
 
@@ -65,6 +112,8 @@ namespace Server
 		[Handler(EEventID.eTopbarNewCheck_REQ)]
 		static JError TopbarNewCheck(Call c)
 		{
+			// The guild's war (GuildWars): the seconds until it starts while preparing (the client schedules its reminders with them), or under way.
+			GuildWarState war = Guild.Of(c.Account) != null ? GuildWars.Now(c.Account.GuildUID) : null;
 			c.Ack.Put(Posts.HasNew(c.Account))	// new post
 				.Put(false)              // reward by account
 				.Put(Quests.HasReward(c.Account, false))	// quest reward
@@ -75,8 +124,8 @@ namespace Server
 				.Put(false)              // accrue-connect open
 				.Put(false)              // reward by accrue-connect
 				.Put(false)              // account event read
-				.Put(0)                  // guild war remain time
-				.Put(false)              // guild war started
+				.Put(war != null && war.State == EGWarstate.ePrepareWar ? Math.Max(0, (int)(war.WarAt - DateTime.Now).TotalSeconds) : 0)	// guild war remain time
+				.Put(war != null && war.State == EGWarstate.eWar)	// guild war started
 				.Put(Events.LuckyUID())	// lucky event UID
 				.Put(Events.LuckyInfo(c.Account).m_byCurStep)	// lucky step
 				.Put(EternityForest.Alarm(c.Account))	// alarms (Eternity Forest all-clear reward)
