@@ -1,5 +1,6 @@
 using System;
 using FenviDex;
+using Nettention.Proud;
 using Server;
 using UnityEngine;
 using Xunit;
@@ -12,6 +13,7 @@ public class ChatTests
 	public void ChatLineGoesToTheChatServerAndComesBackThroughChatS2CStub()
 	{
 		Engine.Reset();
+		int chatPort = Ports.Chat;	// the session's chat server (the server list names it) stays the one to use
 		ChatServer server = ChatServer.Start(0);
 		try
 		{
@@ -30,6 +32,7 @@ public class ChatTests
 		{
 			JChatClient.Clear();
 			server.Stop();
+			Ports.Chat = chatPort;
 		}
 	}
 
@@ -50,6 +53,60 @@ public class ChatTests
 		Assert.True(GameSession.RunUntil(() => PageChat.obj == null, 3f));
 		}
 		finally { Info.jAccountInfo.m_nExp = exp; }
+	}
+
+	// Job "chat": another player's line carries his level (Lv.5 on the server); the channel button
+	// opens PopupChangeChannel, whose change moves the chat to the new channel (its lines only, the
+	// old channel's no longer arrive) and back; the channel already joined is refused there.
+	[Fact]
+	public void AnotherPlayersLineShowsHisLevelAndAChannelChangeMovesTheChat()
+	{
+		int exp = OpenChat();
+		NetClient other = new NetClient();
+		try
+		{
+			ChatC2S.Proxy say = new ChatC2S.Proxy();
+			other.AttachProxy(say);
+			ErrorInfo joined = null;
+			other.JoinServerCompleteHandler = (info, reply) => joined = info;
+			Account a;
+			lock (Accounts.Sync)
+			{
+				a = Accounts.Login("lv5@chat", (byte)JClass.ELoginType.eGuest);
+				a.Data.m_strNick = "Fifth05";
+				a.Data.m_nExp = Info.Account.GetAccountMaxExp(4);
+			}
+			other.Connect(new NetConnectionParam { serverIP = "127.0.0.1", serverPort = (ushort)Ports.Chat, protocolVersion = new Nettention.Proud.Guid(JP2P.Vars.m_Version) });
+			Assert.True(GameSession.RunUntil(() => { other.FrameMove(); return joined != null; }, 5f));
+			say.Login_REQ(HostID.HostID_Server, RmiContext.ReliableSend, a.UID, (short)a.Data.m_sAuthCode, false);
+			say.Chat_REQ(HostID.HostID_Server, RmiContext.ReliableSend, "hello from five");
+			string line = "/Other/Balloon/Desc = \"" + STR.Get("UI0135", "5") + " Fifth05 : \\nhello from five\"";
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains(line), 5f), GameSession.Screen());
+
+			GameSession.Click("PopupChat/Board/BottomBar/BtnChangeChannel");
+			Assert.NotNull(PageChangeChannel.obj);
+			GameSession.Click("PopupChangeChannel/Board/BtnOK");
+			Assert.Contains(STR.Get("UI0721"), GameSession.Screen());
+			GameSession.Type("PopupChangeChannel/Board/Input", "3");
+			GameSession.Click("PopupChangeChannel/Board/BtnOK");
+			Assert.True(GameSession.RunUntil(() => PageChangeChannel.obj == null && Info.sCurChatChannel == 3, 5f), GameSession.Screen());
+			say.Chat_REQ(HostID.HostID_Server, RmiContext.ReliableSend, "still on one");
+			GameSession.Wait(1f);
+			Assert.DoesNotContain("hello from five", GameSession.Screen());
+			Assert.DoesNotContain("still on one", GameSession.Screen());
+
+			GameSession.Click("PopupChat/Board/BottomBar/BtnChangeChannel");
+			GameSession.Type("PopupChangeChannel/Board/Input", "1");
+			GameSession.Click("PopupChangeChannel/Board/BtnOK");
+			Assert.True(GameSession.RunUntil(() => Info.sCurChatChannel == 1 && GameSession.Screen().Contains("still on one"), 5f), GameSession.Screen());
+			GameSession.Click("PopupChat/Shadow");
+			Assert.True(GameSession.RunUntil(() => PageChat.obj == null, 3f));
+		}
+		finally
+		{
+			other.Disconnect();
+			Info.jAccountInfo.m_nExp = exp;
+		}
 	}
 
 	// Opens the chat page at account level 5 (the exp that ends level 4, on the client only);

@@ -165,7 +165,7 @@ namespace Server
 			msg.m_eType = guild ? JChatMsg.Type.eGuild : JChatMsg.Type.eChannel;
 			msg.m_eContType = type;
 			msg.m_strNick = c.Account.Nick;
-			msg.m_sAccountLv = 1;
+			msg.m_sAccountLv = (short)Units.AccountLevel(c.Account);
 			msg.m_sUnitID = c.Account.Data.m_sUnitID;
 			msg.m_strMsg = text;
 			msg.m_dTime = DateTime.Now;
