@@ -16,6 +16,9 @@ namespace UtilSys
 		public static bool modeInjection = false;
 
 		public string ip = JNetRobot.m_strIP;
+		/// <summary>
+		/// 0: the start's GAME_PORT setting (7000 when not set), the port the stand-in game server listens on.
+		/// </summary>
 		public ushort port = JNetRobot.m_usPort;
 		public int robotCount = 10;
 		/// <summary>
@@ -35,6 +38,8 @@ namespace UtilSys
 		void Start()
 		{
 			modeInjection = injection;
+			if (port == 0 && !ushort.TryParse(System.Environment.GetEnvironmentVariable("GAME_PORT"), out port))
+				port = 7000;
 			JNetRobot.InitGlobal(ip, port, timeToAllLogin);
 
 			for (int i = 0; i < robotCount; ++i)
@@ -54,7 +59,7 @@ namespace UtilSys
 			if (Time.time >= timeToLog)
 			{
 				timeToLog = Time.time + logInterval;
-				string log = "[Robot] logined " + JNetRobot.numLogined + "/" + listRobot.Count + " battle " + JNetRobot.numBattle + " recv " + JNetRobot.numRecv + " avg " + JNetRobot.accRecvTime.ToString("0.000") + "s";
+				string log = "[Robot] logined " + JNetRobot.numLogined + "/" + listRobot.Count + " avg " + JNetRobot.accRecvTime.ToString("0.000") + "s";
 				foreach (HeavyPacket p in JNetRobot.heavy)
 				{
 					log += "\n  " + p.name + " " + p.time.ToString("0.000") + "s";

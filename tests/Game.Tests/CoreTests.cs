@@ -42,14 +42,19 @@ public class CoreTests
 	{
 		Engine.Reset();
 		int gamePort = Server.Ports.Game;	// the session's game server (the server list names it) stays the one to use
+		DictMgrUnity tables = DictMgrUnity.single;
 		Server.GameServer server = Server.GameServer.Start(0);
 		try
 		{
 			Info.jAccountInfo = null;
+			// The game logs in only once Home has loaded the tables; the nick popup the handler opens
+			// reads the static table (its defaults here).
+			GameObject holder = new GameObject("Dict");
+			holder.SetActive(false);
+			DictMgrUnity.single = holder.AddComponent<DictMgrUnity>();
 			Net("SetServerIPPort", "127.0.0.1", (ushort)server.Port);
 			Net("AccountLogin_REQ", "x1@core", JClass.ELoginType.eGuest, "token");
-			// The game calls Dispatch from PageMgr.Update, where the engine logs a script's exception:
-			// after storing the account the handler opens the nick popup, which throws without the UI.
+			// The game calls Dispatch from PageMgr.Update; after storing the account the handler opens the nick popup.
 			NetLibraryTests.Until(() => { try { Net("Dispatch"); } catch (TargetInvocationException) { } return Info.jAccountInfo != null; });
 			Assert.Equal("x1@core", Info.jAccountInfo.m_strMail);
 			Server.Account a = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID);
@@ -60,6 +65,7 @@ public class CoreTests
 			Net("Clear");
 			server.Stop();
 			Server.Ports.Game = gamePort;
+			DictMgrUnity.single = tables;
 		}
 	}
 

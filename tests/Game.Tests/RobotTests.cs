@@ -8,9 +8,10 @@ using UtilSys;
 using Xunit;
 
 // Job "the stress-test robot (JNetRobot)": `./start Robot` starts the player from the scene "Robot"
-// (the data tables and RobotMgr). RobotMgr starts its JNetRobots; each logs its account in on the
-// game server (nickname and top bar check follow), then sends its requests in its loop (dungeons,
-// potions, equipment, compose, units, dimension pulls) until RobotMgr is destroyed.
+// (the data tables and RobotMgr, on the game server of the GAME_PORT setting). RobotMgr starts its
+// JNetRobots; each logs its account in on the game server (nickname and top bar check follow), then
+// sends its requests in its loop (dungeons started and finished, potions, equipment, compose, units,
+// dimension pulls) until RobotMgr is destroyed.
 [CleanLog]
 public class RobotTests
 {
@@ -18,9 +19,9 @@ public class RobotTests
 	public void RobotsLogTheirAccountsInAndTheirRequestsAreAnswered()
 	{
 		GameSession.Start();
-		// The scene's RobotMgr set as for a short run: this process's game server, three robots logging in within 2 s.
+		// The scene's RobotMgr set as for a short run: this process's game server (GAME_PORT), three robots logging in within 2 s.
 		RobotMgr mgr = ViewLoader.Load("Scenes/Robot/RobotMgr.view").GetComponent<RobotMgr>();
-		mgr.port = (ushort)Server.Ports.Game;
+		Environment.SetEnvironmentVariable("GAME_PORT", Server.Ports.Game.ToString());
 		mgr.robotCount = 3;
 		mgr.timeToAllLogin = 2f;
 
@@ -46,8 +47,10 @@ public class RobotTests
 			SceneManager.LoadScene("Robot");
 			Assert.True(GameSession.RunUntil(() => JNetRobot.numLogined == 3 && count("eAccountNickCreate_ACK") == 3 && count("eTopbarNewCheck_ACK") >= 3 && others() >= 3, 120f),
 				"logins " + JNetRobot.numLogined + ", replies: " + string.Join(" ", recv));
+			// A dungeon started is finished 40 to 80 s later (without the elapsed time the game's client sends).
+			Assert.True(GameSession.RunUntil(() => count("eDunAdvFinish_ACK") > 0, 300f), "replies: " + string.Join(" ", recv));
 			lock (recv)
-				Assert.DoesNotContain(refused, r => r.Contains("Login") || r.Contains("Nick") || r.Contains("Topbar"));
+				Assert.DoesNotContain(refused, r => r.Contains("Login") || r.Contains("Nick") || r.Contains("Topbar") || r.Contains("DunAdv"));
 			lock (Server.Accounts.Sync)
 				Assert.NotNull(Server.Accounts.FindByNick("BOT00002"));
 		}

@@ -262,8 +262,8 @@ namespace Server
 			bool success = false;
 			byte star = 0;
 			List<long> units = new List<long>();
-			float elapsed = 0f;
-			c.Req.Get(ref dunID).Get(ref success).Get(ref star).Get(ref units).Get(ref elapsed);
+			// The game's finish ends with the elapsed time, the stress-test robot's without it: it is not read (nothing here uses it).
+			c.Req.Get(ref dunID).Get(ref success).Get(ref star).Get(ref units);
 
 			Dictionary<string, string> row = Row(dunID, dunType);
 			if (row == null)
