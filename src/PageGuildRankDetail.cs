@@ -73,6 +73,7 @@ public class PageGuildRankDetail : PageTiny
 			row.name = "GuildRankDetailElt" + i;
 			row.transform.SetParent(m_rtList, false);
 			Transform tr = row.transform;
+			((RectTransform)tr).anchoredPosition = new Vector2(0, -40 - 84 * i);
 
 			DynamicSlot slot = Any.CHILD<DynamicSlot>(tr, "Slot");
 			slot.SetUnitID(info.m_sLeaderUnitID, 0, 0);
@@ -85,6 +86,7 @@ public class PageGuildRankDetail : PageTiny
 			Any.CHILD<Text>(tr, "Lenus").text = info.m_nLenusScore.ToString();
 			Any.CHILD<Text>(tr, "HelDef").text = info.m_nHelDefScore.ToString();
 		}
+		m_rtList.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 84 * listDetail.Count);
 		SetScore(total, guildWar, unitBattle, lenus, helDef);
 	}
 

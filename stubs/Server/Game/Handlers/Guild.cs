@@ -1,6 +1,7 @@
 // Stand-in for the game server: guild requests and the guilds held in memory (guild job).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using JClass;
 using JEvtSys;
@@ -603,25 +604,65 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>GuildRank_REQ (guild UID) -> last and this week's guild lists by score (none is scored here: all 0, by age), the guild's scores and places.</summary>
+		/// <summary>
+		/// A member's guild ranking scores: those he holds now in the arena (unit battle), Lenus and
+		/// the Heltant defence (attack + defence); the stand-in keeps no guild war score per member.
+		/// </summary>
+		static JGuildRankUserScore RankScore(JGuildUserInfo u)
+		{
+			JGuildRankUserScore s = new JGuildRankUserScore { m_strNick = u.m_strNick, m_sLeaderUnitID = u.m_sUnitID, m_sAccountLv = (short)BattleRewards.Level("AccountLevel", u.m_nAccountExp) };
+			Account a = Accounts.Get(u.m_nAccountUID);
+			if (a != null)
+			{
+				s.m_nUnitBattleScore = a.ArenaScore;
+				s.m_nLenusScore = a.LenusRank.m_nScore;
+				s.m_nHelDefScore = a.HDAttackScore + a.HDDefScore;
+			}
+			s.m_nTotalScore = s.m_nGuildWarScore + s.m_nUnitBattleScore + s.m_nLenusScore + s.m_nHelDefScore;
+			return s;
+		}
+
+		/// <summary>
+		/// GuildRank_REQ (guild UID) -> this week's guild list, the guild's place and score, then last
+		/// week's the same (the stand-in keeps no weeks: the same list). A guild's scores are its
+		/// members' summed; places by total score, ties by age.
+		/// </summary>
 		[Handler(EEventID.eGuildRank_REQ)]
 		static JError GuildRank(Call c)
 		{
 			int uid = 0;
 			c.Req.Get(ref uid);
 			List<JGuildRankScore> list = new List<JGuildRankScore>();
-			int rank = 0;
 			foreach (JGuildInfo g in Guilds.Values)
 			{
-				list.Add(new JGuildRankScore { m_sDBIdx = Ports.ServerUID, m_nGuildUID = g.m_nGuildUID, m_strGuildName = g.m_strGuildName, m_byGuildLv = g.m_byGuildLv, m_nRank = list.Count + 1 });
-				if (g.m_nGuildUID == uid)
-					rank = list.Count;
+				JGuildRankScore r = new JGuildRankScore { m_sDBIdx = Ports.ServerUID, m_nGuildUID = g.m_nGuildUID, m_strGuildName = g.m_strGuildName, m_byGuildLv = g.m_byGuildLv };
+				foreach (JGuildUserInfo u in g.m_dictGuildUserInfo.Values)
+				{
+					JGuildRankUserScore s = RankScore(u);
+					r.m_nGuildWarScore += s.m_nGuildWarScore;
+					r.m_nUnitBattleScore += s.m_nUnitBattleScore;
+					r.m_nLenusScore += s.m_nLenusScore;
+					r.m_nHelDefScore += s.m_nHelDefScore;
+					r.m_nScore += s.m_nTotalScore;
+				}
+				list.Add(r);
 			}
-			c.Ack.Put(list).Put(0).Put(rank).Put(list).Put(0).Put(rank);
+			list = list.OrderByDescending(r => r.m_nScore).ToList();
+			int rank = 0, score = 0;
+			for (int i = 0; i < list.Count; i++)
+			{
+				list[i].m_nRank = i + 1;
+				if (list[i].m_nGuildUID == uid)
+				{
+					rank = i + 1;
+					score = list[i].m_nScore;
+				}
+			}
+			c.Ack.Put(list).Put(rank).Put(score).Put(list).Put(rank).Put(score);
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>GuildRankDetail_REQ (bool this week) -> the members' scores (all 0).</summary>
+		/// <summary>GuildRankDetail_REQ (bool this week) -> the members' scores.</summary>
 		[Handler(EEventID.eGuildRankDetail_REQ)]
 		static JError GuildRankDetail(Call c)
 		{
@@ -629,7 +670,7 @@ namespace Server
 			JGuildInfo g = Of(c.Account);
 			if (g != null)
 				foreach (JGuildUserInfo u in g.m_dictGuildUserInfo.Values)
-					list.Add(new JGuildRankUserScore { m_strNick = u.m_strNick, m_sLeaderUnitID = u.m_sUnitID, m_sAccountLv = (short)BattleRewards.Level("AccountLevel", u.m_nAccountExp) });
+					list.Add(RankScore(u));
 			c.Ack.Put(list);
 			return JError.eFRET_OK;
 		}
