@@ -383,10 +383,16 @@ namespace FenviDex
             return true;
         }
 
+        /// <summary>
+        /// bKick: this player was sent away from the guild; otherwise another member left or was
+        /// sent away, and an open guild page asks for the member list again.
+        /// </summary>
         private bool GuildKick_NOT(HostID remote, RmiContext rmiContext, bool bKick)
         {
             if (bKick)
                 _LeaveGuildChat();
+            else if (PageGuildInfo.obj)
+                JNetClient.Obj.GuildList_REQ();
             return true;
         }
 

@@ -23,6 +23,8 @@ namespace Server
 			public HostID Host;
 			public Account Account;
 			public short Channel = 1;
+			/// <summary>The guild whose chat the client is in (the account's is gone once the game server let it leave).</summary>
+			public int Guild = -1;
 		}
 
 		NetServer m_net;
@@ -136,7 +138,7 @@ namespace Server
 				m_proxy.Login_ACK(remote, RmiContext.ReliableSend, false, 0, new JEventBuff().Put(new List<JChatMsg>()));
 				return true;
 			}
-			Client c = new Client { Host = remote, Account = a };
+			Client c = new Client { Host = remote, Account = a, Guild = a.GuildUID };
 			short last;
 			if (heltantChannel && m_lastChannel.TryGetValue(uid, out last))
 				c.Channel = last;
@@ -213,7 +215,7 @@ namespace Server
 			Client c = Find(remote);
 			if (c == null)
 				return true;
-			c.Account.GuildUID = guildUID;
+			c.Account.GuildUID = c.Guild = guildUID;
 			m_proxy.GuildJoin_ACK(remote, RmiContext.ReliableSend, true, Buff(GuildHistory(c.Account)));
 			return true;
 		}
@@ -228,7 +230,10 @@ namespace Server
 			JGuildInfo guild = Guild.Of(joined);
 			Client c = FindAccount(accountUID);
 			if (c != null)
+			{
+				c.Guild = joined.GuildUID;
 				m_proxy.GuildJoinAccept_NOT(c.Host, RmiContext.ReliableSend, guild != null ? guild.m_strGuildName : string.Empty, Buff(GuildHistory(joined)));
+			}
 			return true;
 		}
 
@@ -240,8 +245,10 @@ namespace Server
 			int g = c.Account.GuildUID;
 			if (!disperse)
 			{
-				c.Account.GuildUID = -1;
+				g = c.Guild;
+				c.Account.GuildUID = c.Guild = -1;
 				m_proxy.GuildWithdrawal_ACK(remote, RmiContext.ReliableSend, true);
+				MemberGone(g, remote);
 				return true;
 			}
 			HostID[] members = Hosts(o => g != -1 && o.Account.GuildUID == g);
@@ -263,7 +270,18 @@ namespace Server
 			Client c = FindAccount(accountUID);
 			if (c != null)
 				m_proxy.GuildKick_NOT(c.Host, RmiContext.ReliableSend, true);
+			Client master = Find(remote);
+			if (master != null)
+				MemberGone(master.Account.GuildUID, remote);
 			return true;
+		}
+
+		/// <summary>A member left or was sent away: the guild's other members (but the one who did it) get GuildKick_NOT(false), the sign to ask for the member list again.</summary>
+		void MemberGone(int guildUID, HostID by)
+		{
+			HostID[] members = Hosts(o => guildUID != -1 && o.Account.GuildUID == guildUID && o.Host != by);
+			if (members.Length > 0)
+				m_proxy.GuildKick_NOT(members, RmiContext.ReliableSend, false);
 		}
 
 		/// <summary>Invites an online friend: both get the same code, which PvpServer matches on.</summary>
