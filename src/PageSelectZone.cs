@@ -745,6 +745,15 @@ public class PageSelectZone : PageMgr
         select_raid_lv = lv;
 
         var raid_open_info = GetRaidOpenInfo(m_jDictRaid.m_sRaidID, lv);
+        // The shown raid's time left, as the server sent it, counts down for the stage popup.
+        if (raid_open_info != null)
+        {
+            RemainTime.Set(RemainTime.EType.eGuildRaidProgressTime, raid_open_info.m_nInitRemainTime);
+            RemainTime.Set(RemainTime.EType.eGuildRaidDunProgressTime1, raid_open_info.m_nInitRemainTime1);
+            RemainTime.Set(RemainTime.EType.eGuildRaidDunProgressTime2, raid_open_info.m_nInitRemainTime2);
+            RemainTime.Set(RemainTime.EType.eGuildRaidDunProgressTime3, raid_open_info.m_nInitRemainTime3);
+            RemainTime.Set(RemainTime.EType.eGuildRaidDunProgressTime4, raid_open_info.m_nInitRemainTime4);
+        }
 
         // A level that is not open shows the full daily allowance as remaining.
         _refresh_raid_remain_cnt(raid_open_info != null ? raid_open_info.m_sPlayCnt : Info.Statics.m_byGuildRaidDailyPlay);

@@ -282,11 +282,13 @@ public class PageSetParty : PageSetPartyCommon
 
 	public void StartParty()
 	{
-		if (Info.partyList.GetPartyCount() == 0)
+		// The guild raid's party and the team lent to it are full teams (PageGuildRaidJoinUser shows three units of each).
+		int minCount = m_basePartyType == PartyType.GuildRaid || m_basePartyType == PartyType.GuildRaidHelper ? Info.partyList.GetPartyMaxCount(m_basePartyType) : 1;
+		if (Info.partyList.GetPartyCount() < minCount)
 		{
 			PageMsgBox msg_box = PageMgr.AddMsgBox();
 			msg_box.SetTitle("UI0116");
-			msg_box.SetConfirm(STR.Get("UI1347", "1"));
+			msg_box.SetConfirm(STR.Get("UI1347", minCount.ToString()));
 			return;
 		}
 

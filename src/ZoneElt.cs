@@ -155,7 +155,7 @@ public class ZoneElt : MonoBehaviour
 			return;
 		if (!m_bPlayable)
 		{
-			PageMgr.AddSystemMessage("UI0129");
+			PageMgr.AddSystemMessage("UI0139");
 			return;
 		}
 

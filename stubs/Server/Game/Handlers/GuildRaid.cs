@@ -26,7 +26,8 @@ namespace Server
 	/// cleared, else the boss. Each member has GuildRaidDailyPlay plays a day per
 	/// raid and may buy more (GetGuildRaidPlayCntBuyCubic cubic). When the boss dies every member
 	/// gets the raid's reward to take: ceil(RewardDonatePt x MaxRewardRatio / 100) x 100 guild war
-	/// points. Members lend a team (GuildRaidTeamSet) that others take along as helpers.
+	/// points. Members lend a team (GuildRaidTeamSet) that others take along as helpers. A raid's
+	/// time (DunProgressTime minutes from its opening) is sent as the seconds left.
 	/// </summary>
 	static class GuildRaid
 	{
@@ -36,6 +37,8 @@ namespace Server
 			public List<short> Clears = new List<short>();
 			public Dictionary<int, float> Damage = new Dictionary<int, float>();
 			public Dictionary<int, short> DunClears = new Dictionary<int, short>();
+			/// <summary>The end of the raid's time (its opening plus DunProgressTime minutes).</summary>
+			public DateTime EndsAt;
 		}
 
 		static readonly Dictionary<int, List<Raid>> s_raids = new Dictionary<int, List<Raid>>();
@@ -96,6 +99,7 @@ namespace Server
 			v.m_sClearCnt2 = r.Clears.Count > 1 ? r.Clears[1] : (short)0;
 			v.m_sClearCnt3 = r.Clears.Count > 2 ? r.Clears[2] : (short)0;
 			v.m_sClearCnt4 = r.Clears.Count > 3 ? r.Clears[3] : (short)0;
+			v.m_nInitRemainTime = Math.Max(0, (int)(r.EndsAt - DateTime.Now).TotalSeconds);
 			return v;
 		}
 
@@ -144,7 +148,7 @@ namespace Server
 
 			Raid raid = new Raid();
 			raid.Info = new JGuildRaidInfo { m_nGuildRaidUID = s_nextUID++, m_sGuildRaidID = id, m_sGuildRaidLv = lv, m_fRemainHP = 1f };
-			raid.Info.m_nInitRemainTime = row.Int("DunProgressTime") * 60;
+			raid.EndsAt = DateTime.Now.AddMinutes(row.Int("DunProgressTime"));
 			for (int n = 1; row.Str("DunID" + n).Length > 0 && row.Int("DunID" + n) > 0; n++)
 				raid.Clears.Add((short)Math.Max(1, (int)(row.Int("PlayCnt" + n, 1) * Ratio(lvRow, "MaxDunCntRatio"))));
 			RaidsOf(c.Account).Add(raid);
