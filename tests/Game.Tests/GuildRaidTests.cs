@@ -13,7 +13,8 @@ using Xunit;
 // (PopupSetParty, GuildRaidDun_REQ) -> PopupGuildRaidJoinUser (members who lend a team) ->
 // GuildRaidStart_REQ -> scene "Battle" -> GuildRaidFinish_REQ -> PopupBattleTitle -> back to the
 // map; after the four dungeons the boss (World.Type.GuildRaid, its HP kept between fights); the
-// reward of a dead boss (GuildRaidRewardList_REQ, GuildRaidRewardReceipt_REQ).
+// reward of a dead boss (GuildRaidRewardList_REQ, GuildRaidRewardReceipt_REQ); the raid's time left
+// (the "less than 5 minutes" question of a later stage).
 [CleanLog]
 public class GuildRaidTests
 {
@@ -60,15 +61,9 @@ public class GuildRaidTests
 	{
 		GameSession.Click(Map + stage);
 		GameSession.Click("PopupGuildRaidDunInfo/Board/BtnSetParty");
-		// A stage after the first warns that less than 5 minutes are left (nothing in the client
-		// sets the raid's time left): yes goes on to the party.
-		if (PageMsgBox.obj != null)
-			GameSession.Click("MsgBox/Board/BtnYes");
-		Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
-		SetPartyInven inven = PageSetParty.obj.uiInven;
-		for (int i = 0; i < inven.listInvenSlot.Count && Info.partyList.GetPartyCount() < 3; i++)
-			if (!Info.partyList.IsExist(inven.listInvenSlot[i].slotUID))
-				GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + inven.listInvenSlot[i].name);
+		// The raid has more than 5 minutes left: no question before the party.
+		Assert.Null(PageMsgBox.obj);
+		Party(3);
 		GameSession.Click("PopupSetParty/Board/BtnStart");
 
 		Adventure.Expect(() => PageGuildRaidJoinUser.obj != null, "PopupGuildRaidJoinUser");
@@ -85,6 +80,30 @@ public class GuildRaidTests
 		Assert.True(GameSession.RunUntil(() => PageBattleTitle.obj != null
 			&& GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), 240f),
 			"The fight did not end. Last screen:\n" + GameSession.Screen());
+	}
+
+	/// <summary>Fills the open party popup up to count units.</summary>
+	static void Party(int count)
+	{
+		Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
+		SetPartyInven inven = PageSetParty.obj.uiInven;
+		for (int i = 0; i < inven.listInvenSlot.Count && Info.partyList.GetPartyCount() < count; i++)
+			if (!Info.partyList.IsExist(inven.listInvenSlot[i].slotUID))
+				GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + inven.listInvenSlot[i].name);
+		for (int n = 0; n < 10 && Info.partyList.GetPartyCount() > count; n++)
+			GameSession.Click("PopupSetParty/Board/PartyInfo/PartySlot" + (Info.partyList.GetPartyCount() - 1));
+	}
+
+	/// <summary>From the gate (or the guild page) to the map of raid 1 (its lock, or its stages once open).</summary>
+	static void EnterRaid(bool fromGate = true)
+	{
+		if (fromGate)
+			GuildTests.OpenGuild();
+		GameSession.Click("PageGuildInfo/Board/BoardGuildInfo/GuildInfo/BtnGroup/GuildRaid");
+		Adventure.Expect(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null && PageLoading.obj == null, "the raid map");
+		GameSession.Wait(1f);
+		GameSession.Click("PageSelectZone/FrameChapter/List/Contents/Elt001");
+		GameSession.Wait(1f);
 	}
 
 	/// <summary>The result's button asks for the raid list again, which brings the map back.</summary>
@@ -111,13 +130,8 @@ public class GuildRaidTests
 		Account lender = Member("Lender", Info.myGuild.guildUID), second = Member("Second" + tick, Info.myGuild.guildUID);
 		try
 		{
-			GameSession.Click("PageGuildInfo/Board/BoardGuildInfo/GuildInfo/BtnGroup/GuildRaid");
-			Adventure.Expect(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null && PageLoading.obj == null, "the raid map");
-			GameSession.Wait(1f);
-
 			// Raid 1 at level 1 (free to open), opened by the master: its 4 dungeons and the boss.
-			GameSession.Click("PageSelectZone/FrameChapter/List/Contents/Elt001");
-			GameSession.Wait(1f);
+			EnterRaid(false);
 			GameSession.Click("PageSelectZone/GroupRaid/BtnOpen");
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Adventure.Expect(() => PageSelectZone.listOpenRaidInfo.Count == 1, "the opened raid");
@@ -128,6 +142,10 @@ public class GuildRaidTests
 			string[] stages = { "4002", "4003", "4004", "4005", "4001" };
 			for (int i = 0; i < stages.Length; i++)
 				Assert.Contains("text " + Map + "Nomal0" + (i + 1) + "/Name = \"DUN_NAME_" + stages[i] + "\"", screen);
+
+			// A stage whose dungeon before it is not cleared is locked.
+			GameSession.Click(Map + "Nomal02");
+			Assert.Contains("SystemMessage/Frame/Text = \"" + STR.Get("UI0139") + "\"", GameSession.Screen());
 
 			// The first dungeon, with Lender's team along: won, it has no clear left.
 			Fight("Nomal01", World.Type.Battle);
@@ -176,6 +194,41 @@ public class GuildRaidTests
 			Assert.NotNull(PageMultipleReward.obj);
 			lock (Accounts.Sync)
 				Assert.Equal(points + 100, Popups.ServerAccount.Data.m_nGuildWarPoint);
+			Popups.CloseAll();
+
+			// The raid again, opened with 4 minutes (DunProgressTime) to go; Lender clears its first
+			// dungeon. The next stage asks whether to go on with less than 5 minutes left; yes opens
+			// the party, which takes a full team only.
+			Adventure.BackToGate();
+			EnterRaid();
+			Dictionary<string, string> row = Sheets.Find("GuildRaid", "RaidID", "1");
+			string time = row["DunProgressTime"];
+			try
+			{
+				row["DunProgressTime"] = "4";
+				GameSession.Click("PageSelectZone/GroupRaid/BtnOpen");
+				GameSession.Click("MsgBox/Board/BtnYes");
+				Adventure.Expect(() => PageSelectZone.playGuildRaidUID != -1 && PageSelectZone.playGuildRaidUID != raid, "the raid opened again");
+			}
+			finally
+			{
+				row["DunProgressTime"] = time;
+			}
+			Play(lender, PageSelectZone.playGuildRaidUID, 0, 0f);
+			Adventure.BackToGate();
+			EnterRaid();
+			GameSession.Click(Map + "Nomal02");
+			Assert.InRange(RemainTime.Get(RemainTime.EType.eGuildRaidProgressTime), 1, 240);
+			GameSession.Click("PopupGuildRaidDunInfo/Board/BtnSetParty");
+			Assert.Contains("MsgBox/Board/Inner/Text = \"" + STR.Get("UI1826", "5") + "\"", GameSession.Screen());
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Party(2);
+			GameSession.Click("PopupSetParty/Board/BtnStart");
+			Assert.Contains("MsgBox/Board/Inner/Text = \"" + STR.Get("UI1347", "3") + "\"", GameSession.Screen());
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Party(3);
+			GameSession.Click("PopupSetParty/Board/BtnStart");
+			Adventure.Expect(() => PageGuildRaidJoinUser.obj != null, "PopupGuildRaidJoinUser");
 		}
 		finally
 		{

@@ -1,12 +1,14 @@
 using System;
 using FenviDex;
 using JEvtSys;
+using Nettention.Proud;
 using Server;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job "guild": the gate's Guild building -> scene "Guild" (PageGuildInfo): create a guild, donate,
-// level the lobby up; join another player's guild from the list; send a member a gift.
+// level the lobby up; join another player's guild from the list; send a member a gift and take one;
+// the ranking tab (detail, rewards, help); a member's leaving seen by the master.
 [CleanLog]
 public class GuildTests
 {
@@ -72,24 +74,31 @@ public class GuildTests
 			if (PageGuildNotice.obj != null)
 				GameSession.Click("PopupGuildNotice/Board/BtnClose");
 
-			// A donation of type 1 turns 1000 gold into 10 guild points and 10 of the player's.
-			GameSession.Click(Root + "BoardGuildInfo/GuildInfo/BtnGroup/Donate");
-			GameSession.Click("PopupGuildDonate/Board/BtnDonate");
-			Assert.True(GameSession.RunUntil(() => Info.myGuild.guildPt == 10, 5f), GameSession.Screen());
-			Assert.Equal(10, Info.jAccountInfo.m_nUserDonatePoint);
-			Assert.Contains("MyGuildPt/Val = \"10\"", GameSession.Screen());
+			// A donation of type 1 turns 1000 gold into 10 guild points and 10 of the player's; the
+			// day allows DailyDonateMax (30) points: three donations, the fourth is refused.
+			for (int n = 1; n <= 4; n++)
+			{
+				GameSession.Click(Root + "BoardGuildInfo/GuildInfo/BtnGroup/Donate");
+				GameSession.Click("PopupGuildDonate/Board/BtnDonate");
+				GameSession.RunUntil(() => Info.myGuild.guildPt == 10 * n, 3f);
+			}
+			Assert.Equal(30, Info.myGuild.guildPt);
+			Assert.Equal(30, Info.jAccountInfo.m_nUserDonatePoint);
+			Assert.NotNull(PageGuildDonate.obj);
+			Assert.Contains("DailyGuildPt/Val = \"30/30\"", GameSession.Screen());
+			GameSession.Click("PopupGuildDonate/Board/BtnClose");
 
 			// The lobby's level 2 costs 1000 guild points (GuildLv GuildReqPoint of level 2): the
 			// guild is given them, the player comes back and levels up from the settings.
 			lock (Accounts.Sync)
-				Guild.Of(Popups.ServerAccount).m_nDonatePoint = 1010;
+				Guild.Of(Popups.ServerAccount).m_nDonatePoint = 1030;
 			BackToGate();
 			OpenGuild();
 			GameSession.Click(Root + "BoardGuildInfo/GuildInfo/GuildTitle/BtnSetting");
 			GameSession.Click("PopupGuildSetting/Board/Lobby/BtnLvUp");
 			GameSession.Click("PopupGuildLevelUp/Board/BtnLevelup");
 			Assert.True(GameSession.RunUntil(() => Info.myGuild.guildLv == 2, 5f), GameSession.Screen());
-			Assert.Equal(10, Info.myGuild.guildPt);
+			Assert.Equal(30, Info.myGuild.guildPt);
 			Assert.Contains("PersonList/PersonCnt = \"1 / 30\"", GameSession.Screen());
 		}
 		finally
@@ -133,9 +142,137 @@ public class GuildTests
 			Assert.True(GameSession.RunUntil(() => Info.jAccountInfo.m_sGogi == gogi + Info.Statics.m_sGuildGiftRewardGogi, 5f), GameSession.Screen());
 			lock (Accounts.Sync)
 				Assert.Equal(Info.Statics.m_nGuildGiftRewardGold, other.GuildGifts[0].m_nGiftGold);
+
+			// The master gifts back: the gifts popup lists the gift over at least four rows (the
+			// rest blank), and Take all turns it into gold.
+			JEvent send = new JEvent(EEventID.eGuildGiftSend_REQ);
+			send.Write().Put(Info.jAccountInfo.m_nAccountUID);
+			Assert.Equal(JError.eFRET_OK, GameClient.Request(Ports.Game, send, other.UID, (short)other.Data.m_sAuthCode).m_eRetValue);
+			int gold = Info.jAccountInfo.m_nGold;
+			Popups.CloseAll();
+			GameSession.Click(Root + "BoardGuildInfo/GuildInfo/GuildPoint/BtnGift");
+			Assert.True(GameSession.RunUntil(() => PageGetGuildGift.obj != null, 5f), GameSession.Screen());
+			string gifts = GameSession.Screen();
+			Assert.Contains("ScrollRect/GiftElt1/Board/Name = \"" + name + "\"", gifts);
+			Assert.NotNull(PageGetGuildGift.obj.rtScrollRect.FindChild("GiftElt4"));
+			Assert.Equal(Info.Statics.m_nGuildGiftRewardGold, Info.myGuild.giftGold);
+			GameSession.Click("PopupGetGuildGift/Board/BtnGetAll");
+			Assert.True(GameSession.RunUntil(() => Info.jAccountInfo.m_nGold == gold + Info.Statics.m_nGuildGiftRewardGold, 5f), GameSession.Screen());
 		}
 		finally
 		{
+			BackToGate();
+		}
+	}
+
+	[Fact]
+	public void TheRankingTabRanksTheGuildsByTheirMembersScoresWithDetailRewardAndHelp()
+	{
+		string rank = Root + "BoardGuildInfo/GuildPerson/RankList/";
+		LeaveGuild();
+		OtherWithGuild("Rival" + Environment.TickCount % 10000);
+		OpenGuild();
+		int arena;
+		lock (Accounts.Sync)
+			arena = Popups.ServerAccount.ArenaScore;
+		try
+		{
+			string name = "Ranked" + Environment.TickCount % 10000;
+			GameSession.Click(Root + "BoardFreelancer/InfoPanel/BtnCreate");
+			GameSession.Type("PopupGuildCreate/Board/Input", name);
+			GameSession.Click("PopupGuildCreate/Board/BtnCreate");
+			Assert.True(GameSession.RunUntil(() => Info.myGuild.guildUID != -1, 5f), GameSession.Screen());
+			if (PageGuildNotice.obj != null)
+				GameSession.Click("PopupGuildNotice/Board/BtnClose");
+
+			// A guild scores what its members hold in the arena (unit battle), Lenus and the
+			// Heltant defence: the player's arena score puts his guild first.
+			lock (Accounts.Sync)
+				Popups.ServerAccount.ArenaScore = 100000;
+			GameSession.Click(Root + "BoardGuildInfo/GuildPerson/TabRank");
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("GuildRankElt/Rank = \"" + STR.Get("UI0474", "1") + "\""), 5f), GameSession.Screen());
+			string screen = GameSession.Screen();
+			Assert.Contains("ScrollRect/RankElt_0/Name = \"" + name + "\"", screen);
+
+			// The own row's detail: the members and their scores.
+			GameSession.Click(rank + "GuildRankElt/BtnDetail");
+			Assert.True(GameSession.RunUntil(() => PageGuildRankDetail.obj != null, 5f), GameSession.Screen());
+			Assert.Contains("GuildRankDetailElt0/UnitBattle = \"100000\"", GameSession.Screen());
+			GameSession.Click("PopupGuildRankDetail/Board/BtnClose");
+
+			// Another guild's row: its totals.
+			string other = null;
+			foreach (string line in screen.Split('\n'))
+				if (line.Contains("ScrollRect/RankElt_1/Name = "))
+					other = line.Substring(line.IndexOf(" = ") + 3);
+			Assert.NotNull(other);
+			GameSession.Click(rank + "ScrollGroup/ScrollRect/RankElt_1");
+			Assert.Contains("PopupGuildRankDetail/Board/Title = " + other, GameSession.Screen());
+			GameSession.Click("PopupGuildRankDetail/Board/BtnClose");
+
+			// The rewards of the guild's place (RewardGuildRank: places 1-100 get 1000 gold, 10 cubic) and the help.
+			GameSession.Click(rank + "BtnReward");
+			string rewards = GameSession.Screen();
+			Assert.Contains("PopupGuildRankReward/Board/MyReward/Rank = \"" + STR.Get("UI0474", "1") + "\"", rewards);
+			Assert.Contains("PopupGuildRankReward/Board/MyReward/RewardList/Reward2/Text = \"10\"", rewards);
+			Assert.Contains("GuildRankRewardElt0/RankMax = \"~" + STR.Get("UI0474", "100") + "\"", rewards);
+			GameSession.Click("PopupGuildRankReward/Board/BtnClose");
+			GameSession.Click(rank + "BtnHelp");
+			Assert.Contains("HelpSimpleTextElt(Clone)/Text = \"" + STR.Get("HELP_DESC_16") + "\"", GameSession.Screen());
+		}
+		finally
+		{
+			lock (Accounts.Sync)
+				Popups.ServerAccount.ArenaScore = arena;
+			BackToGate();
+		}
+	}
+
+	[Fact]
+	public void AMemberWhoLeavesIsGoneFromTheMastersOpenList()
+	{
+		LeaveGuild();
+		OpenGuild();
+		NetClient chat = new NetClient();
+		ChatC2S.Proxy proxy = new ChatC2S.Proxy();
+		chat.AttachProxy(proxy);
+		try
+		{
+			string tick = (Environment.TickCount % 10000).ToString();
+			GameSession.Click(Root + "BoardFreelancer/InfoPanel/BtnCreate");
+			GameSession.Type("PopupGuildCreate/Board/Input", "Stay" + tick);
+			GameSession.Click("PopupGuildCreate/Board/BtnCreate");
+			Assert.True(GameSession.RunUntil(() => Info.myGuild.guildUID != -1, 5f), GameSession.Screen());
+
+			// Another player joins and is online: his chat client logs in.
+			Account o;
+			lock (Accounts.Sync)
+			{
+				o = Accounts.Login("Goer" + tick + "@guild", 1);
+				o.Data.m_strNick = "Goer" + tick;
+			}
+			JEvent join = new JEvent(EEventID.eGuildJoinReq_REQ);
+			join.Write().Put(Info.myGuild.guildUID);
+			Assert.Equal(JError.eFRET_OK, GameClient.Request(Ports.Game, join, o.UID, (short)o.Data.m_sAuthCode).m_eRetValue);
+			ErrorInfo joined = null;
+			chat.JoinServerCompleteHandler = (info, reply) => joined = info;
+			chat.Connect(new NetConnectionParam { serverIP = "127.0.0.1", serverPort = (ushort)Ports.Chat, protocolVersion = new Nettention.Proud.Guid(JP2P.Vars.m_Version) });
+			Assert.True(GameSession.RunUntil(() => { chat.FrameMove(); return joined != null; }, 5f));
+			proxy.Login_REQ(HostID.HostID_Server, RmiContext.ReliableSend, o.UID, (short)o.Data.m_sAuthCode, false);
+			BackToGate();
+			OpenGuild();
+			Assert.Contains("/Name = \"Goer" + tick + "\"", GameSession.Screen());
+
+			// He leaves, as his game does: the game server, then the chat server; the master's open
+			// page lists the guild again.
+			JEvent leave = new JEvent(EEventID.eGuildWithdrawal_REQ);
+			Assert.Equal(JError.eFRET_OK, GameClient.Request(Ports.Game, leave, o.UID, (short)o.Data.m_sAuthCode).m_eRetValue);
+			proxy.GuildWithdrawal_REQ(HostID.HostID_Server, RmiContext.ReliableSend);
+			Assert.True(GameSession.RunUntil(() => Info.myGuild.userCnt == 1 && !GameSession.Screen().Contains("Goer" + tick), 5f), GameSession.Screen());
+		}
+		finally
+		{
+			chat.Disconnect();
 			BackToGate();
 		}
 	}
