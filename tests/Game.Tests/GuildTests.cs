@@ -243,6 +243,13 @@ public class GuildTests
 			GameSession.Type("PopupGuildCreate/Board/Input", "Stay" + tick);
 			GameSession.Click("PopupGuildCreate/Board/BtnCreate");
 			Assert.True(GameSession.RunUntil(() => Info.myGuild.guildUID != -1, 5f), GameSession.Screen());
+			// The master's chat client is on the chat server (ChatTests' first test points it at one of its own).
+			if (Info._dictDBInfo[Info._sSelectServerUID].ChatPort != Ports.Chat)
+			{
+				Info._dictDBInfo[Info._sSelectServerUID].ChatPort = (ushort)Ports.Chat;
+				JChatClient.Clear();
+			}
+			Assert.True(GameSession.RunUntil(() => JChatClient.Obj.IsConnected(), 15f));
 
 			// Another player joins and is online: his chat client logs in.
 			Account o;
