@@ -1513,16 +1513,19 @@ public partial class Info
 
 	/// <summary>
 	/// Loot held that has no further use and is sold for gold: items (and pieces) that no
-	/// composition needs and that have a sell price. Returns the gold they bring.
+	/// unit's equipment still needs (GetEquipableUnit) and that have a sell price. Returns the
+	/// gold they bring.
 	/// </summary>
 	public static int GetSellItems(ref List<JRewardInfo> listSell)
 	{
 		listSell.Clear();
 		int nGold = 0;
+		List<short> listUnit = new List<short>();
+		Func<short, bool> needed = id => { listUnit.Clear(); GetEquipableUnit(id, ref listUnit); return listUnit.Count > 0; };
 		foreach (JItemInfo item in jAccountInfo.m_dictItem.Values)
 		{
 			JDictItemInfo dict = Item.GetItem(item.m_sItemID);
-			if (dict == null || dict.m_sCompExpressionID > 0 || dict.m_nSellPrice <= 0 || item.m_nItemCnt <= 0)
+			if (dict == null || dict.m_nSellPrice <= 0 || item.m_nItemCnt <= 0 || needed(item.m_sItemID))
 				continue;
 			listSell.Add(new JRewardInfo(EMoneyType.eItem, item.m_sItemID, item.m_nItemCnt));
 			nGold += dict.m_nSellPrice * item.m_nItemCnt;
@@ -1530,7 +1533,7 @@ public partial class Info
 		foreach (JItemPieceInfo piece in jAccountInfo.m_dictItemPiece.Values)
 		{
 			JDictItemInfo dict = Item.GetItem(piece.m_sItemPieceID);
-			if (dict == null || dict.m_sCompExpressionID > 0 || dict.m_nPiecePrice <= 0 || piece.m_nItemPieceCnt <= 0)
+			if (dict == null || dict.m_nPiecePrice <= 0 || piece.m_nItemPieceCnt <= 0 || needed(piece.m_sItemPieceID))
 				continue;
 			listSell.Add(new JRewardInfo(EMoneyType.eItemPiece, piece.m_sItemPieceID, piece.m_nItemPieceCnt));
 			nGold += dict.m_nPiecePrice * piece.m_nItemPieceCnt;

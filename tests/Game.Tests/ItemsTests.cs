@@ -5,7 +5,9 @@ using Xunit;
 
 // Job "inventory and items": the top bar's Bag -> PopupInven; a cell shows its item; Use of a random
 // box -> PopupRandomBoxUse -> Open (RandomBoxUse_REQ) -> PopupMultipleReward; Sell -> PopupItemSell ->
-// confirm (ItemSell_REQ); Use of the account level-up book (ConsumeItemAccountLvUp_REQ) -> PopupLevelUp.
+// confirm (ItemSell_REQ); Use of the account level-up book (ConsumeItemAccountLvUp_REQ) -> PopupLevelUp;
+// Use of an equipment material -> PopupGainPlace; the Making tab (MakingItemElt rows, Making_REQ ->
+// PopupAnimMakingItem).
 [CleanLog]
 public class ItemsTests
 {
@@ -15,11 +17,16 @@ public class ItemsTests
 	/// <summary>Opens the bag and taps the cell of a consume item (its name in the selection), false if the bag has none.</summary>
 	static bool OpenBagAt(short consumeID)
 	{
+		return OpenBagAt("CONSUME_NAME_" + consumeID);
+	}
+
+	static bool OpenBagAt(string name)
+	{
 		Popups.Open("TopBar/Menu/Bag", () => PageInven.obj != null && GameSession.Buttons().Contains(Cells + 0));
 		for (int i = 0; GameSession.Buttons().Contains(Cells + i); i++)
 		{
 			GameSession.Click(Cells + i);
-			if (GameSession.Screen().Contains(Selected + "Info/Name = \"CONSUME_NAME_" + consumeID + "\""))
+			if (GameSession.Screen().Contains(Selected + "Info/Name = \"" + name + "\""))
 				return true;
 		}
 		return false;
@@ -104,6 +111,63 @@ public class ItemsTests
 			lock (Accounts.Sync)
 				Popups.ServerAccount.Data.m_nExp = serverExp;
 			Info.jAccountInfo.m_nExp = exp;
+		}
+	}
+	[Fact]
+	public void AnEquipmentMaterialShowsTheDungeonsThatDropItAndTheUnitsThatNeedIt()
+	{
+		try
+		{
+			Assert.True(OpenBagAt("ITEM_NAME_1"), GameSession.Screen());
+			GameSession.Click(Selected + "BtnUse");
+			Assert.True(GameSession.RunUntil(() => PageGainPlace.obj != null, 5f));
+			const string Content = "PopupGainPlace/Board/Scroll/Content/";
+			// Random box 1 (item 1 or a potion) is the drop of dungeons 1 and 2; units 1..3 promote their equipment with it.
+			string screen = GameSession.Screen();
+			Assert.Contains(Content + "Elt0/Name = \"DUN_NAME_1\"", screen);
+			Assert.Contains(Content + "Elt1/Name = \"DUN_NAME_2\"", screen);
+			Assert.DoesNotContain(Content + "GainDeco/Desc", screen);
+			Assert.Equal(3, PageGainPlace.obj.trGainScrollRect.GetComponentsInChildren<DynamicSlot>().Length);
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+
+	[Fact]
+	public void MakingTurnsTheMaterialsIntoTheRecipesResultAndRefusesWithoutEnough()
+	{
+		const string Making = "PopupInven/Right/MakingItem/";
+		try
+		{
+			Popups.Open("TopBar/Menu/Bag", () => PageInven.obj != null);
+			GameSession.Click("PopupInven/TypeTabs/Making");
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("Content/Elt1/Name = \"CONSUME_NAME_26 UI2146\""), 5f), GameSession.Screen());
+			// Recipe 1, selected first: a training stone (consume 3) makes an exp potion (consume 2).
+			int stones = Have(EMoneyType.eConsumeItem, 3), potions = Have(EMoneyType.eConsumeItem, 2);
+			Assert.Contains(Making + "Info/Name = \"CONSUME_NAME_2\"", GameSession.Screen());
+
+			// More than the stones held: refused on the spot.
+			GameSession.Type(Making + "Count/Input", (stones + 1).ToString());
+			Assert.Contains(Making + "MaterialList/Elt0/Amount = \"CONSUME_NAME_3 (" + stones + "/" + (stones + 1) + ")\"", GameSession.Screen());
+			GameSession.Click(Making + "BtnMake");
+			Assert.Null(PageMsgBox.obj);
+			Assert.Contains("SystemMessage/Frame/Text = \"UI2166\"", GameSession.Screen());
+
+			GameSession.Type(Making + "Count/Input", "2");
+			GameSession.Click(Making + "BtnMake");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("PopupAnimMakingItem/Board/Panel/Success = \"2 UI2163\""), 20f), GameSession.Screen());
+			Assert.Equal(stones - 2, Have(EMoneyType.eConsumeItem, 3));
+			Assert.Equal(potions + 2, Have(EMoneyType.eConsumeItem, 2));
+			lock (Accounts.Sync)
+				Assert.Equal(potions + 2, Rewards.Amount(Popups.ServerAccount, (byte)EMoneyType.eConsumeItem, 2));
+			Assert.Contains(Making + "MaterialList/Elt0/Amount = \"CONSUME_NAME_3 (" + (stones - 2) + "/1)\"", GameSession.Screen());
+		}
+		finally
+		{
+			Popups.CloseAll();
 		}
 	}
 }

@@ -39,6 +39,39 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void LootNoUnitNeedsIsOfferedWhenTheShopOpensAndSoldAllAtOnce()
+	{
+		// Item 2 (sell price 50) is in no equipment's promotion; item 1 (the promotion material) is kept.
+		GameSession.EnsureAtGate();
+		JClass.JDropInfo drop = new JClass.JDropInfo();
+		lock (Accounts.Sync)
+			Rewards.Give(Popups.ServerAccount, (byte)JClass.EMoneyType.eItem, 2, 2, drop, null);
+		Info.jAccountInfo.InsertItem(drop);
+		int gold = Info.jAccountInfo.m_nGold, material = Info.jAccountInfo.GetAmount(JClass.EMoneyType.eItem, 1);
+		Popups.Open("TopBar/Menu/Shop", () => PageMultipleSell.obj != null);
+		try
+		{
+			Assert.Contains("PopupMultipleSell/Board/ItemList/ResultGoldInfo/TotalPrice = \"100\"", GameSession.Screen());
+			Assert.DoesNotContain("PopupMultipleSell/Board/ItemList/Reward_1", GameSession.Screen());
+			GameSession.Click("PopupMultipleSell/Board/BtnSell");
+			Assert.True(GameSession.RunUntil(() => PageMultipleSell.obj == null, 10f), GameSession.Screen());
+			Assert.Equal(gold + 100, Info.jAccountInfo.m_nGold);
+			Assert.Equal(0, Info.jAccountInfo.GetAmount(JClass.EMoneyType.eItem, 2));
+			Assert.Equal(material, Info.jAccountInfo.GetAmount(JClass.EMoneyType.eItem, 1));
+			lock (Accounts.Sync)
+				Assert.Equal(gold + 100, Popups.ServerAccount.Data.m_nGold);
+
+			// Nothing left to offer: the shop opens on its own.
+			Popups.Open("TopBar/Menu/Shop", () => PageShop.obj != null && GameSession.Buttons().Contains(Popups.ShopElt(1) + "/BuyButton"));
+			Assert.Null(PageMultipleSell.obj);
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+
+	[Fact]
 	public void ChargeWaitsForTheStoreWhichAnswersUnpaidAndNothingIsAdded()
 	{
 		Popups.Open("TopBar/Menu/Cash", () => PageVIP.obj != null);

@@ -139,7 +139,8 @@ namespace Server
 		/// <summary>
 		/// Making_REQ (recipe, assist item, assist count, times) -> OnMaking_ACK: the Making row's
 		/// DemandType/ID/Cnt n (times over) make ResultCnt of the result each time, with chance
-		/// Prob; the materials' new totals, what was made, the times and the recipe's limit.
+		/// Prob (the data holds no assist item); the materials' new totals, what was made, the
+		/// times and how many succeeded (PageAnimMakingItem.SetInfo shows successes and failures).
 		/// </summary>
 		[Handler(EEventID.eMaking_REQ)]
 		static JError Making(Call c)
@@ -168,12 +169,16 @@ namespace Server
 			}
 			double prob = double.Parse(row.Str("Prob", "1"), System.Globalization.CultureInfo.InvariantCulture);
 			JDropInfo drop = new JDropInfo();
+			int made = 0;
 			for (int i = 0; i < times; i++)
 				if (s_random.NextDouble() < prob)
+				{
 					Rewards.Give(c.Account, (byte)row.Int("ResultType"), (short)row.Int("ResultID"), row.Int("ResultCnt", 1), drop, null);
+					made++;
+				}
 			if (row.Int("TimesLimitType") != 0)
 				c.Data.m_dictMakingTimesLimitInfo[uid] = (short)(done + times);
-			c.Ack.Put(uid).Put(mats).Put(drop).Put(times).Put(row.Int("TimesLimit"));
+			c.Ack.Put(uid).Put(mats).Put(drop).Put(times).Put(made);
 			return JError.eFRET_OK;
 		}
 
