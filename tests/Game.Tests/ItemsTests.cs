@@ -7,7 +7,8 @@ using Xunit;
 // box -> PopupRandomBoxUse -> Open (RandomBoxUse_REQ) -> PopupMultipleReward; Sell -> PopupItemSell ->
 // confirm (ItemSell_REQ); Use of the account level-up book (ConsumeItemAccountLvUp_REQ) -> PopupLevelUp;
 // Use of an equipment material -> PopupGainPlace; the Making tab (MakingItemElt rows, Making_REQ ->
-// PopupAnimMakingItem).
+// PopupAnimMakingItem); gacha tickets in the dimension: PopupUseGachaTicket -> one pull, or pulls
+// in a row (PopupContinuousUsing) until stopped.
 [CleanLog]
 public class ItemsTests
 {
@@ -169,5 +170,66 @@ public class ItemsTests
 		{
 			Popups.CloseAll();
 		}
+	}
+	[Fact]
+	public void GachaTicketsPullInARowUntilStoppedThenOneAtATime()
+	{
+		// Three gold ten-pull tickets (consume 17): each pays one ten-pull of the dimension in place of its gold.
+		GameSession.EnsureAtGate();
+		JDropInfo drop = new JDropInfo();
+		lock (Accounts.Sync)
+			Rewards.Give(Popups.ServerAccount, (byte)EMoneyType.eConsumeItem, 17, 3, drop, null);
+		Info.jAccountInfo.InsertItem(drop);
+		Lobby.Enter("RandomBox", "Dimension", () => PageDimension.obj != null);
+		try
+		{
+			GameSession.Wait(1f);
+			int gold = Info.jAccountInfo.m_nGold;
+			GameSession.Click("PageDimension/Gold/Purchase10");
+			Adventure.Expect(() => PageUseGachaTicket.obj != null, "PopupUseGachaTicket");
+			Assert.Contains("PopupUseGachaTicket/Board/Have = \"3\"", GameSession.Screen());
+			GameSession.Click("PopupUseGachaTicket/Board/BtnContinuous");
+			// The first pull's rewards; once they are closed the next pull waits a second, and Stop ends the run.
+			Adventure.Expect(() => PageMultipleReward.obj != null && PageContinuousUsing.obj != null, "the first pull of the run");
+			CloseReward();
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupContinuousUsing/Board/BtnCancel"), "the run going on");
+			GameSession.Click("PopupContinuousUsing/Board/BtnCancel");
+			Adventure.Expect(() => PageMsgBox.obj != null, "the run's summary");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => PageMultipleReward.obj != null, "what the run brought");
+			CloseReward();
+			Assert.Equal(2, Have(EMoneyType.eConsumeItem, 17));
+
+			GameSession.Click("PageDimension/Gold/Purchase10");
+			Adventure.Expect(() => PageUseGachaTicket.obj != null, "PopupUseGachaTicket");
+			GameSession.Click("PopupUseGachaTicket/Board/BtnUse");
+			Adventure.Expect(() => PageMultipleReward.obj != null, "the pull's rewards");
+			CloseReward();
+			Assert.Equal(1, Have(EMoneyType.eConsumeItem, 17));
+			Assert.Equal(gold, Info.jAccountInfo.m_nGold);
+			lock (Accounts.Sync)
+				Assert.Equal(1, Rewards.Amount(Popups.ServerAccount, (byte)EMoneyType.eConsumeItem, 17));
+		}
+		finally
+		{
+			Popups.CloseAll();
+			if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Dimension")
+				Lobby.Back();
+		}
+	}
+
+	/// <summary>Taps the reward list's OK until it is gone (it takes taps once its rewards are shown).</summary>
+	static void CloseReward()
+	{
+		float since = 1f;
+		Adventure.Expect(() =>
+		{
+			if ((since += GameSession.FRAME) >= 1f && PageMultipleReward.obj != null)
+			{
+				since = 0f;
+				UnityEngine.Engine.Execute("click PopupMultipleReward/Board/BtnClose");
+			}
+			return PageMultipleReward.obj == null;
+		}, "the reward list closed");
 	}
 }
