@@ -5,7 +5,8 @@ using Xunit;
 
 // Job "inventory and items": the top bar's Bag -> PopupInven; a cell shows its item; Use of a random
 // box -> PopupRandomBoxUse -> Open (RandomBoxUse_REQ) -> PopupMultipleReward; Sell -> PopupItemSell ->
-// confirm (ItemSell_REQ); Use of the account level-up book (ConsumeItemAccountLvUp_REQ) -> PopupLevelUp;
+// confirm (ItemSell_REQ); Use of the account level-up book (ConsumeItemAccountLvUp_REQ) -> PopupLevelUp
+// -> the level-up period pack (PopupAdvertisePack);
 // Use of an equipment material -> PopupGainPlace; the Making tab (MakingItemElt rows, Making_REQ ->
 // PopupAnimMakingItem); gacha tickets in the dimension: PopupUseGachaTicket -> one pull, or pulls
 // in a row (PopupContinuousUsing) until stopped.
@@ -104,6 +105,15 @@ public class ItemsTests
 			Assert.Equal(0, Have(EMoneyType.eConsumeItem, 27));
 			lock (Accounts.Sync)
 				Assert.Equal(Info.jAccountInfo.m_nExp, Popups.ServerAccount.Data.m_nExp);
+
+			// Then the level-up period pack (ChargePeriodPackOpen_REQ) is offered: the store answers unpaid.
+			GameSession.Click("PopupLevelUp/Board/BtnOK");
+			// Its buttons take taps once the banner is in.
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("PopupAdvertisePack/Board/RemainSec") && !GameSession.Screen().Contains("Board/Waiting"), 10f), GameSession.Screen());
+			Assert.Equal("pack_lv5", Info.jAccountInfo.m_listPeriodPackList.Find(p => p.m_ePackType == JDict.EChargeType.eLvLimitPack).m_strProductID);
+			GameSession.Click("PopupAdvertisePack/Board/Buttons/Style1/Btn0");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("Purchase cancelled."), 10f), GameSession.Screen());
 		}
 		finally
 		{
@@ -114,6 +124,7 @@ public class ItemsTests
 			Info.jAccountInfo.m_nExp = exp;
 		}
 	}
+
 	[Fact]
 	public void AnEquipmentMaterialShowsTheDungeonsThatDropItAndTheUnitsThatNeedIt()
 	{

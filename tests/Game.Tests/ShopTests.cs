@@ -5,14 +5,16 @@ using Xunit;
 
 // Job "shop and charge": the top bar's Shop -> PopupShop (ShopList_REQ) -> a listing -> PopupShopItemBuy
 // (ShopBuy_REQ) and the refresh; the top bar's Cash -> PopupVIP -> a charge product -> PopupConfirmCharge
-// -> ChargeCubicStart_REQ -> the store answers unpaid; a random box product bought with cubic.
+// -> ChargeCubicStart_REQ -> the store answers unpaid; a random box product bought with cubic; the
+// shop's pack offer (PopupAdvertisePack, ChargePackStart_REQ -> unpaid; not shown again on request);
+// loot no unit needs, offered for sale as the shop opens (PopupMultipleSell).
 [CleanLog]
 public class ShopTests
 {
 	[Fact]
 	public void ShopListingIsBoughtForItsPriceAndMarkedSoldThenTheRefreshCostsCubic()
 	{
-		Popups.Open("TopBar/Menu/Shop", () => PageShop.obj != null && GameSession.Buttons().Contains(Popups.ShopElt(1) + "/BuyButton"));
+		OpenShop(() => GameSession.Buttons().Contains(Popups.ShopElt(1) + "/BuyButton"));
 		try
 		{
 			int gold = Info.jAccountInfo.m_nGold;
@@ -48,7 +50,7 @@ public class ShopTests
 			Rewards.Give(Popups.ServerAccount, (byte)JClass.EMoneyType.eItem, 2, 2, drop, null);
 		Info.jAccountInfo.InsertItem(drop);
 		int gold = Info.jAccountInfo.m_nGold, material = Info.jAccountInfo.GetAmount(JClass.EMoneyType.eItem, 1);
-		Popups.Open("TopBar/Menu/Shop", () => PageMultipleSell.obj != null);
+		OpenShop(() => PageMultipleSell.obj != null);
 		try
 		{
 			Assert.Contains("PopupMultipleSell/Board/ItemList/ResultGoldInfo/TotalPrice = \"100\"", GameSession.Screen());
@@ -62,8 +64,59 @@ public class ShopTests
 				Assert.Equal(gold + 100, Popups.ServerAccount.Data.m_nGold);
 
 			// Nothing left to offer: the shop opens on its own.
-			Popups.Open("TopBar/Menu/Shop", () => PageShop.obj != null && GameSession.Buttons().Contains(Popups.ShopElt(1) + "/BuyButton"));
+			OpenShop(() => GameSession.Buttons().Contains(Popups.ShopElt(1) + "/BuyButton"));
 			Assert.Null(PageMultipleSell.obj);
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+
+	/// <summary>Opens the shop; its pack offer, shown half a second later while the account has one, is closed unless kept.</summary>
+	static void OpenShop(Func<bool> ready, bool keepOffer = false)
+	{
+		Popups.Open("TopBar/Menu/Shop", () => PageShop.obj != null);
+		if (Info.jAccountInfo.m_listPackAdInfo.Exists(ad => ad.m_bShow && ad.m_byType == (byte)JClass.EAdContentType.eShop))
+		{
+			// Its buttons take taps once the banner is in.
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains(Offer + "Limit/Text"), 5f), GameSession.Screen());
+			if (!keepOffer)
+				GameSession.Click(Offer + "BtnClose");
+		}
+		Assert.True(GameSession.RunUntil(ready, 10f), GameSession.Screen());
+	}
+
+	const string Offer = "PopupAdvertisePack/Board/";
+
+	[Fact]
+	public void ThePacksOfferedInTheShopWaitForTheStoreWhichAnswersUnpaidUntilNotWanted()
+	{
+		GameSession.EnsureAtGate();
+		JClass.JPackAdInfo mine = Info.jAccountInfo.m_listPackAdInfo[0];
+		lock (Accounts.Sync)
+			mine.m_bShow = Popups.ServerAccount.Data.m_listPackAdInfo[0].m_bShow = true;
+		OpenShop(() => true, true);
+		try
+		{
+			// Two products, two buttons; a guest is asked first, then the store answers unpaid.
+			int cubic = Info.jAccountInfo.m_nCubic;
+			Assert.Contains("button " + Offer + "Buttons/Style2/Btn1", GameSession.Screen());
+			GameSession.Click(Offer + "Buttons/Style2/Btn1");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("Purchase cancelled."), 10f), GameSession.Screen());
+			Assert.Null(PageWaiting.obj);
+			Assert.Equal(cubic, Info.jAccountInfo.m_nCubic);
+			Assert.Equal(0, mine.m_dictProduct["pack_shop_2"]);
+
+			GameSession.Click(Offer + "BtnNeverShow");
+			Assert.True(GameSession.RunUntil(() => PageAdvertise.obj == null, 5f));
+			Assert.False(mine.m_bShow);
+			lock (Accounts.Sync)
+				Assert.False(Popups.ServerAccount.Data.m_listPackAdInfo[0].m_bShow);
+			OpenShop(() => PageShop.obj != null);
+			GameSession.Wait(1f);
+			Assert.Null(PageAdvertise.obj);
 		}
 		finally
 		{

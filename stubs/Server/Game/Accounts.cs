@@ -67,6 +67,7 @@ namespace Server
 			if (SkipTutorial)
 				d.m_nStoryHistory0 = 0x3F;
 			Units.GiveStart(a);
+			Packs.Offer(a);
 			Labyrinth.InitAccount(a);
 			return a;
 		}
