@@ -5,8 +5,11 @@ namespace Server
 	{
 		public const string Host = "127.0.0.1";
 
-		/// <summary>The server number (DBIdx) of the one game server the list names.</summary>
+		/// <summary>The server number (DBIdx) of the first game server the list names.</summary>
 		public const short ServerUID = 1;
+
+		/// <summary>The game servers (worlds ServerUID..Worlds) the list names: all are the one game stand-in, an account moves between them with a server transfer item.</summary>
+		public const short Worlds = 2;
 
 		// Defaults; each Start(port) overwrites its entry with the port it really bound (0 = a free one).
 		public static int Web = 8080;

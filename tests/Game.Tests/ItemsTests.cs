@@ -9,7 +9,8 @@ using Xunit;
 // -> the level-up period pack (PopupAdvertisePack);
 // Use of an equipment material -> PopupGainPlace; the Making tab (MakingItemElt rows, Making_REQ ->
 // PopupAnimMakingItem); gacha tickets in the dimension: PopupUseGachaTicket -> one pull, or pulls
-// in a row (PopupContinuousUsing) until stopped.
+// in a row (PopupContinuousUsing) until stopped; a server transfer item (PopupServerTransfer,
+// ServerTransfer_REQ) -> the restart logs in on the new server.
 [CleanLog]
 public class ItemsTests
 {
@@ -226,6 +227,48 @@ public class ItemsTests
 			Popups.CloseAll();
 			if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Dimension")
 				Lobby.Back();
+		}
+	}
+
+	[Fact]
+	public void AServerTransferItemMovesTheAccountOnceItsTermsAreAgreedAndTheGameRestartsThere()
+	{
+		GameSession.EnsureAtGate();
+		JDropInfo drop = new JDropInfo();
+		lock (Accounts.Sync)
+			Rewards.Give(Popups.ServerAccount, (byte)EMoneyType.eConsumeItem, 22, 1, drop, null);
+		Info.jAccountInfo.InsertItem(drop);
+		int uid = Info.jAccountInfo.m_nAccountUID;
+		try
+		{
+			Assert.True(OpenBagAt(22), GameSession.Screen());
+			GameSession.Click(Selected + "BtnUse");
+			Assert.True(GameSession.RunUntil(() => PageServerTransfer.obj != null, 5f), GameSession.Screen());
+			// The only other server of the list is 2.
+			Assert.Contains("PopupServerTransfer/Board/SelectServer = \"Move to 2. ServerName0002\"", GameSession.Screen());
+			GameSession.Click("PopupServerTransfer/Board/BtnTransfer");
+			// Without agreeing to the terms: refused.
+			GameSession.Click("PopupServerTransfer/NoticeBoard/BtnOK");
+			Assert.Null(PageMsgBox.obj);
+			Assert.Contains("SystemMessage/Frame/Text = \"UI2226\"", GameSession.Screen());
+
+			GameSession.Click("PopupServerTransfer/NoticeBoard/Scroll/Content/Check/Toggle");
+			GameSession.Click("PopupServerTransfer/NoticeBoard/BtnOK");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => { lock (Accounts.Sync) return Accounts.Get(uid).World == 2; }, 10f), GameSession.Screen());
+			lock (Accounts.Sync)
+				Assert.Equal(0, Rewards.Amount(Accounts.Get(uid), (byte)EMoneyType.eConsumeItem, 22));
+			// The countdown ends in a restart, and the server list names server 2 as the last one.
+			Assert.True(GameSession.RunUntil(() => !GameSession.AtGate, 10f));
+			GameSession.EnsureAtGate();
+			Assert.Equal(2, Info._sSelectServerUID);
+			Assert.Equal(uid, Info.jAccountInfo.m_nAccountUID);
+		}
+		finally
+		{
+			lock (Accounts.Sync)
+				Accounts.Get(uid).World = Ports.ServerUID;
+			Popups.CloseAll();
 		}
 	}
 

@@ -37,6 +37,14 @@ namespace Server
 
 		public static IEnumerable<Account> All { get { return s_byUID.Values; } }
 
+		/// <summary>The account of this login, null before its first use.</summary>
+		public static Account Find(string mail, byte loginType)
+		{
+			Account a;
+			s_byLogin.TryGetValue(loginType + ":" + mail, out a);
+			return a;
+		}
+
 		/// <summary>The account of this login (made on first use), with a fresh auth code.</summary>
 		public static Account Login(string mail, byte loginType)
 		{

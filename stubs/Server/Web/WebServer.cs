@@ -123,7 +123,7 @@ namespace Server
 			if (name == "checkappstate.aspx")
 				return Encoding.UTF8.GetBytes("{\"strMsg\":\"\",\"bIsBlockApp\":false,\"bIsWhite\":false}");
 			if (name == "recommendserver.aspx")
-				return Encoding.UTF8.GetBytes(ServerListJson());
+				return Encoding.UTF8.GetBytes(ServerListJson(query));
 
 			type = "application/octet-stream";
 			string file = LocalPath(path);
@@ -197,21 +197,31 @@ namespace Server
 
 		/// <summary>
 		/// What PageHome.GetServerList_ reads: ReturnCode 0, the server numbers, GameServerList
-		/// (Info.ServerInfo) and DBList (Info.DBInfo): one server, every service on 127.0.0.1.
+		/// (Info.ServerInfo) and DBList (Info.DBInfo): the worlds Ports.ServerUID..Ports.Worlds, every
+		/// service on 127.0.0.1; the last server of the login (query mail, logintype) is its world.
 		/// </summary>
-		public static string ServerListJson()
+		public static string ServerListJson(string query)
 		{
 			string h = "\"" + Ports.Host + "\"";
-			int id = Ports.ServerUID;
-			return "{\"ReturnCode\":0,\"ReturnMsg\":\"\",\"RecentConnectServer\":" + id + ",\"RecommendServer\":" + id
-				+ ",\"MaxServer\":" + id + ",\"TransferServer\":0"
-				+ ",\"GameServerList\":[{\"DBIdx\":" + id + ",\"IP\":" + h + ",\"Port\":" + Ports.Game + ",\"bIsActive\":true}]"
-				+ ",\"DBList\":[{\"DBIdx\":" + id
-				+ ",\"ChatIP\":" + h + ",\"ChatPort\":" + Ports.Chat
-				+ ",\"PVPIP\":" + h + ",\"PVPPort\":" + Ports.Pvp
-				+ ",\"GWIP\":" + h + ",\"GWPort\":" + Ports.GuildWar
-				+ ",\"BossIP\":" + h + ",\"BossPort\":" + Ports.Boss
-				+ ",\"bCheck\":false}]}";
+			System.Collections.Specialized.NameValueCollection q = System.Web.HttpUtility.ParseQueryString(query);
+			byte loginType;
+			Account a;
+			lock (Accounts.Sync)
+				a = byte.TryParse(q["logintype"], out loginType) ? Accounts.Find(q["mail"] ?? string.Empty, loginType) : null;
+			List<string> servers = new List<string>(), dbs = new List<string>();
+			for (short id = Ports.ServerUID; id <= Ports.Worlds; id++)
+			{
+				servers.Add("{\"DBIdx\":" + id + ",\"IP\":" + h + ",\"Port\":" + Ports.Game + ",\"bIsActive\":true}");
+				dbs.Add("{\"DBIdx\":" + id
+					+ ",\"ChatIP\":" + h + ",\"ChatPort\":" + Ports.Chat
+					+ ",\"PVPIP\":" + h + ",\"PVPPort\":" + Ports.Pvp
+					+ ",\"GWIP\":" + h + ",\"GWPort\":" + Ports.GuildWar
+					+ ",\"BossIP\":" + h + ",\"BossPort\":" + Ports.Boss
+					+ ",\"bCheck\":false}");
+			}
+			return "{\"ReturnCode\":0,\"ReturnMsg\":\"\",\"RecentConnectServer\":" + (a != null ? a.World : Ports.ServerUID)
+				+ ",\"RecommendServer\":" + Ports.ServerUID + ",\"MaxServer\":" + Ports.Worlds + ",\"TransferServer\":0"
+				+ ",\"GameServerList\":[" + string.Join(",", servers) + "],\"DBList\":[" + string.Join(",", dbs) + "]}";
 		}
 
 		static string ReadHead(NetworkStream stream)
