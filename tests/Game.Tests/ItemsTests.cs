@@ -238,7 +238,13 @@ public class ItemsTests
 		lock (Accounts.Sync)
 			Rewards.Give(Popups.ServerAccount, (byte)EMoneyType.eConsumeItem, 22, 1, drop, null);
 		Info.jAccountInfo.InsertItem(drop);
-		int uid = Info.jAccountInfo.m_nAccountUID;
+		int uid = Info.jAccountInfo.m_nAccountUID, guild;
+		// A guild member is refused (he has to leave the guild first): out of his guild meanwhile.
+		lock (Accounts.Sync)
+		{
+			guild = Accounts.Get(uid).GuildUID;
+			Accounts.Get(uid).GuildUID = -1;
+		}
 		try
 		{
 			Assert.True(OpenBagAt(22), GameSession.Screen());
@@ -267,7 +273,10 @@ public class ItemsTests
 		finally
 		{
 			lock (Accounts.Sync)
+			{
 				Accounts.Get(uid).World = Ports.ServerUID;
+				Accounts.Get(uid).GuildUID = guild;
+			}
 			Popups.CloseAll();
 		}
 	}
