@@ -183,6 +183,14 @@ namespace Server
 
 		public static IEnumerable<Account> All { get { return s_byUID.Values; } }
 
+		/// <summary>The account of this login, null before its first use.</summary>
+		public static Account Find(string mail, byte loginType)
+		{
+			Account a;
+			s_byLogin.TryGetValue(loginType + ":" + mail, out a);
+			return a;
+		}
+
 		/// <summary>The account of this login (made on first use), with a fresh auth code.</summary>
 		public static Account Login(string mail, byte loginType)
 		{
@@ -234,6 +242,7 @@ namespace Server
 			if (SkipTutorial)
 				d.m_nStoryHistory0 = 0x3F;
 			Units.GiveStart(a);
+			Packs.Offer(a);
 			Labyrinth.InitAccount(a);
 			return a;
 		}

@@ -554,27 +554,5 @@ namespace Server
 			c.Ack.Put(info).Put(drop).Put(money);
 			return JError.eFRET_OK;
 		}
-
-		// ---- period packs ----
-
-		/// <summary>
-		/// ChargePeriodPackOpen_REQ (byte condition: 3 after a level-up, 4 after a unit collected,
-		/// PageMgr.CheckPeriodPackOpen) -> OnChargePeriodPackOpen_ACK (JNetClient.10.cs): the packs of
-		/// xls.PeriodPackage whose PackType is the condition and whose GoalValue (account level, units
-		/// held) is reached join the account's offers; the answer carries the condition and the offers.
-		/// </summary>
-		[Handler(EEventID.eChargePeriodPackOpen_REQ)]
-		static JError ChargePeriodPackOpen(Call c)
-		{
-			byte condition = 0;
-			c.Req.Get(ref condition);
-			List<JChargePeriodPack> list = c.Data.m_listPeriodPackList;
-			int reached = condition == 3 ? Shop.Level(c.Account) : condition == 4 ? c.Data.m_dictUnit.Count : 0;
-			foreach (Dictionary<string, string> row in Sheets.FindAll("PeriodPackage", "PackType", condition.ToString()))
-				if (reached >= row.Int("GoalValue") && !list.Exists(p => p.m_strProductID == row.Str("ProductID")))
-					list.Add(new JChargePeriodPack { m_strProductID = row.Str("ProductID"), m_byPackType = condition });
-			c.Ack.Put(condition).Put(list);
-			return JError.eFRET_OK;
-		}
 	}
 }
