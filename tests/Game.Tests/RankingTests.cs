@@ -1,28 +1,131 @@
+using System;
+using JClass;
+using Server;
 using Xunit;
 
 // Job "ranking": the gate's Ranking -> PopupRanking: its category -> RankingList_REQ -> the ranked
-// players; the daily rewards popup.
+// players; a row's detail (AnotherUnitInfo_REQ -> PopupAnotherUnitInfo); the daily rewards popup.
 [CleanLog]
 public class RankingTests
 {
-	[Fact]
-	public void RankingCenterListsThePlayerAndTheDailyRewards()
+	const string LIST = "PopupRanking/Board/Ranking/ScrollGroup/List/";
+	const string MAIN = "PopupRanking/Board/Category/ScrollGroup/List/RankingMainCategoryElt(Clone)";
+
+	/// <summary>The path of the ranked row that shows nick (null when none does).</summary>
+	static string Row(string nick)
 	{
-		const string ROW = "PopupRanking/Board/Ranking/ScrollGroup/List/RankingListElt(Clone)";
-		Popups.Open("PageGate/Menu/Ranking", () => GameSession.Screen().Contains("/Name = \"" + Info.jAccountInfo.m_strNick + "\""));
+		foreach (string raw in GameSession.Screen().Split('\n'))
+		{
+			string line = raw.Trim();
+			if (line.StartsWith("text " + LIST) && line.EndsWith("/Name = \"" + nick + "\""))
+				return line.Substring(5, line.IndexOf("/Name =") - 5);
+		}
+		return null;
+	}
+
+	/// <summary>Pages on (BtnNext, ten ranks a page) until nick's row shows; its path.</summary>
+	static string ShowRow(string nick)
+	{
+		for (int i = 0; i < 9 && Row(nick) == null; i++)
+			GameSession.Click("PopupRanking/Board/Ranking/BtnNext");
+		Assert.True(Row(nick) != null, nick + " is not ranked:\n" + GameSession.Screen());
+		return Row(nick);
+	}
+
+	/// <summary>The rank the list shows for nick.</summary>
+	static int RankOf(string nick)
+	{
+		string screen = GameSession.Screen(), row = Row(nick);
+		Assert.True(row != null, nick + " is not ranked:\n" + screen);
+		int at = screen.IndexOf("text " + row + "/Ranking = \"Rank ") + ("text " + row + "/Ranking = \"Rank ").Length;
+		return int.Parse(screen.Substring(at, screen.IndexOf('"', at) - at));
+	}
+
+	/// <summary>Taps a main category: its first ranking opens (the list's title names it) and shows nick's value as value.</summary>
+	static void OpenCategory(int main, short rankingID, string nick, string value)
+	{
+		GameSession.Click(MAIN + "[" + main + "]");
+		Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("Ranking/Title = \"RANKING_NAME_" + rankingID + "\"")
+			&& Row(nick) != null && GameSession.Screen().Contains("text " + Row(nick) + "/RankingPoint = \"" + value + "\""), 10f), GameSession.Screen());
+	}
+
+	[Fact]
+	public void RankingCenterListsThePlayerByBattleScoreAndOpensHisDetail()
+	{
+		GameSession.EnsureAtGate();
+		lock (Accounts.Sync)
+			Popups.ServerAccount.Data.m_byUnitInfoOpenState = (byte)EUnitInfoOpenState.eAllOpen;
+		Popups.Open("PageGate/Menu/Ranking", () => GameSession.Screen().Contains("text " + LIST + "RankingListElt(Clone)"));
 		try
 		{
-			string screen = GameSession.Screen();
-			Assert.Contains("text PopupRanking/Board/Ranking/Title = \"RANKING_NAME_1\"", screen);
-			// The player's row (other players of the process may rank above): its nick and its exp as the score.
-			string row = null;
-			foreach (string line in screen.Split('\n'))
-				if (line.Trim().StartsWith("text " + ROW) && line.EndsWith("/Name = \"" + Info.jAccountInfo.m_strNick + "\""))
-					row = line.Trim().Substring(5, line.Trim().IndexOf("/Name =") - 5);
-			Assert.NotNull(row);
-			Assert.Contains("text " + row + "/RankingPoint = \"UI0111: " + Info.jAccountInfo.m_nExp + "\"", screen);
+			Assert.Contains("text PopupRanking/Board/Ranking/Title = \"RANKING_NAME_1\"", GameSession.Screen());
+			// Ranking 1 is the battle score of all the player's units.
+			int score = 0;
+			foreach (JUnitInfo u in Info.jAccountInfo.m_dictUnit.Values)
+				score += Mine.UnitScore(u);
+			string row = ShowRow(Info.jAccountInfo.m_strNick);
+			Assert.Contains("text " + row + "/RankingPoint = \"UI0111: " + score + "\"", GameSession.Screen());
+
+			GameSession.Click(row + "/BtnDetailInfo");
+			Assert.True(GameSession.RunUntil(() => PageAnotherUnitInfo.obj != null, 10f), GameSession.Screen());
+			GameSession.Wait(0.5f);
+			Assert.Equal(Info.jAccountInfo.m_dictUnit.Count, Info.anotherInfo.m_dictUnitInfo.Count);
+			Assert.Contains("PopupAnotherUnitInfo/Board/SelectInfo/UnitInfo/TitleBack/UnitName = \"UNIT_NAME_", GameSession.Screen());
+			GameSession.Click("PopupAnotherUnitInfo/BtnX");
+			Assert.True(GameSession.RunUntil(() => PageAnotherUnitInfo.obj == null, 5f));
+
 			GameSession.Click("PopupRanking/Board/BtnReward");
 			Assert.Contains("text PopupRankingReward/Board/Elt0/Gold = \"10\"", GameSession.Screen());
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+
+	/// <summary>first is listed on the page, above second unless second is not on it.</summary>
+	static void Above(string first, string second)
+	{
+		Assert.True(Row(first) != null && (Row(second) == null || RankOf(first) < RankOf(second)), GameSession.Screen());
+	}
+
+	[Fact]
+	public void EachTabRanksByItsOwnValueAndAGuildOnlyPlayerRefusesHisDetail()
+	{
+		GameSession.EnsureAtGate();
+		string strong = "Strong" + Environment.TickCount % 10000, wise = "Wise" + Environment.TickCount % 10000;
+		lock (Accounts.Sync)
+		{
+			// Strong: top units, little exp, the slower clear; Wise: the other way round.
+			Account s = Accounts.Login(strong + "@rank", 1), w = Accounts.Login(wise + "@rank", 1);
+			s.Data.m_strNick = strong;
+			w.Data.m_strNick = wise;
+			foreach (JUnitInfo u in s.Data.m_dictUnit.Values)
+			{
+				u.m_nUnitExp = 10000000;
+				u.m_byUnitGrade = 6;
+			}
+			s.Data.m_nExp = 1;
+			w.Data.m_nExp = 10000000;
+			s.ClearTimes[33] = 50;
+			w.ClearTimes[33] = 1;
+			s.Data.m_byUnitInfoOpenState = (byte)EUnitInfoOpenState.eGuildOpen;
+		}
+		Popups.Open("PageGate/Menu/Ranking", () => Row(strong) != null);
+		try
+		{
+			Above(strong, wise);
+			// Strong shows his units to his guild only: the detail is refused.
+			GameSession.Click(Row(strong) + "/BtnDetailInfo");
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("/Frame/Text = \"UI2196\""), 10f), GameSession.Screen());
+			Assert.Null(PageAnotherUnitInfo.obj);
+
+			OpenCategory(2, 84, wise, 10000000.ToString("n0") + " " + STR.Get("UI0101"));
+			Above(wise, strong);
+
+			// A clear time ranks the shortest first.
+			OpenCategory(1, 33, wise, "1" + STR.Get("UI0174"));
+			Above(wise, strong);
 		}
 		finally
 		{

@@ -287,6 +287,7 @@ namespace Server
 					unitExp[uid] = (int)unit.m_nUnitExp;
 				}
 				BattleRewards.OpenRandomBox(c.Account, (short)row.Int("RandomBoxID", -1), drop, null);
+				Ranking.Cleared(c.Account, dunType, dunID, elapsed);
 			}
 
 			c.Ack.Put(success).Put(drop).Put(d.m_nGold).Put(d.m_nExp).Put(d.m_sGogi).Put(lvUp).Put(unitExp);

@@ -467,7 +467,7 @@ namespace Server
 			return list;
 		}
 
-		static int RankOf(Account a)
+		public static int RankOf(Account a)
 		{
 			return Ranked().IndexOf(a) + 1;
 		}

@@ -36,7 +36,7 @@ namespace Server
 
 		static long s_nextHistory = 1;
 
-		static int Rank(Account a)
+		public static int Rank(Account a)
 		{
 			if (a.LettiHistory.Count == 0)
 				return 0;

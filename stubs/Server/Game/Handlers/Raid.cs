@@ -52,7 +52,7 @@ namespace Server
 			return (byte)JDict.EWorldRaidState.eOpen;
 		}
 
-		static int DamageRank(Account a)
+		public static int DamageRank(Account a)
 		{
 			if (a.WorldRaidDamage <= 0)
 				return 0;
