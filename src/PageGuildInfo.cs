@@ -96,6 +96,7 @@ public class PageGuildInfo : PageMgr {
 
 	public Transform trBtnGuildRaid;
 	public Transform trBtnGuildTribute;
+	public Transform trBtnGuildMail;
 
 	private Transform m_trBoardGuildInfo;
 	private Transform m_trBoardFreelancer;
@@ -244,6 +245,7 @@ public class PageGuildInfo : PageMgr {
         m_trGuildSettingAlarm.gameObject.SetActive(Info.myGuild.CheckGuildLevelup(PageGuildLevelup.EBuildType.Lobby, false)
             || Info.myGuild.CheckGuildLevelup(PageGuildLevelup.EBuildType.BlackSmith, false));
 		m_trGuildQuit.gameObject.SetActive(!Info.myGuild.isMaster && !Info.myGuild.isSubmaster);
+		trBtnGuildMail.gameObject.SetActive(Info.myGuild.isMaster);
 
 		// Image Mark
 		JDictGuildLvInfo lvInfo = Info.Guild.GetInfoByGuildLv(Info.myGuild.guildLv);
@@ -966,6 +968,9 @@ public class PageGuildInfo : PageMgr {
 				break;
 			case @"donate":
 				PageMgr.Add(@"PopupGuildDonate");
+				break;
+			case @"guild_mail":
+				((PagePostSend)PageMgr.Add(@"PopupPostSend")).type = PagePostSend.EPageType.eGuildPost;
 				break;
 			case @"gift_storage":
 				JNetClient.Obj.GuildGiftList_REQ();

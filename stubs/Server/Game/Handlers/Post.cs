@@ -47,6 +47,7 @@ namespace Server
 		/// <summary>The letters still kept, with their remaining minutes.</summary>
 		static List<JPostInfo> Kept(Account a)
 		{
+			Ranking.TurnDay();
 			a.Posts.RemoveAll(p => Remain(a, p) <= 0);
 			foreach (JPostInfo p in a.Posts)
 				p.m_nRemainTime = Remain(a, p);
