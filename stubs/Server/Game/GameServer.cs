@@ -193,6 +193,7 @@ namespace Server
 				c.Account = Accounts.Get(c.AccountUID);
 				if (c.Account == null || (short)c.Account.Data.m_sAuthCode != (short)c.AuthCode)
 					return JError.eFRET_WRONG_AUTH_CODE;
+				c.Account.LastSeen = DateTime.Now;
 			}
 			try
 			{

@@ -15,6 +15,7 @@ namespace Server
 	///   BundleHelper.GetCorePath() + X.txt   the core file Info.InitCore reads (built here; see CoreFile)
 	///   .../CheckAppState.aspx          app state JSON (not blocked, not white-listed)
 	///   .../recommendserver.aspx?...    server list JSON naming 127.0.0.1 and Ports
+	///   .../me/friends?...              the Facebook Graph friend query (Friend.GraphFriends)
 	///   .../Pack_N/?_CRC.txt?..., .../Pack_N/X_CRC.txt   pack list "name,crc32" of the files in
 	///                                   Root/.../Pack_N/ (unless the file itself exists)
 	///   anything else                   the file Root + path, else 404
@@ -124,6 +125,11 @@ namespace Server
 				return Encoding.UTF8.GetBytes("{\"strMsg\":\"\",\"bIsBlockApp\":false,\"bIsWhite\":false}");
 			if (name == "recommendserver.aspx")
 				return Encoding.UTF8.GetBytes(ServerListJson());
+			if (path.EndsWith("/me/friends"))
+			{
+				string friends = Friend.GraphFriends(path, query);
+				return friends != null ? Encoding.UTF8.GetBytes(friends) : null;
+			}
 
 			type = "application/octet-stream";
 			string file = LocalPath(path);
