@@ -107,8 +107,8 @@ public class RankingTests
 			}
 			s.Data.m_nExp = 1;
 			w.Data.m_nExp = 10000000;
-			s.ClearTimes[33] = 50;
-			w.ClearTimes[33] = 1;
+			s.ClearTimes[28] = 50;
+			w.ClearTimes[28] = 1;
 			s.Data.m_byUnitInfoOpenState = (byte)EUnitInfoOpenState.eGuildOpen;
 		}
 		Popups.Open("PageGate/Menu/Ranking", () => Row(strong) != null);
@@ -124,7 +124,7 @@ public class RankingTests
 			Above(wise, strong);
 
 			// A clear time ranks the shortest first.
-			OpenCategory(1, 33, wise, "1" + STR.Get("UI0174"));
+			OpenCategory(1, 28, wise, "1" + STR.Get("UI0174"));
 			Above(wise, strong);
 		}
 		finally

@@ -87,7 +87,7 @@ namespace Server
 			m_stub.BossMatchStart_REQ = (remote, ctx, db, uid, auth, bossLv, title, buff) => Locked(() => MatchStart(remote, db, uid, auth, bossLv, title, buff));
 			m_stub.BossRaidStart_REQ = (remote, ctx, room, raidID) => Locked(() => RaidStart(remote, raidID));
 			m_stub.BossLoadingFinish_NOT = (remote, ctx) => Locked(() => LoadingFinish(remote));
-			m_stub.BossRaidFinish_REQ = (remote, ctx, room, raidID, success, elapsed, buff) => Locked(() => RaidFinish(remote, success, buff));
+			m_stub.BossRaidFinish_REQ = (remote, ctx, room, raidID, success, elapsed, buff) => Locked(() => RaidFinish(remote, success, buff, elapsed));
 			m_stub.BossRaidRevial_REQ = (remote, ctx) => Locked(() => Revival(remote));
 			m_stub.BossLeave_NOT = (remote, ctx) => Locked(() => Leave(remote));
 			m_stub.BossRaidDie_NOT = (remote, ctx) => true;
@@ -212,7 +212,7 @@ namespace Server
 		}
 
 		/// <summary>jBuff: the players' damage (List&lt;JBossUserDmgInfo&gt;), handed back to every player.</summary>
-		bool RaidFinish(HostID remote, bool success, JEventBuff buff)
+		bool RaidFinish(HostID remote, bool success, JEventBuff buff, float elapsed)
 		{
 			Player p = Find(remote);
 			if (p == null || p.Party == null)
@@ -229,6 +229,7 @@ namespace Server
 				{
 					d.m_nGold += raid.Int("RewardGold", ClearGold);
 					BattleRewards.OpenRandomBox(d, (short)raid.Int("RewardRandomBoxID", -1), drop);
+					Ranking.RaidCleared(o.Account, raid.Int("RaidGrade"), elapsed);
 				}
 				JEventBuff b = new JEventBuff().Put(drop).Put(d.m_nGold).Put(success).Put(false).Put(dmg);
 				m_proxy.BossRaidFinish_ACK(new[] { o.Host }, (int)JError.PROTOCOL_RET_SUCCESS, b);

@@ -80,11 +80,23 @@ namespace Server
 		public static void Cleared(Account a, int dunType, short dunID, float elapsed)
 		{
 			Dictionary<string, string> row = Sheets.Find("Dungeon", "DunID", dunID.ToString());
-			int chapter = row != null ? row.Int("ChapterID") : 0;
 			short first = dunType == 1 ? ADV_TIME : dunType == 2 ? ELITE_TIME : dunType == 12 ? HELL_TIME : (short)0;
-			if (first == 0 || chapter < 1 || chapter > 17 || elapsed <= 0f)
+			if (first != 0 && row != null)
+				Best(a, first, row.Int("ChapterID"), 17, elapsed);
+		}
+
+		/// <summary>A won boss raid: its time is the raid grade's clear time if it is the account's best.</summary>
+		public static void RaidCleared(Account a, int raidGrade, float elapsed)
+		{
+			Best(a, TIME_FIRST, raidGrade, 5, elapsed);
+		}
+
+		/// <summary>Keeps the shorter time (whole seconds) of ranking first + n - 1 (n = 1..count).</summary>
+		static void Best(Account a, short first, int n, int count, float elapsed)
+		{
+			if (n < 1 || n > count || elapsed <= 0f)
 				return;
-			short id = (short)(first + chapter - 1);
+			short id = (short)(first + n - 1);
 			long secs = Math.Max(1L, (long)Math.Ceiling(elapsed));
 			long old;
 			if (!a.ClearTimes.TryGetValue(id, out old) || secs < old)
