@@ -264,8 +264,11 @@ namespace Server
 			bool success = false;
 			byte star = 0;
 			List<long> units = new List<long>();
-			// The game's finish ends with the elapsed time, the stress-test robot's without it: it is not read (nothing here uses it).
+			float elapsed = 0f;
 			c.Req.Get(ref dunID).Get(ref success).Get(ref star).Get(ref units);
+			// The game's finish ends with the elapsed time (after 6 + 8 bytes a unit), the stress-test robot's without it.
+			if (c.Req.m_listBuff.Count >= 6 + 8 * units.Count + 4)
+				c.Req.Get(ref elapsed);
 
 			Dictionary<string, string> row = Row(dunID, dunType);
 			if (row == null)
@@ -289,6 +292,7 @@ namespace Server
 					unitExp[uid] = (int)unit.m_nUnitExp;
 				}
 				BattleRewards.OpenRandomBox(c.Account, (short)row.Int("RandomBoxID", -1), drop, null);
+				Ranking.Cleared(c.Account, dunType, dunID, elapsed);
 			}
 
 			c.Ack.Put(success).Put(drop).Put(d.m_nGold).Put(d.m_nExp).Put(d.m_sGogi).Put(lvUp).Put(unitExp);
