@@ -54,6 +54,21 @@ public class PagePlayGuildWar : PageMgr
 		RefreshInfo();
 		RefreshChatBox();
 		tggAuto.SetAuto(GuildWarPathFinder.isAuto);
+		foreach (GuildWarSkillButton btn in GetComponentsInChildren<GuildWarSkillButton>(true))
+			btn.Refresh();
+	}
+
+	protected override void Update()
+	{
+		base.Update();
+		RefreshState();
+	}
+
+	/// <summary>The status board of both teams (PopupGuildWarStatusBoard), asked for at once and then every 15 s.</summary>
+	public void OpenStatusBoard()
+	{
+		PageMgr.Add("PopupGuildWarStatusBoard");
+		FenviDex.JGuildClient.Obj.GWarStatusBoard_REQ();
 	}
 
 	public void RefreshInfo()
@@ -72,13 +87,22 @@ public class PagePlayGuildWar : PageMgr
 		RefreshState();
 	}
 
-	/// <summary>Shows what the own unit is doing (idle, moving, dead, resting).</summary>
+	/// <summary>
+	/// Shows what the own unit is doing (idle, moving, dead, resting) and the seconds it waits: a
+	/// piece that arrived keeps the Move state (GuildWarUnit.MovePos) and is idle once its move
+	/// cooldown is over.
+	/// </summary>
 	public void RefreshState()
 	{
 		JGuildWarUser user = Info.GuildWarManager.ownUser;
 		if (textState == null || user == null)
 			return;
-		textState.text = ((JGuildWarManager.EUnitState)user.m_byState).ToString();
+		JGuildWarManager.EUnitState state = (JGuildWarManager.EUnitState)user.m_byState;
+		if (state == JGuildWarManager.EUnitState.Move && user.m_nCoolTime <= 0)
+			state = JGuildWarManager.EUnitState.Idle;
+		string text = user.m_nCoolTime > 0 ? state + " " + user.m_nCoolTime : state.ToString();
+		if (textState.text != text)
+			textState.text = text;
 	}
 
 	public void HideUI()
@@ -177,7 +201,7 @@ public class PagePlayGuildWar : PageMgr
 			Any3D.AddGUIEffect(tr, "btnpressround");
 	}
 
-	/// <summary>percent is the part of the cooldown still to run (0 ready); text the seconds left.</summary>
+	/// <summary>percent is the part of the cooldown run (1 ready, GuildWarWorld._update_skill_cooltime); text the seconds left.</summary>
 	public void UpdateCooltime(GuildWarSkillButton.Type type, float percent, string text)
 	{
 		Transform tr = _skill(type);
@@ -186,8 +210,8 @@ public class PagePlayGuildWar : PageMgr
 		Transform trCool = tr.FindChild("Cool");
 		if (trCool == null)
 			return;
-		trCool.gameObject.SetActive(percent > 0f);
-		trCool.GetComponent<Image>().fillAmount = percent;
+		trCool.gameObject.SetActive(percent < 1f);
+		trCool.GetComponent<Image>().fillAmount = 1f - percent;
 		Text txt = trCool.GetComponentInChildren<Text>();
 		if (txt != null)
 			txt.text = text;

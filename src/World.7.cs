@@ -573,6 +573,10 @@ public partial class World : MonoBehaviour
 			{
 				this.show_title = "Round" + (Mathf.Clamp(Info.arenaResult.curRound, 0, 2) + 1).ToString();
 			}
+			else if (Watcher.replay.map == Info.SKIRMISH_MAP_NAME)
+			{
+				this.show_title = "Round" + (Mathf.Clamp(Info.skirmishResult.curRound, 0, 2) + 1).ToString();
+			}
 			break;
 		case World.Type.HeltantDef:
 			this.show_title = "Wave1";

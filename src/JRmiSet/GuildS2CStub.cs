@@ -368,7 +368,8 @@ namespace JRmiSet
         }
 
         /// <summary>
-        /// jInfo: byte team, byte x, byte y, List&lt;JGuildWarMapTile&gt; tiles the magic eye reveals.
+        /// jInfo: byte team, byte x, byte y, List&lt;JGuildWarMapTile&gt; tiles the magic eye reveals
+        /// (and holds: the pieces on them freeze until it finishes).
         /// </summary>
         protected bool GWarBattleSkillMagicEye_NOT(HostID remote, RmiContext rmiContext, List<byte> jInfo)
         {
@@ -378,6 +379,8 @@ namespace JRmiSet
 
             Info.GuildWarManager.UseSkillRange(GuildWarSkillButton.Type.Detect, byPosX, byPosY, byTeam);
             Info.GuildWarManager.AllUpdateTileInfo(listTile, byTeam);
+            if (GuildWarWorld.obj)
+                GuildWarWorld.obj.UpdateFreezing(listTile, byTeam, false);
             return true;
         }
 
@@ -391,6 +394,11 @@ namespace JRmiSet
             _buff(jInfo).Get(ref byTeam).Get(ref listTile);
 
             Info.GuildWarManager.AllUpdateTileInfo(listTile, byTeam);
+            if (GuildWarWorld.obj)
+            {
+                GuildWarWorld.obj.UpdateFreezing(listTile, byTeam, true);
+                GuildWarWorld.obj.RemoveScanLight(byTeam);
+            }
             return true;
         }
 
@@ -508,14 +516,16 @@ namespace JRmiSet
             List<float> listHP = new List<float>();
             _buff(jInfo).Get(ref listHP);
             Info.GuildWarManager.listHP = listHP;
+            if (World.single != null)
+                World.single.ReportFinishResult();
 
             if (_is_guild_war_pvp() && PageLoading.obj == null)
             {
-                if (PageBattleTitle.obj == null)
-                {
-                    PageBattleTitle page = (PageBattleTitle)PageMgr.Add("PopupBattleTitle");
-                    page.SetGuildWarPVPReward(bWin);
-                }
+                // The battle's start title may still be up when the rival leaves at once: the result takes its place.
+                if (PageBattleTitle.obj != null)
+                    PageMgr.RemoveTop(PageBattleTitle.obj);
+                PageBattleTitle page = (PageBattleTitle)PageMgr.Add("PopupBattleTitle");
+                page.SetGuildWarPVPReward(bWin);
             }
             else
             {
@@ -526,8 +536,9 @@ namespace JRmiSet
         }
 
         /// <summary>
-        /// jInfo: string winner nick, byte winner team, JGuildWarUser loser, JGuildWarUser winner.
-        /// The kill goes to the history; both users are refreshed.
+        /// jInfo: string winner nick, byte winner team, JGuildWarUser loser, JGuildWarUser winner (a
+        /// meteo's victim is both; its caster's nick and team win). The kill goes to the history;
+        /// both users are refreshed, the dead one in place (back at its camp, dying).
         /// </summary>
         protected bool GWarBattlePVPFinishUserUpdate_NOT(HostID remote, RmiContext rmiContext, List<byte> jInfo)
         {
@@ -537,8 +548,8 @@ namespace JRmiSet
             JGuildWarUser jWinUser = new JGuildWarUser();
             _buff(jInfo).Get(ref strKillNick).Get(ref byKillTeam).Get(ref jDieUser).Get(ref jWinUser);
 
-            Info.GuildWarManager.UpdateHistoryInfo(strKillNick, byKillTeam, jDieUser, true);
-            Info.GuildWarManager.UpdateUnitInfo(jDieUser);
+            Info.GuildWarManager.UpdateHistoryInfo(strKillNick, byKillTeam, jDieUser, jDieUser.m_nUID != jWinUser.m_nUID);
+            Info.GuildWarManager.UpdateUnitInfo(jDieUser, false);
             Info.GuildWarManager.UpdateUnitInfo(jWinUser);
             return true;
         }
@@ -633,6 +644,8 @@ namespace JRmiSet
             jBuff.Get(ref list);
             if (list.Count == 0)
                 PageMgr.AddSystemMessage("UI1000");
+            else
+                ((PageSkirmishRecord)PageMgr.Add("PopupSkirmishRecord")).SetInfo(list);
             return true;
         }
 

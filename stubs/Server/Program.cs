@@ -7,13 +7,17 @@ namespace Server
 	/// <summary>
 	/// Usage: Server [web-port]. Ports come from the argument or the environment (WEB_PORT,
 	/// GAME_PORT, CHAT_PORT, PVP_PORT, GW_PORT, BOSS_PORT), else the defaults in Ports;
-	/// 0 picks a free port. Runs until killed or Ctrl-C.
+	/// 0 picks a free port. GWAR_WAIT_SECONDS and GWAR_WAR_SECONDS shorten the guild war
+	/// schedule (GuildWars.WaitSeconds, WarSeconds).
+	/// Runs until killed or Ctrl-C.
 	/// </summary>
 	public static class Program
 	{
 		public static int Main(string[] args)
 		{
 			int web = args.Length > 0 ? int.Parse(args[0]) : Env("WEB_PORT", Ports.Web);
+			GuildWars.WaitSeconds = Env("GWAR_WAIT_SECONDS", 0);
+			GuildWars.WarSeconds = Env("GWAR_WAR_SECONDS", 0);
 			StartAll(web, Env("GAME_PORT", Ports.Game), Env("CHAT_PORT", Ports.Chat), Env("PVP_PORT", Ports.Pvp), Env("GW_PORT", Ports.GuildWar), Env("BOSS_PORT", Ports.Boss));
 			Console.WriteLine("web " + Ports.Web + ", game " + Ports.Game + ", chat " + Ports.Chat + ", pvp " + Ports.Pvp
 				+ ", guild war " + Ports.GuildWar + ", boss " + Ports.Boss + " on " + Ports.Host + "; web root " + WebServer.Root);

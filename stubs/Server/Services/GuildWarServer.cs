@@ -43,7 +43,7 @@ namespace Server
 			s.m_net = new NetServer();
 			s.m_net.AttachStub(s.m_stub);
 			s.m_net.AttachProxy(s.m_proxy);
-			s.m_net.ClientLeaveHandler = (info, err, comment) => { lock (Accounts.Sync) s.m_clients.Remove(info.hostID); };
+			s.m_net.ClientLeaveHandler = (info, err, comment) => { lock (Accounts.Sync) { s.LeaveMap(s.Find(info.hostID)); s.m_clients.Remove(info.hostID); } };
 			s.Bind();
 			s.m_net.Start(new StartServerParameter { tcpPort = port, protocolVersion = new Nettention.Proud.Guid(JP2P.Vars.m_Version) });
 			s.Port = s.m_net.LocalPort;
@@ -67,7 +67,6 @@ namespace Server
 			m_stub.GWarMatchApply_REQ = (remote, ctx, hour, minute) => Locked(() => MatchApply(remote, hour, minute));
 			m_stub.GWarMatchCancel_REQ = (remote, ctx) => Locked(() => MatchCancel(remote));
 			m_stub.GWarBuffDonate_REQ = (remote, ctx, idx, donate, guildPoint) => Locked(() => BuffDonate(remote, idx, donate, guildPoint));
-			m_stub.GWarStatusBoard_REQ = (remote, ctx) => Locked(() => { m_proxy.GWarStatusBoard_ACK(remote, Rc, new JEventBuff().Put(new List<JGuildWarStatusBoard>()).Put(new List<JGuildWarStatusBoard>())); return true; });
 			m_stub.GWarUserHistory_REQ = (remote, ctx, info) => Locked(() => { m_proxy.GWarUserHistory_ACK(remote, Rc, Ok, new List<byte>()); return true; });
 			m_stub.GWarAllChat_REQ = (remote, ctx, msg) => Locked(() => AllChat(remote, msg));
 			BindMap();
@@ -167,6 +166,8 @@ namespace Server
 			DateTime at = DateTime.Today.AddHours(hour).AddMinutes(minute);
 			if (at <= DateTime.Now)
 				at = at.AddDays(1);
+			if (GuildWars.WaitSeconds > 0)
+				at = new DateTime((DateTime.Now.Ticks / TimeSpan.TicksPerSecond / GuildWars.WaitSeconds + 1) * GuildWars.WaitSeconds * TimeSpan.TicksPerSecond);
 			g.State = EGWarstate.eMatching;
 			g.MatchAt = at;
 			m_proxy.GWarMatchApply_ACK(remote, Rc, Ok, GuildPoints(c.Account));
@@ -218,9 +219,12 @@ namespace Server
 				guild.m_nDonatePoint -= cost;
 			else
 				d.m_nGold -= cost;
-			int[] buff = g.BuffDonate;
+			int[] buff = g.BuffDonate, mine;
+			if (!g.MemberDonate.TryGetValue(c.Account.UID, out mine))
+				g.MemberDonate[c.Account.UID] = mine = new int[4];
 			buff[idx - 1] += donate;
-			m_proxy.GWarBuffDonate_ACK(remote, Rc, Ok, idx, buff[idx - 1], donate, d.m_nGold, GuildPoints(c.Account), buff[0], buff[1], buff[2], buff[3]);
+			(guildPoint ? g.PointDonate : mine)[idx - 1] += donate;
+			m_proxy.GWarBuffDonate_ACK(remote, Rc, Ok, idx, buff[idx - 1], mine[idx - 1], d.m_nGold, GuildPoints(c.Account), buff[0], buff[1], buff[2], buff[3]);
 			return true;
 		}
 

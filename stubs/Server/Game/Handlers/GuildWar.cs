@@ -28,6 +28,9 @@ namespace Server
 		/// <summary>The rival guild's UID (-1 none).</summary>
 		public int Rival = -1;
 		public int[] BuffDonate = new int[4];
+		/// <summary>The buff donations of each member in gold, and of the guild in guild points.</summary>
+		public Dictionary<int, int[]> MemberDonate = new Dictionary<int, int[]>();
+		public int[] PointDonate = new int[4];
 		/// <summary>The guild's skirmish stars and plays in this war.</summary>
 		public short Star;
 		public byte PlayCnt;
@@ -45,7 +48,8 @@ namespace Server
 	}
 
 	/// <summary>
-	/// The guild wars. A guild asks for a match at a time of day (matching); at that time it is
+	/// The guild wars and their schedule (Now moves a guild's war on: State, MatchAt, WarAt, EndAt;
+	/// settings WaitSeconds, WarSeconds). A guild asks for a match at a time of day (matching); at that time it is
 	/// matched with another guild matching by then (else it goes back to none). The preparation
 	/// lasts one day (the client's SKIRMISH_PROGRESS_TIME): the skirmish runs in it until ten
 	/// minutes before the war. The war lasts GuildWarFinishTime hours; its result compares the two
@@ -57,7 +61,18 @@ namespace Server
 	/// </summary>
 	public static class GuildWars
 	{
-		public const int PrepareSeconds = 86400, SkirmishStopSeconds = 600;
+		/// <summary>
+		/// The schedule's setting (GWAR_WAIT_SECONDS, 0 = off): when set, a match asked for comes at
+		/// the next multiple of it (a slot both masters asking within it share) instead of the time
+		/// of day asked for, and the war that long after the match instead of a day, so a run
+		/// reaches the war map.
+		/// </summary>
+		public static int WaitSeconds;
+		/// <summary>Setting GWAR_WAR_SECONDS (0 = off): when set, the war lasts that long instead of GuildWarFinishTime hours.</summary>
+		public static int WarSeconds;
+		/// <summary>From the match to the war: a day, or WaitSeconds; the skirmish stops SkirmishStopSeconds before the war.</summary>
+		public static int PrepareSeconds { get { return WaitSeconds > 0 ? Math.Min(86400, WaitSeconds) : 86400; } }
+		public static int SkirmishStopSeconds { get { return Math.Min(600, PrepareSeconds / 2); } }
 		static readonly Dictionary<int, GuildWarState> s_wars = new Dictionary<int, GuildWarState>();
 
 		public static GuildWarState Of(int guildUID)
@@ -101,8 +116,10 @@ namespace Server
 				w.State = EGWarstate.ePrepareWar;
 				w.Rival = g == a ? b : a;
 				w.WarAt = warAt;
-				w.EndAt = warAt.AddHours(Arena.Static("GuildWarFinishTime", 1));
+				w.EndAt = WarSeconds > 0 ? warAt.AddSeconds(WarSeconds) : warAt.AddHours(Arena.Static("GuildWarFinishTime", 1));
 				w.BuffDonate = new int[4];
+				w.MemberDonate.Clear();
+				w.PointDonate = new int[4];
 				w.Star = 0;
 				w.PlayCnt = 0;
 				w.MapScore = 0;
@@ -287,7 +304,7 @@ namespace Server
 			JGuildUserInfo me;
 			Account target = Accounts.Get(uid);
 			if (g == null || !g.m_dictGuildUserInfo.TryGetValue(c.Account.UID, out me) || (me.m_byGrade != Guild.Master && me.m_byGrade != Guild.SubMaster)
-				|| target == null || !g.m_dictGuildUserInfo.ContainsKey(uid) || job > (byte)EGWarJob.eCommander)
+				|| target == null || !g.m_dictGuildUserInfo.ContainsKey(uid) || job < (byte)EGWarJob.eSoldier || job > (byte)EGWarJob.eCommander)
 				return JError.eFRET_FAILED;
 			int demoted = -1;
 			if (job == (byte)EGWarJob.eCommander)
@@ -303,6 +320,35 @@ namespace Server
 			target.GWarJob = job;
 			c.Ack.Put(uid).Put(job).Put(demoted);
 			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// GWarDonateList_REQ (buff 1..4) -> OnGWarDonateList_ACK: the members who donated to the
+		/// buffs in this war with their gold donations, the buff, and the guild's guild point row.
+		/// </summary>
+		[Handler(EEventID.eGWarDonateList_REQ)]
+		static JError DonateList(Call c)
+		{
+			byte idx = 0;
+			c.Req.Get(ref idx);
+			JGuildInfo g = Guild.Of(c.Account);
+			if (g == null)
+				return JError.eFRET_FAILED;
+			GuildWarState w = Of(g.m_nGuildUID);
+			List<JGWarDonateInfo> list = new List<JGWarDonateInfo>();
+			foreach (KeyValuePair<int, int[]> d in w.MemberDonate)
+			{
+				Account a = Accounts.Get(d.Key);
+				if (a != null && g.m_dictGuildUserInfo.ContainsKey(d.Key))
+					list.Add(Donation(d.Value, a.Data.m_sUnitID, a.Nick, a.Data.m_nExp));
+			}
+			c.Ack.Put(list).Put(idx).Put(Donation(w.PointDonate, -1, g.m_strGuildName, 0));
+			return JError.eFRET_OK;
+		}
+
+		static JGWarDonateInfo Donation(int[] d, short unit, string nick, int exp)
+		{
+			return new JGWarDonateInfo { m_sUnitID = unit, m_strNick = nick, m_nAccountExp = exp, m_nGWarDonate1 = d[0], m_nGWarDonate2 = d[1], m_nGWarDonate3 = d[2], m_nGWarDonate4 = d[3] };
 		}
 
 		/// <summary>GuildWarSkirmishTeamSet_REQ (teams by 1..3) -> OnGuildWarSkirmishTeamSet_ACK: kept and echoed.</summary>
