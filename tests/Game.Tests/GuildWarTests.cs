@@ -86,6 +86,7 @@ public class GuildWarTests
 	public void ASkirmishAgainstTheRivalGuildGivesStarsAndCountsAPlay()
 	{
 		Account rival = ReadyForWar();
+		Dictionary<JUnitInfo, int> exp = new Dictionary<JUnitInfo, int>();
 		try
 		{
 			EnterLobby();
@@ -104,7 +105,11 @@ public class GuildWarTests
 			Assert.True(GameSession.RunUntil(() => Info.skirmishState == Info.SkirmishState.eShowEnemy, 10f), GameSession.Screen());
 			Assert.Contains("text PageSkirmish/Board/Nick = \"" + rival.Nick + "\"", GameSession.Screen());
 
-			// Attack: one unit in each of the three teams.
+			// Attack: one unit in each of the three teams, at their top level (so rounds are won and the replay kept).
+			foreach (JUnitInfo unit in Info.jAccountInfo.m_dictUnit.Values)
+				exp[unit] = unit.m_nUnitExp;
+			foreach (JUnitInfo unit in exp.Keys)
+				unit.m_nUnitExp = 5500;
 			GameSession.Click("PageSkirmish/Board/BtnAttack");
 			Assert.True(GameSession.RunUntil(() => PageArenaSetParty.obj != null, 5f), GameSession.Screen());
 			for (int team = 1; team <= 3; team++)
@@ -137,9 +142,26 @@ public class GuildWarTests
 			Assert.True(GameSession.RunUntil(() => SceneManager.GetActiveScene().name == "Skirmish" && PageSkirmish.obj != null && PageLoading.obj == null, 30f), GameSession.Screen());
 			Assert.Equal(won, PageSkirmish.listEnemyInfo[0].m_sStar);
 			Assert.Equal(1, PageSkirmish.jInfo.m_byMyGuildPlayCnt);
+
+			// The guild's plays: this one, with its stars and the rival attacked.
+			GameSession.Click("PageSkirmish/Board/BtnRecord");
+			Assert.True(GameSession.RunUntil(() => PageSkirmishRecord.obj != null, 5f), GameSession.Screen());
+			const string record = "text PopupSkirmishRecord/Board/ScrollGroup/ScrollRect/Elt0/";
+			Assert.Contains(record + "Star = \"" + won + "\"", GameSession.Screen());
+			Assert.Contains(record + "Other = \"" + STR.Get("UI0474", PageSkirmish.listEnemyInfo[0].m_nRank.ToString()) + " " + rival.Nick + "\"", GameSession.Screen());
+			GameSession.Click("PopupSkirmishRecord/Board/BtnClose");
+
+			// The rounds won left the best attack's replay: it plays, each round opening with its title.
+			GameSession.Click("WorldSkirmish/Target/" + WorldSkirmish.single.target.GetChild(0).name);
+			Assert.True(GameSession.RunUntil(() => Info.skirmishState == Info.SkirmishState.eShowEnemy, 10f), GameSession.Screen());
+			GameSession.Click("PageSkirmish/Board/BtnReplay");
+			bool title = false;
+			Assert.True(GameSession.RunUntil(() => (title |= PageReplayTeam.obj != null && PageBattleTitle.obj != null) && PageBattleTitle.obj == null, 60f), GameSession.Screen());
 		}
 		finally
 		{
+			foreach (KeyValuePair<JUnitInfo, int> unit in exp)
+				unit.Key.m_nUnitExp = unit.Value;
 			BackToGate();
 		}
 	}
@@ -193,12 +215,18 @@ public class GuildWarTests
 	public void TheMasterSetsHisOwnWarPositionInThePositionsTab()
 	{
 		OwnGuild();
+		lock (Accounts.Sync)
+			Popups.ServerAccount.GWarJob = (byte)JDict.EGWarJob.eSoldier;
 		try
 		{
 			EnterLobby();
 			GameSession.Click(Lobby + "Right/TabPosition");
 			const string row = Lobby + "Right/PositionInfo/Scroll/Content/Elt0/";
 			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("text " + row + "Nick = \"" + Info.jAccountInfo.m_strNick + "\""), 5f), GameSession.Screen());
+			Assert.Contains("text " + row + "Job/Text = \"UI0747\"", GameSession.Screen());
+			GameSession.Click(row + "BtnScout");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => PageMsgBox.obj == null && GameSession.Screen().Contains("text " + row + "Job/Text = \"UI0746\""), 5f), GameSession.Screen());
 			GameSession.Click(row + "BtnCommander");
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Assert.True(GameSession.RunUntil(() => PageMsgBox.obj == null && GameSession.Screen().Contains("text " + row + "Job/Text = \"UI0745\""), 5f), GameSession.Screen());
@@ -259,13 +287,133 @@ public class GuildWarTests
 		return "GuildWarWorld/Map/" + tile.name + "[" + k + "]";
 	}
 
-	// The war map: the war party set in the lobby -> at war time the lobby counts down and joins
-	// (GWarBattleJoin_ACK) -> scene "BattleGuildWar" (GuildWarWorld: tiles, PagePlayGuildWar) -> the
-	// pick of three war units (PopupGuildWarPVPUserInfo, GWarUnitSelect_ACK) -> the piece on its camp
-	// -> a tap on the next tile moves it there and conquers it (GWarBattleMove_NOT, score) -> the
-	// war's time is up -> GWarBattleFinish_NOT: PopupBattleTitle with the result -> back to the guild.
+	/// <summary>From the guild page, the war party of three units set in the lobby; back at the gate.</summary>
+	static void SetWarParty()
+	{
+		EnterLobby();
+		GameSession.Click(Lobby + "Right/TabGuildWar");
+		GameSession.Click(Lobby + "Right/GuildWarInfo/BtnSetParty");
+		Assert.True(GameSession.RunUntil(() => PageSetParty.obj != null, 5f), GameSession.Screen());
+		SetPartyInven inven = PageSetParty.obj.uiInven;
+		for (int i = 0; i < inven.listInvenSlot.Count && Info.partyList.GetPartyCount() < 3; i++)
+			if (!Info.partyList.IsExist(inven.listInvenSlot[i].slotUID))
+				GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + inven.listInvenSlot[i].name);
+		GameSession.Click("PopupSetParty/Board/BtnStart");
+		Assert.True(GameSession.RunUntil(() => Info.listGuildWarTeam.FindAll(u => u != -1).Count == 3, 5f), GameSession.Screen());
+		BackToGate();
+	}
+
+	/// <summary>
+	/// The rival guild's master as the second player on the guild war server, driven through the
+	/// network library's client: he joins the map, chooses his units, moves, and plays his side of
+	/// a fight (loading, then giving it up: the loss report of PagePlayDungeon's back_scene).
+	/// </summary>
+	sealed class RivalPlayer : IDisposable
+	{
+		readonly Nettention.Proud.NetClient m_net = new Nettention.Proud.NetClient();
+		readonly GuildC2S.Proxy m_send = new GuildC2S.Proxy();
+		readonly GuildS2C.Stub m_got = new GuildS2C.Stub();
+		readonly Account m_account;
+		static readonly Nettention.Proud.RmiContext Rc = Nettention.Proud.RmiContext.ReliableSend;
+		const Nettention.Proud.HostID Server = Nettention.Proud.HostID.HostID_Server;
+
+		public int Login = -1, Joined = -1, Updates;
+		public JGuildWarUser User;
+		public JGWarPVPUserInfo Enemy;
+		public bool? Won;
+		public byte? Result;
+
+		public RivalPlayer(Account a)
+		{
+			m_account = a;
+			m_net.AttachProxy(m_send);
+			m_net.AttachStub(m_got);
+			m_got.GWarLogin_ACK = (r, c, ret, info) => { Login = ret; return true; };
+			m_got.GWarBattleJoin_ACK = (r, c, ret, info) => { Joined = ret; return true; };
+			m_got.GWarUnitSelect_ACK = (r, c, ret, buff) => { JGuildWarUser u = new JGuildWarUser(); if (ret == 0) User = buff.Get(ref u) != null ? u : null; return true; };
+			m_got.GWarBattleMove_NOT = (r, c, info) => { Mine(info); return true; };
+			m_got.GWarBattlePVPFinishUserUpdate_NOT = (r, c, info) => { Mine(info, true); return true; };
+			m_got.GWarBattlePVPStart_NOT = (r, c, room, info, admin) => { JGWarPVPUserInfo e = new JGWarPVPUserInfo(); new JEventBuff { m_listBuff = info }.Get(ref e); Enemy = e; m_send.GWarBattlePVPLoadingFinish_NOT(Server, Rc); return true; };
+			m_got.GWarBattlePVPFinish_NOT = (r, c, win, info) => { Won = win; return true; };
+			m_got.GWarBattleFinish_NOT = (r, c, result, info) => { Result = result; return true; };
+			m_net.Connect(new Nettention.Proud.NetConnectionParam { serverIP = "127.0.0.1", serverPort = (ushort)Ports.GuildWar, protocolVersion = new Nettention.Proud.Guid(JP2P.Vars.m_Version) });
+			Until(() => m_net.GetLocalHostID() != Nettention.Proud.HostID.HostID_None);
+			m_send.GWarLogin_REQ(Server, Rc, a.UID, (short)a.Data.m_sAuthCode, 0);
+			Until(() => Login == 0);
+		}
+
+		/// <summary>His own user out of a move notice, or out of a kill notice (the loser, after the winner's nick and team).</summary>
+		void Mine(List<byte> info, bool kill = false)
+		{
+			JEventBuff b = new JEventBuff { m_listBuff = info };
+			string nick = string.Empty;
+			byte team = 0;
+			if (kill)
+				b.Get(ref nick).Get(ref team);
+			JGuildWarUser u = new JGuildWarUser();
+			b.Get(ref u);
+			if (u.m_nUID != m_account.UID)
+				return;
+			User = u;
+			Updates++;
+		}
+
+		/// <summary>Runs game frames (the game player goes on) until done, handling what the rival was sent.</summary>
+		public void Until(Func<bool> done, float maxSeconds = 60f)
+		{
+			Assert.True(GameSession.RunUntil(() => { m_net.FrameMove(); return done(); }, maxSeconds), GameSession.Screen());
+		}
+
+		/// <summary>On the map with the first three units of his war party.</summary>
+		public void Enter()
+		{
+			m_send.GWarBattleJoin_REQ(Server, Rc);
+			Until(() => Joined == 0);
+			List<long> units;
+			lock (Accounts.Sync)
+				units = m_account.GWarTeam.GetRange(0, 3);
+			m_send.GWarUnitSelect_REQ(Server, Rc, new JEventBuff().Put(units));
+			Until(() => User != null);
+		}
+
+		/// <summary>One step, once the move cooldown (real seconds on the server) is over; a refused step leaves him where he is.</summary>
+		public void Move(byte x, byte y, bool refused = false)
+		{
+			System.Threading.Thread.Sleep(User.m_nCoolTime * 1000 + 300);
+			byte ox = User.m_byPosX, oy = User.m_byPosY;
+			int before = Updates;
+			m_send.GWarBattleMove_REQ(Server, Rc, x, y);
+			Until(() => Updates > before);
+			Assert.Equal(refused ? new[] { ox, oy } : new[] { x, y }, new[] { User.m_byPosX, User.m_byPosY });
+		}
+
+		/// <summary>Leaves the fight: lost, with the winner's units left at half their HP.</summary>
+		public void GiveUp()
+		{
+			Dictionary<long, float> hp = new Dictionary<long, float>();
+			foreach (JUnitHPInfo unit in Enemy.m_listUnitList)
+				hp[unit.m_nUnitUID] = 0.5f;
+			m_send.GWarBattlePVPFinish_REQ(Server, Rc, new JEventBuff().Put(hp).m_listBuff);
+			Until(() => Won != null);
+		}
+
+		public void Dispose()
+		{
+			m_net.Disconnect();
+		}
+	}
+
+	// The war map with two players of two guilds: the war party set in the lobby -> at war time the
+	// lobby counts down and joins (GWarBattleJoin_ACK) -> scene "BattleGuildWar" (GuildWarWorld,
+	// PagePlayGuildWar) -> the pick of three war units (PopupGuildWarPVPUserInfo's auto-fill,
+	// GWarUnitSelect_ACK) -> the rival's piece comes into sight as the player steps next to it
+	// (the tiles his team sees, GWarBattleMove_NOT) -> a step onto it starts a fight
+	// (GWarBattlePVPStart_NOT: PopupGuildWarPVPEnemyInfo, then scene "Battle" once both loaded) ->
+	// the rival gives up: the player wins (GWarBattlePVPFinish_NOT, back on the map, the kill in the
+	// history) -> the soldier's recovery heals his units -> the status board -> the war's time is
+	// up: GWarBattleFinish_NOT, the result, its details, the rewards by mail.
 	[Fact]
-	public void AtWarTimeTheMemberEntersTheMapWithThreeUnitsMovesConquersAndSeesTheEnd()
+	public void TwoGuildsWarOnTheMapMeetFightCastASkillAndSeeTheEndAndRewards()
 	{
 		Account rival = ReadyForWar();
 		int guild;
@@ -275,53 +423,155 @@ public class GuildWarTests
 		GuildTests.OpenGuild();
 		try
 		{
-			EnterLobby();
-			GameSession.Click(Lobby + "Right/TabGuildWar");
-			GameSession.Click(Lobby + "Right/GuildWarInfo/BtnSetParty");
-			Assert.True(GameSession.RunUntil(() => PageSetParty.obj != null, 5f), GameSession.Screen());
-			SetPartyInven inven = PageSetParty.obj.uiInven;
-			for (int i = 0; i < inven.listInvenSlot.Count && Info.partyList.GetPartyCount() < 3; i++)
-				if (!Info.partyList.IsExist(inven.listInvenSlot[i].slotUID))
-					GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + inven.listInvenSlot[i].name);
-			GameSession.Click("PopupSetParty/Board/BtnStart");
-			Assert.True(GameSession.RunUntil(() => Info.listGuildWarTeam.FindAll(u => u != -1).Count == 3, 5f), GameSession.Screen());
-			BackToGate();
+			SetWarParty();
 
-			// A soldier (the positions test may have made him the commander, who holds the camp without units).
+			// Both soldiers (the positions test may have made the player the commander, who has no piece).
 			lock (Accounts.Sync)
 			{
 				Popups.ServerAccount.GWarJob = (byte)JDict.EGWarJob.eSoldier;
+				rival.GWarTeam = new List<long>(rival.Data.m_dictUnit.Keys).GetRange(0, 3);
 				GuildWars.Pair(guild, rival.GuildUID, DateTime.Now.AddSeconds(-1));
 			}
 			GuildTests.OpenGuild();
 			GameSession.Click("PageGuildInfo/Board/BoardGuildInfo/GuildInfo/BtnGroup/GuildBattle");
 			Assert.True(GameSession.RunUntil(() => SceneManager.GetActiveScene().name == "BattleGuildWar" && GuildWarWorld.obj != null
 				&& PageGuildWarPVPUserInfo.obj != null && PageLoading.obj == null, 30f), GameSession.Screen());
-			for (int i = 1; i <= 3; i++)
-				GameSession.Click("PopupGuildWarPVPUserInfo/Board/UserInfo/PartyInfo/Slot" + i);
+			GameSession.Click("PopupGuildWarPVPUserInfo/Board/UserInfo/BtnDefault");
 			GameSession.Click("PopupGuildWarPVPUserInfo/Board/UserInfo/BtnSelect");
 			Assert.True(GameSession.RunUntil(() => PageGuildWarPVPUserInfo.obj == null, 5f), GameSession.Screen());
 			JGuildWarUser own = Info.GuildWarManager.ownUser;
 			Assert.Equal(3, own.m_listUnitInfo.Count);
-			byte team = (byte)(guild < rival.GuildUID ? 1 : 2), x = own.m_byPosX, y = own.m_byPosY;
-			Assert.Equal(team == 1 ? -9 : -8, Info.GuildWarManager.m_dicMap[x][y].m_sValue);
-			Assert.Contains(GuildWarWorld.obj.listGuildWarUnit, u => u.IsCompareUID(own.m_nUID));
+			Assert.Equal(guild < rival.GuildUID ? 1 : 2, own.m_byTeam);
+			Assert.Contains("button PagePlayGuildWar/UI/Skills/Recovery", GameSession.Screen());
+			Assert.DoesNotContain("PagePlayGuildWar/UI/Skills/Meteo", GameSession.Screen());
 
-			byte nx = (byte)(team == 1 ? x + 1 : x - 1);
-			GameSession.Click(TilePath(nx, y));
-			Assert.True(GameSession.RunUntil(() => Info.GuildWarManager.ownUser.m_byPosX == nx, 5f), GameSession.Screen());
-			Assert.Equal(team, Info.GuildWarManager.m_dicMap[nx][y].m_byTeam);
-			Assert.True(GameSession.RunUntil(() => Info.GuildWarManager.own_guild.score == 1, 5f), GameSession.Screen());
-
-			lock (Accounts.Sync)
+			using (RivalPlayer bob = new RivalPlayer(rival))
 			{
-				GuildWars.Of(guild).EndAt = DateTime.Now;
-				GuildWars.Of(rival.GuildUID).EndAt = DateTime.Now;
+				// The rival walks from his camp to the tile diagonal to the player's: not in sight.
+				bob.Enter();
+				JDict.EGuildWarTeam near = (JDict.EGuildWarTeam)own.m_byTeam;
+				byte cx = own.m_byPosX, cy = own.m_byPosY, step = (byte)(near == JDict.EGuildWarTeam.eRed ? 1 : -1);
+				byte mx = (byte)(cx + step), my = (byte)(cy + step);
+				bob.Move(bob.User.m_byPosX, (byte)(bob.User.m_byPosY - step));
+				bob.Move(mx, my);
+				Assert.Empty(GuildWarWorld.obj.listGuildWarEnemyUnit);
+
+				// One step across: the rival's piece is next to the player's and shows.
+				GameSession.Click(TilePath((byte)(cx + step), cy));
+				bob.Until(() => Info.GuildWarManager.ownUser.m_byPosX == cx + step
+					&& GuildWarWorld.obj.listGuildWarEnemyUnit.Exists(u => u.IsCompareUID(rival.UID) && u.IsComparePos(mx, my)));
+
+				// Onto the rival's tile: both get the fight; the rival gives up once the battle runs.
+				System.Diagnostics.Stopwatch cool = System.Diagnostics.Stopwatch.StartNew();
+				bob.Until(() => cool.Elapsed.TotalSeconds > 5.5 && Info.GuildWarManager.ownUser.m_nCoolTime == 0, 300f);
+				GameSession.Click(TilePath(mx, my));
+				bob.Until(() => PageGuildWarPVPEnemyInfo.obj != null && bob.Enemy != null);
+				Assert.Contains("text PopupGuildWarPVPEnemyInfo/Board/PVPUserInfo/Name = \"" + rival.Nick + "\"", GameSession.Screen());
+				Assert.Equal(Info.jAccountInfo.m_nAccountUID, bob.Enemy.m_nAccountUID);
+				bob.Until(() => World.single != null && World.single.m_eWorldType == World.Type.GuildWarPVP
+					&& FenviDex.JGuildClient.Obj.isAllLoading && PageLoading.obj == null, 60f);
+				bob.GiveUp();
+				Assert.False(bob.Won);
+				bob.Until(() => SceneManager.GetActiveScene().name == "BattleGuildWar" && GuildWarWorld.obj != null && PageLoading.obj == null
+					&& PageBattleTitle.obj == null, 60f);
+				Assert.Contains(Info.jAccountInfo.m_strNick + " > " + rival.Nick, GameSession.Screen());
+				own = Info.GuildWarManager.ownUser;
+				Assert.Equal(new[] { mx, my }, new[] { own.m_byPosX, own.m_byPosY });
+				Assert.Equal(own.m_byTeam, Info.GuildWarManager.m_dicMap[mx][my].m_byTeam);
+				Assert.All(own.m_listUnitInfo, u => Assert.Equal(0.5f, u.m_fHP));
+				Assert.Equal(2, Info.GuildWarManager.own_guild.score - 10);
+
+				// The soldier's recovery: his units back to full HP, the skill cooling down.
+				GameSession.Click("PagePlayGuildWar/UI/Skills/Recovery");
+				bob.Until(() => own.m_listUnitInfo.TrueForAll(u => u.m_fHP == 1f));
+				Assert.Contains("text PagePlayGuildWar/UI/Skills/Recovery/Cool/Text", GameSession.Screen());
+
+				// The status board: each team's member with his fights and tiles.
+				GameSession.Click("PagePlayGuildWar/UI/BtnStatus");
+				string mine = own.m_byTeam == 1 ? "Red" : "Blue", theirs = own.m_byTeam == 1 ? "Blue" : "Red";
+				bob.Until(() => GameSession.Screen().Contains("text PopupGuildWarStatusBoard/Board/" + theirs + "/ScrollGroup/ScrollRect/Elt0/Lose = \"1\""));
+				Assert.Contains("text PopupGuildWarStatusBoard/Board/" + mine + "/ScrollGroup/ScrollRect/Elt0/Win = \"1\"", GameSession.Screen());
+				GameSession.Click("PopupGuildWarStatusBoard/Board/BtnClose");
+
+				// The war's time is up: the result for both, its details, the rewards by mail.
+				lock (Accounts.Sync)
+				{
+					GuildWars.Of(guild).EndAt = DateTime.Now;
+					GuildWars.Of(rival.GuildUID).EndAt = DateTime.Now;
+				}
+				bob.Until(() => Info.GuildWarManager.isFinish && PageBattleTitle.obj != null && bob.Result != null);
+				Assert.Equal((byte)EGWarResult.eWin, Info.GuildWarManager.GetFinishInfo().byResult);
+				Assert.Equal((byte)EGWarResult.eLose, bob.Result);
+				bob.Until(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand1"), 30f);
+				GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand1");
+				bob.Until(() => PageGuildWarDetailResult.obj != null);
+				Assert.Contains("text PopupGuildWarDetailResult/Board/" + theirs + "/ScrollGroup/ScrollRect/Elt0/Nick = \"" + rival.Nick + "\"", GameSession.Screen());
+				lock (Accounts.Sync)
+				{
+					Assert.Equal(JDict.EGWarstate.eFinishWar, GuildWars.Of(guild).State);
+					Assert.Equal(1000, Popups.ServerAccount.Posts.FindLast(p => p.m_byPostTitle == (byte)JDict.EPostTitle.GUILD_WAR).m_listPostRewardInfo[0].m_nRewardValue);
+					Assert.Equal(500, rival.Posts.FindLast(p => p.m_byPostTitle == (byte)JDict.EPostTitle.GUILD_WAR).m_listPostRewardInfo[0].m_nRewardValue);
+				}
 			}
-			Assert.True(GameSession.RunUntil(() => Info.GuildWarManager.isFinish && PageBattleTitle.obj != null, 60f), GameSession.Screen());
-			Assert.Equal((byte)EGWarResult.eWin, Info.GuildWarManager.GetFinishInfo().byResult);
-			lock (Accounts.Sync)
-				Assert.Equal(JDict.EGWarstate.eFinishWar, GuildWars.Of(guild).State);
+		}
+		finally
+		{
+			BackToGate();
+		}
+	}
+
+	// The commander on the map: he has no piece; a tap selects a tile and the skill buttons of his
+	// job cast on it (GWarBattleSkillCast_REQ): the knockback pushes the rival's lone piece back to
+	// his camp, the magic eye shows the piece on the commander's map and holds it (its step is
+	// refused), the meteo kills it (the kill in the history), the ping marks the tile on the minimap.
+	[Fact]
+	public void TheCommanderCastsKnockbackMagicEyeMeteoAndPingOnTheTileHeSelects()
+	{
+		Account rival = ReadyForWar();
+		GuildTests.BackToGate();
+		GuildTests.OpenGuild();
+		SetWarParty();
+		lock (Accounts.Sync)
+		{
+			Popups.ServerAccount.GWarJob = (byte)JDict.EGWarJob.eCommander;
+			rival.GWarTeam = new List<long>(rival.Data.m_dictUnit.Keys).GetRange(0, 3);
+			GuildWars.Pair(Popups.ServerAccount.GuildUID, rival.GuildUID, DateTime.Now.AddSeconds(-1));
+		}
+		GuildTests.BackToGate();
+		GuildTests.OpenGuild();
+		try
+		{
+			GameSession.Click("PageGuildInfo/Board/BoardGuildInfo/GuildInfo/BtnGroup/GuildBattle");
+			Assert.True(GameSession.RunUntil(() => SceneManager.GetActiveScene().name == "BattleGuildWar" && GuildWarWorld.obj != null
+				&& PageLoading.obj == null && Info.GuildWarManager.ownUser != null, 30f), GameSession.Screen());
+			Assert.Null(PageGuildWarPVPUserInfo.obj);
+			Assert.Equal(1, Info.GuildWarManager.ownUser.m_byTeam);
+			Assert.Contains("button PagePlayGuildWar/UI/Skills/Meteo", GameSession.Screen());
+			Assert.DoesNotContain("PagePlayGuildWar/UI/Skills/Recovery", GameSession.Screen());
+			const string Skills = "PagePlayGuildWar/UI/Skills/";
+
+			using (RivalPlayer bob = new RivalPlayer(rival))
+			{
+				bob.Enter();
+				bob.Move(3, 2);
+				GameSession.Click(TilePath(3, 2));
+				Assert.Equal(new byte[] { 3, 2 }, new[] { Info.GuildWarManager.selectTile.m_byPosX, Info.GuildWarManager.selectTile.m_byPosY });
+
+				GameSession.Click(Skills + "KnockBack");
+				bob.Until(() => bob.User.m_byPosY == 3);
+				bob.Move(3, 2);
+
+				GameSession.Click(Skills + "Detect");
+				bob.Until(() => GuildWarWorld.obj.listGuildWarEnemyUnit.Exists(u => u.IsCompareUID(rival.UID) && u.IsComparePos(3, 2)));
+				bob.Move(2, 2, true);
+
+				GameSession.Click(Skills + "Meteo");
+				bob.Until(() => bob.User.m_byState == 3 && GameSession.Screen().Contains(Info.jAccountInfo.m_strNick + " > " + rival.Nick));
+				Assert.Empty(GuildWarWorld.obj.listGuildWarEnemyUnit);
+
+				GameSession.Click(Skills + "Ping");
+				bob.Until(() => PagePlayGuildWar.obj.rtMiniMap.FindChild("Ping") != null);
+			}
 		}
 		finally
 		{
