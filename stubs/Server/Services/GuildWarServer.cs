@@ -13,11 +13,13 @@ namespace Server
 	/// guild's war (GuildWars: records, rival, state and its remaining time, buff donations, the
 	/// skirmish counts and the account's skirmish defence teams). GWarMatchApply_REQ pays the
 	/// GuildWarReqPoint (GuildLv) of guild points and asks for a match at an hour:minute;
-	/// GWarMatchCancel_REQ cancels it. While the skirmish runs, GWarSkirmishEnemyList_REQ lists the
-	/// rival guild's members with a defence team, GWarSkirmishStart_REQ counts a play (at most
-	/// GuildWarSkirmishMaxPlay), GWarSkirmishFinish_REQ scores it (GuildWars). In the preparation
-	/// GWarBuffDonate_REQ adds to one of the four buffs. The war map: GuildWarMapServer; boards
-	/// and history are empty. All-chat lines go to every client of the same guild.
+	/// GWarMatchCancel_REQ cancels it (a cap on the waits: GuildWars.WaitSeconds). From the match
+	/// on, GWarSkirmishEnemyList_REQ lists the rival guild's members with a defence team; while the
+	/// skirmish runs GWarSkirmishStart_REQ counts a play (at most GuildWarSkirmishMaxPlay),
+	/// GWarSkirmishFinish_REQ scores it (GuildWars). In the preparation GWarBuffDonate_REQ adds to
+	/// one of the four buffs (each member's and the guild points' share kept for the donors list).
+	/// The war map and its status board: GuildWarMapServer; the history is empty. All-chat lines
+	/// go to every client of the same guild.
 	/// </summary>
 	public partial class GuildWarServer
 	{
@@ -228,12 +230,13 @@ namespace Server
 			return true;
 		}
 
-		/// <summary>The skirmish counts and the rival members to attack, while the skirmish runs.</summary>
+		/// <summary>The skirmish counts and the rival members to attack, while the guild prepares for or is at war.</summary>
 		bool SkirmishEnemyList(HostID remote)
 		{
 			Client c = Find(remote);
 			GuildWarState g = c != null ? StateOf(c.Account) : null;
-			if (g == null || !GuildWars.SkirmishOn(g))
+			// The ring stays open to the war's rival after the skirmish time (a play that ran past it comes back to it); attacks need the skirmish time.
+			if (g == null || (g.State != EGWarstate.ePrepareWar && g.State != EGWarstate.eWar))
 			{
 				m_proxy.GWarSkirmishEnemyList_ACK(remote, Rc, Failed, new JEventBuff());
 				return true;

@@ -70,9 +70,9 @@ namespace Server
 		public static int WaitSeconds;
 		/// <summary>Setting GWAR_WAR_SECONDS (0 = off): when set, the war lasts that long instead of GuildWarFinishTime hours.</summary>
 		public static int WarSeconds;
-		/// <summary>From the match to the war: a day, or WaitSeconds; the skirmish stops SkirmishStopSeconds before the war.</summary>
+		/// <summary>From the match to the war: a day, or WaitSeconds; the skirmish stops ten minutes before the war, as the lobby counts (so a WaitSeconds up to 600 leaves none).</summary>
 		public static int PrepareSeconds { get { return WaitSeconds > 0 ? Math.Min(86400, WaitSeconds) : 86400; } }
-		public static int SkirmishStopSeconds { get { return Math.Min(600, PrepareSeconds / 2); } }
+		public const int SkirmishStopSeconds = 600;
 		static readonly Dictionary<int, GuildWarState> s_wars = new Dictionary<int, GuildWarState>();
 
 		public static GuildWarState Of(int guildUID)
