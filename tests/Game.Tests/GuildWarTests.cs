@@ -464,6 +464,7 @@ public class GuildWarTests
 				// Onto the rival's tile: both get the fight; the rival gives up once the battle runs.
 				System.Diagnostics.Stopwatch cool = System.Diagnostics.Stopwatch.StartNew();
 				bob.Until(() => cool.Elapsed.TotalSeconds > 5.5 && Info.GuildWarManager.ownUser.m_nCoolTime == 0, 300f);
+				Assert.Contains("text PagePlayGuildWar/UI/State = \"Idle\"", GameSession.Screen());
 				GameSession.Click(TilePath(mx, my));
 				bob.Until(() => PageGuildWarPVPEnemyInfo.obj != null && bob.Enemy != null);
 				Assert.Contains("text PopupGuildWarPVPEnemyInfo/Board/PVPUserInfo/Name = \"" + rival.Nick + "\"", GameSession.Screen());
