@@ -8,10 +8,10 @@ using FenviDex;
 /// <summary>
 /// "PopupItemUpgrade": the equipment of the unit on the unit page, one piece selected at a time,
 /// with a panel per kind of upgrade (EUpgradeType: level, promotion, smelting, enchant). The
-/// panels' buttons send the upgrade requests for the selected piece ("lvup", "lvup_max",
-/// "lvup_all", "promotion", "smelt_step", "smelt_grade", "enchant"); the answers refresh the
-/// slots and play the upgrade effect on them. A promotion material can be looked up in the gain
-/// panel (objPanelGainInfo).
+/// panels' buttons send the upgrade requests for the selected piece ("lvup_max", "lvup_all",
+/// "promotion", "smelt_step", "smelt_grade", "enchant"); the answers refresh the slots and play
+/// the upgrade effect on them. A promotion material can be looked up in the gain panel
+/// (objPanelGainInfo).
 /// </summary>
 public class PageItemUpgrade : PageTiny
 {
@@ -260,9 +260,6 @@ public class PageItemUpgrade : PageTiny
 		{
 			case "tab":
 				ChangeTab(int.Parse(arg[1]));
-				return;
-			case "lvup":
-				if (unit != null) JNetClient.Obj.EquipItemLvUp_REQ(unit.m_nUnitUID, m_bySelIdx);
 				return;
 			case "lvup_max":
 				if (unit != null) JNetClient.Obj.EquipItemLvUpMax_REQ(unit.m_nUnitUID, m_bySelIdx);

@@ -78,7 +78,8 @@ public class PageSpiritInfo : PageWorldGUI
 		if (refreshModel && world != null && world.worldGUI != null)
 			world.worldGUI.SetSpirit(dict, true);
 
-		byte grade = spirit != null ? (byte)spirit.m_bySpiritGrade : (byte)0;
+		// A spirit not owned yet shows the grade it is summoned at: its Class (Info.Checker_SpiritSummon).
+		byte grade = spirit != null ? (byte)spirit.m_bySpiritGrade : dict.m_byClass;
 		textName.text = dict.m_strName;
 		textGrade.text = STR.Get("UI0135", grade.ToString());
 		textDesc.text = dict.m_strDesc;

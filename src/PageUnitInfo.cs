@@ -199,7 +199,8 @@ public class PageUnitInfo : PageWorldGUI
 			return;
 		}
 
-		// The abilities with equipment included (mode 3), without battle buffs.
+		// As PageAnotherUnitInfo shows them: the unit's own abilities (mode 2), then what equipment,
+		// transcendence and training add (mode 3), without battle buffs.
 		UtilSys.JFloat[] buffVal = new UtilSys.JFloat[62];
 		for (int i = 0; i < buffVal.Length; i++)
 			buffVal[i] = 0f;
@@ -210,7 +211,8 @@ public class PageUnitInfo : PageWorldGUI
 		foreach (AbilityType type in types)
 		{
 			if (str.Length > 0) str += "\n";
-			str += Info.GetAbilityName((short)type) + " " + Info.Dict.GetUnitAbility(unit, type, 3, buffVal).ToString();
+			int add = Info.Dict.GetUnitAbility(unit, type, 3, buffVal);
+			str += Info.GetAbilityName((short)type) + " " + Info.Dict.GetUnitAbility(unit, type, 2, buffVal).ToString() + (add > 0 ? " (+" + add + ")" : string.Empty);
 		}
 		textAbility.text = str;
 	}
@@ -308,6 +310,7 @@ public class PageUnitInfo : PageWorldGUI
 	public void ViewUnitDescription()
 	{
 		PageMgr.Add("PopupUnitDescription");
+		PageUnitDescription.obj.RefreshDescriptionInfo(curUnitID);
 	}
 
 	public void ChangeUnit(bool bNext)
@@ -568,11 +571,12 @@ public class PageUnitInfo : PageWorldGUI
 		_send_sequence(sends);
 	}
 
-	/// <summary>Enchants every piece of equipment from its level up to targetLevel.</summary>
+	/// <summary>Enchants every piece of equipment from its level up to the level the plan for targetLevel gives it.</summary>
 	public void OneClickAllEquipEnchanting(Dictionary<byte, JEquipmentInfo> curEquipInfo, Dictionary<byte, EquipUpgradeInfo> dictUpgrade, byte startLevel, byte targetLevel)
 	{
 		JUnitInfo unit = curUnit;
-		if (unit == null || curEquipInfo == null)
+		EquipUpgradeInfo plan;
+		if (unit == null || curEquipInfo == null || dictUpgrade == null || !dictUpgrade.TryGetValue(targetLevel, out plan))
 			return;
 		PageMgr.RemoveTop();
 
@@ -580,11 +584,11 @@ public class PageUnitInfo : PageWorldGUI
 		List<System.Action> sends = new List<System.Action>();
 		foreach (var pair in curEquipInfo)
 		{
-			int level = (short)pair.Value.m_sEnchantLevel;
-			if (level >= targetLevel)
+			JEquipmentInfo to;
+			if (!plan.dictEquipInfo.TryGetValue(pair.Key, out to) || (short)to.m_sEnchantLevel <= (short)pair.Value.m_sEnchantLevel)
 				continue;
 			byte idx = pair.Key;
-			byte cnt = (byte)(targetLevel - level);
+			byte cnt = (byte)((short)to.m_sEnchantLevel - (short)pair.Value.m_sEnchantLevel);
 			sends.Add(() => JNetClient.Obj.EquipEnchantLevelUp_REQ(uid, idx, cnt));
 		}
 		_send_sequence(sends);
@@ -626,6 +630,7 @@ public class PageUnitInfo : PageWorldGUI
 		{
 			case "growth":				Growth(); return;
 			case "levelup":			if (curUnit != null) PageMgr.Add("PopupUnitLevelUp"); return;
+			case "piece_info":			if (curUnit != null) PageMgr.Add("PopupUnitPieceInfo"); return;
 			case "promotion":			Promotion(); return;
 			case "buy_skillpt":			BuySkillPoint(); return;
 			case "unit_prev":			ChangeUnit(false); return;

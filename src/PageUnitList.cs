@@ -8,7 +8,8 @@ using JDict;
 /// "PopupUnitList": the barracks, a list of the player's units (level, equipment) followed by the
 /// units not owned yet, with the pieces collected toward each (UnitListElt rows). A row opens the
 /// unit's info page; a full piece row summons the unit. The list order is also the order the
-/// unit pages step through (ChangeUnit).
+/// unit pages step through (ChangeUnit). As "PopupExpUnitList" (listType eExp) it lists the owned
+/// units only, to feed them the bag's exp potion (Info.curSelPosionUID): a row pressed uses it.
 /// </summary>
 public class PageUnitList : PageTiny
 {
@@ -28,12 +29,16 @@ public class PageUnitList : PageTiny
 	public ScrollRect scrollRect;
 	public RectTransform rtScrollRect;
 	public Text textRemainPotion;
+	public UnitListElt.EUnitListType listType = UnitListElt.EUnitListType.eInven;
+
+	PageUnitList m_prev;			// the list this one covers (the barracks under the exp list)
 
 	List<InfoSetUnitList> listInfo = new List<InfoSetUnitList>();
 	Dictionary<short, UnitListElt> dicElt = new Dictionary<short, UnitListElt>();
 
 	protected override void Awake()
 	{
+		m_prev = obj;
 		obj = this;
 		base.Awake();
 		if (textRemainPotion != null)
@@ -50,7 +55,7 @@ public class PageUnitList : PageTiny
 	{
 		base.OnDestroy();
 		if (obj == this)
-			obj = null;
+			obj = m_prev;
 	}
 
 	void _make_info_list()
@@ -79,6 +84,8 @@ public class PageUnitList : PageTiny
 		}
 
 		// Heroes not owned yet follow, the nearest to summoning first.
+		if (listType == UnitListElt.EUnitListType.eExp)
+			return;
 		List<InfoSetUnitList> pieces = new List<InfoSetUnitList>();
 		foreach (DictUnitInfo dict in Info.Unit.GetAllList().Values)
 		{
@@ -130,7 +137,10 @@ public class PageUnitList : PageTiny
 
 		UnitListElt elt = go.GetComponent<UnitListElt>();
 		elt.nEltIdx = idx;
-		elt.SetInfo(info, UnitListElt.EUnitListType.eInven);
+		JConsumeItemInfo potion;
+		if (listType == UnitListElt.EUnitListType.eExp && Info.jAccountInfo.m_dictComsumeItem.TryGetValue(Info.curSelPosionUID, out potion))
+			elt.SetExpItemInfo(potion.m_sConsumeItemID, potion.m_nConsumeItemCnt);
+		elt.SetInfo(info, listType);
 		dicElt[(short)info.jDict.m_sUnitID] = elt;
 
 		return y - ROW_GAP - rt.rect.height;
@@ -160,8 +170,21 @@ public class PageUnitList : PageTiny
 
 	public void ChangeUnitExpInfo(Dictionary<long, int> dicExp)
 	{
-		foreach (long uid in dicExp.Keys)
-			RefreshUnitElt(uid);
+		JConsumeItemInfo potion;
+		foreach (KeyValuePair<long, int> exp in dicExp)
+		{
+			JUnitInfo unit = Info.GetUnitInfo(exp.Key);
+			UnitListElt elt;
+			// The exp list keeps its rows: the row counts the potions left and fills its gauge.
+			if (listType == UnitListElt.EUnitListType.eExp && unit != null && dicElt.TryGetValue((short)unit.m_sUnitID, out elt)
+				&& Info.jAccountInfo.m_dictComsumeItem.TryGetValue(Info.curSelPosionUID, out potion))
+			{
+				elt.SetExpItemInfo(potion.m_sConsumeItemID, potion.m_nConsumeItemCnt);
+				elt.RefreshUnitExp(exp.Key, exp.Value);
+			}
+			else
+				RefreshUnitElt(exp.Key);
+		}
 	}
 
 	public void RefreshRemainPotion(int nRemainCnt)

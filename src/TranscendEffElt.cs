@@ -6,7 +6,7 @@ using JDict;
 /// <summary>
 /// One transcend effect of a unit on the unit piece page (PageUnitPieceInfo,
 /// "Board/LeftPanel/EffectEltN"): icon, name, level and the unit pieces the next level costs
-/// (TranscendPrice plus TranscendPriceIncLevel per level). Its button levels the effect up
+/// (one more TranscendPrice every TranscendPriceIncLevel levels). Its button levels the effect up
 /// through the page; pressing the icon shows the effect's tooltip.
 /// </summary>
 public class TranscendEffElt
@@ -38,7 +38,8 @@ public class TranscendEffElt
 		if (unit != null && byIdx < unit.m_listTranscendLv.Count)
 			m_byLv = (byte)unit.m_listTranscendLv[byIdx];
 
-		m_nReqAmount = Info.Statics.m_sTranscendPrice + m_byLv * Info.Statics.m_sTranscendPriceIncLevel;
+		// As AlarmIcon counts them: one more TranscendPrice every TranscendPriceIncLevel levels.
+		m_nReqAmount = (m_byLv / Info.Statics.m_sTranscendPriceIncLevel + 1) * Info.Statics.m_sTranscendPrice;
 
 		m_rawIcon.texture = ContainerSys.TexContainer.single.GetTex(info.m_strIcon);
 		m_txtName.text = info.m_strName;

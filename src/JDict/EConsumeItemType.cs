@@ -11,7 +11,7 @@ namespace JDict
         eTrainingStone,
         eTrainingTicket,
         eCustomizing,
-        eFreeTraining,
+        eRedMagicStone,
         eSmeltingStep,
         eSmeltingGrade,
         eUnitLowerJokerPiece,
@@ -25,7 +25,7 @@ namespace JDict
         eGoldGacha10,
         eCubicGacha10,
         ePremiumCubicGacha10,
-        eRedMagicStone,
+        eFreeTraining,          // 20: PageTraining reads type 20 as the free training item
         eEquipPromotion,
         eServerTransfer,
         eChoiceReward,

@@ -12,7 +12,7 @@ namespace UnityEngine
 	//   .view                 -> a GameObject template (see ViewLoader), or a component of its root
 	//   .txt .xml .json .bytes .csv .tsv ... -> TextAsset
 	//   .png .jpg .tga ...    -> Texture2D (or Sprite when a Sprite is asked for)
-	//   .wav .mp3 .ogg        -> AudioClip (.wav: length from its header);  .anim .fbx -> AnimationClip (.anim: text, see ReadAnimText);  .mat -> Material;  .shader -> Shader
+	//   .wav .mp3 .ogg        -> AudioClip (.wav: length from its header);  .anim .fbx -> AnimationClip (.anim: text, see ReadAnimText);  .mat -> Material (text: "shader: <name>");  .shader -> Shader
 	// any other engine asset type asked for is created empty and named after the file.
 	// Each file is loaded once per type (the same object comes back), like Unity's assets.
 	public static class AssetStore
@@ -135,6 +135,7 @@ namespace UnityEngine
 					}
 					if (o is AudioClip && ext == ".wav") ((AudioClip)o).ReadWaveHeader(File.ReadAllBytes(file));
 					else if (o is AnimationClip && ext == ".anim") ReadAnimText((AnimationClip)o, File.ReadAllLines(file));
+					else if (o is Material) ReadMatText((Material)o, File.ReadAllLines(file));
 				}
 				o.m_Name = name;
 				return o;
@@ -155,6 +156,13 @@ namespace UnityEngine
 				if (key == "length" && float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out length)) clip.length = length;
 				else if (key == "wrapMode" && Enum.TryParse(value, true, out mode)) clip.wrapMode = mode;
 			}
+		}
+
+		// A .mat file: "shader: <name>" (Shader.Find); an empty file: no shader.
+		static void ReadMatText(Material mat, string[] lines)
+		{
+			foreach (string line in lines)
+				if (line.StartsWith("shader:")) mat.shader = Shader.Find(line.Substring(7).Trim());
 		}
 
 		static Object Cached(string key, Func<Object> make)

@@ -254,7 +254,7 @@ namespace Server
 
 		/// <summary>
 		/// CostumeSellList_REQ -> OnCostumeSellList_ACK (JNetClient.7.cs): every released costume
-		/// at its table price (SellType 1 = always sold), none read yet.
+		/// and sold costume at its table price (SellType 1 = always sold), and those looked at.
 		/// </summary>
 		[Handler(EEventID.eCostumeSellList_REQ)]
 		static JError CostumeSellList(Call c)
@@ -262,7 +262,7 @@ namespace Server
 			List<JCostumeSellInfo> list = new List<JCostumeSellInfo>();
 			foreach (Dictionary<string, string> row in Sheets.Rows("Costume"))
 			{
-				if (!row.Bool("Release"))
+				if (!row.Bool("Release") || row.Int("SellType") == (int)JDictCostumeInfo.ESellType.eNotSell)
 					continue;
 				list.Add(new JCostumeSellInfo
 				{
@@ -275,7 +275,7 @@ namespace Server
 					m_fDiscountRate = 0f,
 				});
 			}
-			c.Ack.Put(list).Put(new List<short>());
+			c.Ack.Put(list).Put(c.Account.CostumeRead);
 			return JError.eFRET_OK;
 		}
 

@@ -14,6 +14,8 @@ namespace Server
 		public DateTime SkillPointAt;
 		/// <summary>Each unit's last training result (base stat 1..3 -> value), kept until it is saved.</summary>
 		public Dictionary<long, Dictionary<JByte, JShort>> TrainingResult = new Dictionary<long, Dictionary<JByte, JShort>>();
+		/// <summary>The limited costume sales the player has looked at (AlramCostumeRead_REQ); the sell list sends them back.</summary>
+		public List<short> CostumeRead = new List<short>();
 	}
 
 	static class Units
@@ -27,7 +29,8 @@ namespace Server
 		/// What a new account holds (Accounts.Create): the three default units (StaticInfo
 		/// DefaultUnitID_1..3), full skill points, and a few of the items the unit and inventory
 		/// pages use: exp potions, a promotion material and its pieces, training stones and
-		/// tickets, a random box and an account level-up book.
+		/// tickets, a random box, an account level-up book, smelting and enchanting stones,
+		/// joker pieces, a unit choice, awaken stones and spirit stones.
 		/// </summary>
 		public static void GiveStart(Account a)
 		{
@@ -54,9 +57,19 @@ namespace Server
 			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 27, 1, drop, null);		// account level-up book
 			Rewards.Give(a, (byte)EMoneyType.eItem, 1, 3, drop, null);				// promotion material
 			Rewards.Give(a, (byte)EMoneyType.eItemPiece, 1, 10, drop, null);
+			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 6, 10, drop, null);		// red magic stone (enchant)
+			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 7, 20, drop, null);		// smelting step stone
+			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 8, 5, drop, null);		// smelting grade stone
+			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 10, 20, drop, null);		// joker unit piece
+			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 23, 1, drop, null);		// choice of a unit's pieces
+			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 24, 2, drop, null);		// awaken stone
+			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 25, 10, drop, null);		// exp potion used from the bag
+			Rewards.Give(a, (byte)EMoneyType.eSpiritStone, 1, 20, drop, null);
+			Rewards.Give(a, (byte)EMoneyType.eSpiritStone, 2, 30, drop, null);
+			Rewards.Give(a, (byte)EMoneyType.eSpiritStone, 3, 10, drop, null);
 		}
 
-		/// <summary>A unit of id as it is first got: its table's create grade, first promotion step, level 1, every skill at level 1, the equipment of the unit at level 1 step 1.</summary>
+		/// <summary>A unit of id as it is first got: its table's create grade, first promotion step, level 1, every skill at level 1, each Transcend effect at 0, the equipment of the unit at level 1 step 1 (smelting grade 1, the first EquipSmelt row).</summary>
 		public static JUnitInfo NewUnit(Account a, short id)
 		{
 			Dictionary<string, string> row = Sheets.Find("Unit", "UnitID", id.ToString());
@@ -75,12 +88,15 @@ namespace Server
 				u.m_dictTrainingStatVal[stat] = (short)0;
 			for (int n = 1; row.Int("Skill" + n, -1) > 0; n++)
 				u.m_listSkillLv.Add((byte)1);
+			foreach (Dictionary<string, string> t in Sheets.Rows("Transcend"))
+				u.m_listTranscendLv.Add((byte)0);
 			foreach (Dictionary<string, string> eq in Sheets.FindAll("Equip", "UnitID", id.ToString()))
 			{
 				JEquipmentInfo e = new JEquipmentInfo();
 				e.m_byIdx = (byte)eq.Int("EquipIndex");
 				e.m_byLv = (byte)1;
 				e.m_byUpgStep = (byte)1;
+				e.m_bySmeltingGrade = (byte)1;
 				u.m_dictEquipment[(byte)e.m_byIdx] = e;
 			}
 			return u;
@@ -189,8 +205,9 @@ namespace Server
 
 		/// <summary>
 		/// UnitExpPotion_REQ (unit UID, potion id, count) -> OnUnitExpPotion_ACK: the potions' exp
-		/// (ConsumeItem Value each) goes to the unit, which stops one short of the end of the
-		/// account's level (as UnitListElt caps it); the unit's new exp and the potion stack.
+		/// (ConsumeItem Value each, an eExp or ePotion item) goes to the unit, which stops one short
+		/// of the end of the account's level (as UnitListElt caps it); the unit's new exp and the
+		/// potion stack.
 		/// </summary>
 		[Handler(EEventID.eUnitExpPotion_REQ)]
 		static JError UnitExpPotion(Call c)
@@ -199,7 +216,7 @@ namespace Server
 			c.Req.Get(ref uid).Get(ref itemID).Get(ref cnt);
 			JUnitInfo u = Unit(c, uid);
 			Dictionary<string, string> item = Sheets.Find("ConsumeItem", "ConsumeItemID", itemID.ToString());
-			if (u == null || item == null || item.Int("Type") != (int)EConsumeItemType.eExp || cnt <= 0)
+			if (u == null || item == null || (item.Int("Type") != (int)EConsumeItemType.eExp && item.Int("Type") != (int)EConsumeItemType.ePotion) || cnt <= 0)
 				return JError.eFRET_FAILED;
 			int cap = TotalExp("UnitLevel", AccountLevel(c.Account)) - 1;
 			if ((int)u.m_nUnitExp >= cap)
@@ -280,6 +297,150 @@ namespace Server
 			c.Data.m_dictUnit[u.m_nUnitUID] = u;
 
 			c.Ack.Put(u).Put(PieceStack(c.Account, unitID));
+			return JError.eFRET_OK;
+		}
+
+		// ------------------------------------------------------------------ pieces: transcendence, awakening, joker pieces
+
+		/// <summary>A unit at the last UnitGrade (no row for the next grade).</summary>
+		static bool MaxGrade(JUnitInfo u)
+		{
+			return u != null && Sheets.Find("UnitGrade", "Grade", ((byte)u.m_byUnitGrade + 1).ToString()) == null;
+		}
+
+		/// <summary>
+		/// Transcend_REQ (unit UID, effect index) -> OnTranscend_ACK: a unit at its last grade, not
+		/// being awakened, raises a Transcend effect below TranscendMaxLevel for its own pieces:
+		/// (level / TranscendPriceIncLevel + 1) * TranscendPrice (as AlarmIcon counts them); the
+		/// new level and the pieces' stack.
+		/// </summary>
+		[Handler(EEventID.eTranscend_REQ)]
+		static JError Transcend(Call c)
+		{
+			long uid = 0; byte idx = 0;
+			c.Req.Get(ref uid).Get(ref idx);
+			JUnitInfo u = Unit(c, uid);
+			if (!MaxGrade(u) || idx >= u.m_listTranscendLv.Count || (short)c.Data.m_sAwakenTryUnitID == (short)u.m_sUnitID)
+				return JError.eFRET_FAILED;
+			int lv = (byte)u.m_listTranscendLv[idx];
+			int need = (lv / Static("TranscendPriceIncLevel", 5) + 1) * Static("TranscendPrice", 5);
+			if (lv >= Static("TranscendMaxLevel", 50) || !Rewards.Pay(c.Account, (byte)EMoneyType.eUnitPiece, (short)u.m_sUnitID, need, null))
+				return JError.eFRET_FAILED;
+			u.m_listTranscendLv[idx] = (byte)(lv + 1);
+			c.Ack.Put(uid).Put(idx).Put((byte)(lv + 1)).Put(PieceStack(c.Account, (short)u.m_sUnitID));
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>Unit_Awaken_Start_REQ (unit UID) -> OnUnit_Awaken_Start_ACK: a unit at its last grade with a next UnitAwaken grade becomes the one being awakened, when no other is.</summary>
+		[Handler(EEventID.eUnit_Awaken_Start_REQ)]
+		static JError UnitAwakenStart(Call c)
+		{
+			long uid = 0;
+			c.Req.Get(ref uid);
+			JUnitInfo u = Unit(c, uid);
+			if (!MaxGrade(u) || (short)c.Data.m_sAwakenTryUnitID != -1 || Sheets.Find("UnitAwaken", "Grade", ((byte)u.m_byAwakenGrade + 1).ToString()) == null)
+				return JError.eFRET_FAILED;
+			c.Data.m_sAwakenTryUnitID = u.m_sUnitID;
+			c.Ack.Put(uid).Put((byte)u.m_byAwakenGrade);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// Unit_Awaken_Complete_REQ (unit UID) -> OnUnit_Awaken_Complete_ACK: the unit being
+		/// awakened takes its next UnitAwaken grade for that row's ReqPieceCnt pieces, ReqStoneCnt
+		/// awaken stones (eAwakeStone) and ReqGold; the grade, the gold, and the pieces and stones
+		/// taken.
+		/// </summary>
+		[Handler(EEventID.eUnit_Awaken_Complete_REQ)]
+		static JError UnitAwakenComplete(Call c)
+		{
+			long uid = 0;
+			c.Req.Get(ref uid);
+			JUnitInfo u = Unit(c, uid);
+			Dictionary<string, string> next = u != null ? Sheets.Find("UnitAwaken", "Grade", ((byte)u.m_byAwakenGrade + 1).ToString()) : null;
+			short unitID = u != null ? (short)u.m_sUnitID : (short)-1;
+			short stone = ConsumeIdOfType(EConsumeItemType.eAwakeStone);
+			if (next == null || (short)c.Data.m_sAwakenTryUnitID != unitID || c.Data.m_nGold < next.Int("ReqGold")
+				|| Rewards.Amount(c.Account, (byte)EMoneyType.eUnitPiece, unitID) < next.Int("ReqPieceCnt")
+				|| !PayItemAndGold(c, stone, next.Int("ReqStoneCnt"), next.Int("ReqGold")))
+				return JError.eFRET_FAILED;
+			Rewards.Pay(c.Account, (byte)EMoneyType.eUnitPiece, unitID, next.Int("ReqPieceCnt"), null);
+			u.m_byAwakenGrade = (byte)next.Int("Grade");
+			c.Data.m_sAwakenTryUnitID = -1;
+			// The client adds these to its stacks: the pieces and stones taken, as negative counts.
+			JUnitPieceInfo pieces = PieceStack(c.Account, unitID);
+			pieces.m_nUnitPieceCnt = -next.Int("ReqPieceCnt");
+			JResultInfo stones = Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, stone);
+			stones.m_nCurCount = -next.Int("ReqStoneCnt");
+			c.Ack.Put(uid).Put((byte)u.m_byAwakenGrade).Put(c.Data.m_nGold).Put(pieces).Put(stones);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>Unit_Awaken_Giveup_REQ (unit UID) -> OnUnit_Awaken_Giveup_ACK: the unit being awakened no longer is.</summary>
+		[Handler(EEventID.eUnit_Awaken_Giveup_REQ)]
+		static JError UnitAwakenGiveup(Call c)
+		{
+			long uid = 0;
+			c.Req.Get(ref uid);
+			JUnitInfo u = Unit(c, uid);
+			if (u == null || (short)c.Data.m_sAwakenTryUnitID != (short)u.m_sUnitID)
+				return JError.eFRET_FAILED;
+			c.Data.m_sAwakenTryUnitID = -1;
+			c.Ack.Put(uid);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// UnitJokerConversion_REQ / UnitLowerJokerConversion_REQ (unit UID, count) ->
+		/// OnUnitJokerConversion_ACK: count joker pieces (eUnitJokerPiece, for no epic hero, as
+		/// PageAllMyUnit lists them; or eUnitLowerJokerPiece) become count pieces of the unit; the
+		/// jokers' stack and the pieces added.
+		/// </summary>
+		[Handler(EEventID.eUnitJokerConversion_REQ)]
+		static JError UnitJokerConversion(Call c) { return JokerConversion(c, EConsumeItemType.eUnitJokerPiece); }
+
+		[Handler(EEventID.eUnitLowerJokerConversion_REQ)]
+		static JError UnitLowerJokerConversion(Call c) { return JokerConversion(c, EConsumeItemType.eUnitLowerJokerPiece); }
+
+		static JError JokerConversion(Call c, EConsumeItemType type)
+		{
+			long uid = 0; int count = 0;
+			c.Req.Get(ref uid).Get(ref count);
+			JUnitInfo u = Unit(c, uid);
+			Dictionary<string, string> unit = u != null ? Sheets.Find("Unit", "UnitID", ((short)u.m_sUnitID).ToString()) : null;
+			short joker = ConsumeOfType(c.Account, (int)type);
+			if (unit == null || count <= 0 || (type == EConsumeItemType.eUnitJokerPiece && unit.Str("EpicHero") == "True")
+				|| joker < 0 || !Rewards.Pay(c.Account, (byte)EMoneyType.eConsumeItem, joker, count, null))
+				return JError.eFRET_FAILED;
+			JDropInfo drop = new JDropInfo();
+			Rewards.Give(c.Account, (byte)EMoneyType.eUnitPiece, (short)u.m_sUnitID, count, drop, null);
+			c.Ack.Put(Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, joker)).Put(drop.m_listUnitPieceInfo[0]);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// ChoiceReward_REQ (consume item id, the reward chosen) -> OnChoiceReward_ACK: a held choice
+		/// item (eChoiceReward) gives, of its RandomBox (the item's Value), the reward of the chosen
+		/// type and id at its MaxCnt; the drop and the item's stack.
+		/// </summary>
+		[Handler(EEventID.eChoiceReward_REQ)]
+		static JError ChoiceReward(Call c)
+		{
+			short itemID = 0;
+			JResultRandomBoxInfo pick = new JResultRandomBoxInfo();
+			c.Req.Get(ref itemID).Get(ref pick);
+			Dictionary<string, string> item = Sheets.Find("ConsumeItem", "ConsumeItemID", itemID.ToString());
+			Dictionary<string, string> box = item != null && item.Int("Type") == (int)EConsumeItemType.eChoiceReward ? Sheets.Find("RandomBox", "RandomBoxID", item.Str("Value")) : null;
+			int count = 0;
+			for (int n = 1; box != null && box.Int("RewardType_" + n, -1) > 0; n++)
+				if (box.Int("RewardType_" + n) == pick.m_byRewardType && box.Int("RewardID_" + n) == pick.m_sRewardID)
+					count = box.Int("MaxCnt_" + n);
+			// The box's reward types are ERandomBoxRewardType: unit piece 2 .. spirit stone 6 match EMoneyType.
+			if (count <= 0 || pick.m_byRewardType < (byte)ERandomBoxRewardType.eUnitPiece || !Rewards.Pay(c.Account, (byte)EMoneyType.eConsumeItem, itemID, 1, null))
+				return JError.eFRET_FAILED;
+			JDropInfo drop = new JDropInfo();
+			Rewards.Give(c.Account, pick.m_byRewardType, pick.m_sRewardID, count, drop, null);
+			c.Ack.Put(drop).Put(Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, itemID));
 			return JError.eFRET_OK;
 		}
 
@@ -364,20 +525,6 @@ namespace Server
 			return u != null && u.m_dictEquipment.TryGetValue(idx, out e) ? e : null;
 		}
 
-		/// <summary>EquipItemLvUp_REQ (unit UID, slot) -> OnEquipItemLvUp_ACK: one level.</summary>
-		[Handler(EEventID.eEquipItemLvUp_REQ)]
-		static JError EquipItemLvUp(Call c)
-		{
-			long uid = 0; byte idx = 0;
-			c.Req.Get(ref uid).Get(ref idx);
-			JUnitInfo u = Unit(c, uid);
-			JEquipmentInfo e = Equip(u, idx);
-			if (e == null || !EquipLevelUp(c, u, e, (byte)e.m_byLv + 1))
-				return JError.eFRET_FAILED;
-			c.Ack.Put(uid).Put(c.Data.m_nGold).Put(e);
-			return JError.eFRET_OK;
-		}
-
 		/// <summary>EquipItemLvUpMax_REQ (unit UID, slot) -> OnEquipItemLvUpMax_ACK: up to the unit's level, as far as the gold goes.</summary>
 		[Handler(EEventID.eEquipItemLvUpMax_REQ)]
 		static JError EquipItemLvUpMax(Call c)
@@ -452,6 +599,165 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
+		/// <summary>The first consume item of a ConsumeItem Type in the table (the one the client's upgrade pages count; -1 if none).</summary>
+		static short ConsumeIdOfType(EConsumeItemType type)
+		{
+			Dictionary<string, string> row = Sheets.Find("ConsumeItem", "Type", ((int)type).ToString());
+			return row != null ? (short)row.Int("ConsumeItemID") : (short)-1;
+		}
+
+		static float StaticF(string type, float def)
+		{
+			Dictionary<string, string> row = Sheets.Find("StaticInfo", "Type", type);
+			return row != null ? float.Parse(row.Str("Value"), System.Globalization.CultureInfo.InvariantCulture) : def;
+		}
+
+		/// <summary>Takes count consume items of an id and the gold when the account has both.</summary>
+		static bool PayItemAndGold(Call c, short itemID, int count, int gold)
+		{
+			if (itemID < 0 || Rewards.Amount(c.Account, (byte)EMoneyType.eConsumeItem, itemID) < count || c.Data.m_nGold < gold)
+				return false;
+			Rewards.Pay(c.Account, (byte)EMoneyType.eConsumeItem, itemID, count, null);
+			return PayGold(c, gold);
+		}
+
+		/// <summary>
+		/// SmeltingStepUp_REQ (unit UID, slot, steps) -> OnSmeltingStepUp_ACK: from the account level
+		/// ReqLevel_Tower, the piece's smelting step rises by steps up to its grade's EquipSmelt Step,
+		/// for StepReqMat smelting-step stones (the first consume item of type eSmeltingStep) and
+		/// StepReqGold gold per step; the stones' stack and the gold.
+		/// </summary>
+		[Handler(EEventID.eSmeltingStepUp_REQ)]
+		static JError SmeltingStepUp(Call c)
+		{
+			long uid = 0; byte idx = 0, cnt = 0;
+			c.Req.Get(ref uid).Get(ref idx).Get(ref cnt);
+			JEquipmentInfo e = Equip(Unit(c, uid), idx);
+			Dictionary<string, string> grade = e != null ? Sheets.Find("EquipSmelt", "Grade", ((byte)e.m_bySmeltingGrade).ToString()) : null;
+			short mat = ConsumeIdOfType(EConsumeItemType.eSmeltingStep);
+			if (grade == null || cnt == 0 || AccountLevel(c.Account) < Static("ReqLevel_Tower", 45) || (byte)e.m_bySmeltingStep + cnt > grade.Int("Step")
+				|| !PayItemAndGold(c, mat, grade.Int("StepReqMat") * cnt, grade.Int("StepReqGold") * cnt))
+				return JError.eFRET_FAILED;
+			e.m_bySmeltingStep = (byte)((byte)e.m_bySmeltingStep + cnt);
+			c.Ack.Put(uid).Put(idx).Put(e).Put(Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, mat)).Put(c.Data.m_nGold);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// SmeltingGradeUp_REQ (unit UID, slot) -> OnSmeltingGradeUp_ACK: a piece whose step has
+		/// reached its grade's Step goes to the next EquipSmelt grade (step 0) for that grade's
+		/// GradeReqMat smelting-grade stones (type eSmeltingGrade) and GradeReqGold gold.
+		/// </summary>
+		[Handler(EEventID.eSmeltingGradeUp_REQ)]
+		static JError SmeltingGradeUp(Call c)
+		{
+			long uid = 0; byte idx = 0;
+			c.Req.Get(ref uid).Get(ref idx);
+			JEquipmentInfo e = Equip(Unit(c, uid), idx);
+			Dictionary<string, string> grade = e != null ? Sheets.Find("EquipSmelt", "Grade", ((byte)e.m_bySmeltingGrade).ToString()) : null;
+			Dictionary<string, string> next = e != null ? Sheets.Find("EquipSmelt", "Grade", ((byte)e.m_bySmeltingGrade + 1).ToString()) : null;
+			short mat = ConsumeIdOfType(EConsumeItemType.eSmeltingGrade);
+			if (grade == null || next == null || AccountLevel(c.Account) < Static("ReqLevel_Tower", 45) || (byte)e.m_bySmeltingStep < grade.Int("Step")
+				|| !PayItemAndGold(c, mat, next.Int("GradeReqMat"), next.Int("GradeReqGold")))
+				return JError.eFRET_FAILED;
+			e.m_bySmeltingGrade = (byte)((byte)e.m_bySmeltingGrade + 1);
+			e.m_bySmeltingStep = (byte)0;
+			c.Ack.Put(uid).Put(idx).Put(e).Put(Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, mat)).Put(c.Data.m_nGold);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// EquipEnchantLevelUp_REQ (unit UID, slot, levels) -> OnEquipEnchantLevelUp_ACK: from the
+		/// account level ReqLevel_WorldRaid, the piece's enchant level rises by levels up to
+		/// EnchantMaxLevel; each new level n costs DictStatic's GetEnchantReqGold(n) gold
+		/// (n^EnchantGoldExp * EnchantGoldRatio, in whole thousands) and GetEnchantReqMat(n) red
+		/// magic stones (n^EnchantMaterialExp * EnchantMaterialRatio, at least 1).
+		/// </summary>
+		[Handler(EEventID.eEquipEnchantLevelUp_REQ)]
+		static JError EquipEnchantLevelUp(Call c)
+		{
+			long uid = 0; byte idx = 0, cnt = 0;
+			c.Req.Get(ref uid).Get(ref idx).Get(ref cnt);
+			JEquipmentInfo e = Equip(Unit(c, uid), idx);
+			if (e == null || cnt == 0 || AccountLevel(c.Account) < Static("ReqLevel_WorldRaid", 55) || (short)e.m_sEnchantLevel + cnt > Static("EnchantMaxLevel", 120))
+				return JError.eFRET_FAILED;
+			int gold = 0, stones = 0;
+			for (int lv = (short)e.m_sEnchantLevel + 1; lv <= (short)e.m_sEnchantLevel + cnt; lv++)
+			{
+				gold += (int)((int)(Math.Pow(lv, StaticF("EnchantGoldExp", 0.5f)) * StaticF("EnchantGoldRatio", 100f)) / 1000.0f) * 1000;
+				stones += Math.Max(1, (int)(Math.Pow(lv, StaticF("EnchantMaterialExp", 0.5f)) * StaticF("EnchantMaterialRatio", 1f)));
+			}
+			short mat = ConsumeIdOfType(EConsumeItemType.eRedMagicStone);
+			if (!PayItemAndGold(c, mat, stones, gold))
+				return JError.eFRET_FAILED;
+			e.m_sEnchantLevel = (short)((short)e.m_sEnchantLevel + cnt);
+			c.Ack.Put(uid).Put(idx).Put(e).Put(Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, mat)).Put(c.Data.m_nGold);
+			return JError.eFRET_OK;
+		}
+
+		// ------------------------------------------------------------------ costumes
+
+		/// <summary>CostumeChange_REQ (unit UID, costume id or -1) -> OnCostumeChange_ACK: the unit puts on a costume of its own that the account owns, or takes its costume off (-1).</summary>
+		[Handler(EEventID.eCostumeChange_REQ)]
+		static JError CostumeChange(Call c)
+		{
+			long uid = 0; short id = 0;
+			c.Req.Get(ref uid).Get(ref id);
+			JUnitInfo u = Unit(c, uid);
+			Dictionary<string, string> row = Sheets.Find("Costume", "CostumeID", id.ToString());
+			if (u == null || (id != -1 && (row == null || row.Int("UnitID") != (short)u.m_sUnitID || !c.Data.m_listCostume.Contains(id))))
+				return JError.eFRET_FAILED;
+			u.m_sCostumeID = id;
+			c.Ack.Put(uid).Put(id);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>AlramCostumeRead_REQ (costume id) -> OnAlramCostumeRead_ACK: the limited sale counts as looked at (the sell list sends it as read).</summary>
+		[Handler(EEventID.eAlramCostumeRead_REQ)]
+		static JError AlramCostumeRead(Call c)
+		{
+			short id = 0;
+			c.Req.Get(ref id);
+			if (Sheets.Find("Costume", "CostumeID", id.ToString()) == null)
+				return JError.eFRET_FAILED;
+			if (!c.Account.CostumeRead.Contains(id))
+				c.Account.CostumeRead.Add(id);
+			c.Ack.Put(id);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// CostumeUpgrade_REQ (costume id) -> OnCostumeUpgrade_ACK: an owned costume becomes its
+		/// UpgCostumeID for the difference of their SellPrice (in the upgrade's MoneyType); it
+		/// replaces the old one in the account's and the unit's costumes (and is worn if the old one
+		/// was); the costumes owned, the money's new total and the new costume.
+		/// </summary>
+		[Handler(EEventID.eCostumeUpgrade_REQ)]
+		static JError CostumeUpgrade(Call c)
+		{
+			short id = 0;
+			c.Req.Get(ref id);
+			Dictionary<string, string> cur = Sheets.Find("Costume", "CostumeID", id.ToString());
+			Dictionary<string, string> upg = cur != null ? Sheets.Find("Costume", "CostumeID", cur.Str("UpgCostumeID", "-1")) : null;
+			if (upg == null || !c.Data.m_listCostume.Contains(id))
+				return JError.eFRET_FAILED;
+			short next = (short)upg.Int("CostumeID");
+			List<JMoneyInfo> money = new List<JMoneyInfo>();
+			if (c.Data.m_listCostume.Contains(next) || !Rewards.Pay(c.Account, (byte)upg.Int("MoneyType"), -1, upg.Int("SellPrice") - cur.Int("SellPrice"), money))
+				return JError.eFRET_FAILED;
+			c.Data.m_listCostume[c.Data.m_listCostume.IndexOf(id)] = next;
+			foreach (JUnitInfo u in c.Data.m_dictUnit.Values)
+			{
+				if (!u.m_listCostumeID.Contains(id))
+					continue;
+				u.m_listCostumeID[u.m_listCostumeID.IndexOf(id)] = next;
+				if ((short)u.m_sCostumeID == id)
+					u.m_sCostumeID = next;
+			}
+			c.Ack.Put(c.Data.m_listCostume).Put(money.Count > 0 ? money[0] : new JMoneyInfo()).Put(next);
+			return JError.eFRET_OK;
+		}
+
 		// ------------------------------------------------------------------ training
 
 		/// <summary>
@@ -468,14 +774,14 @@ namespace Server
 			long uid = 0; byte type = 0;
 			c.Req.Get(ref uid).Get(ref type);
 			JUnitInfo u = Unit(c, uid);
-			Dictionary<string, string> step = u != null ? Sheets.Find("Training", "Step", u.m_byTrainingStep.ToString()) : null;
-			Dictionary<string, string> kind = Sheets.Find("TrainingType", "Type", type.ToString());
-			if (step == null || kind == null || type > step.Int("MaxTrainingType") || UnitLevel(u.m_nUnitExp) < step.Int("ReqUnitLv"))
+			Dictionary<string, string> step;
+			Dictionary<string, string> kind = TrainingKind(u, type, out step);
+			if (kind == null)
 				return JError.eFRET_FAILED;
 
 			JMoneyInfo money = new JMoneyInfo();
 			JResultInfo used = new JResultInfo();
-			short free = ConsumeOfType(c.Account, 20), stone = ConsumeOfType(c.Account, 4);
+			short free = ConsumeOfType(c.Account, (int)EConsumeItemType.eFreeTraining), stone = ConsumeOfType(c.Account, 4);
 			if (free > 0)
 			{
 				Rewards.Pay(c.Account, (byte)EMoneyType.eConsumeItem, free, 1, null);
@@ -501,14 +807,7 @@ namespace Server
 				money.m_nGetValue = cubic > 0 ? -cubic : -gold;
 			}
 
-			float minRate = float.Parse(kind.Str("RandMinRate", "0"), System.Globalization.CultureInfo.InvariantCulture);
-			int add = kind.Int("RandMaxAdd");
-			Dictionary<JByte, JShort> result = new Dictionary<JByte, JShort>();
-			foreach (KeyValuePair<JByte, JShort> stat in u.m_dictTrainingStatVal)
-			{
-				int change = s_random.Next(-(int)Math.Floor(add * minRate), add + 1);
-				result[stat.Key] = (short)Math.Max(0, Math.Min(step.Int("MaxStatVal"), (short)stat.Value + change));
-			}
+			Dictionary<JByte, JShort> result = TrainResult(u.m_dictTrainingStatVal, step, kind);
 			c.Account.TrainingResult[uid] = result;
 			c.Data.m_bFreeTraning = false;
 
@@ -517,6 +816,122 @@ namespace Server
 		}
 
 		static readonly Random s_random = new Random();
+
+		/// <summary>One training of a kind from the stats from: each base stat plus a random change from -RandMaxAdd * RandMinRate to +RandMaxAdd, within 0..MaxStatVal of the step.</summary>
+		static Dictionary<JByte, JShort> TrainResult(Dictionary<JByte, JShort> from, Dictionary<string, string> step, Dictionary<string, string> kind)
+		{
+			float minRate = float.Parse(kind.Str("RandMinRate", "0"), System.Globalization.CultureInfo.InvariantCulture);
+			int add = kind.Int("RandMaxAdd");
+			Dictionary<JByte, JShort> result = new Dictionary<JByte, JShort>();
+			foreach (KeyValuePair<JByte, JShort> stat in from)
+			{
+				int change = s_random.Next(-(int)Math.Floor(add * minRate), add + 1);
+				result[stat.Key] = (short)Math.Max(0, Math.Min(step.Int("MaxStatVal"), (short)stat.Value + change));
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// The runs of an auto training (PageAutoTraining): count trainings of a kind, each from the
+		/// stats the last saved run left; a run is saved when every chosen option holds (option 0:
+		/// the sum of the stats rises, option n: base stat n rises). Each run's result holds its
+		/// changes; the unit keeps the last saved stats (its pending single training is dropped).
+		/// </summary>
+		static Dictionary<int, JTrainingResult> AutoTrain(Call c, JUnitInfo u, Dictionary<string, string> step, Dictionary<string, string> kind, int count, Dictionary<byte, bool> options)
+		{
+			Dictionary<int, JTrainingResult> runs = new Dictionary<int, JTrainingResult>();
+			for (int n = 0; n < count; n++)
+			{
+				Dictionary<JByte, JShort> result = TrainResult(u.m_dictTrainingStatVal, step, kind);
+				JTrainingResult run = new JTrainingResult();
+				int sum = 0;
+				bool save = true;
+				foreach (KeyValuePair<JByte, JShort> stat in result)
+				{
+					int change = (short)stat.Value - (short)u.m_dictTrainingStatVal[stat.Key];
+					run.m_dictStatVal[(byte)stat.Key] = (short)change;
+					sum += change;
+					bool on;
+					if (options.TryGetValue((byte)stat.Key, out on) && on && change <= 0)
+						save = false;
+				}
+				bool total;
+				if (options.TryGetValue(0, out total) && total && sum <= 0)
+					save = false;
+				run.m_bIsSave = save;
+				if (save)
+					foreach (KeyValuePair<JByte, JShort> stat in result)
+						u.m_dictTrainingStatVal[stat.Key] = stat.Value;
+				runs[n] = run;
+			}
+			c.Account.TrainingResult.Remove(u.m_nUnitUID);
+			return runs;
+		}
+
+		/// <summary>The step and kind rows of a training of type the unit may do (null when it may not).</summary>
+		static Dictionary<string, string> TrainingKind(JUnitInfo u, byte type, out Dictionary<string, string> step)
+		{
+			step = u != null ? Sheets.Find("Training", "Step", u.m_byTrainingStep.ToString()) : null;
+			Dictionary<string, string> kind = Sheets.Find("TrainingType", "Type", type.ToString());
+			if (step == null || kind == null || type > step.Int("MaxTrainingType") || UnitLevel(u.m_nUnitExp) < step.Int("ReqUnitLv"))
+				return null;
+			return kind;
+		}
+
+		/// <summary>
+		/// TraingingAuto_REQ (unit UID, type, count, options) -> OnTraingingAuto_ACK: count
+		/// trainings (AutoTrain) paid at once: count times the TrainingType Gold / Cash / ItemCount
+		/// (training stones, consume type 4) at the step's PriceRate, rounded up per run; the runs,
+		/// the unit's stats, the gold or cubic and the stones' stack.
+		/// </summary>
+		[Handler(EEventID.eTraingingAuto_REQ)]
+		static JError TrainingAuto(Call c)
+		{
+			long uid = 0; byte type = 0; int count = 0;
+			Dictionary<byte, bool> options = new Dictionary<byte, bool>();
+			c.Req.Get(ref uid).Get(ref type).Get(ref count).Get(ref options);
+			JUnitInfo u = Unit(c, uid);
+			Dictionary<string, string> step;
+			Dictionary<string, string> kind = TrainingKind(u, type, out step);
+			if (kind == null || count <= 0 || !options.ContainsValue(true))
+				return JError.eFRET_FAILED;
+			float rate = float.Parse(step.Str("PriceRate", "1"), System.Globalization.CultureInfo.InvariantCulture);
+			int gold = count * (int)Math.Ceiling((decimal)(kind.Int("Gold") * rate));
+			int cubic = count * (int)Math.Ceiling((decimal)(kind.Int("Cash") * rate));
+			int stones = count * (int)Math.Ceiling((decimal)(kind.Int("ItemCount") * rate));
+			short stone = ConsumeOfType(c.Account, 4);
+			if (c.Data.m_nGold < gold || c.Data.m_nCubic < cubic || (stones > 0 && Rewards.Amount(c.Account, (byte)EMoneyType.eConsumeItem, stone) < stones))
+				return JError.eFRET_FAILED;
+			c.Data.m_nGold -= gold;
+			c.Data.m_nCubic -= cubic;
+			Rewards.Pay(c.Account, (byte)EMoneyType.eConsumeItem, stone, stones, null);
+			JMoneyInfo money = new JMoneyInfo();
+			money.m_byRewardType = (byte)(cubic > 0 ? EMoneyType.eCubic : EMoneyType.eGold);
+			money.m_nRewardValue = cubic > 0 ? c.Data.m_nCubic : c.Data.m_nGold;
+			money.m_nGetValue = cubic > 0 ? -cubic : -gold;
+
+			Dictionary<int, JTrainingResult> runs = AutoTrain(c, u, step, kind, count, options);
+			c.Ack.Put(uid).Put(runs).Put(u.m_dictTrainingStatVal).Put(money).Put(stones > 0 ? Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, stone) : new JResultInfo());
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>TrainingFreeTicket_REQ (unit UID, type, count, options) -> OnTrainingFreeTicket_ACK: an auto training (AutoTrain) paid with count free training items (eFreeTraining) instead of money.</summary>
+		[Handler(EEventID.eTrainingFreeTicket_REQ)]
+		static JError TrainingFreeTicket(Call c)
+		{
+			long uid = 0; byte type = 0; int count = 0;
+			Dictionary<byte, bool> options = new Dictionary<byte, bool>();
+			c.Req.Get(ref uid).Get(ref type).Get(ref count).Get(ref options);
+			JUnitInfo u = Unit(c, uid);
+			Dictionary<string, string> step;
+			Dictionary<string, string> kind = TrainingKind(u, type, out step);
+			short ticket = ConsumeOfType(c.Account, (int)EConsumeItemType.eFreeTraining);
+			if (kind == null || count <= 0 || !options.ContainsValue(true) || ticket < 0 || !Rewards.Pay(c.Account, (byte)EMoneyType.eConsumeItem, ticket, count, null))
+				return JError.eFRET_FAILED;
+			Dictionary<int, JTrainingResult> runs = AutoTrain(c, u, step, kind, count, options);
+			c.Ack.Put(uid).Put(runs).Put(u.m_dictTrainingStatVal).Put(Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, ticket));
+			return JError.eFRET_OK;
+		}
 
 		/// <summary>The id of a held consume item of a ConsumeItem Type (-1 if none).</summary>
 		static short ConsumeOfType(Account a, int type)
