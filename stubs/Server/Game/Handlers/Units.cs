@@ -52,7 +52,7 @@ namespace Server
 			JDropInfo drop = new JDropInfo();
 			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 2, 20, drop, null);		// exp potion
 			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 3, 10, drop, null);		// training stone
-			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 4, 5, drop, null);		// training ticket
+			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 4, 15, drop, null);		// training ticket
 			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 26, 2, drop, null);		// random box
 			Rewards.Give(a, (byte)EMoneyType.eConsumeItem, 27, 1, drop, null);		// account level-up book
 			Rewards.Give(a, (byte)EMoneyType.eItem, 1, 3, drop, null);				// promotion material
@@ -671,7 +671,8 @@ namespace Server
 		/// account level ReqLevel_WorldRaid, the piece's enchant level rises by levels up to
 		/// EnchantMaxLevel; each new level n costs DictStatic's GetEnchantReqGold(n) gold
 		/// (n^EnchantGoldExp * EnchantGoldRatio, in whole thousands) and GetEnchantReqMat(n) red
-		/// magic stones (n^EnchantMaterialExp * EnchantMaterialRatio, at least 1).
+		/// magic stones (n^EnchantMaterialExp * EnchantMaterialRatio, at least 1); the piece, the
+		/// stones taken and the gold.
 		/// </summary>
 		[Handler(EEventID.eEquipEnchantLevelUp_REQ)]
 		static JError EquipEnchantLevelUp(Call c)
@@ -691,7 +692,10 @@ namespace Server
 			if (!PayItemAndGold(c, mat, stones, gold))
 				return JError.eFRET_FAILED;
 			e.m_sEnchantLevel = (short)((short)e.m_sEnchantLevel + cnt);
-			c.Ack.Put(uid).Put(idx).Put(e).Put(Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, mat)).Put(c.Data.m_nGold);
+			// The client adds this to its stack: the stones taken, as a negative count.
+			JResultInfo taken = Stack(c.Account, JConst.RewardType.eCONSUME_ITEM, mat);
+			taken.m_nCurCount = -stones;
+			c.Ack.Put(uid).Put(idx).Put(e).Put(taken).Put(c.Data.m_nGold);
 			return JError.eFRET_OK;
 		}
 
