@@ -241,14 +241,18 @@ public class UnitsTests
 		JUnitInfo unit = OpenFirstUnit(() => 0);
 		try
 		{
+			// Enchant +2 of the first piece adds its EnchantEffValue (MaxHP 5) per level.
+			Both(d => { foreach (JEquipmentInfo e in d.m_dictUnit[unit.m_nUnitUID].m_dictEquipment.Values) e.m_sEnchantLevel = (short)0;
+				d.m_dictUnit[unit.m_nUnitUID].m_dictEquipment[0].m_sEnchantLevel = (short)2; });
+			PageUnitInfo.obj.RefreshUnitInfo();
 			GameSession.Click("PopupUnitInfo/Board/Tabs/Tab1");
-			// Mode 2 (the unit's own) then what the equipment adds (mode 3), as PageAnotherUnitInfo shows them.
+			// Mode 2 (the unit's own) then what equipment, transcendence and training add (mode 3), as PageAnotherUnitInfo shows them.
 			UtilSys.JFloat[] noBuff = new UtilSys.JFloat[62];
 			for (int i = 0; i < noBuff.Length; i++)
 				noBuff[i] = 0f;
-			string attack = Info.GetAbilityName((short)JDict.AbilityType.Attack) + " " + Info.Dict.GetUnitAbility(unit, JDict.AbilityType.Attack, 2, noBuff)
-				+ " (+" + Info.Dict.GetUnitAbility(unit, JDict.AbilityType.Attack, 3, noBuff) + ")";
-			Assert.Contains(attack, GameSession.Screen());
+			int added = Info.Dict.GetUnitAbility(unit, JDict.AbilityType.MaxHP, 3, noBuff);
+			Assert.True(added >= 10);
+			Assert.Contains(Info.GetAbilityName((short)JDict.AbilityType.MaxHP) + " " + Info.Dict.GetUnitAbility(unit, JDict.AbilityType.MaxHP, 2, noBuff) + " (+" + added + ")", GameSession.Screen());
 			GameSession.Click("PopupUnitInfo/Board/BtnDescription");
 			Expect(() => PageUnitDescription.obj != null, "PopupUnitDescription");
 			Assert.Contains("PopupUnitDescription/Board/Name = \"" + Info.Unit.GetUnit((short)unit.m_sUnitID).m_strName + "\"", GameSession.Screen());
@@ -256,6 +260,7 @@ public class UnitsTests
 		finally
 		{
 			Popups.CloseAll();
+			Both(d => d.m_dictUnit[unit.m_nUnitUID].m_dictEquipment[0].m_sEnchantLevel = (short)0);
 		}
 	}
 
@@ -279,7 +284,7 @@ public class UnitsTests
 		finally
 		{
 			Popups.CloseAll();
-			Both(d => d.m_dictUnit[unit.m_nUnitUID].m_byUpgStep = 1);
+			Both(d => { d.m_dictUnit[unit.m_nUnitUID].m_byUpgStep = 1; d.m_dictUnit[unit.m_nUnitUID].m_nUnitExp = 0; });
 		}
 	}
 
@@ -306,6 +311,8 @@ public class UnitsTests
 		finally
 		{
 			Popups.CloseAll();
+			// Later battles of the session see the unit as it was.
+			Both(d => { JEquipmentInfo e = d.m_dictUnit[unit.m_nUnitUID].m_dictEquipment[1]; e.m_bySmeltingGrade = 1; e.m_bySmeltingStep = 0; });
 		}
 	}
 
@@ -328,6 +335,7 @@ public class UnitsTests
 		finally
 		{
 			Popups.CloseAll();
+			Both(d => { foreach (JEquipmentInfo e in d.m_dictUnit[unit.m_nUnitUID].m_dictEquipment.Values) e.m_sEnchantLevel = (short)0; });
 		}
 	}
 
@@ -360,6 +368,7 @@ public class UnitsTests
 		finally
 		{
 			Popups.CloseAll();
+			Both(d => d.m_dictUnit[unit.m_nUnitUID].m_sCostumeID = (short)-1);
 		}
 	}
 
@@ -400,7 +409,7 @@ public class UnitsTests
 		finally
 		{
 			Popups.CloseAll();
-			Both(d => { JUnitInfo u = d.m_dictUnit[unit.m_nUnitUID]; u.m_byUnitGrade = 1; u.m_byAwakenGrade = 0; d.m_sAwakenTryUnitID = -1; });
+			Both(d => { JUnitInfo u = d.m_dictUnit[unit.m_nUnitUID]; u.m_byUnitGrade = 1; u.m_byAwakenGrade = 0; u.m_listTranscendLv[0] = 0; d.m_sAwakenTryUnitID = -1; });
 		}
 	}
 
@@ -432,6 +441,7 @@ public class UnitsTests
 		finally
 		{
 			Popups.CloseAll();
+			Both(d => { d.m_nGold = 10000; for (byte b = 1; b <= 3; b++) d.m_dictUnit[unit.m_nUnitUID].m_dictTrainingStatVal[b] = (short)0; });
 		}
 	}
 
@@ -455,7 +465,7 @@ public class UnitsTests
 		finally
 		{
 			Popups.CloseAll();
-			Both(d => d.m_dictUnit[unit.m_nUnitUID].m_byTrainingStep = 1);
+			Both(d => { d.m_dictUnit[unit.m_nUnitUID].m_byTrainingStep = 1; d.m_dictUnit[unit.m_nUnitUID].m_dictTrainingStatVal[(byte)1] = (short)0; });
 		}
 	}
 
@@ -527,6 +537,7 @@ public class UnitsTests
 			Assert.Equal(Math.Min(500, cap), (int)unit.m_nUnitExp);
 			Assert.Equal(Math.Min(500, cap), OnServer(d => d.m_dictUnit[uid].m_nUnitExp));
 			Assert.Contains("PopupExpUnitList/Board/RemainPotion = \"" + STR.Get("UI0035", "2") + "\"", GameSession.Screen());
+			Both(d => d.m_dictUnit[uid].m_nUnitExp = 0);
 		}
 		finally
 		{
@@ -571,6 +582,8 @@ public class UnitsTests
 		finally
 		{
 			Popups.CloseAll();
+			// An active spirit's skill would buff the units of later battles.
+			Both(d => d.m_dictSpiritActive.Clear());
 		}
 	}
 
