@@ -396,6 +396,13 @@ public class UnitsTests
 			GameSession.Click(Right + "ShadowAwakenPart/BtnStart");
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Expect(() => GameSession.Buttons().Contains(Right + "AwakenUnitPart/BtnAwaken"), "the awakening start");
+			// Give up (confirm_awake_cancel) and start again.
+			GameSession.Click(Right + "AwakenUnitPart/BtnCancel");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Expect(() => Info.jAccountInfo.m_sAwakenTryUnitID == -1 && GameSession.Buttons().Contains(Right + "ShadowAwakenPart/BtnStart"), "the awakening given up");
+			GameSession.Click(Right + "ShadowAwakenPart/BtnStart");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Expect(() => GameSession.Buttons().Contains(Right + "AwakenUnitPart/BtnAwaken"), "the awakening started again");
 			// UnitAwaken grade 1: 10 pieces, 1 awaken stone, 1000 gold.
 			GameSession.Click(Right + "AwakenUnitPart/BtnAwaken");
 			GameSession.Click("MsgBox/Board/BtnYes");
