@@ -135,12 +135,12 @@ public class ItemsTests
 			GameSession.Click(Selected + "BtnUse");
 			Assert.True(GameSession.RunUntil(() => PageGainPlace.obj != null, 5f));
 			const string Content = "PopupGainPlace/Board/Scroll/Content/";
-			// Random box 1 (item 1 or a potion) is the drop of dungeons 1 and 2; units 1..3 promote their equipment with it.
+			// Random box 1 (item 1 or a potion) is the drop of dungeons 1 and 2; units 1, 2, 3 and 5 promote their equipment with it.
 			string screen = GameSession.Screen();
 			Assert.Contains(Content + "Elt0/Name = \"DUN_NAME_1\"", screen);
 			Assert.Contains(Content + "Elt1/Name = \"DUN_NAME_2\"", screen);
 			Assert.DoesNotContain(Content + "GainDeco/Desc", screen);
-			Assert.Equal(3, PageGainPlace.obj.trGainScrollRect.GetComponentsInChildren<DynamicSlot>().Length);
+			Assert.Equal(4, PageGainPlace.obj.trGainScrollRect.GetComponentsInChildren<DynamicSlot>().Length);
 		}
 		finally
 		{
