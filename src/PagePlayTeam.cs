@@ -122,16 +122,16 @@ public class PagePlayTeam : PagePlay
 		for (int i = 0; i < objEnemyWin.Length; i++) objEnemyWin[i].SetActive(i < lose);
 	}
 
-	/// <summary>Shows a portrait for each unit of both sides, in the world's order.</summary>
+	/// <summary>Shows a portrait for each unit of both sides, in the world's order (its heroes and enemies, placed before they register in UnitBattle.Start).</summary>
 	public void SetInfo()
 	{
 		if (World.single == null)
 			return;
-		_set_side(listFriendly, World.single.listFriendly);
-		_set_side(listEnemy, World.single.listEnemy);
+		_set_side(listFriendly, World.single.heroes);
+		_set_side(listEnemy, World.single.enemies);
 	}
 
-	void _set_side(List<PortraitUI> list, List<UnitBattle> units)
+	void _set_side(List<PortraitUI> list, IList<UnitBattle> units)
 	{
 		for (int i = 0; i < list.Count; i++)
 		{
@@ -194,17 +194,17 @@ public class PagePlayTeam : PagePlay
 			return;
 		if (init)
 			SetInfo();
-		_mark_fighting(listFriendly, World.single.listFriendly);
-		_mark_fighting(listEnemy, World.single.listEnemy);
+		_mark_fighting(listFriendly, World.single.heroes);
+		_mark_fighting(listEnemy, World.single.enemies);
 	}
 
-	void _mark_fighting(List<PortraitUI> list, List<UnitBattle> units)
+	void _mark_fighting(List<PortraitUI> list, UnitBattle[] units)
 	{
 		foreach (PortraitUI ui in list)
 		{
 			if (ui.uid == -1)
 				continue;
-			UnitBattle unit = units.Find(u => u != null && u.uid == ui.uid);
+			UnitBattle unit = System.Array.Find(units, u => u != null && u.uid == ui.uid);
 			UIEnabler.Set(ui.root.gameObject, unit != null && unit.GetCurHPRate() > 0f, true);
 		}
 	}
