@@ -1,6 +1,6 @@
 // The start: does the Unity engine host's part and no more. It fills the scene table (each scene
 // the code loads is built from the views in Assets/Scenes/<Scene>/, one root object each) and runs
-// the engine stand-in's frame loop from the first scene, "Introduce".
+// the engine stand-in's frame loop from the first scene, "Introduce"; it also holds the project's script execution order.
 using System;
 using System.IO;
 using System.Linq;
@@ -17,6 +17,8 @@ public static class Program
 
 	public static void FillSceneTable()
 	{
+		// The project's script execution order: slots are set up before the pages that fill them in their Awake (PageRaid).
+		Engine.ScriptOrder["DynamicSlot"] = -100;
 		string scenes = Path.Combine(AssetStore.Root, "Scenes");
 		foreach (string dir in Directory.GetDirectories(scenes))
 		{

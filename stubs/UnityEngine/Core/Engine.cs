@@ -1,6 +1,7 @@
 // Part of the Unity engine stand-in: the engine host API for the player program and tests (frame loop, Run/Step, console).
 using System;
 using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 
@@ -25,6 +26,9 @@ namespace UnityEngine
 		// Run ends when standard input has ended and every command read has been carried out
 		// (including waits). false: the loop goes on until Application.Quit or `quit`.
 		public static bool QuitOnEndOfInput = true;
+		// The project's script execution order (the editor's setting), by script class name;
+		// scripts below 0 wake before the rest of an object tree that comes up together.
+		public static readonly Dictionary<string, int> ScriptOrder = new Dictionary<string, int>();
 
 		internal static volatile bool s_QuitRequested;
 		internal static bool s_InFrame;

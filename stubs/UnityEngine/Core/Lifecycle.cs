@@ -124,7 +124,21 @@ namespace UnityEngine
 		internal static void Refresh(GameObject go)
 		{
 			if (s_Defer > 0 || go.m_IsAsset || go.m_Destroyed) return;
+			if (Engine.ScriptOrder.Count > 0) RefreshEarly(go.m_Transform);
 			RefreshTree(go.m_Transform);
+		}
+		// The project's script execution order: scripts ordered before the default are brought up
+		// first across the whole tree (so their Awake runs before a parent's Awake that uses them).
+		static void RefreshEarly(Transform t)
+		{
+			if (t.m_GameObject.m_Destroyed) return;
+			foreach (Component c in t.m_GameObject.m_Components.ToArray())
+			{
+				int order;
+				if (Engine.ScriptOrder.TryGetValue(c.GetType().Name, out order) && order < 0) RefreshOne(c);
+			}
+			foreach (Transform ch in t.m_Children.ToArray())
+				if ((object)ch.m_Parent == t) RefreshEarly(ch);
 		}
 		static void RefreshTree(Transform t)
 		{
