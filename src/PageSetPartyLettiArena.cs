@@ -115,11 +115,12 @@ public class PageSetPartyLettiArena : PageSetPartyCommon
 	{
 		if (cmd == "start")
 		{
-			if (Info.partyList.GetPartyCount() == 0)
+			// The battle places a unit on each of the field's JUnit.MAX_UNIT_COUNT start points (World._start_team).
+			if (Info.partyList.GetPartyCount() < JUnit.MAX_UNIT_COUNT)
 			{
 				PageMsgBox msg_box = PageMgr.AddMsgBox();
 				msg_box.SetTitle("UI0116");
-				msg_box.SetConfirm(STR.Get("UI1347", "1"));
+				msg_box.SetConfirm(STR.Get("UI1347", JUnit.MAX_UNIT_COUNT.ToString()));
 				return;
 			}
 			ExcuteCommand("+MsgBox,Title:UI0116,Text:UI0410,BtnYes:UI0003/confirm_letti_start,BtnNo:UI0118");

@@ -16,7 +16,7 @@ namespace Server
 	}
 
 	/// <summary>
-	/// The enemy is the open deck (LettiArenaDeck row OpenDeck: UnitID1..3, the last one the boss).
+	/// The enemy is the open deck (LettiArenaDeck row OpenDeck: UnitID1.., five on the field, the rest tagging in, the last one the boss).
 	/// A battle takes a play. Its score is LettiArenaScore level 1's parts: BaseScore always,
 	/// ClearScore on a win, HPScore x the heroes' mean HP left, DamageScore x the enemies' mean HP
 	/// lost, TimeScore x the time left; the reward is RewardBase (+ RewardBonus on a win) Letti
