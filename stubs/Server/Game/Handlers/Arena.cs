@@ -214,13 +214,16 @@ namespace Server
 			Account a = c.Account;
 			JArenaOtherInfo rival = FindRival(a, enemy);
 
+			// Before the first fight the best rank is the place the account holds (as the lobby shows it).
+			if (a.ArenaTopRank == 0)
+				a.ArenaTopRank = Rank(a);
 			int preTopRank = a.ArenaTopRank, preTopScore = a.ArenaTopScore;
 			int before = a.ArenaScore;
 			a.ArenaScore = win ? before + WinScore : Math.Max(0, before - LoseScore);
 			int gain = a.ArenaScore - before;
 			c.Data.m_nArenaPoint += win ? WinPoint : LosePoint;
 			int rank = Rank(a);
-			if (a.ArenaTopRank == 0 || rank < a.ArenaTopRank)
+			if (rank < a.ArenaTopRank)
 				a.ArenaTopRank = rank;
 			a.ArenaTopScore = Math.Max(a.ArenaTopScore, a.ArenaScore);
 
