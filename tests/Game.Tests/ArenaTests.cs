@@ -4,7 +4,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job "arena": the gate's arena building -> ArenaList_REQ -> scene "Arena" (PageArena): rank,
-// score, plays, three rivals; defence team, rivals refresh, records.
+// score, plays, three rivals; a fight (PopupArenaSetParty -> ArenaStart_REQ -> scene "BattleTeam",
+// three rounds -> ArenaFinish_REQ -> the title); defence team, rivals refresh, records.
 [CleanLog]
 public class ArenaTests
 {
@@ -23,6 +24,50 @@ public class ArenaTests
 		finally
 		{
 			Lobby.Back();
+		}
+	}
+
+	[Fact]
+	public void ArenaFightIsFoughtToItsTitleAndRecorded()
+	{
+		Lobby.Enter("TopWar", "Arena", () => PageArena.obj != null);
+		try
+		{
+			Server.Account a = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID);
+			int records = a.ArenaRecords.Count;
+			short plays = a.ArenaPlays;
+			GameSession.Click("PageArena/Board/EnemyInfo/PanelEnemy0/BtnStart");
+			Adventure.Expect(() => PageArenaSetParty.obj != null, "PopupArenaSetParty");
+			// A unit in each attacking team that has none (the teams are kept between fights).
+			for (int team = 1; team <= 3; team++)
+			{
+				if (team > 1)
+					GameSession.Click("PopupArenaSetParty/Board/TabTeam" + team);
+				if (GameSession.Screen().Contains("text PopupArenaSetParty/Board/TabTeam" + team + "/Value = \"0/3\""))
+					GameSession.Click("PopupArenaSetParty/Board/Inven/Scroll/Content/Elt00" + (team - 1));
+			}
+			GameSession.Click("PopupArenaSetParty/Board/BtnStart");
+			if (GameSession.Buttons().Contains("MsgBox/Board/BtnYes"))
+				GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "BattleTeam" && World.single != null, "the arena battle");
+			Assert.Equal(plays - 1, a.ArenaPlays);
+
+			// The rounds (each with its own title) are fought to the finish, which is recorded with
+			// its replay; the last title goes back to the arena.
+			Adventure.Expect(() => a.ArenaRecords.Count == records + 1, "the fight's record", 900f);
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the arena title");
+			Assert.True(a.ArenaRecords[0].m_bIsReplay);
+			Assert.NotEqual(0, a.ArenaTopRank);
+			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Arena" && PageArena.obj != null, "the arena again");
+			GameSession.Wait(1f);
+			Assert.DoesNotContain("(+-", GameSession.Screen());
+		}
+		finally
+		{
+			Adventure.BackToGate();
+			if (SceneManager.GetActiveScene().name == "Arena")
+				Lobby.Back();
 		}
 	}
 

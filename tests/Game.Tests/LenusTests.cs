@@ -3,7 +3,8 @@ using Xunit;
 
 // Job "Lenus PVP": the gate's PVP building -> LenusList_REQ -> scene "Lenus" (PageLenus); the
 // Lenus team (PopupSetParty -> LenusTeamSet_REQ); matching through JP2PClient on the PVP
-// stand-in (alone: a bot match) -> PopupLenusPVPUserInfo with the rival; the pick -> battle.
+// stand-in (alone: a bot match) -> PopupLenusPVPUserInfo with the rival; the pick -> battle ->
+// the finish (record and replay) -> Lenus; the Replay tab plays the match back (scene BattleReplay).
 [CleanLog]
 public class LenusTests
 {
@@ -47,6 +48,27 @@ public class LenusTests
 			GameSession.Click("PopupLenusPVPUserInfo/Board/UserInfo/BtnSelect");
 			Assert.True(GameSession.RunUntil(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null, 30f), GameSession.Screen());
 			Assert.Equal(World.Type.PVP, World.single.m_eWorldType);
+
+			// The match is fought to its end; the finish reaches the PVP stand-in, which keeps it
+			// as a record with its replay; the title's Back goes to Lenus.
+			int records = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).LenusRecords.Count;
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the match's title", 400f);
+			Assert.Equal(records + 1, Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).LenusRecords.Count);
+			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Lenus" && PageLenus.obj != null && PageMgr.onlyRootPage, "Lenus again", 60f);
+			GameSession.Wait(1f);
+
+			// This week's matches (the Replay tab): the match is played back from its log with
+			// both sides' units, and its end box goes back.
+			GameSession.Click("PageLenus/Board/PanelLeft/TabReplay");
+			string row = "PageLenus/Board/PanelLeft/ReplayInfo/ScrollGroup/ScrollRect/LenusReplayElt0/BtnReplay";
+			Adventure.Expect(() => GameSession.Buttons().Contains(row), "the replay list");
+			GameSession.Click(row);
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "BattleReplay" && World.single != null
+				&& World.single.m_eWorldType == World.Type.Replay && World.single.dicCharUID.Count >= 6, "the replay", 60f);
+			Adventure.Expect(() => GameSession.Buttons().Contains("MsgBox/Board/BtnYes"), "the replay's end box", 400f);
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Lenus" && PageLenus.obj != null, "Lenus after the replay", 60f);
 		}
 		finally
 		{

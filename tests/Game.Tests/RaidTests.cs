@@ -39,12 +39,54 @@ public class RaidTests
 			lock (Server.Accounts.Sync)
 				a = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID);
 			Assert.Equal(plays - 1, a.RaidPlays);
+
+			// Won on auto: the title's second button shows the damage table, its first goes back to
+			// a lobby that is whole again (the boss panel, the party, Find party).
+			Adventure.Expect(() => World.single.heroes != null && PageLoading.obj == null && !World.single.IsStarting(), "the raid's units");
+			Adventure.SetAuto();
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand1"), "the raid's title", 300f);
+			Assert.Contains("PopupBattleTitle/PageBattleTitle/RwdClipGold/Amount", GameSession.Screen());
+			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand1");
+			Adventure.Expect(() => PageRaidDmgResult.obj != null, "PopupRaidDmgResult");
+			Assert.Contains("text PopupRaidDmgResult/Board/Elt1/Nick = \"" + GameSession.Nick + "\"", GameSession.Screen());
+			GameSession.Click("PopupRaidDmgResult/BtnClose");
+			Adventure.Expect(() => PageRaidDmgResult.obj == null, "the title again");
+			BackToLobby();
+
+			// Lost: the units stand still until the time runs out; the title says so, then the lobby again.
+			GameSession.Click("PageRaid/Board/RaidInfo/PanelStart/BtnStart");
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null && World.single.heroes != null
+				&& PageLoading.obj == null && !World.single.IsStarting(), "the second raid", 60f);
+			Adventure.Expect(() => World.single.raidBoss != null, "the boss");
+			if (World.single.is_auto)
+				GameSession.Click("PagePlayDungeon/ClipRD/Auto");
+			World.enableUnitBrain = false;
+			Assert.True(PagePlayDungeon.obj.uiEnemyHPFrame.gameObject.activeInHierarchy);
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the lost raid's title", 400f);
+			Assert.Contains("PopupBattleTitle/PageBattleTitle/LoseDesc", GameSession.Screen());
+			World.enableUnitBrain = true;
+			BackToLobby();
+			Assert.Equal(plays - 2, a.RaidPlays);
 		}
 		finally
 		{
+			World.enableUnitBrain = true;
 			Server.BossServer.BossWaitSeconds = wait;
+			Adventure.BackToGate();
 			if (SceneManager.GetActiveScene().name == "Raid")
 				Lobby.Back();
 		}
+	}
+
+	/// <summary>The title's Back: the raid lobby with the boss of the day and the party.</summary>
+	static void BackToLobby()
+	{
+		GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+		Adventure.Expect(() => SceneManager.GetActiveScene().name == "Raid" && PageRaid.obj != null && PageMgr.onlyRootPage, "the raid lobby");
+		GameSession.Wait(1f);
+		string screen = GameSession.Screen();
+		Assert.Contains("text PageRaid/Board/RaidBossInfo/Boss/Name = \"UNIT_NAME_601\"", screen);
+		Assert.Contains("text PageRaid/Board/RaidInfo/RaidParty/PartyInfo/slot3/Lv", screen);
+		Assert.Contains("button PageRaid/Board/RaidInfo/PanelStart/BtnStart", screen);
 	}
 }
