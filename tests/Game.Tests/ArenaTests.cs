@@ -62,6 +62,20 @@ public class ArenaTests
 			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Arena" && PageArena.obj != null, "the arena again");
 			GameSession.Wait(1f);
 			Assert.DoesNotContain("(+-", GameSession.Screen());
+			Lobby.ClosePopups();
+
+			// Auto fights with the same teams; cancelled after one, the run's result lists it.
+			GameSession.Click("PageArena/Board/Menu/BtnAuto");
+			Adventure.Expect(() => PageArenaAuto.obj != null, "PopupArenaAuto");
+			GameSession.Click("PopupArenaAuto/Board/BtnStart");
+			Adventure.Expect(() => PageAutoBattle.obj != null, "PopupAutoBattle");
+			Adventure.Expect(() => Info.autoBattleInfo.m_nCurCount >= 1 && GameSession.Buttons().Contains("PopupAutoBattle/Board/BtnCancel"), "an auto fight", 900f);
+			GameSession.Click("PopupAutoBattle/Board/BtnCancel");
+			Adventure.Expect(() => GameSession.Buttons().Contains("MsgBox/Board/BtnYes"), "the end of the auto run");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => PageAutoBattleResult.obj != null, "PopupAutoBattleResult");
+			Adventure.Expect(() => GameSession.Screen().Contains("text PopupAutoBattleResult/Board/Scroll/Content/Elt000/Count"), "the run's rows");
+			GameSession.Click("PopupAutoBattleResult/Board/BtnClose");
 		}
 		finally
 		{
@@ -135,7 +149,7 @@ public static class Lobby
 		GameSession.Wait(0.5f);
 	}
 
-	static void ClosePopups()
+	public static void ClosePopups()
 	{
 		for (int i = 0; i < 10 && PageMgr.onlyRootPage == false; i++)
 		{
