@@ -24,6 +24,13 @@ public class DungeonExtrasTests
 				ResetAbyss();
 			byte step = CurrentAbyssStep();
 			int gold = Info.jAccountInfo.m_nGold, point = Info.jAccountInfo.m_nAbyssPoint;
+
+			// The abyss's help button shows the abyss help.
+			Adventure.Expect(() => GameSession.Buttons().Contains("PageSelectZone/FrameZone/FrameBox/GroupAbyss/BtnHelp"), "the abyss's buttons");
+			GameSession.Click("PageSelectZone/FrameZone/FrameBox/GroupAbyss/BtnHelp");
+			Adventure.Expect(() => PageHelp.obj != null && GameSession.Screen().Contains("= \"HELP_DESC_" + (int)JDict.EHelpType.eAbyss + "\""), "the abyss help");
+			Engine.Execute("key escape");
+			Adventure.Expect(() => PageHelp.obj == null, "the abyss map again");
 			Dictionary<string, string> reward = Server.Sheets.Rows("RewardAbyss").First(r => Server.Sheets.Int(r, "Step") == step);
 
 			GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Abyss0" + step);

@@ -57,7 +57,9 @@ namespace Server
 		/// Tower_Floor_Finish_REQ (byte floor, bool win, heroes' HP rates, enemies' HP rates, float
 		/// time left rate, short season) -> OnTower_Floor_Finish_ACK (JNetClient.7.cs): the floor,
 		/// today's tower, the win (the client reads it as bIsRankReward and passes it on as
-		/// PageBattleTitle.SetTowerReward's bSuccess), the battle's score (the floor's best is kept).
+		/// PageBattleTitle.SetTowerReward's bSuccess), the battle's score (the floor's best is kept);
+		/// the score earns tower money (TowerStatic GetMoneyN of the highest MinScoreRateN the
+		/// score's share of the floor's maximum reaches, as DictTower.CalGetMoney shows it).
 		/// </summary>
 		[Handler(EEventID.eTower_Floor_Finish_REQ)]
 		static JError TowerFloorFinish(Call c)
@@ -88,6 +90,7 @@ namespace Server
 			if (score.m_nTotalScore > info.m_jTopScore.m_nTotalScore)
 				info.m_jTopScore = score;
 			today.m_nTodayScore += score.m_nTotalScore;
+			today.m_sTodayMoney += Money(row, score.m_nTotalScore);
 			today.m_jSeasonoinfo.m_nTotalScore += score.m_nTotalScore;
 			today.m_jSeasonoinfo.m_nBestScore = Math.Max(today.m_jSeasonoinfo.m_nBestScore, score.m_nTotalScore);
 			foreach (KeyValuePair<long, float> hp in heroHP)
@@ -214,6 +217,105 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
+		/// <summary>
+		/// Tower_Buff_List_REQ (short season) -> OnTower_Buff_List_ACK (JNetClient.7.cs, PopupTowerShop):
+		/// the current floor's offer: every TowerBuff row with ShopBuff, drawn once a floor (again on a
+		/// refresh), the bought ones marked.
+		/// </summary>
+		[Handler(EEventID.eTower_Buff_List_REQ)]
+		static JError TowerBuffList(Call c)
+		{
+			short season = 0;
+			c.Req.Get(ref season);
+			c.Ack.Put(Offer(c.Account, c.Account.TowerCurFloor, false));
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// Tower_Buff_Buy_REQ (short buff, short season) -> OnTower_Buff_Buy_ACK: the offered buff is
+		/// paid with tower money (its Price); a heal buff raises every unit's HP left by its
+		/// HealRatio, another joins today's buffs. Reply: the buff, the money left, today's buffs,
+		/// the units' HP left.
+		/// </summary>
+		[Handler(EEventID.eTower_Buff_Buy_REQ)]
+		static JError TowerBuffBuy(Call c)
+		{
+			short buff = 0, season = 0;
+			c.Req.Get(ref buff).Get(ref season);
+			JTowerMyInfo today = Today(c.Account);
+			JTowerShopBuffInfo item = Offer(c.Account, c.Account.TowerCurFloor, false).Find(b => b.m_sBuffID == buff);
+			Dictionary<string, string> row = Sheets.Find("TowerBuff", "ID", buff.ToString());
+			if (item == null || item.m_bIsBuy || row == null || today.m_sTodayMoney < row.Int("Price"))
+				return JError.eFRET_FAILED;
+			today.m_sTodayMoney -= (short)row.Int("Price");
+			item.m_bIsBuy = true;
+			if (row.Bool("HealBuff"))
+			{
+				float heal = float.Parse(row.Str("HealRatio", "0"), System.Globalization.CultureInfo.InvariantCulture);
+				foreach (long uid in c.Data.m_dictUnit.Keys)
+				{
+					float hp;
+					if (!today.m_dicUnitHP.TryGetValue(uid, out hp))
+						hp = 1f;
+					today.m_dicUnitHP[uid] = Math.Min(1f, hp + heal);
+				}
+			}
+			else
+				today.m_listTodayBuff.Add(new JTowerShopBuffInfo { m_byFloor = item.m_byFloor, m_sBuffID = buff, m_bIsBuy = true });
+			c.Ack.Put(buff).Put(today.m_sTodayMoney).Put(today.m_listTodayBuff).Put(today.m_dicUnitHP);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// Tower_Buff_Refresh_REQ (byte floor) -> OnTowerBuffRefresh_ACK (JNetClient.10.cs): a new
+		/// offer for StaticInfo TowerShopRefreshCost x (1 + 4 x the refreshes so far) tower money
+		/// (DictStatic.GetTowerBuffRefreshPoint). Reply: the money left, the offer, the refreshes.
+		/// </summary>
+		[Handler(EEventID.eTower_Buff_Refresh_REQ)]
+		static JError TowerBuffRefresh(Call c)
+		{
+			byte floor = 0;
+			c.Req.Get(ref floor);
+			JTowerMyInfo today = Today(c.Account);
+			JTowerFloorMyInfo info = Floor(c.Account, floor);
+			int price = Units.Static("TowerShopRefreshCost", 30) * (1 + 4 * info.m_sShopBuffRefreshCount);
+			if (Row(floor) == null || today.m_sTodayMoney < price)
+				return JError.eFRET_FAILED;
+			today.m_sTodayMoney -= (short)price;
+			info.m_sShopBuffRefreshCount++;
+			c.Ack.Put(today.m_sTodayMoney).Put(Offer(c.Account, floor, true)).Put(info.m_sShopBuffRefreshCount);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>The tower shop's offer on a floor (drawn anew when renew).</summary>
+		static List<JTowerShopBuffInfo> Offer(Account a, byte floor, bool renew)
+		{
+			List<JTowerShopBuffInfo> list;
+			if (renew || !a.TowerShop.TryGetValue(floor, out list))
+			{
+				list = new List<JTowerShopBuffInfo>();
+				foreach (Dictionary<string, string> b in Sheets.Rows("TowerBuff"))
+					if (b.Bool("ShopBuff"))
+						list.Insert(s_random.Next(list.Count + 1), new JTowerShopBuffInfo { m_byFloor = floor, m_sBuffID = (short)b.Int("ID") });
+				a.TowerShop[floor] = list;
+			}
+			return list;
+		}
+
+		static readonly Random s_random = new Random();
+
+		/// <summary>The tower money a score earns on a floor (TowerStatic MinScoreRateN / GetMoneyN).</summary>
+		static short Money(Dictionary<string, string> row, int score)
+		{
+			int max = row.Int("BaseScore") + row.Int("ClearScore") + row.Int("HPScoreMax") + row.Int("TimeScoreMax") + row.Int("DamageScoreMax");
+			float rate = max > 0 ? (float)score / max : 0f;
+			short money = 0;
+			for (int k = 1; Sheets.Find("TowerStatic", "Type", "MinScoreRate" + k) != null; k++)
+				if (float.Parse(Sheets.Find("TowerStatic", "Type", "MinScoreRate" + k).Str("Value"), System.Globalization.CultureInfo.InvariantCulture) <= rate)
+					money = (short)Static("GetMoney" + k, 0);
+			return money;
+		}
+
 		/// <summary>A TowerStatic value (def when missing).</summary>
 		static int Static(string type, int def)
 		{
@@ -297,5 +399,7 @@ namespace Server
 		public byte TowerCurFloor;
 		/// <summary>The account's record of each tower floor.</summary>
 		public Dictionary<byte, JTowerFloorMyInfo> TowerFloors = new Dictionary<byte, JTowerFloorMyInfo>();
+		/// <summary>The tower shop's offer on each floor.</summary>
+		public Dictionary<byte, List<JTowerShopBuffInfo>> TowerShop = new Dictionary<byte, List<JTowerShopBuffInfo>>();
 	}
 }
