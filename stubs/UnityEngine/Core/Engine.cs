@@ -1,6 +1,7 @@
 // Part of the Unity engine stand-in: the engine host API for the player program and tests (frame loop, Run/Step, console).
 using System;
 using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -31,6 +32,9 @@ namespace UnityEngine
 		// The scripts' assembly (the host sets it): Relaunch gives its static fields their first values again.
 		public static Assembly ScriptAssembly;
 		static bool s_RelaunchPending;
+		// The project's script execution order (the editor's setting), by script class name;
+		// scripts below 0 wake before the rest of an object tree that comes up together.
+		public static readonly Dictionary<string, int> ScriptOrder = new Dictionary<string, int>();
 
 		internal static volatile bool s_QuitRequested;
 		internal static bool s_InFrame;
