@@ -17,8 +17,7 @@ namespace Server
 	/// With File set, Load reads the accounts kept there and they are written back (Save) a second
 	/// after requests changed them and when the process ends: every field of Account and of what
 	/// it holds (JSON, public and private fields, shared objects kept shared), so what a job adds
-	/// to Account (partial class) is kept without more code. Guilds are not kept: an account read
-	/// back is in none.
+	/// to Account (partial class) is kept without more code. The guilds are kept with them.
 	/// </summary>
 	public static class Accounts
 	{
@@ -42,6 +41,8 @@ namespace Server
 		{
 			public int NextUID;
 			public List<Account> List;
+			public int NextGuildUID;
+			public Dictionary<int, JGuildInfo> Guilds;
 		}
 
 		/// <summary>Reads the accounts kept in File (none if it does not exist yet) and saves them from now on.</summary>
@@ -55,9 +56,9 @@ namespace Server
 				{
 					Stored st = JsonSerializer.Deserialize<Stored>(System.IO.File.ReadAllText(File), s_json);
 					s_nextUID = st.NextUID;
+					Guild.Restore(st.Guilds, st.NextGuildUID);
 					foreach (Account a in st.List)
 					{
-						Guild.Leave(a);	// guilds are not kept
 						s_byUID[a.UID] = a;
 						s_byLogin[a.LoginType + ":" + a.Mail] = a;
 					}
@@ -79,7 +80,7 @@ namespace Server
 				if (File == null)
 					return;
 				string tmp = File + ".tmp";
-				System.IO.File.WriteAllText(tmp, JsonSerializer.Serialize(new Stored { NextUID = s_nextUID, List = new List<Account>(s_byUID.Values) }, s_json));
+				System.IO.File.WriteAllText(tmp, JsonSerializer.Serialize(new Stored { NextUID = s_nextUID, List = new List<Account>(s_byUID.Values), NextGuildUID = Guild.NextUID, Guilds = Guild.Guilds }, s_json));
 				System.IO.File.Move(tmp, File, true);
 			}
 		}

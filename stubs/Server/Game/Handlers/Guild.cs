@@ -51,6 +51,21 @@ namespace Server
 		static readonly Random s_random = new Random();
 		static readonly MethodInfo s_clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
+		/// <summary>The UID the next guild gets (kept with the guilds in the accounts file).</summary>
+		public static int NextUID { get { return s_nextUID; } }
+
+		/// <summary>The guilds read back from the accounts file (none when it held none); join requests are not kept.</summary>
+		public static void Restore(Dictionary<int, JGuildInfo> guilds, int nextUID)
+		{
+			Guilds.Clear();
+			s_requests.Clear();
+			if (guilds == null)
+				return;
+			foreach (KeyValuePair<int, JGuildInfo> kv in guilds)
+				Guilds[kv.Key] = kv.Value;
+			s_nextUID = Math.Max(1, nextUID);
+		}
+
 		/// <summary>The guild of an account, null when none.</summary>
 		public static JGuildInfo Of(Account a)
 		{
