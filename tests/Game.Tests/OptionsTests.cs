@@ -229,7 +229,7 @@ public class OptionsTests
 	}
 
 	[Fact]
-	public void ArenaHelpButtonShowsTheArenaHelpWithTheRank()
+	public void ArenaHelpButtonShowsTheArenaHelpWithTheRankAndItsRewards()
 	{
 		Lobby.Enter("TopWar", "Arena", () => PageArena.obj != null);
 		try
@@ -237,8 +237,14 @@ public class OptionsTests
 			GameSession.Click("PageArena/Board/Menu/BtnHelp");
 			Assert.True(GameSession.RunUntil(() => PageHelp.obj != null, 5f));
 			GameSession.Wait(0.3f);
-			Assert.Contains("text PopupHelp/Board/EltList/ScrollGroup/ScrollRect/HelpSimpleTextElt(Clone)/Text = \""
-				+ STR.Get("HELP_DESC_2", PageArena.jMyInfo.m_nRank.ToString()) + "\"", GameSession.Screen());
+			const string Rows = "text PopupHelp/Board/EltList/ScrollGroup/ScrollRect/";
+			int rank = PageArena.jMyInfo.m_nRank;
+			string screen = GameSession.Screen();
+			Assert.Contains(Rows + "HelpSimpleTextElt(Clone)/Text = \"" + STR.Get("HELP_DESC_2", rank.ToString()) + "\"", screen);
+			// The rank rows: the player's rank, its RewardArena reward (cubic first) and the rewards of ranks 1-3.
+			Assert.Contains(Rows + "HelpRankTextElt(Clone)/Rank = \"" + rank + "\"", screen);
+			Assert.Contains(Rows + "HelpRankRewardElt(Clone)/MoneyInfo1/Val = \"" + Info.Reward.GetArenaRewards(rank)[0].m_nRewardValue + "\"", screen);
+			Assert.Contains(Rows + "HelpRankListElt(Clone)/RankReward3/Text = \"" + STR.Get("UI0474", "3") + "\"", screen);
 			Assert.Equal(0, Info.byHelpContent);
 			Engine.Execute("key escape");
 			GameSession.Wait(0.4f);
