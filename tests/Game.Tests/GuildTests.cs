@@ -59,6 +59,8 @@ public class GuildTests
 	public void CreateDonateAndLevelTheLobbyUp()
 	{
 		LeaveGuild();
+		lock (Accounts.Sync)
+			Popups.ServerAccount.Data.m_nGold = Info.jAccountInfo.m_nGold = 10000;	// the guild and three donations
 		OpenGuild();
 		try
 		{

@@ -84,6 +84,7 @@ namespace Server
 			Account a = c.Account;
 			int before;
 			a.AchieveCounts.TryGetValue(type, out before);
+			a.AchieveCounts[type] = before + value;
 			foreach (Dictionary<string, string> row in Sheets.FindAll("Achievement", "AchievementType", type.ToString()))
 			{
 				int now = row.Int("ProgType") == CUMUL ? before + value : Math.Max(before, value);
@@ -92,8 +93,6 @@ namespace Server
 				if (before < goal && now >= goal)
 					c.AchieveComplete.Add((short)row.Int("AchievementID"));
 			}
-			if (!a.AchieveCounts.ContainsKey(type))
-				a.AchieveCounts[type] = before + value;
 		}
 
 		/// <summary>True while a quest (daily or not) has a finished step not rewarded (PageQuestList's rule: step - reward step > 1).</summary>
