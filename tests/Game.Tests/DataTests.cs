@@ -43,6 +43,15 @@ public class DataTests
 		}
 	}
 
+	// A worn costume's effect is added to the unit's buffs at each battle's start (UnitBattle._adjust_costume_buff).
+	[Fact]
+	public void EveryCostumeGivesTheUnitItsEffectInBattle()
+	{
+		GameSession.EnsureAtGate();
+		foreach (UtilSys.JShort id in Info.Costume.m_dictCostumeInfo.Keys)
+			Assert.NotEmpty(Info.CreateCostumeEff(new List<UtilSys.JShort> { id }).m_listElt);
+	}
+
 	[Fact]
 	public void UnitLevelComesFromTheExpBracketsOfUnitLevel()
 	{
