@@ -182,16 +182,17 @@ public class EternityForestTests
 		GameSession.Wait(1f);
 	}
 
-	/// <summary>In the forest page: Start, a party of two units with HP left, Start; returns when the battle's units are placed.</summary>
+	/// <summary>In the forest page: Start, a party of the two units with the most HP left, Start; returns when the battle's units are placed.</summary>
 	static void StartFight()
 	{
 		GameSession.Click("PageEternityForest/Board/Right/BtnStart");
 		Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
 		SetPartyInven inven = PageSetParty.obj.uiInven;
 		Adventure.Expect(() => inven.listInvenSlot.Count > 0, "the party's units");
-		for (int i = 0; i < inven.listInvenSlot.Count && Info.partyList.GetPartyCount() < 2; i++)
-			if (!Info.partyList.IsExist(inven.listInvenSlot[i].slotUID) && PageEternityForest.GetHPRate(inven.listInvenSlot[i].slotUID) > 0f)
-				GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + inven.listInvenSlot[i].name);
+		// The units' HP carries over between the day's fights: the two with the most HP left go.
+		foreach (var slot in inven.listInvenSlot.OrderByDescending(s => PageEternityForest.GetHPRate(s.slotUID)).ToList())
+			if (Info.partyList.GetPartyCount() < 2 && !Info.partyList.IsExist(slot.slotUID) && PageEternityForest.GetHPRate(slot.slotUID) > 0f)
+				GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + slot.name);
 		GameSession.Click("PopupSetParty/Board/BtnStart");
 		Adventure.Expect(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null && World.mainHero != null
 			&& World.single.enemies != null && PageLoading.obj == null && !World.single.IsStarting(), "the forest's battle");
