@@ -5,7 +5,8 @@ using Xunit;
 
 // Job "hub and account options": the top bar's Account -> PopupAccountInfo (an account skill's level
 // up, Change -> PopupAllMyUnit -> a unit becomes the leader); Options -> PopupSystemOption (who sees
-// my units, music; linking the guest account, which the sign-in stand-in refuses).
+// my units, music; linking the guest account, which the sign-in stand-in refuses); the stand-in's
+// day turn brings back the day's plays (the arena's), the same day does not.
 [CleanLog]
 public class HubTests
 {
@@ -83,6 +84,43 @@ public class HubTests
 		finally
 		{
 			Popups.CloseAll();
+		}
+	}
+
+	[Fact]
+	public void ADayTurnBringsBackTheDailyPlaysAndNotBefore()
+	{
+		GameSession.EnsureAtGate();
+		string remain = "text PageArena/Board/EnemyInfo/Remain/RamainCntVal = \"";
+		int day = Info.Statics.m_sArenaPlay;
+		lock (Accounts.Sync)
+		{
+			Popups.ServerAccount.ArenaPlays = 0;
+			Popups.ServerAccount.Data.m_byBuyArenaPlayCnt = 1;
+		}
+		Lobby.Enter("TopWar", "Arena", () => PageArena.obj != null);
+		try
+		{
+			Assert.Contains(remain + "0 / " + day + "\"", GameSession.Screen());
+		}
+		finally
+		{
+			Lobby.Back();
+		}
+
+		// The account's counts belong to the day before: his next request starts a new day.
+		lock (Accounts.Sync)
+			Popups.ServerAccount.CountDay = Ranking.DayStart.AddMinutes(-Ranking.DayMinutes);
+		Lobby.Enter("TopWar", "Arena", () => PageArena.obj != null);
+		try
+		{
+			Assert.Contains(remain + day + " / " + day + "\"", GameSession.Screen());
+			lock (Accounts.Sync)
+				Assert.Equal(0, Popups.ServerAccount.Data.m_byBuyArenaPlayCnt);
+		}
+		finally
+		{
+			Lobby.Back();
 		}
 	}
 }

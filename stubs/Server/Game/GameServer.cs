@@ -20,7 +20,9 @@ namespace Server
 	/// Reply: Int16 ACK id, Int16 JError, Dictionary&lt;short,byte&gt; quest completions,
 	/// List&lt;short&gt; achievement completions, nested body buffer (QuickLZ over 100 bytes when
 	/// smaller, as the client does).
-	/// A request without handler is answered with its ACK id and eFRET_FAILED.
+	/// A request without handler is answered with its ACK id and eFRET_FAILED. Before a handler
+	/// runs, the stand-in's day turns if it is over (Ranking.TurnDay) and the caller's daily counts
+	/// come back at his first request of a new day (Daily.Turn).
 	/// </summary>
 	public class GameServer
 	{
@@ -191,12 +193,14 @@ namespace Server
 				Log.Error("game", "no handler for " + c.ReqID);
 				return JError.eFRET_FAILED;
 			}
+			Ranking.TurnDay();
 			if (e.Login)
 			{
 				c.Account = Accounts.Get(c.AccountUID);
 				if (c.Account == null || (short)c.Account.Data.m_sAuthCode != (short)c.AuthCode)
 					return JError.eFRET_WRONG_AUTH_CODE;
 				c.Account.LastSeen = DateTime.Now;
+				Daily.Turn(c.Account);
 			}
 			try
 			{

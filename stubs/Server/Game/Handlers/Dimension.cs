@@ -11,7 +11,7 @@ namespace Server
 		/// <summary>
 		/// PremDimPullList_REQ -> OnPremDimPullList_ACK (JNetClient.6.cs): today's premium unit (the
 		/// DimensionPremium row of the weekday: UnitID1) and the units whose pieces come with it (the
-		/// other UnitIDs), no event, the premium pulls so far; the list is good until midnight
+		/// other UnitIDs), no event, the premium pulls so far; the list is good until the day turns
 		/// (PageDimension asks again when it runs out). PageDimension.Start reads the premium unit's
 		/// row unguarded, so a unit is always named (DimPremPullUnitID without a row).
 		/// </summary>
@@ -71,8 +71,7 @@ namespace Server
 				return JError.eFRET_FAILED;
 			if (type == 6 || type == 7)
 				a.PremiumPulls++;
-			d.m_nFreeGoldRemainSec = Math.Max(0, (int)(a.FreeGoldAt - now).TotalSeconds);
-			d.m_nFreeCubicRemainSec = Math.Max(0, (int)(a.FreeCubicAt - now).TotalSeconds);
+			FreeTimers(a);
 
 			JDropInfo drop = new JDropInfo();
 			for (int i = 0; i < row.Int("Count1"); i++)
@@ -105,9 +104,17 @@ namespace Server
 			return 0;
 		}
 
+		/// <summary>The seconds until the free gold / cubic pulls are free again, as the account sends them (at login and after a pull).</summary>
+		public static void FreeTimers(Account a)
+		{
+			a.Data.m_nFreeGoldRemainSec = Math.Max(0, (int)(a.FreeGoldAt - DateTime.Now).TotalSeconds);
+			a.Data.m_nFreeCubicRemainSec = Math.Max(0, (int)(a.FreeCubicAt - DateTime.Now).TotalSeconds);
+		}
+
+		/// <summary>Seconds until the stand-in's day turns (Ranking.DayStart + DayMinutes; midnight by default).</summary>
 		public static int SecondsToMidnight()
 		{
-			return (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds + 1;
+			return (int)(Ranking.DayStart.AddMinutes(Ranking.DayMinutes) - DateTime.Now).TotalSeconds + 1;
 		}
 	}
 

@@ -217,7 +217,7 @@ namespace Server
 		}
 
 		/// <summary>Entries a day of an elite (2) or hell (12) dungeon.</summary>
-		static short DailyEntries(int dunType)
+		public static short DailyEntries(int dunType)
 		{
 			return (short)Units.Static(dunType == 2 ? "EliteClearCount" : "HellClearCount", 0);
 		}

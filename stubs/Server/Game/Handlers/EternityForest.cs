@@ -147,9 +147,9 @@ namespace Server
 		/// <summary>The account's forests of today (a new set on a new day).</summary>
 		static void Today(Account a)
 		{
-			if (a.EFForests != null && a.EFDay == DateTime.Today)
+			if (a.EFForests != null && a.EFDay == Ranking.DayStart)
 				return;
-			a.EFDay = DateTime.Today;
+			a.EFDay = Ranking.DayStart;
 			a.EFForests = new Dictionary<byte, JEternityForestInfo>();
 			a.EFUnitHP = new Dictionary<long, float>();
 			a.EFTotalReward = false;

@@ -65,7 +65,7 @@ namespace Server
 				a.Data.m_byReturnRewardType = (byte)(away >= Units.Static("AttendReturnUserRequireDay3", 60) ? 3 : away >= Units.Static("AttendReturnUserRequireDay2", 30) ? 2 : 1);
 			}
 			a.Data.m_nReturnRemainSec = Math.Max(0, (int)(a.ReturnStart.AddDays(Units.Static("AttendReturnLimitDay", 35)) - DateTime.Now).TotalSeconds);
-			if (a.ConnectDays == 0 || a.LastLogin.Date != DateTime.Today)
+			if (a.ConnectDays == 0 || a.LastLogin < Ranking.DayStart)
 			{
 				a.ConnectDays++;
 				Quests.Achieve(c, (short)EAchieveType.eGame_connect_acc_count, 1);
@@ -74,11 +74,11 @@ namespace Server
 			a.LastLogin = DateTime.Now;
 
 			JAttendInfo att = a.Data.m_jAttendinfo;
-			att.m_bIsReward = a.AttendDate.Date == DateTime.Today;
+			att.m_bIsReward = a.AttendDate == Ranking.DayStart;
 			att.m_sYear = (short)DateTime.Today.Year;
 			att.m_sMonth = (short)DateTime.Today.Month;
 			att.m_sAttendHero = -1;
-			a.Data.m_jReturnAttendinfo.m_bIsReward = a.ReturnAttendDate.Date == DateTime.Today;
+			a.Data.m_jReturnAttendinfo.m_bIsReward = a.ReturnAttendDate == Ranking.DayStart;
 		}
 
 		static void AttendReward(Account a, Dictionary<string, string> row, JDropInfo drop, List<JMoneyInfo> money)
@@ -97,7 +97,7 @@ namespace Server
 		static JError Attend(Call c)
 		{
 			JAttendInfo att = c.Data.m_jAttendinfo;
-			if (c.Account.AttendDate.Date == DateTime.Today)
+			if (c.Account.AttendDate == Ranking.DayStart)
 				return JError.eFRET_FAILED;
 			byte day = (byte)(att.m_byAttendDay + 1);
 			Dictionary<string, string> row = Sheets.Find("Attend", "AttendCnt", day.ToString());
@@ -108,7 +108,7 @@ namespace Server
 			AttendReward(c.Account, row, drop, money);
 			att.m_byAttendDay = day;
 			att.m_bIsReward = true;
-			c.Account.AttendDate = DateTime.Today;
+			c.Account.AttendDate = Ranking.DayStart;
 
 			c.Ack.Put(day).Put(drop).Put(money);
 			return JError.eFRET_OK;
@@ -119,7 +119,7 @@ namespace Server
 		static JError ReturnAttend(Call c)
 		{
 			JAttendInfo att = c.Data.m_jReturnAttendinfo;
-			if (c.Data.m_nReturnRemainSec <= 0 || c.Account.ReturnAttendDate.Date == DateTime.Today)
+			if (c.Data.m_nReturnRemainSec <= 0 || c.Account.ReturnAttendDate == Ranking.DayStart)
 				return JError.eFRET_FAILED;
 			byte day = (byte)(att.m_byAttendDay + 1);
 			Dictionary<string, string> row = null;
@@ -133,7 +133,7 @@ namespace Server
 			AttendReward(c.Account, row, drop, money);
 			att.m_byAttendDay = day;
 			att.m_bIsReward = true;
-			c.Account.ReturnAttendDate = DateTime.Today;
+			c.Account.ReturnAttendDate = Ranking.DayStart;
 
 			c.Ack.Put(day).Put(drop).Put(money);
 			return JError.eFRET_OK;
@@ -339,14 +339,14 @@ namespace Server
 		/// <summary>The account's lucky event state: a new day starts the steps again; the day's end closes the run.</summary>
 		public static JLuckyEventInfo LuckyInfo(Account a)
 		{
-			if (a.LuckyDate.Date != DateTime.Today)
+			if (a.LuckyDate != Ranking.DayStart)
 			{
-				a.LuckyDate = DateTime.Today;
+				a.LuckyDate = Ranking.DayStart;
 				a.LuckyStep = 1;
 			}
 			JLuckyEventInfo info = new JLuckyEventInfo();
 			info.m_nLuckyEventUID = LuckyUID();
-			info.m_nRemainSec = (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds;
+			info.m_nRemainSec = Dimension.SecondsToMidnight() - 1;
 			info.m_byCurStep = a.LuckyStep;
 			return info;
 		}

@@ -95,9 +95,9 @@ namespace Server
 		/// <summary>Starts a new day of the account's daily guild counts.</summary>
 		static void Daily(Account a)
 		{
-			if (a.GuildDay == DateTime.Today)
+			if (a.GuildDay == Ranking.DayStart)
 				return;
-			a.GuildDay = DateTime.Today;
+			a.GuildDay = Ranking.DayStart;
 			JGuildInfo g = Of(a);
 			Dictionary<string, string> lv = g != null ? LvRow(g.m_byGuildLv) : null;
 			a.GuildGiftsLeft = (byte)(lv != null ? lv.Int("GiftCnt") : 0);
@@ -785,7 +785,7 @@ namespace Server
 				foreach (int uid in g.m_dictGuildUserInfo.Keys)
 				{
 					Account o = Accounts.Get(uid);
-					if (o == null || o == c.Account || o.Tribute == null || o.GuildDay != DateTime.Today)
+					if (o == null || o == c.Account || o.Tribute == null || o.GuildDay != Ranking.DayStart)
 						continue;
 					JGuildTributeReqInfo req = new JGuildTributeReqInfo { m_nAccountUID = uid, m_strNick = o.Nick, m_sUserUnitID = o.Data.m_sUnitID, m_nAccountLv = Level(o) };
 					foreach (JGuildTributeItem item in o.Tribute.m_arNeedItem)

@@ -75,9 +75,9 @@ namespace Server
 
 		static void Daily(Account a)
 		{
-			if (a.GuildRaidDay == DateTime.Today)
+			if (a.GuildRaidDay == Ranking.DayStart)
 				return;
-			a.GuildRaidDay = DateTime.Today;
+			a.GuildRaidDay = Ranking.DayStart;
 			a.GuildRaidPlayed.Clear();
 			a.GuildRaidBought.Clear();
 		}

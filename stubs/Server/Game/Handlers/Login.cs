@@ -24,8 +24,10 @@ namespace Server
 			c.Req.Get(ref mail).Get(ref loginType).Get(ref token).Get(ref device).Get(ref market).Get(ref adID).Get(ref presto);
 
 			c.Account = Accounts.Login(mail, loginType);
+			Daily.Turn(c.Account);
 			Events.NewDay(c);
 			Mine.CandleTimer(c.Account);
+			Dimension.FreeTimers(c.Account);
 
 			// Every switchable content is on.
 			List<JContentsOnOffInfo> onOff = new List<JContentsOnOffInfo>();
