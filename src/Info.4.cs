@@ -1043,8 +1043,8 @@ public partial class Info
 	public static JLabyProgClient			labyrinthProg				= new JLabyProgClient();
 	public static JLabyrinthProgInfo		lbyFieldProg				= new JLabyrinthProgInfo();
 	public static JLabyrinthBattle			curLbyBattle				= new JLabyrinthBattle();
-	public static ELbyType					curLbyType					= ELbyType.eMAX;
-	public static bool						isLbyNotSelected			= false;
+	public static ELbyType					curLbyType					{ get { return labyrinthProg.curLbyType; } }
+	public static bool						isLbyNotSelected			{ get { return labyrinthProg.isNotSelected; } }
 	public static bool						isLbyFloorClear				= false;
 	public static float						lbyPlayTime_for_log			= 0f;
 

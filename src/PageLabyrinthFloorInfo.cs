@@ -6,7 +6,7 @@ using JDict;
 /// <summary>
 /// Floor popup ("PopupLabyrinthFloorInfo") of one labyrinth card: name, floor, description and
 /// clear reward; "start" enters the labyrinth (LabyrinthStart_REQ, whose reply loads the field)
-/// and "sweep" clears a floor below the highest one reached (SweepLabyrinthFinish_REQ).
+/// and "sweep" clears a floor cleared before, below the top floor (SweepLabyrinthFinish_REQ).
 /// </summary>
 public class PageLabyrinthFloorInfo : PageTiny
 {
@@ -55,7 +55,7 @@ public class PageLabyrinthFloorInfo : PageTiny
 		m_txtPoint.text = info.m_nClearLabyrinthPoint.ToString();
 
 		int cost = Info.Labyrinth.GetSweepCost(info.m_sLbyID);
-		bool canSweep = cost >= 0 && info.m_byFloor < Info.labyrinthProg.lbyMaxFloor;
+		bool canSweep = cost >= 0 && info.m_byFloor < Info.labyrinthProg.lbyMaxFloor && PageLabyrinth.CheckSweepable(info.m_sLbyID);
 		m_objBtnSweep.SetActive(canSweep);
 		m_txtSweepCost.text = cost.ToString();
 	}

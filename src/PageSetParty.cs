@@ -26,6 +26,7 @@ public class PageSetParty : PageSetPartyCommon
 	Text textAtk;
 	Text textTitle;
 	GameObject objTabHelper;
+	GameObject objBtnSkip;
 
 	bool bHelperTab;
 
@@ -38,6 +39,7 @@ public class PageSetParty : PageSetPartyCommon
 		Smart.IN("Board");
 		textTitle = Smart.CHILD<Text>("Title");
 		objTabHelper = Smart.CHILD("TabHelper").gameObject;
+		objBtnSkip = Smart.CHILD("BtnSkip").gameObject;
 		Smart.IN("PartyInfo");
 		textAtk = Smart.CHILD<Text>("Atk");
 		Smart.OUT();
@@ -80,8 +82,10 @@ public class PageSetParty : PageSetPartyCommon
 		Info.partyList.SetCurPartyType(type);
 		// Units that cannot fight any more in this content (no HP left) leave the saved party.
 		Info.partyList.CheckDisableUnit();
+		Info.partyList.SaveToPlayerPrefs();
 
 		objTabHelper.SetActive(useHelper);
+		objBtnSkip.SetActive(m_basePartyType == PartyType.Labyrinth);
 		textTitle.text = STR.Get("UI0209", Info.partyList.GetPartyCount().ToString(), maxCount.ToString());
 
 		for (int i = 0; i < listPartySlot.Count; i++)
@@ -262,6 +266,10 @@ public class PageSetParty : PageSetPartyCommon
 			PageMgr.Add("PopupLabyrinthBattleSkip");
 			return;
 		}
+		// Closing the party of a labyrinth encounter turns the hero away from the monster and
+		// lets the field go on (World.LbyCancelEncount ends the encounter).
+		if (cmd == "back" && m_basePartyType == PartyType.Labyrinth && World.single != null)
+			World.single.LbyCancelEncount();
 		base.ExcuteCommand(cmd);
 	}
 

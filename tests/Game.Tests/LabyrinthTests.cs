@@ -8,7 +8,8 @@ using Xunit;
 // "GreatMazeField" (World LabyrinthField: the floor's buff is picked up with LabyrinthBuffGet_REQ,
 // each monster that meets the hero opens the party) -> a labyrinth battle in scene "Battle" ->
 // LabyrinthDunFinish_REQ -> back to the field ... the boss -> LabyrinthFinish_REQ -> the clear's
-// reward -> back to GreatMaze.
+// reward -> back to GreatMaze. The party's Skip (PopupLabyrinthBattleSkip) settles an encounter
+// without a fight; a floor cleared before is swept from its card (SweepLabyrinthFinish_REQ).
 [CleanLog]
 public class LabyrinthTests
 {
@@ -32,6 +33,7 @@ public class LabyrinthTests
 			Adventure.Expect(() => SceneManager.GetActiveScene().name == "GreatMazeField" && World.single != null && World.mainHero != null, "the labyrinth field");
 			Assert.Equal(entries - 1, Info.labyrinthProg.GetEnterCnt(JDict.ELbyType.eA_Type));
 			short lbyID = Info.lbyFieldProg.m_sLbyID;
+			int points = Info.jAccountInfo.m_nLabyrinthPoint;
 
 			// The field's buff lies at the hero's feet; the monsters come one after another.
 			int battles = 0;
@@ -50,6 +52,8 @@ public class LabyrinthTests
 			Assert.Contains((short)1, Info.lbyFieldProg.m_listCurBuff);
 			Assert.Equal(3, battles);	// a monster, the mid boss, the boss
 			Assert.Contains(lbyID, Info.jAccountInfo.m_listLabyHistory);
+			// The clear pays the floor's labyrinth points (the great maze's dragon coins).
+			Assert.Equal(points + Info.Labyrinth.m_dicLabyrinthList[lbyID].m_nClearLabyrinthPoint, Info.jAccountInfo.m_nLabyrinthPoint);
 
 			// The clear's button goes back to the great maze.
 			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the clear's button");
@@ -58,6 +62,107 @@ public class LabyrinthTests
 		}
 		finally
 		{
+			Adventure.BackToGate();
+		}
+	}
+
+	/// <summary>The gate -> the great maze -> type A -> its card's floor -> the field, until a monster opens the party.</summary>
+	static void EnterField()
+	{
+		GameSession.EnsureAtGate();
+		CameraGate gate = UnityEngine.Object.FindObjectOfType<CameraGate>();
+		GameSession.RunUntil(() => gate.CheckContentPointEnable(), 10f);
+		GameSession.Click("Lobby/GreatMaze");
+		Adventure.Expect(() => SceneManager.GetActiveScene().name == "GreatMaze" && PageLabyrinth.obj != null, "the great maze");
+		GameSession.Wait(1f);
+		GameSession.Click("PageLabyrinth/Board/LabyrinthList/Labyrinth1");
+		Adventure.Expect(() => PageLabyrinthInfo.obj != null, "PopupLabyrinthInfo");
+		GameSession.Click("PopupLabyrinthInfo/Board/Scroll/Content/LabyrinthElt0");
+		Adventure.Expect(() => PageLabyrinthFloorInfo.obj != null, "PopupLabyrinthFloorInfo");
+		GameSession.Click("PopupLabyrinthFloorInfo/Board/BtnStart");
+		Adventure.Expect(() => PageSetParty.obj != null && World.single != null && World.single.m_eWorldType == World.Type.LabyrinthField, "a monster", 60f);
+	}
+
+	// A closed encounter's party lets the field go on (the monster comes again); a unit fallen in
+	// the floor (no HP left) leaves the party and does not fight the next battle; Skip settles the
+	// encounter without a fight: the monster leaves the field.
+	[Fact]
+	public void AnEncounterIsClosedFoughtWithoutAFallenUnitAndSkipped()
+	{
+		try
+		{
+			EnterField();
+			Adventure.Expect(() => PageSetParty.obj.uiInven.listInvenSlot.Count > 0, "the party's units");
+			for (int i = 0; i < PageSetParty.obj.uiInven.listInvenSlot.Count && Info.partyList.GetPartyCount() < 3; i++)
+				if (!Info.partyList.IsExist(PageSetParty.obj.uiInven.listInvenSlot[i].slotUID))
+					GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + PageSetParty.obj.uiInven.listInvenSlot[i].name);
+			long fallen = Info.partyList.GetPartyAsList()[0];
+			Info.lbyFieldProg.m_dictRemainUnitHP[fallen] = 0f;
+			PageSetParty party = PageSetParty.obj;
+			GameSession.Click("PopupSetParty/Board/BtnClose");
+			Adventure.Expect(() => PageSetParty.obj != null && PageSetParty.obj != party, "the monster again", 60f);
+			Assert.False(Info.partyList.IsExist(fallen));
+
+			GameSession.Click("PopupSetParty/Board/BtnStart");
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null && World.single.heroes != null && !World.single.IsStarting(), "the battle");
+			Assert.DoesNotContain(World.single.listFriendly, u => u.unitInfo != null && u.unitInfo.m_nUnitUID == fallen);
+			Adventure.SetAuto();
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the battle's result", 180f);
+			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+
+			Adventure.Expect(() => PageSetParty.obj != null && World.single != null && World.single.m_eWorldType == World.Type.LabyrinthField, "the next monster", 60f);
+			byte idx = Info.curLbyBattle.curIdx;
+			short lbyID = Info.lbyFieldProg.m_sLbyID;
+			GameSession.Click("PopupSetParty/Board/BtnSkip");
+			Adventure.Expect(() => PageBattleTitle.obj != null, "the skip's result");
+			GameSession.Wait(2f);
+			// A monster's slot empties, the mid boss (10) is killed, the boss (11) finishes the floor.
+			Assert.True(idx < 10 ? Info.lbyFieldProg.m_anRemainDunID[idx] == -1 : idx == 10 ? Info.lbyFieldProg.m_bMidBossKill : Info.labyrinthProg.lastLbyID == lbyID);
+		}
+		finally
+		{
+			Adventure.BackToGate();
+		}
+	}
+
+	// The stand-in's day turns: a player who spent every entry of type A has them all again at his
+	// next login, and a floor he cleared before (below the top floor) is swept from its card: its
+	// sweep cost (xls.LabyrinthStatic) goes, its clear points come.
+	[Fact]
+	public void ANewDayGivesBackTheEntriesAndAClearedFloorIsSwept()
+	{
+		GameSession.EnsureAtGate();
+		lock (Server.Accounts.Sync)
+		{
+			Server.Account a = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID);
+			a.Data.m_jLabyUpdateInfo.m_byLbyType0Cnt = 0;
+			a.Data.m_nLabyrinthPoint = 30;
+			if (!a.Data.m_listLabyHistory.Contains(1))
+				a.Data.m_listLabyHistory.Add(1);
+			a.LbyDay = Server.Ranking.DayStart.AddMinutes(-Server.Ranking.DayMinutes);
+		}
+		Engine.Reset();
+		GameSession.EnsureAtGate();
+		try
+		{
+			Assert.Equal(3, Info.labyrinthProg.GetEnterCnt(JDict.ELbyType.eA_Type));
+			CameraGate gate = UnityEngine.Object.FindObjectOfType<CameraGate>();
+			GameSession.RunUntil(() => gate.CheckContentPointEnable(), 10f);
+			GameSession.Click("Lobby/GreatMaze");
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "GreatMaze" && PageLabyrinth.obj != null, "the great maze");
+			GameSession.Wait(1f);
+			GameSession.Click("PageLabyrinth/Board/LabyrinthList/Labyrinth1");
+			Adventure.Expect(() => PageLabyrinthInfo.obj != null, "PopupLabyrinthInfo");
+			GameSession.Click("PopupLabyrinthInfo/Board/Scroll/Content/LabyrinthElt0");
+			Adventure.Expect(() => PageLabyrinthFloorInfo.obj != null, "PopupLabyrinthFloorInfo");
+			Assert.Contains("text PopupLabyrinthFloorInfo/Board/Floor = \"1\"", GameSession.Screen());
+			GameSession.Click("PopupLabyrinthFloorInfo/Board/BtnSweep");
+			Adventure.Expect(() => PageMultipleReward.obj != null, "the sweep's reward");
+			Assert.Equal(30 - 5 + 10, Info.jAccountInfo.m_nLabyrinthPoint);
+		}
+		finally
+		{
+			Popups.CloseAll();
 			Adventure.BackToGate();
 		}
 	}

@@ -32,12 +32,30 @@ namespace Server
 			u.m_sLastLbyID = -1;
 		}
 
+		/// <summary>
+		/// The stand-in's day turned (Ranking.DayStart) since the account's last labyrinth day: every
+		/// type has all its entries again and no type is chosen (JLabyrinthUpdateInfo.m_bIsCurDay
+		/// false: the client offers every type). Called at login and by the start, which spends an entry.
+		/// </summary>
+		public static void NewDay(Account a)
+		{
+			Ranking.TurnDay();
+			if (a.LbyDay >= Ranking.DayStart)
+				return;
+			a.LbyDay = Ranking.DayStart;
+			JLabyrinthUpdateInfo u = a.Data.m_jLabyUpdateInfo;
+			u.m_byLbyType0Cnt = u.m_byLbyType1Cnt = u.m_byLbyType2Cnt = DailyEnters;
+			u.m_bIsCurDay = false;
+			u.m_eLbyType = JDict.ELbyType.eMAX;
+		}
+
 		/// <summary>LabyrinthStart_REQ (short lbyID) -> OnLabyrinthStart_ACK (JNetClient.3.cs): the floor's field, monsters and buffs; the client loads GreatMazeField.</summary>
 		[Handler(EEventID.eLabyrinthStart_REQ)]
 		static JError Start(Call c)
 		{
 			short lbyID = 0;
 			c.Req.Get(ref lbyID);
+			NewDay(c.Account);
 			Dictionary<string, string> row = Row(lbyID);
 			JLabyrinthUpdateInfo u = c.Data.m_jLabyUpdateInfo;
 			if (row == null || Count(u, row.Int("LbyType")) == 0)
@@ -117,7 +135,7 @@ namespace Server
 		/// <summary>
 		/// LabyrinthFinish_REQ (short lbyID) -> OnLabyrinthFinish_ACK (JNetClient.4.cs): the clear
 		/// reward's drop, the next floor (the floor itself when it is the type's last), the finished
-		/// floor, the gold total (EPayType.Labyrinth), the highest floor.
+		/// floor, the labyrinth point total (EPayType.Labyrinth), the highest floor.
 		/// </summary>
 		[Handler(EEventID.eLabyrinthFinish_REQ)]
 		static JError Finish(Call c)
@@ -140,17 +158,18 @@ namespace Server
 			u.m_sLbyID = next != -1 ? next : lbyID;
 			c.Account.LbyProg = null;
 
-			c.Ack.Put(drop).Put(u.m_sLbyID).Put(lbyID).Put(c.Data.m_nGold).Put(u.m_byMaxFloor);
+			c.Ack.Put(drop).Put(u.m_sLbyID).Put(lbyID).Put(c.Data.m_nLabyrinthPoint).Put(u.m_byMaxFloor);
 			return JError.eFRET_OK;
 		}
 
 		/// <summary>
 		/// SweepLabyrinthFinish_REQ (short lbyID) -> OnSweepLabyrinthFinish_ACK (JNetClient.6.cs): a
-		/// floor below the highest one (PageLabyrinthFloorInfo offers it only there) is cleared
-		/// without playing: one of today's entries of its type and the floor's LabyrinthStatic
-		/// LbySweepCost labyrinth points (the only money the reply sets) go, then it gives what a
-		/// finished floor gives. Reply: the drop, the next floor, the swept floor, the labyrinth
-		/// point total, a last score (the client files it under no money), the highest floor.
+		/// floor cleared before (PageLabyrinth.CheckSweepable) below the highest one
+		/// (PageLabyrinthFloorInfo offers it only there) is cleared without playing: the floor's
+		/// LabyrinthStatic LbySweepCost labyrinth points (the only money the reply sets) go, no entry
+		/// (the reply carries no entry counts), then it gives what a finished floor gives. Reply: the
+		/// drop, the next floor, the swept floor, the labyrinth point total, a last score (the client
+		/// files it under no money), the highest floor.
 		/// </summary>
 		[Handler(EEventID.eSweepLabyrinthFinish_REQ)]
 		static JError Sweep(Call c)
@@ -159,12 +178,11 @@ namespace Server
 			c.Req.Get(ref lbyID);
 			Dictionary<string, string> row = Row(lbyID);
 			JLabyrinthUpdateInfo u = c.Data.m_jLabyUpdateInfo;
-			if (row == null || row.Int("Floor") >= u.m_byMaxFloor || Count(u, row.Int("LbyType")) == 0)
+			if (row == null || row.Int("Floor") >= u.m_byMaxFloor || !c.Data.m_listLabyHistory.Contains(lbyID))
 				return JError.eFRET_FAILED;
 			Dictionary<string, string> floor = Sheets.Find("LabyrinthStatic", "Floor", row.Str("Floor"));
 			if (!Rewards.Pay(c.Account, LabyrinthPoint, -1, floor != null ? floor.Int("LbySweepCost") : 0, null))
 				return JError.eFRET_FAILED;
-			SetCount(u, row.Int("LbyType"), (byte)(Count(u, row.Int("LbyType")) - 1));
 
 			JDropInfo drop = new JDropInfo();
 			BattleRewards.OpenRandomBox(c.Account, (short)row.Int("ClearReward", -1), drop, null);
@@ -253,5 +271,7 @@ namespace Server
 	{
 		/// <summary>The labyrinth floor being played (Labyrinth handlers; null when none).</summary>
 		public JLabyrinthProgInfo LbyProg;
+		/// <summary>The stand-in day (Ranking.DayStart) whose labyrinth entries the account has (Labyrinth.NewDay).</summary>
+		public DateTime LbyDay;
 	}
 }

@@ -26,6 +26,7 @@ namespace Server
 			c.Account = Accounts.Login(mail, loginType);
 			Events.NewDay(c);
 			Mine.CandleTimer(c.Account);
+			Labyrinth.NewDay(c.Account);
 
 			// Every switchable content is on.
 			List<JContentsOnOffInfo> onOff = new List<JContentsOnOffInfo>();
