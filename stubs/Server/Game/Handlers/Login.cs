@@ -28,6 +28,7 @@ namespace Server
 			Events.NewDay(c);
 			Mine.CandleTimer(c.Account);
 			Dimension.FreeTimers(c.Account);
+			Labyrinth.NewDay(c.Account);
 
 			// Every switchable content is on.
 			List<JContentsOnOffInfo> onOff = new List<JContentsOnOffInfo>();
