@@ -44,8 +44,10 @@ public class HeltantDefPathFinder : MonoBehaviour
         List<short> found = _search(cur, _is_fight_area);
         if (found == null)
             return;
-        // The stack of the page pops the current area first, so it goes last.
-        for (int i = found.Count - 1; i >= 0; i--)
+        // The stack of the page pops first the area to stand on, so it goes last: the goal itself when
+        // it is an own area under attack (defended where it stands), else the area next to the enemy goal.
+        int stand = dicArea[found[found.Count - 1]].m_bUserArea ? found.Count - 1 : Mathf.Max(0, found.Count - 2);
+        for (int i = found.Count - 1; i >= stand; i--)
             path.Add(found[i]);
     }
 
@@ -135,7 +137,10 @@ public class HeltantDefPathFinder : MonoBehaviour
         JHeltantDefAreaInfo info;
         if (!dicArea.TryGetValue(idx, out info))
             return false;
-        return !info.m_bUserArea || info.m_byAreaState == (int)PageHeltantDefence.eHELTANT_DEF_AREA_STATE.OCCUPY;
+        // An enemy area is fought unless it is the enemies' main base (grade 1), which cannot be attacked.
+        if (!info.m_bUserArea)
+            return Info.HeltantDef.GetHeltantDefAreaInfo(idx).m_byGrade != 1;
+        return info.m_byAreaState == (int)PageHeltantDefence.eHELTANT_DEF_AREA_STATE.OCCUPY;
     }
 
     /// <summary>

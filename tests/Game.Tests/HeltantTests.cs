@@ -123,6 +123,112 @@ public class HeltantTests
 		}
 	}
 
+	/// <summary>
+	/// The map's Auto (PopupHeltantDefAuto, one run, confirmed) attacks enemy area 2 from the base and
+	/// wins it; the area attacked once its protection is over, the next auto run moves onto it and
+	/// defends it. Each run ends in the auto battle's result.
+	/// </summary>
+	[Fact]
+	public void TheAutoBattleAttacksAnAreaThenMovesOntoItToDefendIt()
+	{
+		GameSession.EnsureAtGate();
+		Fresh();
+		SaveParty();
+		Lobby.Enter("HeltantDef", "HeltantDefence", () => PageHeltantDefence.obj != null);
+		try
+		{
+			StartAuto();
+			// The attack fights by the battle's own auto setting (only a defence turns it on for the run).
+			Adventure.Expect(() => World.single != null && World.single.m_eWorldType == World.Type.Battle && World.mainHero != null
+				&& PageLoading.obj == null && !World.single.IsStarting(), "the auto attack");
+			Adventure.SetAuto();
+			AutoResult();
+			Assert.True(Area(2).m_bUserArea);
+			Assert.Equal(1, PageHeltantDefence.jMyInfo.m_sCurAreaIdx);
+
+			lock (Server.Accounts.Sync)
+				Server.HeltantDef.Map[2].ProtectEnd = DateTime.Now;
+			Lobby.Back();
+			Lobby.Enter("HeltantDef", "HeltantDefence", () => PageHeltantDefence.obj != null);
+			Assert.Equal((byte)PageHeltantDefence.eHELTANT_DEF_AREA_STATE.OCCUPY, Area(2).m_byAreaState);
+			StartAuto();
+			Adventure.Expect(() => World.single != null && World.single.m_eWorldType == World.Type.HeltantDef, "the auto defence", 60f);
+			Assert.Equal(2, PageHeltantDefence.jMyInfo.m_sCurAreaIdx);
+			AutoResult();
+			Assert.Equal(0, Area(2).m_byAreaState);
+		}
+		finally
+		{
+			Info.autoBattleInfo.Init();
+			Back();
+		}
+	}
+
+	/// <summary>With only the enemies' main base left to take (it cannot be attacked), the auto battle fights nothing.</summary>
+	[Fact]
+	public void TheAutoBattleStopsWhenOnlyTheEnemyBaseIsLeft()
+	{
+		GameSession.EnsureAtGate();
+		Fresh();
+		SaveParty();
+		Lobby.Enter("HeltantDef", "HeltantDefence", () => PageHeltantDefence.obj != null);
+		lock (Server.Accounts.Sync)
+		{
+			Server.HeltantDef.Map[2].Info.m_bUserArea = true;
+			Server.HeltantDef.Map[2].ProtectEnd = DateTime.Now.AddHours(1);
+		}
+		Lobby.Back();
+		Lobby.Enter("HeltantDef", "HeltantDefence", () => PageHeltantDefence.obj != null);
+		try
+		{
+			StartAuto();
+			Adventure.Expect(() => GameSession.Screen().Contains("text MsgBox/Board/Inner/Text = \"No more purchases today\""), "the auto battle's stop");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => PageAutoBattleResult.obj != null, "the auto battle's result");
+			Assert.Contains("text PopupAutoBattleResult/Board/NoInfo = \"No battle was fought\"", GameSession.Screen());
+			Assert.Equal(1, PageHeltantDefence.jMyInfo.m_sCurAreaIdx);
+		}
+		finally
+		{
+			Info.autoBattleInfo.Init();
+			Back();
+		}
+	}
+
+	/// <summary>The map's Auto -> PopupHeltantDefAuto (it offers the plays left; down to one run) -> Start -> the confirm box's Yes.</summary>
+	static void StartAuto()
+	{
+		GameSession.Click("PageHeltantDefence/BtnAuto");
+		Adventure.Expect(() => PageHeltantDefAuto.obj != null, "PopupHeltantDefAuto");
+		for (int i = PageHeltantDefence.remainPlay; i > 1; i--)
+			GameSession.Click("PopupHeltantDefAuto/Board/Gauge/BtnMinus");
+		GameSession.Click("PopupHeltantDefAuto/Board/BtnStart");
+		Adventure.Expect(() => GameSession.Buttons().Contains("MsgBox/Board/BtnYes"), "the confirm box");
+		GameSession.Click("MsgBox/Board/BtnYes");
+	}
+
+	/// <summary>The run won and done, back on the map: the count's end box -> the auto battle's result with the run -> closed.</summary>
+	static void AutoResult()
+	{
+		Adventure.Expect(() => GameSession.Screen().Contains("text MsgBox/Board/Inner/Text = \"UI1817\""), "the count done", 200f);
+		GameSession.Click("MsgBox/Board/BtnYes");
+		Adventure.Expect(() => PageAutoBattleResult.obj != null, "the auto battle's result");
+		Assert.Contains("PopupAutoBattleResult/Board/Scroll/Content/Elt000", GameSession.Screen());
+		GameSession.Click("PopupAutoBattleResult/Board/BtnClose");
+		Adventure.Expect(() => PageAutoBattleResult.obj == null && PageMgr.onlyRootPage, "the map");
+	}
+
+	/// <summary>The Heltant party a player has saved (the auto battle starts with it): the first three units.</summary>
+	static void SaveParty()
+	{
+		Info.partyList.SetCurPartyType(PartyType.HeltantDef);
+		int i = 0;
+		foreach (long uid in Info.jAccountInfo.m_dictUnit.Keys)
+			if (i < 3)
+				Info.partyList.Set(i++, uid);
+		Info.partyList.SaveToPlayerPrefs();
+	}
+
 	/// <summary>A new map on the server and a new start for the player (base, full plays).</summary>
 	static void Fresh()
 	{

@@ -413,6 +413,8 @@ namespace Server
 				a.HDCurArea = AllyBase();
 				a.HDPlays = (short)MaxPlays();
 			}
+			else if (!Map[a.HDCurArea].Info.m_bUserArea)
+				a.HDCurArea = AllyBase();	// a map made anew (server restart) where the kept area is the enemies'
 			int recovery = Units.Static("HelDefUserRecoveryTime", 10);
 			while (a.HDPlays < MaxPlays() && recovery > 0 && now >= a.HDRecoveryStart.AddMinutes(recovery))
 			{
