@@ -7,6 +7,9 @@ using Xunit;
 // Tower_Floor_Start_REQ -> a TWR_Battle in scene "Battle" -> Tower_Floor_Finish_REQ -> the score
 // title -> next floor (Tower_Floor_Enter_REQ) back in the tower; the tower money the score earned buys a
 // buff in the tower shop (PopupTowerShop: Tower_Buff_List_REQ, Tower_Buff_Buy_REQ); the ranking's rewards.
+// A new day brings the day's counts back and sweeps (Tower_Floor_Skip_REQ) the floors won before; a shop
+// floor is left (Tower_Shop_Floor_Finish_REQ) once its box is opened; the arena floor's party hires helpers
+// (Tower_Helper_Employ_REQ).
 [CleanLog]
 public class TowerTests
 {
@@ -80,6 +83,128 @@ public class TowerTests
 		finally
 		{
 			Adventure.BackToGate();
+		}
+	}
+
+	/// <summary>The stand-in's tower battles a day (Tower.DailyEnters).</summary>
+	const short Enters = 5;
+
+	[Fact]
+	public void ANewDayBringsTheEntriesBackAndTheSweepClimbsAFloorWonBefore()
+	{
+		try
+		{
+			EnterOnANewDay(1);
+			Assert.Equal(1, PageTower.curFloor);
+			Assert.Equal(Enters, PageTower.infoToday.m_sRemainEnterCnt);
+			Assert.Equal(0, PageTower.infoToday.m_sTodayMoney);
+			Assert.True(PageTower.infoToday.m_jSeasonoinfo.m_nBestRank > 0);
+
+			// The sweep counts floor 1 as won today with its best score and pays that score's money.
+			int score = PageTower.infoCurFloor.m_nTopScore;
+			GameSession.Click("PageTower/FloorInfo/BtnSweep");
+			Adventure.Expect(() => PageTower.curFloor == 2 && PageTower.obj.skipFloorTo == 0, "the swept floor");
+			Assert.Equal(1, PageTower.infoToday.m_byTodayTopFloor);
+			Assert.Equal(Info.Tower.CalGetMoney(1, score), PageTower.infoToday.m_sTodayMoney);
+			Assert.Equal(Enters, PageTower.infoToday.m_sRemainEnterCnt);
+		}
+		finally
+		{
+			Adventure.BackToGate();
+			TurnTowerDay();
+		}
+	}
+
+	[Fact]
+	public void AShopFloorIsLeftAfterItsBoxAndTheArenaFloorHiresAHelper()
+	{
+		try
+		{
+			EnterOnANewDay(2);
+			GameSession.Click("PageTower/FloorInfo/BtnSweep");
+			Adventure.Expect(() => PageTower.curFloor == 3 && PageTower.obj.skipFloorTo == 0, "the shop floor");
+
+			// The shop floor is not left before its box is opened.
+			GameSession.Click("PageTower/FloorInfo/BtnEnter");
+			Adventure.Expect(() => GameSession.Screen().Contains("\"UI1445\""), "the box notice");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			GameSession.Click("PageTower/FloorInfo/BtnRewardBox");
+			Adventure.Expect(() => PageMultipleReward.obj != null, "the box's reward");
+			GameSession.Wait(1f);
+			GameSession.Click("PopupMultipleReward/Board/BtnClose");
+			GameSession.Click("PageTower/FloorInfo/BtnEnter");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => PageTower.curFloor == 4 && PageMgr.onlyRootPage, "the arena floor");
+			Assert.Equal(3, PageTower.infoToday.m_byTodayTopFloor);
+			GameSession.Wait(2f);
+
+			// The helpers (units 1, 4 and 5 of TowerHelper, 30, 40 and 200 cubic at the start): unit 4 is hired, unit 5 costs more than is left.
+			GameSession.Click("PageTower/FloorInfo/BtnEnter");
+			Adventure.Expect(() => PageTowerFloorInfo.obj != null, "PopupTowerFloorInfo");
+			GameSession.Click("PopupTowerFloorInfo/Board/BtnStart");
+			Adventure.Expect(() => PageArenaSetParty.obj != null, "PopupArenaSetParty");
+			GameSession.Click("PopupArenaSetParty/Board/TabHelper/TabHelper");
+			string helper = "PopupArenaSetParty/Board/Inven/Scroll/Content/Elt00";
+			int price = Info.Tower.GetHelperEmployPrice(PageTower.infoToday.m_dictHelperInfo[-100004]);
+			lock (Server.Accounts.Sync)
+				Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).Data.m_nCubic = Info.jAccountInfo.m_nCubic = price + 10;
+			GameSession.Click(helper + "1");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => PageTower.infoToday.IsHelperEmployed(-100004), "the hired helper");
+			Assert.Equal(10, Info.jAccountInfo.m_nCubic);
+			GameSession.Click(helper + "2");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			GameSession.Wait(1f);
+			Assert.False(PageTower.infoToday.IsHelperEmployed(-100005));
+			Assert.Equal(10, Info.jAccountInfo.m_nCubic);
+		}
+		finally
+		{
+			Adventure.BackToGate();
+			TurnTowerDay();
+		}
+	}
+
+	/// <summary>
+	/// Enters the tower on a new day of the account's tower (its stored day put back, as a turn of the
+	/// stand-in's day finds it) with the season climbed to floor top and floor 1 won before.
+	/// </summary>
+	static void EnterOnANewDay(byte top)
+	{
+		for (int i = 0; i < 2; i++)
+		{
+			GameSession.EnsureAtGate();
+			Adventure.BackToGate();
+			lock (Server.Accounts.Sync)
+			{
+				Server.Account a = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID);
+				JClass.JTowerFloorMyInfo floor1;
+				if (a.TowerToday != null && a.TowerFloors.TryGetValue(1, out floor1))
+				{
+					if (floor1.m_nTopScore == 0)
+						floor1.m_jTopScore.m_nClearScore = 400;
+					a.TowerToday.m_jSeasonoinfo.m_byTopFloor = top;
+					a.TowerToday.m_jSeasonoinfo.m_nTotalScore = System.Math.Max(a.TowerToday.m_jSeasonoinfo.m_nTotalScore, floor1.m_nTopScore);
+					a.TowerToday.m_sRemainEnterCnt = 0;
+				}
+			}
+			TurnTowerDay();
+			CameraGate gate = Object.FindObjectOfType<CameraGate>();
+			GameSession.RunUntil(() => gate.CheckContentPointEnable(), 10f);
+			GameSession.Click("Lobby/Tower");
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Tower" && PageTower.obj != null && PageTower.curFloor > 0, "the tower");
+			GameSession.Wait(1f);
+		}
+	}
+
+	/// <summary>Puts the account's tower day one day back: its next tower request finds the stand-in's day turned.</summary>
+	static void TurnTowerDay()
+	{
+		lock (Server.Accounts.Sync)
+		{
+			Server.Account a = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID);
+			if (a.TowerToday != null)
+				a.TowerDay = a.TowerDay.AddDays(-1);
 		}
 	}
 }

@@ -10,7 +10,9 @@ namespace Server
 	/// The tower of one season (season 1, TowerStatic SeasonDay days long): floors of the Tower
 	/// sheet in order, DailyEnters battles a day. A battle's score comes from the floor's score
 	/// columns: BaseScore, ClearScore on a win, HPScoreMax x the heroes' HP left, TimeScoreMax x the
-	/// time left, DamageScoreMax x the enemies' HP taken. A win opens the next floor.
+	/// time left, DamageScoreMax x the enemies' HP taken. A win opens the next floor. The day's
+	/// counts (entries, today's floors, money, buffs, helpers, box opens, sweeps) come back at the
+	/// stand-in's day turn (Ranking.DayStart); the season's record stays.
 	/// </summary>
 	static class Tower
 	{
@@ -21,7 +23,9 @@ namespace Server
 		[Handler(EEventID.eTower_Enter_REQ)]
 		static JError TowerEnter(Call c)
 		{
-			c.Ack.Put(Today(c.Account)).Put(new JTowerFloorMyInfo());
+			JTowerMyInfo today = Today(c.Account);
+			BestRank(c.Account);
+			c.Ack.Put(today).Put(new JTowerFloorMyInfo());
 			return JError.eFRET_OK;
 		}
 
@@ -94,12 +98,18 @@ namespace Server
 			today.m_jSeasonoinfo.m_nTotalScore += score.m_nTotalScore;
 			today.m_jSeasonoinfo.m_nBestScore = Math.Max(today.m_jSeasonoinfo.m_nBestScore, score.m_nTotalScore);
 			foreach (KeyValuePair<long, float> hp in heroHP)
+			{
 				today.m_dicUnitHP[hp.Key] = hp.Value;
+				JTowerHelperInfo helper;
+				if (today.m_dictHelperInfo.TryGetValue(hp.Key, out helper))
+					helper.m_fHP = hp.Value;
+			}
 			if (win)
 			{
 				today.m_byTodayTopFloor = Math.Max(today.m_byTodayTopFloor, floor);
 				today.m_jSeasonoinfo.m_byTopFloor = Math.Max(today.m_jSeasonoinfo.m_byTopFloor, floor);
 			}
+			BestRank(c.Account);
 
 			c.Ack.Put(floor).Put(today).Put(win).Put(score);
 			Progress.Play(c, JClass.EContentType.eTower, JDict.EQuestGoalType.eDaily_tower_play_count);
@@ -140,9 +150,10 @@ namespace Server
 		/// <summary>
 		/// Tower_Floor_Skip_REQ (byte floor, short season) -> OnTower_Floor_Skip_ACK (JNetClient.7.cs):
 		/// the sweep of a floor beaten before in the season (PageTower.OnSweepFloor: at most the
-		/// season's top floor), the next one of today: it counts as beaten today with the floor's
-		/// best score, no entry is used. Reply: the floor, today's tower (the client then enters
-		/// the next floor, which chains the sweep up to its target).
+		/// season's top floor), the next one of today, once a day: it counts as beaten today with
+		/// the floor's best score and earns that score's tower money (PageTower's sweep reward), no
+		/// entry is used. Reply: the floor, today's tower (the client then enters the next floor,
+		/// which chains the sweep up to its target).
 		/// </summary>
 		[Handler(EEventID.eTower_Floor_Skip_REQ)]
 		static JError TowerFloorSkip(Call c)
@@ -151,10 +162,13 @@ namespace Server
 			short season = 0;
 			c.Req.Get(ref floor).Get(ref season);
 			JTowerMyInfo today = Today(c.Account);
-			if (Row(floor) == null || floor > today.m_jSeasonoinfo.m_byTopFloor || floor != today.m_byTodayTopFloor + 1)
+			JTowerFloorMyInfo info = Floor(c.Account, floor);
+			if (Row(floor) == null || floor > today.m_jSeasonoinfo.m_byTopFloor || floor != today.m_byTodayTopFloor + 1 || info.m_bUseSkip)
 				return JError.eFRET_FAILED;
+			info.m_bUseSkip = true;
 			today.m_byTodayTopFloor = floor;
-			today.m_nTodayScore += Floor(c.Account, floor).m_jTopScore.m_nTotalScore;
+			today.m_nTodayScore += info.m_jTopScore.m_nTotalScore;
+			today.m_sTodayMoney += Money(Row(floor), info.m_jTopScore.m_nTotalScore);
 			c.Ack.Put(floor).Put(today);
 			return JError.eFRET_OK;
 		}
@@ -181,15 +195,8 @@ namespace Server
 		[Handler(EEventID.eTower_Rank_REQ)]
 		static JError TowerRank(Call c)
 		{
-			List<Account> climbers = new List<Account>();
-			foreach (Account a in Accounts.All)
-				if (a.TowerToday != null && a.TowerToday.m_jSeasonoinfo.m_nTotalScore > 0)
-					climbers.Add(a);
-			climbers.Sort((x, y) => x.TowerToday.m_jSeasonoinfo.m_nTotalScore != y.TowerToday.m_jSeasonoinfo.m_nTotalScore
-				? y.TowerToday.m_jSeasonoinfo.m_nTotalScore.CompareTo(x.TowerToday.m_jSeasonoinfo.m_nTotalScore)
-				: y.TowerToday.m_jSeasonoinfo.m_byTopFloor.CompareTo(x.TowerToday.m_jSeasonoinfo.m_byTopFloor));
 			List<JTowerFloorRankInfo> list = new List<JTowerFloorRankInfo>();
-			foreach (Account a in climbers)
+			foreach (Account a in Climbers())
 				list.Add(new JTowerFloorRankInfo
 				{
 					m_nRank = list.Count + 1,
@@ -201,6 +208,74 @@ namespace Server
 					m_byTopFloor = a.TowerToday.m_jSeasonoinfo.m_byTopFloor,
 				});
 			c.Ack.Put(list);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>The accounts that climbed this season, by season score (then top floor).</summary>
+		static List<Account> Climbers()
+		{
+			List<Account> climbers = new List<Account>();
+			foreach (Account a in Accounts.All)
+				if (a.TowerToday != null && a.TowerToday.m_jSeasonoinfo.m_nTotalScore > 0)
+					climbers.Add(a);
+			climbers.Sort((x, y) => x.TowerToday.m_jSeasonoinfo.m_nTotalScore != y.TowerToday.m_jSeasonoinfo.m_nTotalScore
+				? y.TowerToday.m_jSeasonoinfo.m_nTotalScore.CompareTo(x.TowerToday.m_jSeasonoinfo.m_nTotalScore)
+				: y.TowerToday.m_jSeasonoinfo.m_byTopFloor.CompareTo(x.TowerToday.m_jSeasonoinfo.m_byTopFloor));
+			return climbers;
+		}
+
+		/// <summary>The season's best rank (PageTower's "my rank") takes the account's place in the ranking when higher.</summary>
+		static void BestRank(Account a)
+		{
+			int rank = Climbers().IndexOf(a) + 1;
+			JTowerSeasonInfo season = a.TowerToday.m_jSeasonoinfo;
+			if (rank > 0 && (season.m_nBestRank == 0 || rank < season.m_nBestRank))
+				season.m_nBestRank = rank;
+		}
+
+		/// <summary>
+		/// Tower_Shop_Floor_Finish_REQ (byte floor) -> OnTower_Shop_Floor_Finish_ACK (JNetClient.7.cs):
+		/// leaving today's next floor when it is a shop floor (BattleType 5) whose box was opened
+		/// (PageTower.OnEnter): it counts as climbed, no entry is used. Reply: the floor, today's tower
+		/// (the client then enters the next floor).
+		/// </summary>
+		[Handler(EEventID.eTower_Shop_Floor_Finish_REQ)]
+		static JError TowerShopFloorFinish(Call c)
+		{
+			byte floor = 0;
+			c.Req.Get(ref floor);
+			JTowerMyInfo today = Today(c.Account);
+			Dictionary<string, string> row = Row(floor);
+			if (row == null || row.Int("BattleType") != (int)JDict.ETwrFloorType.Shop || floor != today.m_byTodayTopFloor + 1
+				|| Floor(c.Account, floor).m_byRewardOpenCnt <= 0)
+				return JError.eFRET_FAILED;
+			today.m_byTodayTopFloor = floor;
+			today.m_jSeasonoinfo.m_byTopFloor = Math.Max(today.m_jSeasonoinfo.m_byTopFloor, floor);
+			c.Ack.Put(floor).Put(today);
+			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// Tower_Helper_Employ_REQ (long helper UID) -> OnTower_Helper_Employ_ACK (JNetClient.7.cs):
+		/// one of today's helpers is hired for the day for cubic at DictTower.GetHelperEmployPrice
+		/// (its TowerHelper BasePrice, plus HelperPriceByLv a level above 45 and HelperPriceByGrade a
+		/// grade above 3). Reply: the helper, the cubic left.
+		/// </summary>
+		[Handler(EEventID.eTower_Helper_Employ_REQ)]
+		static JError TowerHelperEmploy(Call c)
+		{
+			long uid = 0;
+			c.Req.Get(ref uid);
+			JTowerHelperInfo helper;
+			if (!Today(c.Account).m_dictHelperInfo.TryGetValue(uid, out helper) || helper.m_bIsEmploy)
+				return JError.eFRET_FAILED;
+			Dictionary<string, string> row = Sheets.Find("TowerHelper", "UnitID", helper.m_sUnitID.ToString());
+			int price = row.Int("BasePrice") + Math.Max(0, helper.m_sUnitLv - 45) * Static("HelperPriceByLv", 0)
+				+ Math.Max(0, helper.m_byGrade - 3) * Static("HelperPriceByGrade", 0);
+			if (!Rewards.Pay(c.Account, (byte)EMoneyType.eCubic, 0, price, null))
+				return JError.eFRET_FAILED;
+			helper.m_bIsEmploy = true;
+			c.Ack.Put(uid).Put(c.Data.m_nCubic);
 			return JError.eFRET_OK;
 		}
 
@@ -341,21 +416,68 @@ namespace Server
 			return row != null && row.Bool("Release") ? row : null;
 		}
 
-		/// <summary>The account's tower of today (made on first use: season 1, all entries left).</summary>
+		/// <summary>
+		/// The account's tower of today: made anew on first use and at each turn of the stand-in's
+		/// day (all entries left, no floor climbed today, no money, buffs or hires, the floors' box
+		/// opens, sweeps and shop refreshes back); the season (season 1) is kept.
+		/// </summary>
 		static JTowerMyInfo Today(Account a)
 		{
-			if (a.TowerToday == null)
+			Ranking.TurnDay();
+			if (a.TowerToday == null || a.TowerDay != Ranking.DayStart)
 			{
+				JTowerSeasonInfo season = a.TowerToday != null ? a.TowerToday.m_jSeasonoinfo : null;
 				a.TowerToday = new JTowerMyInfo();
 				a.TowerToday.m_sRemainEnterCnt = DailyEnters;
-				a.TowerToday.m_jSeasonoinfo.m_sSeasonIdx = 1;
-				a.TowerToday.m_jSeasonoinfo.m_byTopFloor = 0;
-				int days = 0;
-				foreach (Dictionary<string, string> s in Sheets.FindAll("TowerStatic", "Type", "SeasonDay"))
-					days = s.Int("Value");
-				a.TowerToday.m_jSeasonoinfo.m_nSnRemainSec = days * 24 * 3600;
+				if (season != null)
+					a.TowerToday.m_jSeasonoinfo = season;
+				else
+				{
+					a.TowerToday.m_jSeasonoinfo.m_sSeasonIdx = 1;
+					a.TowerToday.m_jSeasonoinfo.m_byTopFloor = 0;
+					int days = 0;
+					foreach (Dictionary<string, string> s in Sheets.FindAll("TowerStatic", "Type", "SeasonDay"))
+						days = s.Int("Value");
+					a.TowerToday.m_jSeasonoinfo.m_nSnRemainSec = days * 24 * 3600;
+				}
+				foreach (JTowerFloorMyInfo f in a.TowerFloors.Values)
+				{
+					f.m_byRewardOpenCnt = 0;
+					f.m_bUseSkip = false;
+					f.m_sShopBuffRefreshCount = 0;
+				}
+				a.TowerShop.Clear();
+				Helpers(a);
+				a.TowerDay = Ranking.DayStart;
 			}
 			return a.TowerToday;
+		}
+
+		/// <summary>
+		/// Today's helpers (PageArenaSetParty's helper tab): a unit of each usable TowerHelper row at
+		/// the level of the account's best unit, of the grade TowerStatic AppearN gives that level
+		/// (DictTower.GetHelperGrade, at least 1), full HP, not hired.
+		/// </summary>
+		static void Helpers(Account a)
+		{
+			int lv = 1;
+			foreach (JUnitInfo u in a.Data.m_dictUnit.Values)
+				lv = Math.Max(lv, Units.UnitLevel(u.m_nUnitExp));
+			byte grade = 1;
+			for (byte g = 3; g <= 6; g++)
+				if (Static("Appear" + g, int.MaxValue) <= lv)
+					grade = g;
+			foreach (Dictionary<string, string> row in Sheets.Rows("TowerHelper"))
+				if (row.Bool("UsseEnable"))
+				{
+					JTowerHelperInfo helper = new JTowerHelperInfo();
+					helper.m_nUnitUID = -(100000 + row.Int("UnitID"));
+					helper.m_sUnitID = (short)row.Int("UnitID");
+					helper.m_sUnitLv = (short)lv;
+					helper.m_byGrade = grade;
+					helper.m_fHP = 1f;
+					a.TowerToday.m_dictHelperInfo[helper.m_nUnitUID] = helper;
+				}
 		}
 
 		/// <summary>The account's record of a floor, with the floor's enemies (UnitID1..3 at EnemyLevel/EnemyGrade, full HP).</summary>
@@ -396,6 +518,8 @@ namespace Server
 	{
 		/// <summary>Today's tower (Tower handlers; null until the tower is entered).</summary>
 		public JTowerMyInfo TowerToday;
+		/// <summary>The stand-in day (Ranking.DayStart) of TowerToday.</summary>
+		public DateTime TowerDay;
 		/// <summary>The tower floor last entered (its reward box opens).</summary>
 		public byte TowerCurFloor;
 		/// <summary>The account's record of each tower floor.</summary>
