@@ -118,6 +118,7 @@ public class TowerTests
 	[Fact]
 	public void AShopFloorIsLeftAfterItsBoxAndTheArenaFloorHiresAHelper()
 	{
+		int cubic = -1;
 		try
 		{
 			EnterOnANewDay(2);
@@ -146,8 +147,8 @@ public class TowerTests
 			GameSession.Click("PopupArenaSetParty/Board/TabHelper/TabHelper");
 			string helper = "PopupArenaSetParty/Board/Inven/Scroll/Content/Elt00";
 			int price = Info.Tower.GetHelperEmployPrice(PageTower.infoToday.m_dictHelperInfo[-100004]);
-			lock (Server.Accounts.Sync)
-				Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).Data.m_nCubic = Info.jAccountInfo.m_nCubic = price + 10;
+			cubic = Info.jAccountInfo.m_nCubic;
+			SetCubic(price + 10);
 			GameSession.Click(helper + "1");
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Adventure.Expect(() => PageTower.infoToday.IsHelperEmployed(-100004), "the hired helper");
@@ -162,7 +163,16 @@ public class TowerTests
 		{
 			Adventure.BackToGate();
 			TurnTowerDay();
+			if (cubic >= 0)
+				SetCubic(cubic);
 		}
+	}
+
+	/// <summary>Sets the account's cubic (the stand-in's and the client's).</summary>
+	static void SetCubic(int cubic)
+	{
+		lock (Server.Accounts.Sync)
+			Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).Data.m_nCubic = Info.jAccountInfo.m_nCubic = cubic;
 	}
 
 	/// <summary>

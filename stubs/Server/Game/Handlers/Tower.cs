@@ -162,9 +162,9 @@ namespace Server
 			short season = 0;
 			c.Req.Get(ref floor).Get(ref season);
 			JTowerMyInfo today = Today(c.Account);
-			JTowerFloorMyInfo info = Floor(c.Account, floor);
-			if (Row(floor) == null || floor > today.m_jSeasonoinfo.m_byTopFloor || floor != today.m_byTodayTopFloor + 1 || info.m_bUseSkip)
+			if (Row(floor) == null || floor > today.m_jSeasonoinfo.m_byTopFloor || floor != today.m_byTodayTopFloor + 1 || Floor(c.Account, floor).m_bUseSkip)
 				return JError.eFRET_FAILED;
+			JTowerFloorMyInfo info = Floor(c.Account, floor);
 			info.m_bUseSkip = true;
 			today.m_byTodayTopFloor = floor;
 			today.m_nTodayScore += info.m_jTopScore.m_nTotalScore;
