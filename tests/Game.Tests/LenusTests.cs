@@ -5,6 +5,7 @@ using Xunit;
 // Lenus team (PopupSetParty -> LenusTeamSet_REQ); matching through JP2PClient on the PVP
 // stand-in (alone: a bot match) -> PopupLenusPVPUserInfo with the rival; the pick -> battle ->
 // the finish (record and replay) -> Lenus; the Replay tab plays the match back (scene BattleReplay).
+// The hero of the day (PopupTodayHero); a record shared to chat (PopupReplayShare) as a replay link.
 [CleanLog]
 public class LenusTests
 {
@@ -76,5 +77,50 @@ public class LenusTests
 			if (SceneManager.GetActiveScene().name == "Lenus")
 				Lobby.Back();
 		}
+	}
+
+	[Fact]
+	public void TodaysHeroShowsTheUnitTheServerNamesAndItsBuff()
+	{
+		Lobby.Enter("PVP", "Lenus", () => PageLenus.obj != null);
+		try
+		{
+			// The stand-in names the Unit sheet's units in turn, one a day; the hero's buff is +10%.
+			short hero = Info.lenusTodayHeroUnitID;
+			Assert.InRange(hero, (short)1, (short)5);
+			GameSession.Click("PageLenus/Board/PanelRight/RankInfo/BtnTodayHero");
+			Assert.True(GameSession.RunUntil(() => PageTodayHero.obj != null, 5f), GameSession.Screen());
+			string screen = GameSession.Screen();
+			Assert.Contains("text PopupTodayHero/Board/Name = \"UNIT_NAME_" + hero + "\"", screen);
+			Assert.Contains("10", PageTodayHero.obj.textBuffDesc.text);
+			GameSession.Click("PopupTodayHero/Board/BtnClose");
+			Assert.True(GameSession.RunUntil(() => PageTodayHero.obj == null, 5f));
+		}
+		finally
+		{
+			Lobby.Back();
+		}
+	}
+
+	[Fact]
+	public void ARecordSharedToTheChannelShowsAsAReplayLinkInTheChat()
+	{
+		Lobby.Enter("PVP", "Lenus", () => PageLenus.obj != null);
+		lock (Server.Accounts.Sync)
+			Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).LenusRecords.Insert(0, new JClass.JLenusRecordInfo { m_nUID = 990001, m_byResult = 1,
+				m_jUser1 = new JClass.JLenusRecordUser { m_strNick = GameSession.Nick, m_listUnits = new() }, m_jUser2 = new JClass.JLenusRecordUser { m_strNick = "Rival", m_listUnits = new() } });
+		GameSession.Click("PageLenus/Board/PanelLeft/LenusInfo/Reward/BtnRecord");
+		Adventure.Expect(() => GameSession.Buttons().Contains("PopupList/Board/Scroll/Content/LenusReplayElt0/BtnShare"), "the records");
+		GameSession.Click("PopupList/Board/Scroll/Content/LenusReplayElt0/BtnShare");
+		Assert.True(GameSession.RunUntil(() => PageReplayShare.obj != null, 5f), GameSession.Screen());
+		GameSession.Type("PopupReplayShare/Board/Input", "watch this");
+		GameSession.Click("PopupReplayShare/Board/BtnChat");
+		Assert.True(GameSession.RunUntil(() => Info.listChatContent.Exists(c => c.link_uid == 990001), 10f));
+		Lobby.Back();
+
+		// The chat row shows the link (the text's bracketed part) as a button.
+		GameSession.Click("TopBar/Menu/Chat");
+		Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("/Echo/Balloon/linkWord = \"<color='#0056ff'>[Lenus replay]</color>\""), 5f), GameSession.Screen());
+		Lobby.ClosePopups();
 	}
 }

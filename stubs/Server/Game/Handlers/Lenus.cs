@@ -120,11 +120,12 @@ namespace Server
 
 		/// <summary>
 		/// LenusList_REQ -> OnLenusList_ACK (JNetClient.5.cs): the rank, Lenus points, plays left,
-		/// packs bought, the saved team, open (-1), the friendly-match record, no hero of the day (-1).
+		/// packs bought, the saved team, open (-1), the friendly-match record, the hero of the day.
 		/// </summary>
 		[Handler(EEventID.eLenusList_REQ)]
 		static JError LenusList(Call c)
 		{
+			Ranking.TurnDay();
 			Refresh(c.Account);
 			c.Ack.Put(c.Account.LenusRank)
 				.Put(c.Data.m_nLenusPoint)
@@ -134,8 +135,21 @@ namespace Server
 				.Put(-1)
 				.Put(c.Account.FriendlyWin)
 				.Put(c.Account.FriendlyLose)
-				.Put((short)-1);
+				.Put(TodayHero());
 			return JError.eFRET_OK;
+		}
+
+		/// <summary>
+		/// The hero of the day (its unit has the TodayHeroBuff of Lenus in Lenus battles): the Unit
+		/// sheet's units in turn, one a stand-in day (Ranking's day count); -1 with no units.
+		/// </summary>
+		static short TodayHero()
+		{
+			List<Dictionary<string, string>> units = Sheets.Rows("Unit");
+			if (units.Count == 0)
+				return -1;
+			long day = (long)Math.Round((Ranking.DayStart - new DateTime(2000, 1, 1)).TotalMinutes / Ranking.DayMinutes);
+			return (short)units[(int)(day % units.Count)].Int("UnitID");
 		}
 
 		/// <summary>LenusTeamSet_REQ (unit UIDs) -> OnLenusTeamSet_ACK (JNetClient.5.cs): the team is kept and echoed.</summary>
