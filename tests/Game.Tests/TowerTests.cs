@@ -127,7 +127,7 @@ public class TowerTests
 
 			// The shop floor is not left before its box is opened.
 			GameSession.Click("PageTower/FloorInfo/BtnEnter");
-			Adventure.Expect(() => GameSession.Screen().Contains("\"UI1445\""), "the box notice");
+			Adventure.Expect(() => GameSession.Screen().Contains("\"" + STR.Get("UI1445") + "\""), "the box notice");
 			GameSession.Click("MsgBox/Board/BtnYes");
 			GameSession.Click("PageTower/FloorInfo/BtnRewardBox");
 			Adventure.Expect(() => PageMultipleReward.obj != null, "the box's reward");
