@@ -845,7 +845,7 @@ public class PageLenus : PageMgr
             {
                 // Under 10 seconds left, a fixed string replaces the HH:MM:SS countdown.
                 if (Info.lenusRemainOpenSec > 0)
-                    m_txtRemainOpenSec.text = Info.lenusRemainOpenSec < 10 ? STR.Get("UI0829", "UI0830") : STR.Get("UI0829", Info.TimeToString_HHMMSS(Info.lenusRemainOpenSec));
+                    m_txtRemainOpenSec.text = Info.lenusRemainOpenSec < 10 ? STR.Get("UI0829", STR.Get("UI0830")) : STR.Get("UI0829", Info.TimeToString_HHMMSS(Info.lenusRemainOpenSec));
                 else
                     m_objBtnClosed.SetActive(false);
             }
