@@ -8,8 +8,8 @@ using Xunit;
 
 // Job "dungeons and battle", the rest: the abyss (gate -> Abyss -> SelectZone in abyss mode ->
 // a step's rival (PopupAbyssEnemyInfo) -> party -> AbyssStart_REQ -> battle -> AbyssFinish_REQ;
-// or its exploration: AbyssExplore_REQ -> PopupAbyssExploreResult), the dimension gacha, sweeps
-// and entry purchases.
+// or its exploration: AbyssExplore_REQ -> PopupAbyssExploreResult; its shop), the party's guild
+// helpers (HelperList_REQ), the dimension gacha, sweeps and entry purchases.
 [CleanLog]
 public class DungeonExtrasTests
 {
@@ -54,6 +54,11 @@ public class DungeonExtrasTests
 			Assert.Equal(point + Server.Sheets.Int(reward, "AbyssPoint"), Info.jAccountInfo.m_nAbyssPoint);
 			if (step < Info.Abyss.m_dictAbyssSearchInfo.Count)
 				Assert.False(Info.dictOtherAbyssInfo[(byte)(step + 1)].m_bReward);
+
+			// The abyss shop lists its wares for abyss points.
+			GameSession.Click("PageSelectZone/FrameZone/FrameBox/GroupAbyss/BtnShop");
+			Adventure.Expect(() => PageShop.obj != null && GameSession.Buttons().Contains(Popups.ShopElt(1) + "/BuyButton"), "the abyss shop");
+			Popups.CloseAll();
 		}
 		finally
 		{
@@ -99,6 +104,64 @@ public class DungeonExtrasTests
 		{
 			Adventure.BackToGate();
 		}
+	}
+
+	[Fact]
+	public void AGuildMatesLeaderHelpsInADungeonOnceADay()
+	{
+		// The party's helpers (tab 1) are the leader units of the player's guild mates.
+		GuildTests.LeaveGuild();
+		Server.Account mate = GuildTests.OtherWithGuild("Mate" + Environment.TickCount % 10000), me;
+		lock (Server.Accounts.Sync)
+			me = Popups.ServerAccount;
+		JEvtSys.JEvent join = new JEvtSys.JEvent(JEvtSys.EEventID.eGuildJoinReq_REQ);
+		join.Write().Put(mate.GuildUID);
+		Assert.Equal(JEvtSys.JError.eFRET_OK, Server.GameClient.Request(Server.Ports.Game, join, me.UID, (short)me.Data.m_sAuthCode).m_eRetValue);
+		long helper = mate.Data.m_dictUnit.Values.First(u => (short)u.m_sUnitID == (short)mate.Data.m_sUnitID).m_nUnitUID;
+		try
+		{
+			// The helper alone (a party takes one unit of an ID) fights the dungeon.
+			OpenParty();
+			GameSession.Click("PopupSetParty/Board/TabHelper");
+			Adventure.Expect(() => Info.dictHelperUnit.ContainsKey(mate.UID) && PageSetParty.obj.uiInven.listInvenSlot.Count == 1, "the helper list");
+			GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/" + PageSetParty.obj.uiInven.listInvenSlot[0].name);
+			Assert.True(Info.partyList.IsExist(helper) && Info.partyList.GetPartyCount() == 1);
+			GameSession.Click("PopupSetParty/Board/BtnStart");
+			Adventure.Expect(() => World.single != null && World.mainHero != null && PageLoading.obj == null && !World.single.IsStarting(), "the battle");
+			Assert.Equal(helper, World.mainHero.unitInfo.m_nUnitUID);
+			Adventure.BackToGate();
+
+			// Hired today: listed as used, and a start with him is refused.
+			OpenParty();
+			GameSession.Click("PopupSetParty/Board/TabHelper");
+			Adventure.Expect(() => PageWaiting.obj == null && PageSetParty.obj.uiInven.listInvenSlot.Count == 0, "the used helper");
+			Assert.True(Info.partyList.IsExist(helper) && Info.partyList.GetPartyCount() == 1);
+			GameSession.Click("PopupSetParty/Board/BtnStart");
+			Adventure.Expect(() => GameSession.Screen().Contains("eFRET_FAILED"), "the refusal");
+			Assert.NotNull(PageSetParty.obj);
+			GameSession.Click("PopupSetParty/Board/PartyInfo/PartySlot0");
+			Assert.False(Info.partyList.IsExist(helper));
+		}
+		finally
+		{
+			Adventure.BackToGate();
+			GuildTests.LeaveGuild();
+		}
+	}
+
+	/// <summary>From the gate: the party of chapter 1's first dungeon, emptied.</summary>
+	static void OpenParty()
+	{
+		Adventure.OpenZoneMap();
+		GameSession.Click("PageSelectZone/FrameChapter/List/Contents/Elt001");
+		GameSession.Wait(1f);
+		GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Nomal01");
+		Adventure.Expect(() => PageDunInfo.obj != null, "PopupDunInfo");
+		GameSession.Click("PopupDunInfo/Board/BtnStart");
+		Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
+		for (int i = 0; i < 3; i++)
+			if (Info.partyList.GetPartyAsList(true)[i] != -1 && Info.jAccountInfo.m_dictUnit.ContainsKey(Info.partyList.GetPartyAsList(true)[i]))
+				GameSession.Click("PopupSetParty/Board/PartyInfo/PartySlot" + i);
 	}
 
 	[Fact]

@@ -8,15 +8,17 @@ namespace Server
 {
 	/// <summary>
 	/// Plain rules from the abyss sheets: a run climbs the steps of AbyssSearch; each step holds a
-	/// rival team (another account whose level is in the step's MinLv..MaxLv, else a bot of the
-	/// heroes 1, 2, 3). A step is shown once the one before it is beaten; its rival's units keep
-	/// the HP a battle leaves them, and so do the player's units (a unit at 0 cannot be picked).
+	/// rival team of as many units as the step, at most 3 (another account whose level is in the
+	/// step's MinLv..MaxLv, else a bot of the heroes 1, 2, 3). A step is shown once the one before
+	/// it is beaten; its rival's units keep the HP a battle leaves them, and so do the player's
+	/// units (a unit at 0 cannot be picked).
 	/// Beating a step gives the RewardAbyss row of its step and the account's level band
 	/// (AccountLv..AccountLv+9): Gold and AbyssPoint (times the VIP step's AbyssRewardRate, its
 	/// extra rounded up as PageAbyssEnemyInfo shows it) and one pull of RandomBoxID. At the first
 	/// step a party may explore instead: it clears, without battles, every step in order whose
 	/// ExploreBattleScore (of the highest AccountLv row not above the account's level) its battle
-	/// score reaches. A reset (ResetsADay a day) starts a new run from step 1 with full HP.
+	/// score reaches. A reset (ResetsADay a stand-in day) starts a new run from step 1 with full HP.
+	/// A guild mate's unit hired at a start (Helper.Hire) fights on for the rest of the run.
 	/// </summary>
 	static class Abyss
 	{
@@ -36,21 +38,34 @@ namespace Server
 				.Put(c.Account.AbyssSteps)
 				.Put(c.Data.m_nAbyssPoint)
 				.Put(c.Account.AbyssResets)
-				.Put(new JHelperUnitInfo())
+				.Put(c.Account.AbyssHelper ?? new JHelperUnitInfo())
 				.Put(false);
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>AbyssStart_REQ (int helper account, short helper unit) -> OnAbyssStart_ACK (JNetClient.5.cs): the rival of the step to beat.</summary>
+		/// <summary>AbyssStart_REQ (int helper account, short helper unit) -> OnAbyssStart_ACK (JNetClient.5.cs): the rival of the step to beat; a new helper is hired for the rest of the run (Helper.Hire).</summary>
 		[Handler(EEventID.eAbyssStart_REQ)]
 		static JError AbyssStart(Call c)
 		{
 			int helperAccount = 0;
 			short helperUnit = 0;
 			c.Req.Get(ref helperAccount).Get(ref helperUnit);
-			JAbyssInfo info = Current(Run(c.Account));
+			Account a = c.Account;
+			JAbyssInfo info = Current(Run(a));
 			if (info == null)
 				return JError.eFRET_FAILED;
+			if (a.AbyssHelper == null || helperAccount != a.AbyssHelperUID)
+			{
+				bool refused;
+				JHelperUnitInfo helper = Helper.Hire(a, helperAccount, helperUnit, out refused);
+				if (refused)
+					return JError.eFRET_FAILED;
+				if (helper != null)
+				{
+					a.AbyssHelper = helper;
+					a.AbyssHelperUID = helperAccount;
+				}
+			}
 			c.Ack.Put(info);
 			return JError.eFRET_OK;
 		}
@@ -128,7 +143,7 @@ namespace Server
 				all.m_listSpiritStoneInfo.AddRange(reward.m_jDropInfo.m_listSpiritStoneInfo);
 			}
 			c.Ack.Put(cleared).Put(c.Data.m_nGold).Put(all).Put(rewards).Put(a.AbyssHP).Put(a.AbyssSteps)
-				.Put(c.Data.m_nAbyssPoint).Put(a.AbyssResets).Put(new JHelperUnitInfo());
+				.Put(c.Data.m_nAbyssPoint).Put(a.AbyssResets).Put(a.AbyssHelper ?? new JHelperUnitInfo());
 			return JError.eFRET_OK;
 		}
 
@@ -147,13 +162,18 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>The account's run (a new one at step 1, full HP, when there is none).</summary>
+		/// <summary>The account's run (a new one at step 1, full HP, no helper, when there is none); the resets come back when the stand-in's day turns.</summary>
 		static Dictionary<byte, JAbyssInfo> Run(Account a)
 		{
+			Ranking.TurnDay();
+			if (a.AbyssDay != Ranking.DayStart)
+			{
+				a.AbyssDay = Ranking.DayStart;
+				a.AbyssResets = ResetsADay;
+			}
 			if (a.AbyssSteps == null)
 			{
-				if (a.AbyssHP == null)
-					a.AbyssResets = ResetsADay;
+				a.AbyssHelper = null;
 				a.AbyssHP = new Dictionary<long, float>();
 				a.AbyssSteps = new Dictionary<byte, JAbyssInfo>();
 				a.AbyssSteps[1] = Rival(a, 1);
@@ -242,11 +262,12 @@ namespace Server
 			return rate > 1f && value > 0 ? value + (int)Math.Ceiling(value * (rate - 1f)) : value;
 		}
 
-		/// <summary>The rival of a step: another account of the step's levels with units (its first three), else a bot.</summary>
+		/// <summary>The rival of a step: another account of the step's levels with units (its first ones), else a bot of the heroes 1, 2, 3; a team of as many units as the step (at most 3: a starting party beats the first).</summary>
 		static JAbyssInfo Rival(Account a, byte step)
 		{
 			Dictionary<string, string> search = Sheets.Find("AbyssSearch", "Step", step.ToString());
 			int min = search != null ? search.Int("MinLv") : 1, max = search != null ? search.Int("MaxLv") : int.MaxValue;
+			int size = Math.Min((int)step, 3);
 			List<Account> others = new List<Account>();
 			foreach (Account o in Accounts.All)
 			{
@@ -266,14 +287,14 @@ namespace Server
 				info.m_sLeaderUnitID = o.Data.m_sUnitID;
 				List<long> uids = new List<long>(o.Data.m_dictUnit.Keys);
 				uids.Sort();
-				for (int i = 0; i < uids.Count && i < 3; i++)
+				for (int i = 0; i < uids.Count && i < size; i++)
 					info.m_listAbyssUnitInfo.Add(new JAbyssUnitInfo { m_fHP = 1f, m_jUnitInfo = o.Data.m_dictUnit[uids[i]] });
 			}
 			else
 			{
 				info.m_strNick = "Bot" + step;
 				info.m_sLeaderUnitID = 1;
-				for (short id = 1; id <= 3; id++)
+				for (short id = 1; id <= size; id++)
 					info.m_listAbyssUnitInfo.Add(new JAbyssUnitInfo { m_fHP = 1f, m_jUnitInfo = new JUnitInfo { m_nUnitUID = BotUnitUID + info.m_nAbyssUID * 10 + id, m_sUnitID = id, m_listSkillLv = { (byte)1 } } });
 			}
 			return info;
@@ -287,5 +308,10 @@ namespace Server
 		/// <summary>HP left (rate) to the account's units in this abyss run.</summary>
 		public Dictionary<long, float> AbyssHP;
 		public byte AbyssResets;
+		/// <summary>The stand-in day the resets were given for (Ranking.DayStart).</summary>
+		public DateTime AbyssDay;
+		/// <summary>The helper hired in this run (null: none) and his account.</summary>
+		public JHelperUnitInfo AbyssHelper;
+		public int AbyssHelperUID;
 	}
 }

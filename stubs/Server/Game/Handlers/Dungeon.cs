@@ -251,6 +251,10 @@ namespace Server
 				return JError.eFRET_FAILED;
 			if (dunType != 1 && Limit(c.Data, dunID, dunType).m_sRemainClearCount <= 0)
 				return JError.eFRET_FAILED;
+			bool refused;
+			Helper.Hire(c.Account, helperAccount, helperUnit, out refused);
+			if (refused)
+				return JError.eFRET_FAILED;
 
 			c.Data.m_sGogi -= gogi;
 			// Nothing of the run's drops is held back (full inventory / gold cap).
