@@ -55,9 +55,10 @@ public class DungeonExtrasTests
 			if (step < Info.Abyss.m_dictAbyssSearchInfo.Count)
 				Assert.False(Info.dictOtherAbyssInfo[(byte)(step + 1)].m_bReward);
 
-			// The abyss shop lists its wares for abyss points.
+			// The abyss shop lists its wares for abyss points (its pack offer may come over it).
 			GameSession.Click("PageSelectZone/FrameZone/FrameBox/GroupAbyss/BtnShop");
-			Adventure.Expect(() => PageShop.obj != null && GameSession.Buttons().Contains(Popups.ShopElt(1) + "/BuyButton"), "the abyss shop");
+			Adventure.Expect(() => PageShop.obj != null && GameSession.Screen().Contains(Popups.ShopElt(1) + "/MoneyInfo/Val"), "the abyss shop");
+			Assert.Contains("text PopupShop/Board/MoneyInfo/Val = \"" + Info.jAccountInfo.m_nAbyssPoint + "\"", GameSession.Screen());
 			Popups.CloseAll();
 		}
 		finally

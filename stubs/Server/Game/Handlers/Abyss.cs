@@ -8,10 +8,10 @@ namespace Server
 {
 	/// <summary>
 	/// Plain rules from the abyss sheets: a run climbs the steps of AbyssSearch; each step holds a
-	/// rival team of as many units as the step, at most 3 (another account whose level is in the
-	/// step's MinLv..MaxLv, else a bot of the heroes 1, 2, 3). A step is shown once the one before
-	/// it is beaten; its rival's units keep the HP a battle leaves them, and so do the player's
-	/// units (a unit at 0 cannot be picked).
+	/// rival team of as many units as the step, at most 3 (another account, not a guild mate, whose
+	/// level is in the step's MinLv..MaxLv, else a bot of the heroes 1, 2, 3). A step is shown once
+	/// the one before it is beaten; its rival's units keep the HP a battle leaves them, and so do the
+	/// player's units (a unit at 0 cannot be picked).
 	/// Beating a step gives the RewardAbyss row of its step and the account's level band
 	/// (AccountLv..AccountLv+9): Gold and AbyssPoint (times the VIP step's AbyssRewardRate, its
 	/// extra rounded up as PageAbyssEnemyInfo shows it) and one pull of RandomBoxID. At the first
@@ -262,7 +262,11 @@ namespace Server
 			return rate > 1f && value > 0 ? value + (int)Math.Ceiling(value * (rate - 1f)) : value;
 		}
 
-		/// <summary>The rival of a step: another account of the step's levels with units (its first ones), else a bot of the heroes 1, 2, 3; a team of as many units as the step (at most 3: a starting party beats the first).</summary>
+		/// <summary>
+		/// The rival of a step: another account of the step's levels with units (its first ones; not a
+		/// guild mate, whose leader may fight on the player's side as a helper), else a bot of the
+		/// heroes 1, 2, 3; a team of as many units as the step (at most 3: a starting party beats the first).
+		/// </summary>
 		static JAbyssInfo Rival(Account a, byte step)
 		{
 			Dictionary<string, string> search = Sheets.Find("AbyssSearch", "Step", step.ToString());
@@ -272,7 +276,7 @@ namespace Server
 			foreach (Account o in Accounts.All)
 			{
 				int lv = Shop.Level(o);
-				if (o != a && o.Data.m_dictUnit.Count > 0 && o.Nick.Length > 0 && lv >= min && lv <= max)
+				if (o != a && (a.GuildUID == -1 || o.GuildUID != a.GuildUID) && o.Data.m_dictUnit.Count > 0 && o.Nick.Length > 0 && lv >= min && lv <= max)
 					others.Add(o);
 			}
 
