@@ -9,7 +9,8 @@ using Xunit;
 // Job "dungeons and battle", the rest: the abyss (gate -> Abyss -> SelectZone in abyss mode ->
 // a step's rival (PopupAbyssEnemyInfo) -> party -> AbyssStart_REQ -> battle -> AbyssFinish_REQ;
 // or its exploration: AbyssExplore_REQ -> PopupAbyssExploreResult; its shop), the party's guild
-// helpers (HelperList_REQ), the dimension gacha, sweeps and entry purchases.
+// helpers (HelperList_REQ), a boss raid hero's revival (PopupRessurection), the dimension gacha,
+// sweeps and entry purchases.
 [CleanLog]
 public class DungeonExtrasTests
 {
@@ -147,6 +148,52 @@ public class DungeonExtrasTests
 		{
 			Adventure.BackToGate();
 			GuildTests.LeaveGuild();
+		}
+	}
+
+	[Fact]
+	public void AFallenRaidHeroIsRevivedForTheCubicItsPopupShows()
+	{
+		GameSession.EnsureAtGate();
+		int cost = Info.Statics.GetRevivalCubic(0), wait = Server.BossServer.BossWaitSeconds;
+		if (Info.jAccountInfo.m_nCubic < cost)
+			lock (Server.Accounts.Sync)
+				Popups.ServerAccount.Data.m_nCubic = Info.jAccountInfo.m_nCubic = cost;
+		Server.BossServer.BossWaitSeconds = 0;
+		Lobby.Enter("Raid", "Raid", () => PageRaid.obj != null);
+		try
+		{
+			if (Info.raidPartyInfo == null || Info.raidPartyInfo.m_nUnitUID3 == -1)
+			{
+				GameSession.Click("PageRaid/Board/RaidInfo/RaidParty/BtnSetParty");
+				Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
+				for (int i = 0; i < 3; i++)
+					GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/Elt00" + i);
+				GameSession.Click("PopupSetParty/Board/BtnStart");
+				Adventure.Expect(() => PageSetParty.obj == null && Info.raidPartyInfo.m_nUnitUID3 != -1, "the raid party");
+			}
+			GameSession.Click("PageRaid/Board/RaidInfo/PanelStart/BtnStart");
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null && World.single.heroes != null
+				&& PageLoading.obj == null && !World.single.IsStarting(), "the raid", 60f);
+
+			// The main hero falls (as World.DieAllTeam fells a side): the revival popup shows its price.
+			World.single.DieAllTeam(true);
+			Adventure.Expect(() => PageRessurection.obj != null, "PopupRessurection");
+			int cubic = Info.jAccountInfo.m_nCubic;
+			GameSession.Wait(1.2f);
+			Assert.Contains("text PopupRessurection/Board/Desc = \"" + STR.Get("UI1214", cost.ToString()) + "\"", GameSession.Screen());
+			GameSession.Click("PopupRessurection/Board/BtnOK");
+			Adventure.Expect(() => PageRessurection.obj == null && World.mainHero != null && World.mainHero.hp > 0, "the revived hero");
+			Assert.Equal(cubic - cost, Info.jAccountInfo.m_nCubic);
+			lock (Server.Accounts.Sync)
+				Assert.Equal(cubic - cost, Popups.ServerAccount.Data.m_nCubic);
+		}
+		finally
+		{
+			Server.BossServer.BossWaitSeconds = wait;
+			Adventure.BackToGate();
+			if (SceneManager.GetActiveScene().name == "Raid")
+				Lobby.Back();
 		}
 	}
 

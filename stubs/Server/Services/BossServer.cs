@@ -16,7 +16,7 @@ namespace Server
 	/// the raid for all, loading finishes are gathered (BossAllLoadingFinish_NOT), and the host's
 	/// BossRaidFinish_REQ ends it: every player gets BossRaidFinish_ACK (on a clear the Raid row's
 	/// RewardGold more gold and a pull of its RewardRandomBoxID). The start takes a boss raid play
-	/// of each player. A revival costs RevivalCubic cubic. A leaver is announced to the rest
+	/// of each player. A revival costs the cubic PopupRessurection shows (RevivalCubic). A leaver is announced to the rest
 	/// (BossPartyLeave_NOT, with the new host when the host left).
 	/// </summary>
 	public class BossServer
@@ -24,7 +24,6 @@ namespace Server
 		public static int BossWaitSeconds = 3;
 		public const int MaxParty = 4;
 		public const int ClearGold = 1000;
-		public const int RevivalCubic = 10;
 
 		class Player
 		{
@@ -244,18 +243,25 @@ namespace Server
 			if (p == null || p.Party == null)
 				return true;
 			JAccountInfo d = p.Account.Data;
-			if (d.m_nCubic < RevivalCubic)
+			int cost = RevivalCubic(p.Revivals);
+			if (d.m_nCubic < cost)
 			{
 				m_proxy.BossRaidRevial_ACK(new[] { remote }, (int)JError.eFRET_FAILED, d.m_nCubic, p.Revivals);
 				return true;
 			}
-			d.m_nCubic -= RevivalCubic;
+			d.m_nCubic -= cost;
 			p.Revivals++;
 			m_proxy.BossRaidRevial_ACK(new[] { remote }, (int)JError.PROTOCOL_RET_SUCCESS, d.m_nCubic, p.Revivals);
-			HostID[] others = Array.FindAll(Hosts(p.Party), h => h != remote);
-			if (others.Length > 0)
-				m_proxy.BossRaidRevial_NOT(others, p.DBIdx, d.m_nAccountUID);
+			// Every member, the reviver too, raises the fallen units (World.Ressurection; the ACK only pays).
+			m_proxy.BossRaidRevial_NOT(Hosts(p.Party), p.DBIdx, d.m_nAccountUID);
 			return true;
+		}
+
+		/// <summary>A revival's cubic as DictStatic.GetRevivalCubic reckons it: RaidRevialCubic x (1 + RaidRevialRate x the revivals so far).</summary>
+		static int RevivalCubic(short revivals)
+		{
+			Dictionary<string, string> rate = Sheets.Find("StaticInfo", "Type", "RaidRevialRate");
+			return (int)(Units.Static("RaidRevialCubic", 50) * (1f + (rate != null ? float.Parse(rate.Str("Value", "1.5"), System.Globalization.CultureInfo.InvariantCulture) : 1.5f) * revivals));
 		}
 
 		/// <summary>Takes the player out of its party; the rest hear of it (with the new host when the host left).</summary>
