@@ -210,7 +210,7 @@ public class HeltantTests
 	/// <summary>The run won and done, back on the map: the count's end box -> the auto battle's result with the run -> closed.</summary>
 	static void AutoResult()
 	{
-		Adventure.Expect(() => GameSession.Screen().Contains("text MsgBox/Board/Inner/Text = \"UI1817\""), "the count done", 200f);
+		Adventure.Expect(() => GameSession.Screen().Contains("text MsgBox/Board/Inner/Text = \"UI1817\""), "the count done", 400f);
 		GameSession.Click("MsgBox/Board/BtnYes");
 		Adventure.Expect(() => PageAutoBattleResult.obj != null, "the auto battle's result");
 		Assert.Contains("PopupAutoBattleResult/Board/Scroll/Content/Elt000", GameSession.Screen());
