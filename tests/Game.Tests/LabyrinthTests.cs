@@ -29,6 +29,9 @@ public class LabyrinthTests
 			Adventure.Expect(() => PageLabyrinthInfo.obj != null, "PopupLabyrinthInfo");
 			GameSession.Click("PopupLabyrinthInfo/Board/Scroll/Content/LabyrinthElt0");
 			Adventure.Expect(() => PageLabyrinthFloorInfo.obj != null, "PopupLabyrinthFloorInfo");
+			// Left by a Heltant auto run that found no area: the field must not read them.
+			World.partyType = PartyType.HeltantDef;
+			PageHeltantDefence.enterZoneIdx = -1;
 			GameSession.Click("PopupLabyrinthFloorInfo/Board/BtnStart");
 			Adventure.Expect(() => SceneManager.GetActiveScene().name == "GreatMazeField" && World.single != null && World.mainHero != null, "the labyrinth field");
 			Assert.Equal(entries - 1, Info.labyrinthProg.GetEnterCnt(JDict.ELbyType.eA_Type));

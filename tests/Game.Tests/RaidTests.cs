@@ -22,8 +22,11 @@ public class RaidTests
 
 			GameSession.Click("PageRaid/Board/RaidInfo/RaidParty/BtnSetParty");
 			Assert.True(GameSession.RunUntil(() => PageSetParty.obj != null, 5f));
+			// The party another test left is kept (a unit already in it would leave it on a tap).
+			GameSession.Wait(0.5f);
 			for (int i = 0; i < 3; i++)
-				GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/Elt00" + i);
+				if (!Info.partyList.IsExist(PageSetParty.obj.uiInven.listInvenSlot[i].slotUID))
+					GameSession.Click("PopupSetParty/Board/Inven/Scroll/Content/Elt00" + i);
 			GameSession.Click("PopupSetParty/Board/BtnStart");
 			Assert.True(GameSession.RunUntil(() => PageSetParty.obj == null && Info.raidPartyInfo.m_nUnitUID3 != -1, 10f), GameSession.Screen());
 
