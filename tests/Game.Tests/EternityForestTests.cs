@@ -36,6 +36,8 @@ public class EternityForestTests
 	[Fact]
 	public void AllForestsWonGiveTheAllClearRewardOnce()
 	{
+		GameSession.EnsureAtGate();
+		Heal();
 		OpenForest();
 		try
 		{
@@ -175,6 +177,7 @@ public class EternityForestTests
 		Assert.Equal(gold + grade.m_listRewardInfo[1].m_nRewardValue, Info.jAccountInfo.m_nGold);
 		Assert.Equal(point + grade.m_listRewardInfo[0].m_nRewardValue, Info.jAccountInfo.m_nEternityForestPoint);
 
+		Heal();
 		GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
 		Adventure.Expect(() => SceneManager.GetActiveScene().name == "EternityForest" && PageEternityForest.obj != null
 			&& PageEternityForest.dictInfo.ContainsKey(num) && PageLoading.obj == null, "the forest list again");
@@ -197,6 +200,13 @@ public class EternityForestTests
 		Adventure.Expect(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null && World.mainHero != null
 			&& World.single.enemies != null && PageLoading.obj == null && !World.single.IsStarting(), "the forest's battle");
 		Assert.Equal(World.Type.EternityForest, World.single.m_eWorldType);
+	}
+
+	/// <summary>The units go into the next forest list at full HP (two units lose the later forests of a day at random otherwise).</summary>
+	static void Heal()
+	{
+		lock (Server.Accounts.Sync)
+			Popups.ServerAccount.EFUnitHP?.Clear();
 	}
 
 	/// <summary>Taps forest num's row and waits for the curtain to show it.</summary>
