@@ -69,8 +69,8 @@ public class LabyrinthTests
 		}
 	}
 
-	/// <summary>The gate -> the great maze -> type A -> its card's floor -> the field, until a monster opens the party.</summary>
-	static void EnterField()
+	/// <summary>The gate -> the great maze -> type A -> its card's floor (PopupLabyrinthFloorInfo).</summary>
+	static void OpenFloor()
 	{
 		GameSession.EnsureAtGate();
 		CameraGate gate = UnityEngine.Object.FindObjectOfType<CameraGate>();
@@ -82,6 +82,12 @@ public class LabyrinthTests
 		Adventure.Expect(() => PageLabyrinthInfo.obj != null, "PopupLabyrinthInfo");
 		GameSession.Click("PopupLabyrinthInfo/Board/Scroll/Content/LabyrinthElt0");
 		Adventure.Expect(() => PageLabyrinthFloorInfo.obj != null, "PopupLabyrinthFloorInfo");
+	}
+
+	/// <summary>The floor's card -> the field, until a monster opens the party.</summary>
+	static void EnterField()
+	{
+		OpenFloor();
 		GameSession.Click("PopupLabyrinthFloorInfo/Board/BtnStart");
 		Adventure.Expect(() => PageSetParty.obj != null && World.single != null && World.single.m_eWorldType == World.Type.LabyrinthField, "a monster", 60f);
 	}
@@ -149,15 +155,7 @@ public class LabyrinthTests
 		try
 		{
 			Assert.Equal(3, Info.labyrinthProg.GetEnterCnt(JDict.ELbyType.eA_Type));
-			CameraGate gate = UnityEngine.Object.FindObjectOfType<CameraGate>();
-			GameSession.RunUntil(() => gate.CheckContentPointEnable(), 10f);
-			GameSession.Click("Lobby/GreatMaze");
-			Adventure.Expect(() => SceneManager.GetActiveScene().name == "GreatMaze" && PageLabyrinth.obj != null, "the great maze");
-			GameSession.Wait(1f);
-			GameSession.Click("PageLabyrinth/Board/LabyrinthList/Labyrinth1");
-			Adventure.Expect(() => PageLabyrinthInfo.obj != null, "PopupLabyrinthInfo");
-			GameSession.Click("PopupLabyrinthInfo/Board/Scroll/Content/LabyrinthElt0");
-			Adventure.Expect(() => PageLabyrinthFloorInfo.obj != null, "PopupLabyrinthFloorInfo");
+			OpenFloor();
 			Assert.Contains("text PopupLabyrinthFloorInfo/Board/Floor = \"1\"", GameSession.Screen());
 			GameSession.Click("PopupLabyrinthFloorInfo/Board/BtnSweep");
 			Adventure.Expect(() => PageMultipleReward.obj != null, "the sweep's reward");
