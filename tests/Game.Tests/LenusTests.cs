@@ -82,9 +82,18 @@ public class LenusTests
 	[Fact]
 	public void TodaysHeroShowsTheUnitTheServerNamesAndItsBuff()
 	{
+		// A rival above puts the player second in his score league (the lobby took a rank inside the cut line for a rank league's name and threw).
+		GameSession.EnsureAtGate();
+		Server.Account rival;
+		lock (Server.Accounts.Sync)
+		{
+			rival = Server.Accounts.Login("lenus-rival", 1);
+			rival.LenusRank.m_nScore = Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).LenusRank.m_nScore + 100;
+		}
 		Lobby.Enter("PVP", "Lenus", () => PageLenus.obj != null);
 		try
 		{
+			Assert.Equal(2, Info.lenusMyRankInfo.m_nRank);
 			// The stand-in names the Unit sheet's units in turn, one a day; the hero's buff is +10%.
 			short hero = Info.lenusTodayHeroUnitID;
 			Assert.InRange(hero, (short)1, (short)5);
@@ -98,6 +107,8 @@ public class LenusTests
 		}
 		finally
 		{
+			lock (Server.Accounts.Sync)
+				rival.LenusRank.m_nScore = 0;
 			Lobby.Back();
 		}
 	}

@@ -62,7 +62,11 @@ namespace Server
 			r.m_byLeague = League(r.m_nScore);
 			if (r.m_byLeague > r.m_byTopLeague)
 				r.m_byTopLeague = r.m_byLeague;
-			if (r.m_nTopRank == 0 || r.m_nRank < r.m_nTopRank)
+			// A best rank is kept in a rank league only (12 and up, as DictReward.GetLenusLeague reads
+			// ranks): the lobby takes a rank inside the cut line as "league name + rank" (PageLenus).
+			if (r.m_byTopLeague < 12)
+				r.m_nTopRank = 0;
+			else if (r.m_nTopRank == 0 || r.m_nRank < r.m_nTopRank)
 				r.m_nTopRank = r.m_nRank;
 		}
 
