@@ -165,7 +165,6 @@ namespace Server
 		/// <summary>The account's run (a new one at step 1, full HP, no helper, when there is none); the resets come back when the stand-in's day turns.</summary>
 		static Dictionary<byte, JAbyssInfo> Run(Account a)
 		{
-			Ranking.TurnDay();
 			if (a.AbyssDay != Ranking.DayStart)
 			{
 				a.AbyssDay = Ranking.DayStart;

@@ -53,7 +53,6 @@ namespace Server
 		/// <summary>The members hired today (the list starts afresh when the stand-in's day turns).</summary>
 		static List<int> Hired(Account a)
 		{
-			Ranking.TurnDay();
 			if (a.HelperDay != Ranking.DayStart)
 			{
 				a.HelperDay = Ranking.DayStart;

@@ -39,7 +39,6 @@ namespace Server
 		/// </summary>
 		public static void NewDay(Account a)
 		{
-			Ranking.TurnDay();
 			if (a.LbyDay >= Ranking.DayStart)
 				return;
 			a.LbyDay = Ranking.DayStart;

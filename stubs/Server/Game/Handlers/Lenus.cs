@@ -129,7 +129,6 @@ namespace Server
 		[Handler(EEventID.eLenusList_REQ)]
 		static JError LenusList(Call c)
 		{
-			Ranking.TurnDay();
 			Refresh(c.Account);
 			c.Ack.Put(c.Account.LenusRank)
 				.Put(c.Data.m_nLenusPoint)

@@ -423,7 +423,6 @@ namespace Server
 		/// </summary>
 		static JTowerMyInfo Today(Account a)
 		{
-			Ranking.TurnDay();
 			if (a.TowerToday == null || a.TowerDay != Ranking.DayStart)
 			{
 				JTowerSeasonInfo season = a.TowerToday != null ? a.TowerToday.m_jSeasonoinfo : null;
