@@ -156,9 +156,7 @@ public class DungeonExtrasTests
 	{
 		GameSession.EnsureAtGate();
 		int cost = Info.Statics.GetRevivalCubic(0), wait = Server.BossServer.BossWaitSeconds;
-		if (Info.jAccountInfo.m_nCubic < cost)
-			lock (Server.Accounts.Sync)
-				Popups.ServerAccount.Data.m_nCubic = Info.jAccountInfo.m_nCubic = cost;
+		Popups.AtLeastCubic(cost);
 		Server.BossServer.BossWaitSeconds = 0;
 		Lobby.Enter("Raid", "Raid", () => PageRaid.obj != null);
 		try
@@ -245,6 +243,7 @@ public class DungeonExtrasTests
 
 			// Without a ticket Sweep offers tickets for cubic instead (JDunSweep.Sweep); one is bought.
 			int entries = Info.GetRemainDunClearCnt(dunID);
+			Popups.AtLeastCubic(100);
 			if (Info.GetSweepTicketCount() == 0)
 			{
 				GameSession.Click("PopupDunInfo/Board/BtnSweep");

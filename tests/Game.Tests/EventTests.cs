@@ -312,6 +312,7 @@ public class EventTests
 			Popups.ServerAccount.MicroTimes = 0;
 			Popups.ServerAccount.AchieveCounts.TryGetValue(2, out spent);
 		}
+		Popups.AtLeastCubic(10);
 		Popups.Open("TopBar/Money/Gold", () => PageBuyGold.obj != null);
 		int cubic = Info.jAccountInfo.m_nCubic;
 		GameSession.Click("PopupBuyGold/Board/GoldInfo/BtnBuy");

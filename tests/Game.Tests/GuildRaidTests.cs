@@ -177,6 +177,7 @@ public class GuildRaidTests
 
 			// No play is left: one more is bought for GuildRaidPlayChargeCubic (10) cubic.
 			Assert.Contains("text PageSelectZone/GroupRaid/RemainCnt/Text = \"0 / 2\"", GameSession.Screen());
+			Popups.AtLeastCubic(10);
 			int cubic = Info.jAccountInfo.m_nCubic;
 			GameSession.Click("PageSelectZone/GroupRaid/RemainCnt/BtnBuy");
 			GameSession.Click("MsgBox/Board/BtnYes");

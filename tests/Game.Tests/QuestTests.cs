@@ -15,6 +15,7 @@ public class QuestTests
 		GameSession.EnsureAtGate();
 		lock (Accounts.Sync)
 			Popups.ServerAccount.Quests = null;	// a new day's quests
+		Popups.AtLeastCubic(10);
 
 		Popups.Open("TopBar/Money/Gold", () => PageBuyGold.obj != null);
 		try

@@ -14,6 +14,7 @@ public class RaidTests
 		int wait = Server.BossServer.BossWaitSeconds;
 		Server.BossServer.BossWaitSeconds = 0;
 		// The two raids below and the lobby after them need the day's plays (another test may have spent one).
+		GameSession.EnsureAtGate();
 		lock (Server.Accounts.Sync)
 			Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).RaidPlays = System.Math.Max(Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).RaidPlays, (short)3);
 		Lobby.Enter("Raid", "Raid", () => PageRaid.obj != null);

@@ -29,6 +29,7 @@ public class ShopTests
 			Assert.DoesNotContain("button " + Popups.ShopElt(1) + "/BuyButton", GameSession.Screen());
 
 			// The refresh (asked in a message box) costs the VIP refresh price and lists the shop again, unsold.
+			Popups.AtLeastCubic(10);
 			int cubic = Info.jAccountInfo.m_nCubic;
 			GameSession.Click("PopupShop/Board/BtnRefresh");
 			GameSession.Click("MsgBox/Board/BtnYes");
@@ -184,6 +185,14 @@ public static class Popups
 {
 	/// <summary>The server's copy of the session's account (touch it under Accounts.Sync).</summary>
 	public static Account ServerAccount { get { return Accounts.Get(Info.jAccountInfo.m_nAccountUID); } }
+
+	/// <summary>Gives the account at least n cubic on both sides: the tests run in any order and spend the new account's 100.</summary>
+	public static void AtLeastCubic(int n)
+	{
+		lock (Accounts.Sync)
+			if (ServerAccount.Data.m_nCubic < n)
+				ServerAccount.Data.m_nCubic = Info.jAccountInfo.m_nCubic = n;
+	}
 
 	public static string ShopElt(int idx)
 	{

@@ -155,8 +155,8 @@ public class UnitsTests
 				return;
 			}
 			GameSession.Click("MsgBox/Board/BtnYes");
-			Assert.True(GameSession.RunUntil(() => (short)unit.m_dictTrainingStatVal[(byte)2] == (short)result[(byte)2]
-				&& (short)unit.m_dictTrainingStatVal[(byte)1] == (short)result[(byte)1], 10f), GameSession.Screen());
+			// All three: a stat that went up shows the reply has come (the others may have stayed).
+			Assert.True(GameSession.RunUntil(() => System.Linq.Enumerable.All(result, kv => (short)unit.m_dictTrainingStatVal[kv.Key] == (short)kv.Value), 10f), GameSession.Screen());
 			lock (Accounts.Sync)
 				Assert.Equal((short)result[(byte)3], (short)Popups.ServerAccount.Data.m_dictUnit[unit.m_nUnitUID].m_dictTrainingStatVal[(byte)3]);
 		}
