@@ -72,12 +72,8 @@ public class LabyrinthTests
 	/// <summary>The gate -> the great maze -> type A -> its card's floor (PopupLabyrinthFloorInfo).</summary>
 	static void OpenFloor()
 	{
-		GameSession.EnsureAtGate();
-		CameraGate gate = UnityEngine.Object.FindObjectOfType<CameraGate>();
-		GameSession.RunUntil(() => gate.CheckContentPointEnable(), 10f);
-		GameSession.Click("Lobby/GreatMaze");
-		Adventure.Expect(() => SceneManager.GetActiveScene().name == "GreatMaze" && PageLabyrinth.obj != null, "the great maze");
-		GameSession.Wait(1f);
+		Lobby.Enter("GreatMaze", "GreatMaze", () => PageLabyrinth.obj != null);
+		GameSession.Wait(0.5f);
 		GameSession.Click("PageLabyrinth/Board/LabyrinthList/Labyrinth1");
 		Adventure.Expect(() => PageLabyrinthInfo.obj != null, "PopupLabyrinthInfo");
 		GameSession.Click("PopupLabyrinthInfo/Board/Scroll/Content/LabyrinthElt0");

@@ -186,12 +186,19 @@ public static class Popups
 	/// <summary>The server's copy of the session's account (touch it under Accounts.Sync).</summary>
 	public static Account ServerAccount { get { return Accounts.Get(Info.jAccountInfo.m_nAccountUID); } }
 
-	/// <summary>Gives the account at least n cubic on both sides: the tests run in any order and spend the new account's 100.</summary>
+	/// <summary>Sets the account's cubic (the stand-in's and the client's).</summary>
+	public static void SetCubic(int cubic)
+	{
+		lock (Accounts.Sync)
+			ServerAccount.Data.m_nCubic = Info.jAccountInfo.m_nCubic = cubic;
+	}
+
+	/// <summary>Gives the account at least n cubic: the tests run in any order and spend the new account's 100.</summary>
 	public static void AtLeastCubic(int n)
 	{
 		lock (Accounts.Sync)
 			if (ServerAccount.Data.m_nCubic < n)
-				ServerAccount.Data.m_nCubic = Info.jAccountInfo.m_nCubic = n;
+				SetCubic(n);
 	}
 
 	public static string ShopElt(int idx)

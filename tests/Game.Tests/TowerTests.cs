@@ -148,7 +148,7 @@ public class TowerTests
 			string helper = "PopupArenaSetParty/Board/Inven/Scroll/Content/Elt00";
 			int price = Info.Tower.GetHelperEmployPrice(PageTower.infoToday.m_dictHelperInfo[-100004]);
 			cubic = Info.jAccountInfo.m_nCubic;
-			SetCubic(price + 10);
+			Popups.SetCubic(price + 10);
 			GameSession.Click(helper + "1");
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Adventure.Expect(() => PageTower.infoToday.IsHelperEmployed(-100004), "the hired helper");
@@ -164,15 +164,8 @@ public class TowerTests
 			Adventure.BackToGate();
 			TurnTowerDay();
 			if (cubic >= 0)
-				SetCubic(cubic);
+				Popups.SetCubic(cubic);
 		}
-	}
-
-	/// <summary>Sets the account's cubic (the stand-in's and the client's).</summary>
-	static void SetCubic(int cubic)
-	{
-		lock (Server.Accounts.Sync)
-			Server.Accounts.Get(Info.jAccountInfo.m_nAccountUID).Data.m_nCubic = Info.jAccountInfo.m_nCubic = cubic;
 	}
 
 	/// <summary>
@@ -199,11 +192,8 @@ public class TowerTests
 				}
 			}
 			TurnTowerDay();
-			CameraGate gate = Object.FindObjectOfType<CameraGate>();
-			GameSession.RunUntil(() => gate.CheckContentPointEnable(), 10f);
-			GameSession.Click("Lobby/Tower");
-			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Tower" && PageTower.obj != null && PageTower.curFloor > 0, "the tower");
-			GameSession.Wait(1f);
+			Lobby.Enter("Tower", "Tower", () => PageTower.obj != null && PageTower.curFloor > 0);
+			GameSession.Wait(0.5f);
 		}
 	}
 
