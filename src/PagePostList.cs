@@ -396,6 +396,10 @@ public class PagePostList : PageTiny
 
 	public void ReceiveCurItem()
 	{
+		// During a receive-all every receipt reply ends the wait, also that of a letter with
+		// nothing attached, which gets no OnReceiveACK.
+		if (m_eRecvState == ERecvState.WaitReceive)
+			m_eRecvState = ERecvState.ReceiveReady;
 		if(m_nCurPostUID == -1)
 			return;
 

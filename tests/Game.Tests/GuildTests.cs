@@ -231,6 +231,50 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void TodaysTributeOfAMaterialIsGivenForItsPointsAndThePopupClosesWithItsButton()
+	{
+		LeaveGuild();
+		JClass.JDropInfo drop = new JClass.JDropInfo();
+		lock (Accounts.Sync)
+		{
+			Popups.ServerAccount.Tribute = null;	// today's asks rolled afresh
+			Popups.ServerAccount.Data.m_nGold = Info.jAccountInfo.m_nGold = Math.Max(Info.jAccountInfo.m_nGold, 1000);	// the guild
+			Rewards.Give(Popups.ServerAccount, (byte)JClass.EMoneyType.eItem, 1, 1, drop, null);	// the material paid
+		}
+		Info.jAccountInfo.InsertItem(drop);
+		OpenGuild();
+		try
+		{
+			GameSession.Click(Root + "BoardFreelancer/InfoPanel/BtnCreate");
+			GameSession.Type("PopupGuildCreate/Board/Input", "Tithe" + Environment.TickCount % 10000);
+			GameSession.Click("PopupGuildCreate/Board/BtnCreate");
+			Assert.True(GameSession.RunUntil(() => Info.myGuild.guildUID != -1, 5f), GameSession.Screen());
+			if (PageGuildNotice.obj != null)
+				GameSession.Click("PopupGuildNotice/Board/BtnClose");
+
+			// Each of the five asks wants one of item 1 (GuildTribute's TotalWorth, 10, is one item's
+			// Worth in GuildTributeGroup) and gives its TributePoint (1) toward the stack reward at 10.
+			GameSession.Click(Root + "BoardGuildInfo/GuildInfo/BtnGroup/Tribute");
+			Assert.True(GameSession.RunUntil(() => PageGuildTribute.obj != null, 5f), GameSession.Screen());
+			GameSession.Wait(0.5f);
+			int material = Info.jAccountInfo.GetAmount(JClass.EMoneyType.eItem, 1);
+			GameSession.Click("PopupGuildTribute/Board/Left/Group/TributeItemElt1/BtnTribute");
+			Assert.True(GameSession.RunUntil(() => PageMsgBox.obj != null, 5f), GameSession.Screen());
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => PageGuildTribute.todayInfo.m_arNeedItem[0].isComplete, 5f), GameSession.Screen());
+			Assert.Equal(material - 1, Info.jAccountInfo.GetAmount(JClass.EMoneyType.eItem, 1));
+			Assert.Contains("PopupGuildTribute/Board/Right/StackReward/Point = \"1 / 10\"", GameSession.Screen());
+
+			GameSession.Click("PopupGuildTribute/Board/BtnClose");
+			Assert.True(GameSession.RunUntil(() => PageGuildTribute.obj == null, 5f), GameSession.Screen());
+		}
+		finally
+		{
+			BackToGate();
+		}
+	}
+
+	[Fact]
 	public void AMemberWhoLeavesIsGoneFromTheMastersOpenList()
 	{
 		LeaveGuild();

@@ -241,33 +241,43 @@ public class GuildWarTests
 	}
 
 	[Fact]
-	public void AGuildPointDonationToABuffCostsItsPriceAndFillsThatBuff()
+	public void ADonationToABuffFromGoldAndFromGuildPointsCostsItsPriceAndFillsThatBuff()
 	{
 		ReadyForWar();
 		int guild;
 		lock (Accounts.Sync)
 		{
+			// A new account's gold, and the points of a guild of five that donated its daily most (30) for four days.
+			Popups.ServerAccount.Data.m_nGold = Info.jAccountInfo.m_nGold = 10000;
 			guild = Popups.ServerAccount.GuildUID;
-			Guild.Guilds[guild].m_nDonatePoint = 60000;
+			Guild.Guilds[guild].m_nDonatePoint = 600;
 		}
 		GuildTests.BackToGate();
 		GuildTests.OpenGuild();
 		try
 		{
 			EnterLobby();
-			// Buff 1 (Skill0), guild points, the first amount: 500 points of buff for 500 x GWarDonatePoint guild points.
+			// Buff 1 (Skill0), the first amount: 50 points of buff for 50 x GWarDonateGold gold.
 			GameSession.Click(Lobby + "Right/TabGuildWar");
+			GameSession.Click(Lobby + "Right/GuildWarInfo/Skill0/BtnUpgrade");
+			Assert.True(GameSession.RunUntil(() => PageGuildWarBuffUpgrade.obj != null, 5f), GameSession.Screen());
+			GameSession.Click("PopupGuildWarBuffUpgrade/Board/BtnUpgrade");
+			int gold = 10000 - 50 * Info.Statics.m_nGWarDonateGold;
+			Assert.True(GameSession.RunUntil(() => PageGuildWarBuffUpgrade.obj == null && Info.jAccountInfo.m_nGold == gold, 5f), GameSession.Screen());
+
+			// Then from guild points (the point tab's first amount: 500 points of buff for 500 x GWarDonatePoint).
 			GameSession.Click(Lobby + "Right/GuildWarInfo/Skill0/BtnUpgrade");
 			Assert.True(GameSession.RunUntil(() => PageGuildWarBuffUpgrade.obj != null, 5f), GameSession.Screen());
 			GameSession.Click("PopupGuildWarBuffUpgrade/Board/TabPoint");
 			GameSession.Click("PopupGuildWarBuffUpgrade/Board/BtnUpgrade");
-			int left = 60000 - 500 * Info.Statics.m_nGWarDonatePoint;
+			int left = 600 - 500 * Info.Statics.m_nGWarDonatePoint;
 			Assert.True(GameSession.RunUntil(() => PageGuildWarBuffUpgrade.obj == null && Info.myGuild.guildPt == left, 5f), GameSession.Screen());
-			Assert.Contains("text " + Lobby + "Right/GuildWarInfo/Skill0/UpGrade/Val = \"500 / 1000\"", GameSession.Screen());
+			Assert.Contains("text " + Lobby + "Right/GuildWarInfo/Skill0/UpGrade/Val = \"550 / 1000\"", GameSession.Screen());
 			lock (Accounts.Sync)
 			{
-				Assert.Equal(new[] { 500, 0, 0, 0 }, GuildWars.Of(guild).BuffDonate);
+				Assert.Equal(new[] { 550, 0, 0, 0 }, GuildWars.Of(guild).BuffDonate);
 				Assert.Equal(left, Guild.Guilds[guild].m_nDonatePoint);
+				Assert.Equal(gold, Popups.ServerAccount.Data.m_nGold);
 			}
 		}
 		finally

@@ -109,7 +109,7 @@ public class MailTests
 	}
 
 	[Fact]
-	public void DayTurnPostsTheDailyRankRewardsReceivedOneByOneAndAllAtOnce()
+	public void DayTurnPostsTheDailyRankRewardsReceivedOneByOneAndAllAtOnceGoingPastAGuildLetter()
 	{
 		GameSession.EnsureAtGate();
 		int cubic = 0, arenaPoint = 0, letters;
@@ -117,6 +117,8 @@ public class MailTests
 		{
 			Account a = Popups.ServerAccount;
 			a.Posts.Clear();
+			// A guild master's letter first: title 0, nothing attached (its receipt reply holds no reward).
+			Posts.Send(a, JDict.EPostTitle.eNone, "Raid at nine", null, "Master");
 			a.ArenaScore = System.Math.Max(a.ArenaScore, 20);
 			Ranking.TurnDay(true);
 			letters = a.Posts.Count;
@@ -130,10 +132,10 @@ public class MailTests
 				}
 		}
 		int cubicBefore = Info.jAccountInfo.m_nCubic, arenaBefore = Info.jAccountInfo.GetMoneyVal(EMoneyType.eArenaPoint);
-		Popups.Open("PageGate/Menu/Mail", () => PagePostList.listPost != null && PagePostList.listPost.Count == letters && GameSession.Screen().Contains("text " + ROW + "/PostTitle"));
+		Popups.Open("PageGate/Menu/Mail", () => PagePostList.listPost != null && PagePostList.listPost.Count == letters && GameSession.Screen().Contains("text " + ROW + "/Sender"));
 		try
 		{
-			GameSession.Click(ROW);
+			GameSession.Click(ROW.Replace("_0", "_1"));
 			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("PopupPostList/PostContent/Content/AttendList/Reward_0/Amount"), 10f), GameSession.Screen());
 			GameSession.Click("PopupPostList/PostContent/BtnReceive");
 			Assert.True(GameSession.RunUntil(() => PageMultipleReward.obj != null && PagePostList.listPost.Count == letters - 1, 10f), GameSession.Screen());
@@ -147,6 +149,11 @@ public class MailTests
 			Assert.Equal(arenaBefore + arenaPoint, Info.jAccountInfo.GetMoneyVal(EMoneyType.eArenaPoint));
 			lock (Accounts.Sync)
 				Assert.Empty(Popups.ServerAccount.Posts);
+			GameSession.Wait(0.5f);
+			GameSession.Click("PopupMultipleReward/Board/BtnClose");
+			Assert.True(GameSession.RunUntil(() => PageMultipleReward.obj == null, 5f), GameSession.Screen());
+			GameSession.Click("PopupPostList/BtnX");
+			Assert.True(GameSession.RunUntil(() => PagePostList.obj == null, 5f), GameSession.Screen());
 		}
 		finally
 		{
