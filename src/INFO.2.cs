@@ -1000,7 +1000,8 @@ public partial class Info
 
 	#region units and spirits
 	/// <summary>
-	/// An owned unit by UID; with enable_helper also the helper units lent for this battle.
+	/// An owned unit by UID; with enable_helper also the helper units lent for this battle
+	/// (a friend's, or one hired in the tower today).
 	/// </summary>
 	public static JClass.JUnitInfo GetUnitInfo( long uid, bool enable_helper = false )
 	{
@@ -1014,6 +1015,7 @@ public partial class Info
 			foreach( JClass.JHelperUnitInfo helper in dictHelperUnit.Values )
 				if( helper.m_nUnitUID == uid )
 					return helper;
+			return PageTower.GetHelperUnitHPInfo( uid );
 		}
 		return null;
 	}

@@ -1247,6 +1247,10 @@ public partial class Info
 		unit.m_nUnitExp = Mathf.Max(0, Unit.GetUnitMaxExp(helper.m_sUnitLv) - 1);
 		unit.m_byUnitGrade = helper.m_byGrade;
 		unit.m_byUpgStep = Unit.GetMaxUpgStep(helper.m_sUnitLv, helper.m_sUnitID);
+		// A level for each of its skill slots (a battle reads a skill's level from its slot).
+		DictUnitInfo dict = Unit.Get(helper.m_sUnitID);
+		for (int i = 0; dict != null && i < dict.m_listSkill.Count; ++i)
+			unit.m_listSkillLv.Add((byte)Mathf.Max(1, helper.m_sUnitLv));
 		unit.m_fHP = helper.m_fHP;
 		return unit;
 	}

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -9,7 +11,7 @@ using Xunit;
 // buff in the tower shop (PopupTowerShop: Tower_Buff_List_REQ, Tower_Buff_Buy_REQ); the ranking's rewards.
 // A new day brings the day's counts back and sweeps (Tower_Floor_Skip_REQ) the floors won before; a shop
 // floor is left (Tower_Shop_Floor_Finish_REQ) once its box is opened; the arena floor's party hires helpers
-// (Tower_Helper_Employ_REQ).
+// (Tower_Helper_Employ_REQ), who stand in its teams and fight its three rounds (a TWR_Arena in "BattleTeam").
 [CleanLog]
 public class TowerTests
 {
@@ -116,7 +118,7 @@ public class TowerTests
 	}
 
 	[Fact]
-	public void AShopFloorIsLeftAfterItsBoxAndTheArenaFloorHiresAHelper()
+	public void AShopFloorIsLeftAfterItsBoxAndTheArenaFloorHiresAHelperWhoFights()
 	{
 		int cubic = -1;
 		try
@@ -145,19 +147,50 @@ public class TowerTests
 			GameSession.Click("PopupTowerFloorInfo/Board/BtnStart");
 			Adventure.Expect(() => PageArenaSetParty.obj != null, "PopupArenaSetParty");
 			GameSession.Click("PopupArenaSetParty/Board/TabHelper/TabHelper");
-			string helper = "PopupArenaSetParty/Board/Inven/Scroll/Content/Elt00";
-			int price = Info.Tower.GetHelperEmployPrice(PageTower.infoToday.m_dictHelperInfo[-100004]);
+			long hired = HelperUID(4), dear = HelperUID(5);
+			int price = Info.Tower.GetHelperEmployPrice(PageTower.infoToday.m_dictHelperInfo[hired]);
 			cubic = Info.jAccountInfo.m_nCubic;
 			Popups.SetCubic(price + 10);
-			GameSession.Click(helper + "1");
+			ClickInven(hired);
 			GameSession.Click("MsgBox/Board/BtnYes");
-			Adventure.Expect(() => PageTower.infoToday.IsHelperEmployed(-100004), "the hired helper");
+			Adventure.Expect(() => PageTower.infoToday.IsHelperEmployed(hired), "the hired helper");
 			Assert.Equal(10, Info.jAccountInfo.m_nCubic);
-			GameSession.Click(helper + "2");
+			ClickInven(dear);
 			GameSession.Click("MsgBox/Board/BtnYes");
 			GameSession.Wait(1f);
-			Assert.False(PageTower.infoToday.IsHelperEmployed(-100005));
+			Assert.False(PageTower.infoToday.IsHelperEmployed(dear));
 			Assert.Equal(10, Info.jAccountInfo.m_nCubic);
+
+			// The hired helper stands in team 1 and counts in its battle score (the refusal's offer of cubic is declined).
+			GameSession.Click("MsgBox/Board/BtnNo");
+			ClickInven(hired);
+			GameSession.Wait(0.5f);
+			string screen = GameSession.Screen();
+			Assert.Contains("text PopupArenaSetParty/Board/PartyInfo/PartySlot0/Lv", screen);
+			Assert.Contains(STR.Get("UI0052", Info.Dict.GetUnitBattleScore(PageTower.GetHelperUnitHPInfo(hired)).ToString()), screen);
+
+			// Teams 2 and 3 get one unit of the account each; the teams left short are confirmed.
+			GameSession.Click("PopupArenaSetParty/Board/TabHelper/TabUnit");
+			List<long> own = new List<long>(Info.jAccountInfo.m_dictUnit.Keys);
+			for (int team = 2; team <= 3; team++)
+			{
+				GameSession.Click("PopupArenaSetParty/Board/TabTeam" + team);
+				ClickInven(own[team - 2]);
+			}
+			GameSession.Click("PopupArenaSetParty/Board/BtnStart");
+			GameSession.Click("MsgBox/Board/BtnYes");
+
+			// The helper fights round 1; after the three rounds the score's damage part counts the enemies' HP taken.
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "BattleTeam" && World.single != null && World.single.heroes != null
+				&& World.single.m_eWorldType == World.Type.TWR_Arena && !World.single.IsStarting(), "the arena floor's first round");
+			Assert.Contains(World.single.heroes, h => h != null && h.unitInfo.m_nUnitUID == hired);
+			Adventure.Expect(() => Info.towerArenaResult.isComplete && GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand1"), "the arena floor's won score", 300f);
+			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand1");
+			Adventure.Expect(() => PageScoreResult.obj != null, "PopupScoreResult");
+			GameSession.Wait(0.5f);
+			Match damage = Regex.Match(GameSession.Screen(), "Score4/Cur = \"<color=#\\w+> *(\\d+)</color>");
+			Assert.True(damage.Success && int.Parse(damage.Groups[1].Value) > 0, "the damage part: " + damage.Value);
+			GameSession.Click("PopupScoreResult/Board/BtnClose");
 		}
 		finally
 		{
@@ -166,6 +199,22 @@ public class TowerTests
 			if (cubic >= 0)
 				Popups.SetCubic(cubic);
 		}
+	}
+
+	/// <summary>The UID of today's tower helper of the unit.</summary>
+	static long HelperUID(short unitID)
+	{
+		foreach (JClass.JTowerHelperInfo h in PageTower.infoToday.m_dictHelperInfo.Values)
+			if (h.m_sUnitID == unitID)
+				return h.m_nUnitUID;
+		throw new System.Exception("No helper of unit " + unitID);
+	}
+
+	/// <summary>Taps the slot of the unit (or helper) in PopupArenaSetParty's inventory.</summary>
+	static void ClickInven(long uid)
+	{
+		DynamicSlot slot = System.Array.Find(PageArenaSetParty.obj.GetComponentsInChildren<DynamicSlot>(), d => d.slotUID == uid && d.transform.parent.name == "Content");
+		GameSession.Click("PopupArenaSetParty/Board/Inven/Scroll/Content/" + slot.name);
 	}
 
 	/// <summary>

@@ -19,6 +19,12 @@ namespace Server
 		/// <summary>Tower battles a day.</summary>
 		public const short DailyEnters = 5;
 
+		/// <summary>
+		/// The UIDs of the floors' enemies and of today's helpers: positive, as units are (the client's
+		/// finish report, World.ReportFinish, leaves out units of a negative UID), above every account's.
+		/// </summary>
+		const long BotUnitUID = 8000000000L, HelperUnitUID = 8100000000L;
+
 		/// <summary>Tower_Enter_REQ (JNetClient.TowerEnter) -> OnTower_Enter_ACK (JNetClient.7.cs): today's tower; the client then enters the floor after today's top one.</summary>
 		[Handler(EEventID.eTower_Enter_REQ)]
 		static JError TowerEnter(Call c)
@@ -470,7 +476,7 @@ namespace Server
 				if (row.Bool("UsseEnable"))
 				{
 					JTowerHelperInfo helper = new JTowerHelperInfo();
-					helper.m_nUnitUID = -(100000 + row.Int("UnitID"));
+					helper.m_nUnitUID = HelperUnitUID + row.Int("UnitID");
 					helper.m_sUnitID = (short)row.Int("UnitID");
 					helper.m_sUnitLv = (short)lv;
 					helper.m_byGrade = grade;
@@ -491,7 +497,7 @@ namespace Server
 				for (int i = 1; row != null && row.Int("UnitID" + i, -1) > 0; i++)
 				{
 					JUnitHPInfo bot = new JUnitHPInfo();
-					bot.m_nUnitUID = -(floor * 10 + i);
+					bot.m_nUnitUID = BotUnitUID + floor * 10 + i;
 					bot.m_sUnitID = (short)row.Int("UnitID" + i);
 					bot.m_nUnitExp = Math.Max(0, LevelStartExp(row.Int("EnemyLevel", 1)));
 					bot.m_byUnitGrade = (byte)row.Int("EnemyGrade", 1);
