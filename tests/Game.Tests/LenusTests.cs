@@ -80,6 +80,33 @@ public class LenusTests
 	}
 
 	[Fact]
+	public void ALevelFiveAccountEntersLenusAndItsPracticeBotsAreOfItsLevel()
+	{
+		// The first visit of the session makes the practice bots (Info.lenusAIInfo) from the
+		// BotAbility row of the account level; the friendly code falls back to the league's name.
+		GameSession.EnsureAtGate();
+		int exp = Info.jAccountInfo.m_nExp;
+		lock (Server.Accounts.Sync)
+			Popups.ServerAccount.Data.m_nExp = Info.jAccountInfo.m_nExp = Info.Account.GetAccountMaxExp(4);
+		Info.lenusAIInfo.m_listUnitInfo.Clear();
+		try
+		{
+			Lobby.Enter("PVP", "Lenus", () => PageLenus.obj != null);
+			Assert.Equal(5, Info.accountLv);
+			GameSession.Click("PageLenus/Board/PanelRight/TabPractice");
+			Assert.Contains("PracticeInfo/TargetInfo/AIPartyGroup/AISlot1/DynamicSlot/Lv = \"5\"", GameSession.Screen());
+			GameSession.Click("PageLenus/Board/PanelRight/TabFriendly");
+			Assert.Contains("FriendlyInfo/Input/Holder = \"Bronze\"", GameSession.Screen());
+		}
+		finally
+		{
+			lock (Server.Accounts.Sync)
+				Popups.ServerAccount.Data.m_nExp = Info.jAccountInfo.m_nExp = exp;
+			Lobby.Back();
+		}
+	}
+
+	[Fact]
 	public void TodaysHeroShowsTheUnitTheServerNamesAndItsBuff()
 	{
 		// A rival above puts the player second in his score league (the lobby took a rank inside the cut line for a rank league's name and threw).
