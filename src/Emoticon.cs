@@ -3,7 +3,9 @@ using UnityEngine;
 /// <summary>
 /// Emoticons between players in a battle: FireEmoticon flies the face from the sender's unit to
 /// the receiver's unit (units looked up by net char uid). AutoRegister is called when a battle
-/// begins and Unregister when it ends; outside that nothing is shown.
+/// begins and Unregister when it ends; outside that nothing is shown. In a battle between players
+/// (Watcher on a P2P client) AutoRegister makes every unit take taps: a tap opens the picker
+/// (Emoticons) aimed at that unit.
 /// </summary>
 public static class Emoticon
 {
@@ -29,6 +31,34 @@ public static class Emoticon
     public static void AutoRegister()
     {
         registered = true;
+        if (!Watcher.activated || Watcher.client == null || World.single == null)
+            return;
+
+        foreach (UnitBattle unit in World.single.dicCharUID.Values)
+        {
+            if (unit == null)
+                continue;
+            unit.gameObject.AddComponent<BoxCollider>();
+            unit.gameObject.AddComponent<EmoticonTarget>();
+        }
+    }
+
+    /// <summary>
+    /// Opens the picker beside the unit (in the UI), aimed at it, in place of one already open.
+    /// </summary>
+    public static void Open(UnitBattle unit)
+    {
+        Vector3 pos;
+        if (!registered || !_to_ui(unit.transform.position, out pos))
+            return;
+
+        if (Emoticons.obj != null)
+            Object.Destroy(Emoticons.obj.gameObject);
+        GameObject g0 = (GameObject)GameObject.Instantiate(UIContainer.single.Get("Emoticons"));
+        g0.name = "Emoticons";
+        g0.transform.SetParent(PageMgr.obj.transform);
+        g0.transform.position = pos;
+        g0.GetComponent<Emoticons>().uidTo = unit.GetNetCharUID();
     }
 
     public static void Unregister()
