@@ -343,7 +343,7 @@ public class PageUnitInfo : PageWorldGUI
 
 		PageMsgBox msg_box = PageMgr.AddMsgBox();
 		msg_box.SetTitle("UI0116");
-		msg_box.SetText(STR.Get("UI0046") + " " + grade.m_nReqGold.ToString());
+		msg_box.SetText(STR.Get("UI0022") + " " + grade.m_nReqGold.ToString());
 		msg_box.SetBtnYes("UI0003", "finish_growth");
 		msg_box.SetBtnNo("UI0118");
 	}
@@ -382,7 +382,7 @@ public class PageUnitInfo : PageWorldGUI
 
 		PageMsgBox msg_box = PageMgr.AddMsgBox();
 		msg_box.SetTitle("UI0116");
-		msg_box.SetText(STR.Get("UI0046") + " " + next.m_nDemandGold.ToString());
+		msg_box.SetText(STR.Get("UI0022") + " " + next.m_nDemandGold.ToString());
 		msg_box.SetBtnYes("UI0003", "finish_unit_promotion");
 		msg_box.SetBtnNo("UI0118");
 	}

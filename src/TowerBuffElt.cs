@@ -74,7 +74,7 @@ public class TowerBuffElt : MonoBehaviour
 			return;
 		if (PageTower.infoToday.m_sTodayMoney < _price())
 		{
-			PageMgr.AddSystemMessage("UI0046");
+			PageMgr.AddSystemMessage("UI2133");
 			return;
 		}
 

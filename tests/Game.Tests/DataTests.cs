@@ -52,6 +52,15 @@ public class DataTests
 			Assert.NotEmpty(Info.CreateCostumeEff(new List<UtilSys.JShort> { id }).m_listElt);
 	}
 
+	// A unit got as a reward is shown in PopupUnitDescription, which places its picture by the unit's TalkBoxUnit row.
+	[Fact]
+	public void EveryUnitHasTheTalkBoxRowOfItsDescription()
+	{
+		GameSession.EnsureAtGate();
+		foreach (UtilSys.JShort id in Info.Unit.dicUnit.Keys)
+			Assert.True(Info.TalkBox.GetUnit(id) != null, "unit " + (short)id);
+	}
+
 	[Fact]
 	public void UnitLevelComesFromTheExpBracketsOfUnitLevel()
 	{

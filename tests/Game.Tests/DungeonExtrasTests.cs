@@ -10,7 +10,8 @@ using Xunit;
 // a step's rival (PopupAbyssEnemyInfo) -> party -> AbyssStart_REQ -> battle -> AbyssFinish_REQ;
 // or its exploration: AbyssExplore_REQ -> PopupAbyssExploreResult; its shop), the party's guild
 // helpers (HelperList_REQ), a boss raid hero's revival (PopupRessurection), the dimension gacha,
-// sweeps and entry purchases.
+// sweeps and entry purchases; chapter 1's star rewards and the account levels that open the elite (5)
+// and hell (50) dungeons.
 [CleanLog]
 public class DungeonExtrasTests
 {
@@ -229,14 +230,7 @@ public class DungeonExtrasTests
 			// Sweeping needs the dungeon's three stars: won first when missing.
 			if (Info.GetDunStar(dunID) < 3)
 			{
-				GameSession.Click("PopupDunInfo/Board/BtnStart");
-				Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
-				Adventure.StartParty();
-				Adventure.SetAuto();
-				Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the elite result", 180f);
-				GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
-				Adventure.Expect(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null, "SelectZone");
-				GameSession.Wait(1f);
+				WinDungeon();
 				OpenEliteDungeon();
 			}
 			Assert.Equal(3, Info.GetDunStar(dunID));
@@ -289,6 +283,150 @@ public class DungeonExtrasTests
 			Info.curAdvDunType = JDict.EDunType.eDunNomal;
 			SetAccountExp(exp0, serverExp0);
 		}
+	}
+
+	[Fact]
+	public void ChapterOnesThreeStarRewardsAreClaimedAndANewUnitIsDescribed()
+	{
+		// Chapter 1's normal rewards (xls.Chapter) come at a third, two thirds and all of its 6 stars:
+		// 1000 gold, unit 5, unit 4. A unit new to the account is shown in PopupUnitDescription
+		// (PageMultipleReward), which places its picture by its TalkBoxUnit row.
+		List<JChapterRewardinfo> had = new List<JChapterRewardinfo>(Info.jAccountInfo.m_listChapterReward);
+		Adventure.OpenZoneMap();
+		try
+		{
+			for (int dun = 1; dun <= 2; dun++)
+			{
+				GameSession.Click("PageSelectZone/FrameChapter/List/Contents/Elt001");
+				GameSession.Wait(1f);
+				if (Info.GetDunStar((short)dun) == 3)
+					continue;
+				GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Nomal0" + dun);
+				Adventure.Expect(() => PageDunInfo.obj != null, "PopupDunInfo");
+				WinDungeon();
+			}
+			GameSession.Click("PageSelectZone/FrameChapter/List/Contents/Elt001");
+			GameSession.Wait(1f);
+			for (byte i = 1; i <= 3; i++)
+			{
+				if (Info.jAccountInfo.m_listChapterReward.Exists(r => r.m_sChapter == 1 && r.m_byDunType == 1 && r.m_byRewardIndex == i))
+					continue;
+				short unit = (short)Server.Sheets.Int(Server.Sheets.Find("Chapter", "ChapterID", "1"), "NorID" + i);
+				bool isNew = i > 1 && !Info.jAccountInfo.m_dictUnit.Values.Any(u => u.m_sUnitID == unit);
+				GameSession.Click("PageSelectZone/FrameZone/FrameBox/ChapterProgress/RewardElt00" + i + "/BoxImage");
+				Adventure.Expect(() => PageMultipleReward.obj != null, "the chapter reward");
+				if (isNew)
+				{
+					Adventure.Expect(() => PageUnitDescription.obj != null, "PopupUnitDescription");
+					Assert.Contains("PopupUnitDescription/Board/Name = \"UNIT_NAME_" + unit + "\"", GameSession.Screen());
+					GameSession.Click("PopupUnitDescription/Board/BtnClose");
+				}
+				CloseReward(() => PageSelectZone.obj != null);
+			}
+			Assert.Equal(3, Info.jAccountInfo.m_listChapterReward.Count(r => r.m_sChapter == 1 && r.m_byDunType == 1));
+			Assert.Contains(Info.jAccountInfo.m_dictUnit.Values, u => u.m_sUnitID == 4);
+		}
+		finally
+		{
+			// BattleTests claims the first reward: the rewards claimed here are put back on both ends.
+			Adventure.BackToGate();
+			PutBackChapterRewards(had);
+		}
+	}
+
+	[Fact]
+	public void TheEliteChaptersLastRewardBringsTheAccountToLevel50WhereTheHellStagesOpen()
+	{
+		// Elite dungeons open at account level 5, hell ones at 50 (PageSelectZone._ChangeDunType):
+		// the account gets the exp that ends level 4 (the book to 5, item 27, is ItemsTests'), wins
+		// elite 1-1, and its chapter's last elite reward, the level-up book to 50 (item 28), is used
+		// from the bag. The level and the rewards are put back afterwards.
+		GameSession.EnsureAtGate();
+		int exp0 = Info.jAccountInfo.m_nExp, serverExp0;
+		lock (Server.Accounts.Sync)
+			serverExp0 = Popups.ServerAccount.Data.m_nExp;
+		List<JChapterRewardinfo> had = new List<JChapterRewardinfo>(Info.jAccountInfo.m_listChapterReward);
+		if (Info.accountLv < 5)
+			SetAccountExp(Info.Account.GetAccountMaxExp(4), Info.Account.GetAccountMaxExp(4));
+		try
+		{
+			OpenEliteDungeon();
+			if (Info.GetDunStar(101) < 3)
+			{
+				WinDungeon();
+				OpenEliteDungeon();
+			}
+			GameSession.Click("PopupDunInfo/Board/BtnClose");
+			Adventure.Expect(() => PageDunInfo.obj == null, "the zone map");
+
+			// Below 50 the Hell tab refuses.
+			GameSession.Click("PageSelectZone/FrameZone/Tabs/Hell");
+			Adventure.Expect(() => GameSession.Screen().Contains("SystemMessage/Frame/Text = \"" + STR.Get("UI0138", "50") + "\""), "the Hell tab's refusal", 3f);
+			Assert.Equal(JDict.EDunType.eDunElite, PageSelectZone.obj.dunType);
+
+			GameSession.Click("PageSelectZone/FrameZone/FrameBox/ChapterProgress/RewardElt003/BoxImage");
+			Adventure.Expect(() => PageMultipleReward.obj != null && Info.jAccountInfo.GetAmount(EMoneyType.eConsumeItem, 28) == 1, "the book");
+			CloseReward(() => PageSelectZone.obj != null);
+			GameSession.Click("PageSelectZone/FrameZone/Tabs/Normal");
+			Adventure.BackToGate();
+
+			Popups.Open("TopBar/Menu/Bag", () => PageInven.obj != null);
+			string cells = "PopupInven/Right/ItemList/ScrollGroup/ScrollRect/Elt";
+			for (int i = 0; GameSession.Buttons().Contains(cells + i) && !GameSession.Screen().Contains("Info/Name = \"CONSUME_NAME_28\""); i++)
+				GameSession.Click(cells + i);
+			GameSession.Click("PopupInven/Left/SelectedItem/BtnUse");
+			Adventure.Expect(() => PageLevelUp.obj != null, "PopupLevelUp");
+			Assert.Contains("PopupLevelUp/Board/CurLv = \"Lv.50\"", GameSession.Screen());
+			lock (Server.Accounts.Sync)
+				Assert.Equal(50, Server.BattleRewards.Level("AccountLevel", Popups.ServerAccount.Data.m_nExp));
+			Popups.CloseAll();
+
+			// Hell 1-1 is entered.
+			Adventure.OpenZoneMap();
+			GameSession.Click("PageSelectZone/FrameChapter/List/Contents/Elt001");
+			GameSession.Wait(1f);
+			GameSession.Click("PageSelectZone/FrameZone/Tabs/Hell");
+			GameSession.Wait(1f);
+			GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Hell01");
+			Adventure.Expect(() => PageDunInfo.obj != null, "PopupDunInfo of the hell dungeon");
+			GameSession.Click("PopupDunInfo/Board/BtnStart");
+			Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
+			Adventure.StartParty();
+			Assert.Equal(201, Info.curSelectedDunID);
+		}
+		finally
+		{
+			Adventure.BackToGate();
+			Info.curAdvDunType = JDict.EDunType.eDunNomal;
+			SetAccountExp(exp0, serverExp0);
+			PutBackChapterRewards(had);
+		}
+	}
+
+	/// <summary>The account's chapter rewards as they were (the stand-in's and the client's).</summary>
+	static void PutBackChapterRewards(List<JChapterRewardinfo> had)
+	{
+		Predicate<JChapterRewardinfo> added = r => !had.Exists(h => h.m_sChapter == r.m_sChapter && h.m_byDunType == r.m_byDunType && h.m_byRewardIndex == r.m_byRewardIndex);
+		lock (Server.Accounts.Sync)
+			Popups.ServerAccount.Data.m_listChapterReward.RemoveAll(added);
+		Info.jAccountInfo.m_listChapterReward.RemoveAll(added);
+	}
+
+	/// <summary>In the open PopupDunInfo: the dungeon is fought on auto with the party and won, back to the zone map.</summary>
+	static void WinDungeon()
+	{
+		short gogi = (short)Server.Sheets.Int(Server.Sheets.Find("Dungeon", "DunID", Info.curSelectedDunID.ToString()), "Gogi");
+		lock (Server.Accounts.Sync)
+			if (Popups.ServerAccount.Data.m_sGogi < gogi)
+				Popups.ServerAccount.Data.m_sGogi = Info.jAccountInfo.m_sGogi = gogi;
+		GameSession.Click("PopupDunInfo/Board/BtnStart");
+		Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
+		Adventure.StartParty();
+		Adventure.SetAuto();
+		Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the result", 180f);
+		GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+		Adventure.Expect(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null, "SelectZone");
+		GameSession.Wait(1f);
 	}
 
 	static void SetAccountExp(int exp, int serverExp)
@@ -399,19 +537,20 @@ public class DungeonExtrasTests
 		}
 	}
 
-	/// <summary>Taps the reward list's OK (once a second: it takes taps once its rewards are shown) until it and the draw's dice are gone.</summary>
-	static void CloseReward()
+	/// <summary>Taps the reward list's OK (once a second: it takes taps once its rewards are shown) until it is gone and back holds (default: the draw's dice are gone).</summary>
+	static void CloseReward(Func<bool> back = null)
 	{
 		float since = 0f;
 		Adventure.Expect(() =>
 		{
-			if ((since += GameSession.FRAME) >= 1f && PageMultipleReward.obj != null)
+			if ((since += GameSession.FRAME) >= 1f && (PageMultipleReward.obj != null || PageAdvertise.obj != null))
 			{
 				since = 0f;
-				Engine.Execute("click PopupMultipleReward/Board/BtnClose");
+				// A pack offer (ChargePeriodPackOpen_ACK, e.g. at the fifth unit) may come over it.
+				Engine.Execute(PageAdvertise.obj != null ? "click PopupAdvertisePack/Board/BtnClose" : "click PopupMultipleReward/Board/BtnClose");
 			}
-			return PageMultipleReward.obj == null && PageDimension.obj != null && !PageDimension.obj.canNotEscape;
-		}, "the dimension page");
+			return PageMultipleReward.obj == null && PageAdvertise.obj == null && (back != null ? back() : PageDimension.obj != null && !PageDimension.obj.canNotEscape);
+		}, "the page under the reward");
 	}
 
 	static void EnterAbyss()
