@@ -148,8 +148,7 @@ public class PageUnitInfo : PageWorldGUI
 			int nLvUpExp = Mathf.Max(1, Info.Unit.GetUnitMaxExp(nLv) - nLvMinExp);
 			imgExp.fillAmount = Mathf.Clamp01(((int)unit.m_nUnitExp - nLvMinExp) / (float)nLvUpExp);
 
-			JDictUnitGrade grade = Info.Unit.GetUnitGrade((byte)unit.m_byUnitGrade);
-			textPiece.text = pieces.ToString() + "/" + (grade != null ? grade.m_nReqPieceCnt : 0).ToString();
+			textPiece.text = pieces.ToString() + "/" + Info.GetUnitPieceCount_Max((byte)unit.m_byUnitGrade).ToString();
 		}
 		else
 		{
@@ -332,7 +331,7 @@ public class PageUnitInfo : PageWorldGUI
 			PageMgr.AddSystemMessage("UI0127");
 			return;
 		}
-		JDictUnitGrade grade = Info.Unit.GetUnitGrade((byte)unit.m_byUnitGrade);
+		JDictUnitGrade grade = Info.Unit.GetUnitGrade((byte)(unit.m_byUnitGrade + 1));
 		if (grade == null)
 			return;
 		if (Info.jAccountInfo.GetAmount(EMoneyType.eUnitPiece, (short)unit.m_sUnitID) < grade.m_nReqPieceCnt)
@@ -353,7 +352,7 @@ public class PageUnitInfo : PageWorldGUI
 		JUnitInfo unit = curUnit;
 		if (unit == null)
 			return;
-		JDictUnitGrade grade = Info.Unit.GetUnitGrade((byte)unit.m_byUnitGrade);
+		JDictUnitGrade grade = Info.Unit.GetUnitGrade((byte)(unit.m_byUnitGrade + 1));
 		if (grade != null && Info.jAccountInfo.m_nGold < grade.m_nReqGold)
 		{
 			PageMgr.AddSystemMessage("UI0046");

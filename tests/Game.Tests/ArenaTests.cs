@@ -85,6 +85,31 @@ public class ArenaTests
 		}
 	}
 
+	// A record shows how long ago its match was played (ArenaRecordElt: the minutes since it).
+	[Fact]
+	public void ArenaRecordsShowHowLongAgoTheirMatchWasPlayed()
+	{
+		Lobby.Enter("TopWar", "Arena", () => PageArena.obj != null);
+		Server.Account a = Popups.ServerAccount;
+		lock (Server.Accounts.Sync)
+		{
+			a.ArenaRecords.Insert(0, new JClass.JArenaRecordInfo { m_nUID = 990002, m_strNick = "Rival", m_bWin = true, m_sUnitID = 1 });
+			a.RecordTimes[990002] = DateTime.Now.AddMinutes(-90);
+		}
+		try
+		{
+			GameSession.Click("PageArena/Board/Menu/BtnRecord");
+			string age = "PopupList/Board/Scroll/Content/ArenaRecordElt0/RecordTime = \"" + STR.Get("UI0204", Info.TimeToString(90 * 60)) + "\"";
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains(age), 10f), GameSession.Screen());
+		}
+		finally
+		{
+			lock (Server.Accounts.Sync)
+				a.ArenaRecords.RemoveAll(r => r.m_nUID == 990002);
+			Lobby.Back();
+		}
+	}
+
 	[Fact]
 	public void DefenceTeamsPickedInThePopupAreSavedAndShown()
 	{

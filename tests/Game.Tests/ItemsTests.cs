@@ -149,6 +149,55 @@ public class ItemsTests
 	}
 
 	[Fact]
+	public void DecomposingLeavesTheCountTheAccountHolds()
+	{
+		// Item 1 (grade 1) decomposes by random box 1, one box each: item 1 again or a potion. The
+		// reply's stack is set, then what came out is added (OnDecompose_ACK).
+		GameSession.EnsureAtGate();
+		int had = Have(EMoneyType.eItem, 1);
+		try
+		{
+			SetItems(1, 10);
+			int potions = Potions();
+			Assert.True(OpenBagAt("ITEM_NAME_1"), GameSession.Screen());
+			GameSession.Click(Selected + "BtnDecompose");
+			Assert.True(GameSession.RunUntil(() => PageItemDecompose.obj != null, 5f));
+			for (int i = 1; i < 10; i++)
+				GameSession.Click("PopupItemDecompose/Board/Left/Count/BtnPlus");
+			GameSession.Click("PopupItemDecompose/Board/BtnDecompose");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			GameSession.Wait(2f);
+			int held;
+			lock (Accounts.Sync)
+				held = Rewards.Amount(Popups.ServerAccount, (byte)EMoneyType.eItem, 1);
+			Assert.Contains("PopupItemDecompose/Board/Left/ItemInfo/Amount = \"" + STR.Get("UI0035", held.ToString()) + "\"", GameSession.Screen());
+			Assert.Equal(10, held + Potions() - potions);
+			Assert.Equal(held, Have(EMoneyType.eItem, 1));
+		}
+		finally
+		{
+			Popups.CloseAll();
+			SetItems(1, had);
+		}
+	}
+
+	static int Potions()
+	{
+		lock (Accounts.Sync)
+			return Rewards.Amount(Popups.ServerAccount, (byte)EMoneyType.eConsumeItem, 2);
+	}
+
+	/// <summary>The account holds count of the item, on the server and in the client.</summary>
+	static void SetItems(short itemID, int count)
+	{
+		lock (Accounts.Sync)
+			foreach (JAccountInfo d in new[] { Info.jAccountInfo, Popups.ServerAccount.Data })
+				foreach (JItemInfo i in d.m_dictItem.Values)
+					if (i.m_sItemID == itemID)
+						i.m_nItemCnt = count;
+	}
+
+	[Fact]
 	public void MakingTurnsTheMaterialsIntoTheRecipesResultAndRefusesWithoutEnough()
 	{
 		const string Making = "PopupInven/Right/MakingItem/";

@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Threading;
 using JClass;
+using JEvtSys;
 using Server;
 using Xunit;
 
@@ -131,5 +137,91 @@ public class RankingTests
 		{
 			Popups.CloseAll();
 		}
+	}
+
+	// The arena's ranking (87, the first of main category 4) is of wins in a row (UI0908): a loss
+	// starts the count again.
+	[Fact]
+	public void TheArenaRankingShowsTheWinsInARow()
+	{
+		GameSession.EnsureAtGate();
+		string nick = "Streak" + Environment.TickCount % 10000;
+		Account a;
+		lock (Accounts.Sync)
+		{
+			a = Accounts.Login(nick + "@rank", 1);
+			a.Data.m_strNick = nick;
+		}
+		try
+		{
+			foreach (bool win in new[] { true, true, true, false, true, true })
+				Assert.Equal(JError.eFRET_OK, UnitsTests.Ask(a, EEventID.eArenaFinish_REQ, w => w.Put(0).Put(win).Put(new List<byte>()).Put(new List<byte>()).Put(new List<byte>())));
+			Popups.Open("PageGate/Menu/Ranking", () => GameSession.Screen().Contains("text " + LIST + "RankingListElt(Clone)"));
+			OpenCategory(3, 87, nick, STR.Get("UI0908", "2"));
+		}
+		finally
+		{
+			Popups.CloseAll();
+			lock (Accounts.Sync)
+				a.ArenaScore = 0;
+		}
+	}
+
+	// The servers start again on the accounts' file, twice, in a process of their own as ./start
+	// runs them, with a day of under a second: at each start the day turns and the daily rank
+	// letters are posted. Every letter of the account keeps an id of its own.
+	[Fact]
+	public void LettersKeepIdsOfTheirOwnWhenTheServersStartAgain()
+	{
+		GameSession.EnsureAtGate();
+		string file = Path.Combine(Path.GetTempPath(), "game-tests-restart-" + Environment.ProcessId + ".json");
+		int uid;
+		short auth;
+		lock (Accounts.Sync)
+		{
+			Accounts.Save();
+			File.Copy(Accounts.File, file, true);
+			uid = Popups.ServerAccount.UID;
+			auth = (short)Popups.ServerAccount.Data.m_sAuthCode;
+		}
+		try
+		{
+			List<JPostMainInfo> first = LettersAfterAStart(file, uid, auth), letters = LettersAfterAStart(file, uid, auth);
+			Assert.True(letters.Count > first.Count, "no letters at the second start");
+			Assert.Equal(letters.Count, new HashSet<long>(letters.ConvertAll(p => p.m_nPostUID)).Count);
+		}
+		finally
+		{
+			File.Delete(file);
+		}
+	}
+
+	/// <summary>Starts the servers on the accounts of file, lets their day turn, lists the account's letters, waits until the file is saved (a second after) and stops them.</summary>
+	static List<JPostMainInfo> LettersAfterAStart(string file, int uid, short auth)
+	{
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(Server.Program).Assembly.Location + "\" 0") { RedirectStandardOutput = true };
+		start.Environment["ACCOUNTS_FILE"] = file;
+		start.Environment["DAY_MINUTES"] = "0.01";
+		foreach (string port in new[] { "GAME_PORT", "CHAT_PORT", "PVP_PORT", "GW_PORT", "BOSS_PORT" })
+			start.Environment[port] = "0";
+		using (Process servers = Process.Start(start))
+			try
+			{
+				// "web N, game N, ..." once they are up.
+				int game = int.Parse(Regex.Match(servers.StandardOutput.ReadLine() ?? string.Empty, @"game (\d+)").Groups[1].Value);
+				GameClient.Request(game, new JEvent(EEventID.ePostList_REQ), uid, auth);
+				Thread.Sleep(1000);
+				JEvent ack = GameClient.Request(game, new JEvent(EEventID.ePostList_REQ), uid, auth);
+				DateTime saved = File.GetLastWriteTimeUtc(file);
+				List<JPostMainInfo> letters = new List<JPostMainInfo>();
+				ack.Read().Get(ref letters);
+				for (int i = 0; i < 30 && File.GetLastWriteTimeUtc(file) == saved; i++)
+					Thread.Sleep(100);
+				return letters;
+			}
+			finally
+			{
+				servers.Kill();
+			}
 	}
 }

@@ -289,6 +289,50 @@ public class UnitsTests
 	}
 
 	[Fact]
+	public void GrowthTakesThePiecesAndGoldOfTheNextGradesRow()
+	{
+		// Grade 1 to 2 asks UnitGrade row 2 (Info.Checker_UnitGrowth): 20 pieces and 2000 gold; 19 are refused.
+		JUnitInfo unit = OpenFirstUnit(() => 0);
+		short id = (short)unit.m_sUnitID;
+		try
+		{
+			Both(d => { d.m_nGold = 5000; d.m_dictUnit[unit.m_nUnitUID].m_byUnitGrade = 1; });
+			HoldPieces(id, 19);
+			GameSession.Click("PopupUnitInfo/Board/BtnGrowth");
+			Expect(() => GameSession.Screen().Contains("/Frame/Text = \"" + STR.Get("UI0140") + "\""), "the refusal");
+			Assert.Null(PageMsgBox.obj);
+
+			HoldPieces(id, 21);
+			GameSession.Click("PopupUnitInfo/Board/BtnGrowth");
+			Assert.Contains("MsgBox/Board/Inner/Text = \"" + STR.Get("UI0046") + " 2000\"", GameSession.Screen());
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Expect(() => (byte)unit.m_byUnitGrade == 2, "the growth");
+			Assert.Equal(1, Have(EMoneyType.eUnitPiece, id));
+			Assert.Equal(3000, Info.jAccountInfo.m_nGold);
+			lock (Accounts.Sync)
+			{
+				Assert.Equal(1, Rewards.Amount(Popups.ServerAccount, (byte)EMoneyType.eUnitPiece, id));
+				Assert.Equal(3000, Popups.ServerAccount.Data.m_nGold);
+			}
+		}
+		finally
+		{
+			Popups.CloseAll();
+			Both(d => d.m_dictUnit[unit.m_nUnitUID].m_byUnitGrade = 1);
+		}
+	}
+
+	/// <summary>The account holds count pieces of the unit, on the server and in the client.</summary>
+	static void HoldPieces(short unitID, int count)
+	{
+		JDropInfo drop = new JDropInfo();
+		lock (Accounts.Sync)
+			Rewards.Give(Popups.ServerAccount, (byte)EMoneyType.eUnitPiece, unitID, 1, drop, null);
+		Info.jAccountInfo.InsertItem(drop);
+		Both(d => SetPieces(d, unitID, count));
+	}
+
+	[Fact]
 	public void SmeltingRaisesTheStepThenTheGradeOfTheSelectedPiece()
 	{
 		JUnitInfo unit = OpenFirstUnit(() => 0);
@@ -609,7 +653,7 @@ public class UnitsTests
 			return Accounts.Login(name + "@units", 1);
 	}
 
-	static JError Ask(Account a, EEventID id, Action<JEventBuff> write)
+	internal static JError Ask(Account a, EEventID id, Action<JEventBuff> write)
 	{
 		JEvent req = new JEvent(id);
 		write(req.Write());

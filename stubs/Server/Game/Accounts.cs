@@ -29,6 +29,7 @@ namespace Server
 		static readonly Dictionary<int, Account> s_byUID = new Dictionary<int, Account>();
 		static readonly Dictionary<string, Account> s_byLogin = new Dictionary<string, Account>();
 		static int s_nextUID = 100001;
+		static long s_nextRowUID = 1;
 		static readonly Random s_random = new Random();
 
 		/// <summary>The file the accounts are kept in (null: memory only).</summary>
@@ -43,6 +44,7 @@ namespace Server
 			public List<Account> List;
 			public int NextGuildUID;
 			public Dictionary<int, JGuildInfo> Guilds;
+			public long NextRowUID;
 		}
 
 		/// <summary>Reads the accounts kept in File (none if it does not exist yet) and saves them from now on.</summary>
@@ -56,6 +58,7 @@ namespace Server
 				{
 					Stored st = JsonSerializer.Deserialize<Stored>(System.IO.File.ReadAllText(File), s_json);
 					s_nextUID = st.NextUID;
+					s_nextRowUID = Math.Max(1, st.NextRowUID);
 					Guild.Restore(st.Guilds, st.NextGuildUID);
 					foreach (Account a in st.List)
 					{
@@ -80,7 +83,7 @@ namespace Server
 				if (File == null)
 					return;
 				string tmp = File + ".tmp";
-				System.IO.File.WriteAllText(tmp, JsonSerializer.Serialize(new Stored { NextUID = s_nextUID, List = new List<Account>(s_byUID.Values), NextGuildUID = Guild.NextUID, Guilds = Guild.Guilds }, s_json));
+				System.IO.File.WriteAllText(tmp, JsonSerializer.Serialize(new Stored { NextUID = s_nextUID, List = new List<Account>(s_byUID.Values), NextGuildUID = Guild.NextUID, Guilds = Guild.Guilds, NextRowUID = s_nextRowUID }, s_json));
 				System.IO.File.Move(tmp, File, true);
 			}
 		}
@@ -183,6 +186,12 @@ namespace Server
 		}
 
 		public static IEnumerable<Account> All { get { return s_byUID.Values; } }
+
+		/// <summary>A new UID of a letter or a match record that accounts keep (kept in File, so none is given twice across restarts).</summary>
+		public static long NewRowUID()
+		{
+			return s_nextRowUID++;
+		}
 
 		/// <summary>The account of this login, null before its first use.</summary>
 		public static Account Find(string mail, byte loginType)

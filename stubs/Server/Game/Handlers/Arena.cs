@@ -10,6 +10,8 @@ namespace Server
 	{
 		/// <summary>Arena score, best rank and best score reached (0 = none yet).</summary>
 		public int ArenaScore, ArenaTopRank, ArenaTopScore;
+		/// <summary>Arena wins in a row (the arena ranking's value, RankingListElt UI0908).</summary>
+		public int ArenaStreak;
 		/// <summary>Free arena plays left.</summary>
 		public short ArenaPlays = Arena.DailyPlays;
 		/// <summary>The defence teams 1..3 as ArenaTeamSet_REQ set them.</summary>
@@ -18,6 +20,8 @@ namespace Server
 		public List<JArenaOtherInfo> ArenaRivals;
 		/// <summary>Attacks and defences, newest first.</summary>
 		public List<JArenaRecordInfo> ArenaRecords = new List<JArenaRecordInfo>();
+		/// <summary>When the match of each arena or Lenus record was played, by record UID.</summary>
+		public Dictionary<long, DateTime> RecordTimes = new Dictionary<long, DateTime>();
 	}
 
 	/// <summary>
@@ -36,7 +40,6 @@ namespace Server
 		/// <summary>Bots' account UIDs start here (real accounts start at 100001).</summary>
 		const int BotUID = 900001;
 
-		static long s_nextRecord = 1;
 		/// <summary>The three round logs of each recorded match, by record UID.</summary>
 		static readonly Dictionary<long, List<byte>[]> s_replays = new Dictionary<long, List<byte>[]>();
 		/// <summary>The attacker of each recorded match, by record UID (a defender's revenge target).</summary>
@@ -221,22 +224,27 @@ namespace Server
 			int before = a.ArenaScore;
 			a.ArenaScore = win ? before + WinScore : Math.Max(0, before - LoseScore);
 			int gain = a.ArenaScore - before;
+			a.ArenaStreak = win ? a.ArenaStreak + 1 : 0;
 			c.Data.m_nArenaPoint += win ? WinPoint : LosePoint;
 			int rank = Rank(a);
 			if (rank < a.ArenaTopRank)
 				a.ArenaTopRank = rank;
 			a.ArenaTopScore = Math.Max(a.ArenaTopScore, a.ArenaScore);
 
-			long uid = s_nextRecord++;
+			long uid = Accounts.NewRowUID();
 			bool replay = log1.Count > 0;
 			if (replay)
 				s_replays[uid] = new[] { log1, log2, log3 };
 			if (rival != null)
 			{
 				a.ArenaRecords.Insert(0, new JArenaRecordInfo { m_nUID = uid, m_strNick = rival.m_strNick, m_nAccountExp = rival.m_nAccountExp, m_bWin = win, m_sUnitID = rival.m_sUnitID, m_bIsReplay = replay, m_nGetScore = Math.Abs(gain) });
+				a.RecordTimes[uid] = DateTime.Now;
 				Account other = Accounts.Get(enemy);
 				if (other != null)
+				{
 					other.ArenaRecords.Insert(0, new JArenaRecordInfo { m_nUID = uid, m_strNick = a.Nick, m_nAccountExp = c.Data.m_nExp, m_bWin = !win, m_sUnitID = c.Data.m_sUnitID, m_bIsReplay = replay, m_bRevenge = win });
+					other.RecordTimes[uid] = DateTime.Now;
+				}
 				s_attackers[uid] = a.UID;
 			}
 
@@ -252,10 +260,19 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>ArenaRecord_REQ -> OnArenaRecord_ACK: the records, newest first (the minutes since each are not kept: 0).</summary>
+		/// <summary>Minutes since the match of the account's record (0 when its time is not kept).</summary>
+		public static short MinutesSince(Account a, long recordUID)
+		{
+			DateTime t;
+			return (short)(a.RecordTimes.TryGetValue(recordUID, out t) ? Math.Min(short.MaxValue, (DateTime.Now - t).TotalMinutes) : 0);
+		}
+
+		/// <summary>ArenaRecord_REQ -> OnArenaRecord_ACK: the records, newest first, with the minutes since each.</summary>
 		[Handler(EEventID.eArenaRecord_REQ)]
 		static JError ArenaRecord(Call c)
 		{
+			foreach (JArenaRecordInfo r in c.Account.ArenaRecords)
+				r.m_sLastArenaMinute = MinutesSince(c.Account, r.m_nUID);
 			c.Ack.Put(c.Account.ArenaRecords);
 			return JError.eFRET_OK;
 		}

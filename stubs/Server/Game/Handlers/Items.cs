@@ -107,7 +107,8 @@ namespace Server
 		/// <summary>
 		/// Decompose_REQ (JRewardInfo: type, id, count) -> OnDecompose_ACK: each one decomposed
 		/// opens the random box of its Decompose row (same type, ItemID or -1 for any, the item's
-		/// Grade); the stack, what came out, no rare drop.
+		/// Grade); the stack left before what came out (the client sets it, then adds that), what
+		/// came out, no rare drop.
 		/// </summary>
 		[Handler(EEventID.eDecompose_REQ)]
 		static JError Decompose(Call c)
@@ -129,10 +130,11 @@ namespace Server
 				}
 			if (rule == null || what.m_nRewardValue <= 0 || !Rewards.Pay(c.Account, what.m_byRewardType, id, what.m_nRewardValue, null))
 				return JError.eFRET_FAILED;
+			JResultInfo left = Units.Stack(c.Account, (JConst.RewardType)what.m_byRewardType, id);
 			JDropInfo drop = new JDropInfo();
 			for (int i = 0; i < what.m_nRewardValue; i++)
 				OpenBox(c.Account, (short)rule.Int("RandomBoxID"), drop);
-			c.Ack.Put(Units.Stack(c.Account, (JConst.RewardType)what.m_byRewardType, id)).Put(drop).Put(new JDropInfo());
+			c.Ack.Put(left).Put(drop).Put(new JDropInfo());
 			return JError.eFRET_OK;
 		}
 

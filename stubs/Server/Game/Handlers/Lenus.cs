@@ -32,7 +32,6 @@ namespace Server
 		/// <summary>Records kept per account.</summary>
 		const int MaxRecords = 20;
 
-		static long s_nextRecord = 1;
 		/// <summary>The replay log of each recorded match, by record UID.</summary>
 		static readonly Dictionary<long, List<byte>> s_replays = new Dictionary<long, List<byte>>();
 
@@ -96,7 +95,7 @@ namespace Server
 		/// </summary>
 		public static void Record(Account a, List<JUnitInfo> aUnits, Account other, List<JUnitInfo> otherUnits, JPVPUserInfo bot, bool win, bool friendly, List<byte> replay)
 		{
-			long uid = s_nextRecord++;
+			long uid = Accounts.NewRowUID();
 			bool hasReplay = replay != null && replay.Count > 0;
 			if (hasReplay)
 				s_replays[uid] = replay;
@@ -118,6 +117,7 @@ namespace Server
 		static void Add(Account a, JLenusRecordInfo r)
 		{
 			a.LenusRecords.Insert(0, r);
+			a.RecordTimes[r.m_nUID] = DateTime.Now;
 			if (a.LenusRecords.Count > MaxRecords)
 				a.LenusRecords.RemoveAt(MaxRecords);
 		}
@@ -200,10 +200,12 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>LenusRecord_REQ -> OnLenusRecord_ACK: the latest matches (minutes since each are not kept: 0).</summary>
+		/// <summary>LenusRecord_REQ -> OnLenusRecord_ACK: the latest matches, with the minutes since each.</summary>
 		[Handler(EEventID.eLenusRecord_REQ)]
 		static JError LenusRecord(Call c)
 		{
+			foreach (JLenusRecordInfo r in c.Account.LenusRecords)
+				r.m_sLastArenaMinute = Arena.MinutesSince(c.Account, r.m_nUID);
 			c.Ack.Put(c.Account.LenusRecords);
 			return JError.eFRET_OK;
 		}
@@ -212,8 +214,7 @@ namespace Server
 		[Handler(EEventID.eLenus_ThisWeek_Record_REQ)]
 		static JError LenusThisWeekRecord(Call c)
 		{
-			c.Ack.Put(c.Account.LenusRecords);
-			return JError.eFRET_OK;
+			return LenusRecord(c);
 		}
 
 		static JError Replay(Call c)

@@ -23,14 +23,13 @@ namespace Server
 	public static class Posts
 	{
 		public const int KEEP_MINUTES = 7 * 24 * 60;
-		static long s_nextUID = 1;
 
 		/// <summary>Puts a letter in the account's mailbox.</summary>
 		public static JPostInfo Send(Account to, EPostTitle title, string content, List<JRewardInfo> rewards, string sender = "", string customTitle = "")
 		{
 			JPostInfo p = new JPostInfo
 			{
-				m_nPostUID = s_nextUID++,
+				m_nPostUID = Accounts.NewRowUID(),
 				m_strSenderNick = sender,
 				m_byPostTitle = (byte)title,
 				m_strPostTitle = customTitle,

@@ -52,7 +52,7 @@ namespace Server
 			{
 				case ERankingType.eExp: return a.Data.m_nExp;
 				case ERankingType.eTower: return a.TowerToday != null ? a.TowerToday.m_jSeasonoinfo.m_nTotalScore : -1;
-				case ERankingType.eArena: return a.ArenaScore;
+				case ERankingType.eArena: return a.ArenaStreak;
 				case ERankingType.eHeltantDef: return a.HDAttackScore + a.HDDefScore;
 				case ERankingType.eWorldRaid: return a.WorldRaidDamage;
 				case ERankingType.eEternityForest: return a.Data.m_nEternityForestPoint;

@@ -230,7 +230,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>UnitGrowth_REQ -> OnUnitGrowth_ACK: the grade goes up for the UnitGrade row of the current grade (its pieces of the unit and gold).</summary>
+		/// <summary>UnitGrowth_REQ -> OnUnitGrowth_ACK: the grade goes up for the UnitGrade row of the next grade (its pieces of the unit and gold, as Info.Checker_UnitGrowth asks them).</summary>
 		[Handler(EEventID.eUnitGrowth_REQ)]
 		static JError UnitGrowth(Call c)
 		{
@@ -240,8 +240,8 @@ namespace Server
 			if (u == null)
 				return JError.eFRET_FAILED;
 			byte grade = (byte)u.m_byUnitGrade;
-			Dictionary<string, string> row = Sheets.Find("UnitGrade", "Grade", grade.ToString());
-			if (row == null || Sheets.Find("UnitGrade", "Grade", (grade + 1).ToString()) == null)
+			Dictionary<string, string> row = Sheets.Find("UnitGrade", "Grade", (grade + 1).ToString());
+			if (row == null)
 				return JError.eFRET_FAILED;
 			short unitID = (short)u.m_sUnitID;
 			if (Rewards.Amount(c.Account, (byte)EMoneyType.eUnitPiece, unitID) < row.Int("ReqPieceCnt") || c.Data.m_nGold < row.Int("ReqGold"))
