@@ -9,12 +9,14 @@ using Xunit;
 
 // Job "guild raid": the guild page's raid button (PageGuildInfo.MoveGuildRaid, GuildRaidList_REQ)
 // -> scene "SelectZone" in raid mode (PageSelectZone: raids, levels, plays left); the officer
-// opens the raid (GuildRaidOpen_REQ); a stage on the map -> PopupGuildRaidDunInfo -> the party
+// opens the raid tapped (GuildRaidOpen_REQ); a stage on the map -> PopupGuildRaidDunInfo -> the party
 // (PopupSetParty, GuildRaidDun_REQ) -> PopupGuildRaidJoinUser (members who lend a team) ->
 // GuildRaidStart_REQ -> scene "Battle" -> GuildRaidFinish_REQ -> PopupBattleTitle -> back to the
-// map; after the four dungeons the boss (World.Type.GuildRaid, its HP kept between fights); the
-// reward of a dead boss (GuildRaidRewardList_REQ, GuildRaidRewardReceipt_REQ); the raid's time left
-// (the "less than 5 minutes" question of a later stage).
+// map; after the four dungeons the boss (World.Type.GuildRaid, its HP kept between fights; at a
+// fight's damage cap or time limit it rolls away, World.LeaveRaidBoss, and the damage meter's
+// shares are the title's damage board); the reward of a dead boss (GuildRaidRewardList_REQ,
+// GuildRaidRewardReceipt_REQ); the raid's time left (the "less than 5 minutes" question of a later
+// stage).
 [CleanLog]
 public class GuildRaidTests
 {
@@ -30,7 +32,7 @@ public class GuildRaidTests
 		return ack;
 	}
 
-	/// <summary>Another player (made on the server) who joins the guild and lends the raids his first three units.</summary>
+	/// <summary>Another player (made on the server) who leaves his guild, joins this one and lends the raids his first three units.</summary>
 	static Account Member(string name, int guildUID)
 	{
 		Account o;
@@ -38,6 +40,7 @@ public class GuildRaidTests
 		{
 			o = Accounts.Login(name + "@guildraid", 1);
 			o.Data.m_strNick = name;
+			Guild.Leave(o);
 		}
 		Send(o, EEventID.eGuildJoinReq_REQ, w => w.Put(guildUID));
 		List<long> units = new List<long>(o.Data.m_dictUnit.Keys);
@@ -59,6 +62,15 @@ public class GuildRaidTests
 	/// </summary>
 	static void Fight(string stage, World.Type world)
 	{
+		StartFight(stage, world);
+		Assert.True(GameSession.RunUntil(() => PageBattleTitle.obj != null
+			&& GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), 240f),
+			"The fight did not end. Last screen:\n" + GameSession.Screen());
+	}
+
+	/// <summary>The fight of Fight up to its start on auto.</summary>
+	static void StartFight(string stage, World.Type world)
+	{
 		GameSession.Click(Map + stage);
 		GameSession.Click("PopupGuildRaidDunInfo/Board/BtnSetParty");
 		// The raid has more than 5 minutes left: no question before the party.
@@ -77,9 +89,6 @@ public class GuildRaidTests
 			&& World.single.heroes != null && PageLoading.obj == null && !World.single.IsStarting(), "the battle");
 		Assert.Equal(world, World.single.m_eWorldType);
 		Adventure.SetAuto();
-		Assert.True(GameSession.RunUntil(() => PageBattleTitle.obj != null
-			&& GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), 240f),
-			"The fight did not end. Last screen:\n" + GameSession.Screen());
 	}
 
 	/// <summary>Fills the open party popup up to count units.</summary>
@@ -102,8 +111,37 @@ public class GuildRaidTests
 		GameSession.Click("PageGuildInfo/Board/BoardGuildInfo/GuildInfo/BtnGroup/GuildRaid");
 		Adventure.Expect(() => SceneManager.GetActiveScene().name == "SelectZone" && PageSelectZone.obj != null && PageLoading.obj == null, "the raid map");
 		GameSession.Wait(1f);
+		// No Open before a raid is tapped (GuildRaidOpen reads the raid tapped).
+		Assert.DoesNotContain("BtnOpen", GameSession.Screen());
 		GameSession.Click("PageSelectZone/FrameChapter/List/Contents/Elt001");
 		GameSession.Wait(1f);
+	}
+
+	/// <summary>The player leaves his guild and founds one of his own (name and a tick, which is returned).</summary>
+	static string FoundGuild(string name)
+	{
+		GuildTests.LeaveGuild();
+		GuildTests.OpenGuild();
+		string tick = (Environment.TickCount % 10000).ToString();
+		GameSession.Click("PageGuildInfo/Board/BoardFreelancer/InfoPanel/BtnCreate");
+		GameSession.Type("PopupGuildCreate/Board/Input", name + tick);
+		GameSession.Click("PopupGuildCreate/Board/BtnCreate");
+		Assert.True(GameSession.RunUntil(() => Info.myGuild.guildUID != -1, 5f), GameSession.Screen());
+		if (PageGuildNotice.obj != null)
+			GameSession.Click("PopupGuildNotice/Board/BtnClose");
+		return tick;
+	}
+
+	/// <summary>From the guild page, the master opens raid 1: its map covers the level, not open, under the lock with the Open, which the opening takes away.</summary>
+	static long OpenRaid()
+	{
+		EnterRaid(false);
+		GameSession.Click("PageSelectZone/SketchMap/BlackPanel/BtnOpen");
+		GameSession.Click("MsgBox/Board/BtnYes");
+		Adventure.Expect(() => PageSelectZone.listOpenRaidInfo.Count == 1, "the opened raid");
+		GameSession.Wait(4f);	// the lock's animation
+		Assert.DoesNotContain("BtnOpen", GameSession.Screen());
+		return PageSelectZone.playGuildRaidUID;
 	}
 
 	/// <summary>The result's button asks for the raid list again, which brings the map back.</summary>
@@ -118,25 +156,12 @@ public class GuildRaidTests
 	public void ARaidIsOpenedFoughtToTheBossAndItsRewardTaken()
 	{
 		// The player founds a guild of his own; two members lend their teams.
-		GuildTests.LeaveGuild();
-		GuildTests.OpenGuild();
-		string tick = (Environment.TickCount % 10000).ToString();
-		GameSession.Click("PageGuildInfo/Board/BoardFreelancer/InfoPanel/BtnCreate");
-		GameSession.Type("PopupGuildCreate/Board/Input", "Raid" + tick);
-		GameSession.Click("PopupGuildCreate/Board/BtnCreate");
-		Assert.True(GameSession.RunUntil(() => Info.myGuild.guildUID != -1, 5f), GameSession.Screen());
-		if (PageGuildNotice.obj != null)
-			GameSession.Click("PopupGuildNotice/Board/BtnClose");
+		string tick = FoundGuild("Raid");
 		Account lender = Member("Lender", Info.myGuild.guildUID), second = Member("Second" + tick, Info.myGuild.guildUID);
 		try
 		{
 			// Raid 1 at level 1 (free to open), opened by the master: its 4 dungeons and the boss.
-			EnterRaid(false);
-			GameSession.Click("PageSelectZone/GroupRaid/BtnOpen");
-			GameSession.Click("MsgBox/Board/BtnYes");
-			Adventure.Expect(() => PageSelectZone.listOpenRaidInfo.Count == 1, "the opened raid");
-			GameSession.Wait(4f);	// the lock's animation
-			long raid = PageSelectZone.playGuildRaidUID;
+			long raid = OpenRaid();
 			Assert.Contains("text PageSelectZone/GroupRaid/RemainCnt/Text = \"2 / 2\"", GameSession.Screen());
 			string screen = GameSession.Screen();
 			string[] stages = { "4002", "4003", "4004", "4005", "4001" };
@@ -207,7 +232,7 @@ public class GuildRaidTests
 			try
 			{
 				row["DunProgressTime"] = "4";
-				GameSession.Click("PageSelectZone/GroupRaid/BtnOpen");
+				GameSession.Click("PageSelectZone/SketchMap/BlackPanel/BtnOpen");
 				GameSession.Click("MsgBox/Board/BtnYes");
 				Adventure.Expect(() => PageSelectZone.playGuildRaidUID != -1 && PageSelectZone.playGuildRaidUID != raid, "the raid opened again");
 			}
@@ -233,6 +258,68 @@ public class GuildRaidTests
 		}
 		finally
 		{
+			Popups.CloseAll();
+			Adventure.BackToGate();
+		}
+	}
+
+	[Fact]
+	public void TheBossLeavesAtTheTimeLimitAndTheFightIsReportedWithItsDamage()
+	{
+		string tick = FoundGuild("Limit");
+		Account lender = Member("Lender", Info.myGuild.guildUID), second = Member("Second" + tick, Info.myGuild.guildUID);
+		JDict.JDictGuildRaidLvInfo lv = Info.Raid.GetGuildRaidLvInfo(1);
+		float limit = Info.Statics.m_fLimitTime_GuildRaid, hpRatio = lv.m_fMaxHPRatio;
+		try
+		{
+			// The raid's level is not open: its map offers the Open; back on the list no raid is
+			// chosen, and no Open is offered.
+			EnterRaid(false);
+			Assert.Contains("button PageSelectZone/SketchMap/BlackPanel/BtnOpen\n", GameSession.Screen());
+			GameSession.Click("PageSelectZone/BtnBack");
+			GameSession.Wait(1f);
+			Assert.DoesNotContain("BtnOpen", GameSession.Screen());
+			Adventure.BackToGate();
+			GuildTests.OpenGuild();
+			long raid = OpenRaid();
+			Play(lender, raid, 0, 0f);
+			Play(lender, raid, 1, 0f);
+			Play(second, raid, 2, 0f);
+			Play(second, raid, 3, 0f);
+			Adventure.BackToGate();
+			EnterRaid();
+
+			// A boss of 20 times its HP and 20 s to fight it: the time runs out before the fight
+			// takes 0.9 x OnePlayMaxBossDmgRate (1) of its HP. The meter counts the player's hits
+			// (Lender's team stands by); at the time limit the boss rolls away, and the fight
+			// reports the damage done: the title's damage board (UI1284) shows the meter, and the
+			// boss keeps the rest of its HP.
+			Info.Statics.m_fLimitTime_GuildRaid = 20f;
+			lv.m_fMaxHPRatio = 20f;
+			StartFight("Nomal05", World.Type.GuildRaid);
+			Adventure.Expect(() => World.single.GetTotalRaidDamageRate() > 0.001f, "a hit on the boss");
+			string meter = GameSession.Screen();
+			Assert.Contains("text PagePlayDungeon/ClipLU/DmgMeter/Party0/Nick = \"" + GameSession.Nick + "\"", meter);
+			Assert.Contains("text PagePlayDungeon/ClipLU/DmgMeter/Party0/Rate = \"100%\"", meter);
+			Assert.True(GameSession.RunUntil(() => PageBattleTitle.obj != null
+				&& GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand1"), 60f),
+				"The fight did not end at its time limit. Last screen:\n" + GameSession.Screen());
+			Assert.True(World.single.GetElapsed() >= 20f);
+			float rate = World.single.GetTotalRaidDamageRate();
+			Assert.InRange(rate, 0.001f, 0.5f);
+			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand1");
+			string board = GameSession.Screen();
+			Assert.Contains("text PopupRaidDmgResult/Board/Desc = \"" + STR.Get("UI1807", ((long)World.single.GetTotalRaidDamage()).ToString(), rate.ToString("P2")) + "\"", board);
+			Assert.Contains("text PopupRaidDmgResult/Board/Elt1/Nick = \"" + GameSession.Nick + "\"", board);
+			Assert.Contains("text PopupRaidDmgResult/Board/Elt1/FrameGauge/Val = \"" + STR.Get("UI1283") + " 100%\"", board);
+			GameSession.Click("PopupRaidDmgResult/BtnClose");
+			BackToMap();
+			Assert.Equal(1f - rate, PageSelectZone.curGuildRaidRemainHP, 3);
+		}
+		finally
+		{
+			Info.Statics.m_fLimitTime_GuildRaid = limit;
+			lv.m_fMaxHPRatio = hpRatio;
 			Popups.CloseAll();
 			Adventure.BackToGate();
 		}
