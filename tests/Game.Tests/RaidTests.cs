@@ -1,10 +1,12 @@
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job "boss and world raid": the gate's raid building -> BossList_REQ -> scene "Raid" (PageRaid:
 // the raid of the day, plays, party); the party (PopupSetParty -> BossTeamSet_REQ); Find party ->
 // JBossClient on the boss stand-in (the party closes after BossWaitSeconds) ->
-// PopupRaidMatchingInfo -> the host starts the raid -> battle. The world raid tab.
+// PopupRaidMatchingInfo -> the host starts the raid -> battle. The world raid tab. Auto
+// (PopupRaidAuto): the count of raids is set by dragging its gauge (GaugeScrollBar).
 [CleanLog]
 public class RaidTests
 {
@@ -82,6 +84,37 @@ public class RaidTests
 			Adventure.BackToGate();
 			if (SceneManager.GetActiveScene().name == "Raid")
 				Lobby.Back();
+		}
+	}
+
+	[Fact]
+	public void TheAutoRaidsCountIsSetByDraggingItsGauge()
+	{
+		// Three plays left (another test may have spent some), so that the gauge has steps.
+		GameSession.EnsureAtGate();
+		lock (Server.Accounts.Sync)
+			Popups.ServerAccount.RaidPlays = System.Math.Max(Popups.ServerAccount.RaidPlays, (short)3);
+		Lobby.Enter("Raid", "Raid", () => PageRaid.obj != null);
+		try
+		{
+			GameSession.Click("PageRaid/Board/RaidInfo/BtnAuto");
+			Adventure.Expect(() => PageRaidAuto.obj != null, "PopupRaidAuto");
+			GameSession.Wait(0.5f);
+			// Its steps run from one raid to the plays left and those that can be bought.
+			int max = Info.GetVIPCount(JDict.ERefreshBuyType.eBuyRaidPlayCnt) - Info.jAccountInfo.m_byBuyRaidPlayCnt + PageRaid.remainPlayCnt;
+			string count = "text PopupRaidAuto/Board/Count = \"" + STR.Get("UI1830", "<size=35>{0}</size>");
+
+			// Dragged past either end of the bar: one raid, then all of them.
+			Engine.Execute("drag PopupRaidAuto/Board/Gauge -250 0");
+			GameSession.Wait(1f);
+			Assert.Contains(string.Format(count, 1) + " <color='#00dd00'>(" + STR.Get("UI0727") + ")</color>\"", GameSession.Screen());
+			Engine.Execute("drag PopupRaidAuto/Board/Gauge 250 0");
+			GameSession.Wait(1f);
+			Assert.Contains(string.Format(count, max), GameSession.Screen());
+		}
+		finally
+		{
+			Lobby.Back();
 		}
 	}
 

@@ -8,7 +8,9 @@ using Xunit;
 // are: World._ShowTitleAndRecord -> Watcher.BeginRecord, the finish takes Watcher's buffer) is
 // queued like the *ReplayGet ACKs queue a stored one (PageReplayDungeon.listReplay, scene
 // "BattleReplay"); the replay world (World type Replay, _start_replay) rebuilds the recorded units
-// from the log, plays it, and its end box goes back.
+// from the log, plays it, and its end box goes back. A team battle's replay (scene "BattleTeamReplay",
+// PageReplayTeam.listReplay, as the arena, mine and skirmish replays queue theirs) plays at the speed
+// its slider is dragged to (SlideSpd).
 [CleanLog]
 public class ReplayTests
 {
@@ -48,6 +50,51 @@ public class ReplayTests
 		finally
 		{
 			Adventure.BackToGate();
+		}
+	}
+
+	[Fact]
+	public void ATeamReplayRunsAtTheSpeedItsSliderIsDraggedTo()
+	{
+		// An arena fight, recorded from its first round's title (World._ShowTitleAndRecord); the
+		// play it takes is given back.
+		GameSession.EnsureAtGate();
+		Server.Account a = Popups.ServerAccount;
+		short plays = a.ArenaPlays;
+		lock (Server.Accounts.Sync)
+			a.ArenaPlays = System.Math.Max(plays, (short)1);
+		try
+		{
+			Lobby.Enter("TopWar", "Arena", () => PageArena.obj != null);
+			GameSession.Click("PageArena/Board/EnemyInfo/PanelEnemy0/BtnStart");
+			Adventure.Expect(() => PageArenaSetParty.obj != null, "PopupArenaSetParty");
+			WorldRaidTests.StartThreeTeams();
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "BattleTeam" && World.single != null && Watcher.record != null, "the arena battle", 60f);
+			GameSession.Wait(8f);
+			PageReplayTeam.listReplay.Clear();
+			PageReplayTeam.listReplay.Add(Watcher.GetReplayBuff());
+			PageMgr.LoadScene("BattleTeamReplay");
+			// The speed is set once the opening title has gone (PageReplayTeam._InitSpd).
+			bool title = false;
+			Adventure.Expect(() => (title |= PageReplayTeam.obj != null && PageBattleTitle.obj != null) && PageBattleTitle.obj == null, "the team replay");
+			GameSession.Wait(0.5f);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Contains("text PageReplayTeam/Replay/SpeedText = \"100%\"", GameSession.Screen());
+
+			// A finger down on the slider (0.5 .. 3 over 300 px) sets its middle, 1.75 (shown in
+			// tenths, 180%); moved 45 px right it is at 0.65 of its width: 2.125, 210%.
+			Engine.Execute("drag PageReplayTeam/Replay/Speed 45 0");
+			GameSession.Wait(1f);
+			Assert.Contains("text PageReplayTeam/Replay/SpeedText = \"210%\"", GameSession.Screen());
+			Assert.Equal(2.1f, Time.timeScale, 3);
+		}
+		finally
+		{
+			lock (Server.Accounts.Sync)
+				a.ArenaPlays = plays;
+			Adventure.BackToGate();
+			if (SceneManager.GetActiveScene().name == "Arena")
+				Lobby.Back();
 		}
 	}
 }

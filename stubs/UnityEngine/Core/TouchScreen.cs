@@ -10,7 +10,9 @@
 //   key <KeyCode>       the key is down for one frame (key escape, key space ...)
 //   tap [x y]           mouse button 0 down for one frame at (x, y) (default: the screen centre)
 //   drag <path> dx dy [seconds]  mouse button 0 down at the object's centre, moved by (dx, dy) screen
-//                       pixels (y up) over seconds (default 0.5), then up; the next commands run meanwhile
+//                       pixels (y up) over seconds (default 0.5), then up; the next commands run meanwhile.
+//                       The first drag handler from the object up (Slider, Scrollbar) gets PointerDown,
+//                       Drag each frame at the finger, then PointerUp
 //   touch x y seconds   a finger (Input.touches) held at screen point (x, y) for that long; the next
 //                       commands run meanwhile (touch 200 150 3, then wait 3)
 //   screen              prints the open pages and their visible texts, buttons, toggles and input fields
@@ -38,6 +40,7 @@ namespace UnityEngine
 		static volatile bool s_InputEnded;
 		static double s_WaitUntil = double.MinValue;
 		static Action s_PendingRelease;
+		static PointerEventData s_Drag;
 
 		internal static bool InputEnded { get { return s_InputEnded; } }
 		internal static bool Idle { get { return s_Queue.IsEmpty && s_PendingRelease == null && Time.s_UnscaledTime >= s_WaitUntil; } }
@@ -66,6 +69,7 @@ namespace UnityEngine
 			string ignored;
 			while (s_Queue.TryDequeue(out ignored)) { }
 			s_PendingRelease = null;
+			s_Drag = null;
 			s_Held.Clear();
 			s_WaitUntil = double.MinValue;
 		}
@@ -73,6 +77,7 @@ namespace UnityEngine
 		// Start of a frame: the release half of a click, then commands until one needs frames.
 		internal static void BeginFrame()
 		{
+			if (s_Drag != null) DragFrame();
 			if (s_PendingRelease != null)
 			{
 				Action release = s_PendingRelease;
@@ -377,6 +382,27 @@ namespace UnityEngine
 				Input.Drag(from, from + new Vector2(n[1], n[2]), 0.5f);
 			else
 				Input.Drag(from, from + new Vector2(n[0], n[1]), n[2]);
+			GameObject target = HandlerOf<IDragHandler>(go);
+			if ((object)target == null || RaycasterOff(go)) return;
+			s_Drag = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = target, pressEventCamera = CanvasCamera(go) };
+			s_Drag.position = s_Drag.pressPosition = from;
+			Send<IPointerDownHandler>(target, h => h.OnPointerDown(s_Drag));
+		}
+
+		// While the drag's finger is down its handler follows it; when it lifts, PointerUp.
+		static void DragFrame()
+		{
+			PointerEventData data = s_Drag;
+			GameObject target = data.pointerPress;
+			bool live = Object.IsAlive(target) && target.IsLive;
+			if (live && Input.GetMouseButton(0))
+			{
+				data.position = Input.mousePosition;
+				Send<IDragHandler>(target, h => h.OnDrag(data));
+				return;
+			}
+			s_Drag = null;
+			if (live) Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
 		}
 
 		static void TouchHold(string rest)

@@ -1,4 +1,4 @@
-// Part of the Unity engine stand-in: UnityEngine.EventSystems (EventSystem, event data, pointer handler interfaces, RaycastResult).
+// Part of the Unity engine stand-in: UnityEngine.EventSystems (EventSystem, event data, pointer and drag handler interfaces, RaycastResult).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -9,6 +9,7 @@ namespace UnityEngine.EventSystems
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
 	public class BaseEventData
 	{
@@ -38,6 +39,7 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerEnter;
 		public GameObject pointerPress;
 		public RaycastResult pointerCurrentRaycast;
+		public Camera pressEventCamera;
 	}
 
 	public struct RaycastResult

@@ -1,10 +1,11 @@
-// Part of the Unity engine stand-in: UnityEngine.UI.Scrollbar (value 0..1 with steps; onValueChanged).
+// Part of the Unity engine stand-in: UnityEngine.UI.Scrollbar (value 0..1 with steps; onValueChanged; moved by a drag).
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Scrollbar : Selectable
+	public class Scrollbar : Selectable, IDragHandler
 	{
 		public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
 
@@ -34,6 +35,22 @@ namespace UnityEngine.UI
 				return val;
 			}
 			set { Set(value); }
+		}
+
+		// As in the engine, a drag puts the handle's centre under the finger, along the handle's
+		// area (the scrollbar's own rect when it has no handle), the handle being size of it.
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			RectTransform area = m_HandleRect != null ? m_HandleRect.parent as RectTransform : transform as RectTransform;
+			int axis = m_Direction >= Direction.BottomToTop ? 1 : 0;
+			Vector2 local;
+			if (!IsInteractable() || area == null
+				|| !RectTransformUtility.ScreenPointToLocalPointInRectangle(area, eventData.position, eventData.pressEventCamera, out local))
+				return;
+			float length = area.rect.size[axis], remaining = length * (1f - m_Size);
+			if (remaining <= 0f) return;
+			float val = ((local - area.rect.position)[axis] - length * m_Size * 0.5f) / remaining;
+			Set(m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom ? 1f - val : val);
 		}
 
 		void Set(float input) { Set(input, true); }

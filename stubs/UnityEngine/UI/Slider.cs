@@ -1,10 +1,11 @@
-// Part of the Unity engine stand-in: UnityEngine.UI.Slider (value within min/max; onValueChanged).
+// Part of the Unity engine stand-in: UnityEngine.UI.Slider (value within min/max; onValueChanged; set by a press and a drag).
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Slider : Selectable
+	public class Slider : Selectable, IDragHandler
 	{
 		public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
 
@@ -47,6 +48,22 @@ namespace UnityEngine.UI
 			float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
 			if (m_WholeNumbers) v = Mathf.Round(v);
 			return v;
+		}
+
+		// As in the engine, a press sets the value where the finger is along the handle's area (the
+		// slider's own rect when it has no handle), and a drag moves it with the finger.
+		public override void OnPointerDown(PointerEventData eventData) { UpdateDrag(eventData); }
+		public virtual void OnDrag(PointerEventData eventData) { UpdateDrag(eventData); }
+		void UpdateDrag(PointerEventData eventData)
+		{
+			RectTransform area = m_HandleRect != null ? m_HandleRect.parent as RectTransform : transform as RectTransform;
+			int axis = m_Direction >= Direction.BottomToTop ? 1 : 0;
+			Vector2 local;
+			if (!IsInteractable() || area == null || area.rect.size[axis] <= 0f
+				|| !RectTransformUtility.ScreenPointToLocalPointInRectangle(area, eventData.position, eventData.pressEventCamera, out local))
+				return;
+			float val = Mathf.Clamp01((local - area.rect.position)[axis] / area.rect.size[axis]);
+			normalizedValue = m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom ? 1f - val : val;
 		}
 
 		protected virtual void Set(float input) { Set(input, true); }

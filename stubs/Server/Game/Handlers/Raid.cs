@@ -18,20 +18,21 @@ namespace Server
 
 	/// <summary>
 	/// Boss raid: the raids of the day are every Raid row (the party forms on BossServer). World
-	/// raid: one raid shared by all accounts, whose phase follows the clock: donating (state 1)
-	/// from 0:00 to DonateHours, then open (state 2) to midnight. Donations add points (gold and
-	/// cubic by StaticInfo's units and points, materials by GroupBox WorldRaidDonatePoint) to the
-	/// shared buff, up to WorldRaidBuff MaxDonate; an attack takes a play and adds its damage.
+	/// raid: one raid shared by all accounts, whose phase turns with the stand-in's day (Ranking,
+	/// DAY_MINUTES): donating (state 1) for its first DonateHours of 24, then open (state 2) to its
+	/// end. Donations add points (gold and cubic by StaticInfo's units and points, materials by
+	/// GroupBox WorldRaidDonatePoint) to the shared buff, up to WorldRaidBuff MaxDonate; an attack
+	/// takes a play and adds its damage.
 	/// Ranks are places by damage (world raid) and by points donated.
 	/// </summary>
-	static class Raid
+	public static class Raid
 	{
 		/// <summary>Plays a day (DictStatic's m_sRaidPlay and m_sWorldRaidPlayCnt; StaticInfo has no rows for them).</summary>
 		public const short DailyPlays = 3;
 		public const short WorldRaidDailyPlays = 2;
 		/// <summary>World raid plays that can be bought (m_sWorldRaidEnterMaxBuy).</summary>
 		public const short WorldRaidMaxBuys = 1;
-		/// <summary>Hours of the day spent donating before the world raid opens.</summary>
+		/// <summary>Hours of 24 of the stand-in's day spent donating before the world raid opens.</summary>
 		public const int DonateHours = 8;
 		/// <summary>The clock of the world raid's phases (tests may set it).</summary>
 		public static Func<DateTime> Now = () => DateTime.Now;
@@ -39,17 +40,13 @@ namespace Server
 		/// <summary>Points donated to the world raid buff and damage dealt to its boss, by everyone.</summary>
 		public static long TotalDonate, TotalDamage;
 
+		/// <summary>The phase at Now() and its seconds left, by the minutes since the stand-in's day began (days start every Ranking.DayMinutes).</summary>
 		public static byte WorldRaidState(out int remainSec)
 		{
-			DateTime now = Now();
-			DateTime open = now.Date.AddHours(DonateHours);
-			if (now < open)
-			{
-				remainSec = (int)Math.Ceiling((open - now).TotalSeconds);
-				return (byte)JDict.EWorldRaidState.eDonate;
-			}
-			remainSec = (int)Math.Ceiling((now.Date.AddDays(1) - now).TotalSeconds);
-			return (byte)JDict.EWorldRaidState.eOpen;
+			double day = Ranking.DayMinutes, open = day * DonateHours / 24;
+			double into = ((Now() - Ranking.DayStart).TotalMinutes % day + day) % day;
+			remainSec = (int)Math.Ceiling(((into < open ? open : day) - into) * 60);
+			return (byte)(into < open ? JDict.EWorldRaidState.eDonate : JDict.EWorldRaidState.eOpen);
 		}
 
 		public static int DamageRank(Account a)

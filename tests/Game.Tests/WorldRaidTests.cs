@@ -1,0 +1,98 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Server;
+using Xunit;
+
+// Job "boss and world raid", the world raid tab of PageRaid: its phases turn with the stand-in's
+// day (Raid.WorldRaidState over Ranking.DayMinutes, the setting DAY_MINUTES). Donating: the gauges
+// of PopupWorldRaidBuffUpgrade (GaugeScrollBar over a Scrollbar) are dragged -> WorldRaidDonate_REQ.
+// Open: Attack -> PopupArenaSetParty -> WorldRaidStart_REQ -> the battle (World.Type.WorldRaid).
+[CleanLog]
+public class WorldRaidTests
+{
+	[Fact]
+	public void TheWorldRaidTurnsWithTheStandInDayFromDonatingByTheGaugesToAnAttack()
+	{
+		double minutes = Ranking.DayMinutes;
+		Func<DateTime> now = Raid.Now;
+		GameSession.EnsureAtGate();
+		// A day of two calendar days (a longer day leaves the count of days where it is, so that no
+		// day turns): it donates for its first 16 hours, the raid is open for the 32 after them.
+		Ranking.DayMinutes = 2 * 1440;
+		DateTime day = Ranking.DayStart;
+		Raid.Now = () => day.AddHours(5);
+		Account a = Popups.ServerAccount;
+		int cubic = a.Data.m_nCubic;
+		Popups.SetCubic(100);
+		try
+		{
+			Lobby.Enter("Raid", "Raid", () => PageRaid.obj != null);
+			GameSession.Click("PageRaid/Board/TabWorldRaid");
+			GameSession.Wait(1f);
+			string screen = GameSession.Screen();
+			Assert.Contains("text PageRaid/Board/WorldRaidInfo/RemainDesc = \"" + STR.Get("UI2037") + "\"", screen);
+			Assert.Contains("button PageRaid/Board/WorldRaidInfo/PanelStart/BtnSetParty (not interactable)", screen);
+			// The progress to the next reward step (xls.WorldRaidRewardRate) from no damage.
+			Assert.Contains("text PageRaid/Board/RaidBossInfo/Rewards/TotalDamage/Val = \"" + STR.Get("UI2041", "1,000", "0.00 %", "10") + "\"", screen);
+
+			// 100 cubic are 10 donation units; dragged 100 px right of the middle of the 400 px bar,
+			// whose handle is a fifth of it, the gauge stands at 0.8: 80 cubic are given.
+			GameSession.Click("PageRaid/Board/WorldRaidInfo/Buff/BtnUpgrade");
+			Adventure.Expect(() => PageWorldRaidBuffUpgrade.obj != null, "PopupWorldRaidBuffUpgrade");
+			GameSession.Wait(0.5f);
+			long donated = a.WorldRaidDonate;
+			Engine.Execute("drag PopupWorldRaidBuffUpgrade/Board/DonateInfo/Cubic/Gauge 100 0");
+			GameSession.Wait(1f);
+			Assert.Contains("text PopupWorldRaidBuffUpgrade/Board/DonateInfo/Cubic/Val = \"80\"", GameSession.Screen());
+			GameSession.Click("PopupWorldRaidBuffUpgrade/Board/BtnDonate");
+			if (GameSession.Buttons().Contains("MsgBox/Board/BtnYes"))
+				GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => a.WorldRaidDonate > donated, "the donation");
+			Assert.Equal(20, a.Data.m_nCubic);
+			Lobby.Back();
+
+			// The next calendar day is still the same stand-in day, now open: the attack is fought.
+			Raid.Now = () => day.AddHours(29);
+			short plays;
+			lock (Accounts.Sync)
+				plays = a.WorldRaidPlays = Raid.WorldRaidDailyPlays;
+			Lobby.Enter("Raid", "Raid", () => PageRaid.obj != null);
+			GameSession.Click("PageRaid/Board/TabWorldRaid");
+			GameSession.Wait(1f);
+			Assert.Contains("text PageRaid/Board/WorldRaidInfo/RemainDesc = \"" + STR.Get("UI2038") + "\"", GameSession.Screen());
+			GameSession.Click("PageRaid/Board/WorldRaidInfo/PanelStart/BtnSetParty");
+			Adventure.Expect(() => PageArenaSetParty.obj != null, "PopupArenaSetParty");
+			StartThreeTeams();
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null
+				&& World.single.m_eWorldType == World.Type.WorldRaid && World.single.raidBoss != null, "the world raid", 60f);
+			Assert.Equal(plays - 1, a.WorldRaidPlays);
+			Adventure.SetAuto();
+			Adventure.Expect(() => World.single.GetTotalRaidDamage() > 0, "the boss hit", 60f);
+		}
+		finally
+		{
+			Ranking.DayMinutes = minutes;
+			Raid.Now = now;
+			Popups.SetCubic(cubic);
+			Adventure.BackToGate();
+			if (SceneManager.GetActiveScene().name == "Raid")
+				Lobby.Back();
+		}
+	}
+
+	/// <summary>In the open PopupArenaSetParty: a unit into each of the three teams that has none (the teams are kept), then Start, yes to the box on teams not full.</summary>
+	public static void StartThreeTeams()
+	{
+		for (int team = 1; team <= 3; team++)
+		{
+			if (team > 1)
+				GameSession.Click("PopupArenaSetParty/Board/TabTeam" + team);
+			if (GameSession.Screen().Contains("text PopupArenaSetParty/Board/TabTeam" + team + "/Value = \"0/3\""))
+				GameSession.Click("PopupArenaSetParty/Board/Inven/Scroll/Content/Elt00" + (team - 1));
+		}
+		GameSession.Click("PopupArenaSetParty/Board/BtnStart");
+		if (GameSession.Buttons().Contains("MsgBox/Board/BtnYes"))
+			GameSession.Click("MsgBox/Board/BtnYes");
+	}
+}
