@@ -259,6 +259,13 @@ public class OptionsTests
 	public void StoryTalkBoxStartsOnceOverTheSecondDungeon()
 	{
 		GameSession.EnsureAtGate();
+		// Another test may have opened dungeon 2's info already: the story stands before talk 9 again.
+		if (Info.jAccountInfo.m_nStoryHistory128 >= 9)
+		{
+			Info.jAccountInfo.m_nStoryHistory128 = 7;
+			lock (Server.Accounts.Sync)
+				Popups.ServerAccount.Data.m_nStoryHistory128 = 7;
+		}
 		try
 		{
 			if (!Info.CheckPlayableDungeon(2))

@@ -304,7 +304,7 @@ public class UnitsTests
 
 			HoldPieces(id, 21);
 			GameSession.Click("PopupUnitInfo/Board/BtnGrowth");
-			Assert.Contains("MsgBox/Board/Inner/Text = \"" + STR.Get("UI0046") + " 2000\"", GameSession.Screen());
+			Assert.Contains("MsgBox/Board/Inner/Text = \"" + STR.Get("UI0022") + " 2000\"", GameSession.Screen());
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Expect(() => (byte)unit.m_byUnitGrade == 2, "the growth");
 			Assert.Equal(1, Have(EMoneyType.eUnitPiece, id));
