@@ -5,7 +5,8 @@ using JEvtSys;
 using Server;
 using Xunit;
 
-// Job "units and training": the top bar's Units -> PopupUnitList -> a unit's row -> PopupUnitInfo;
+// Job "units and training": the top bar's Units -> PopupUnitList -> a unit's row -> PopupUnitInfo
+// (the row of a unit not owned: its pieces summon it, UnitCreate_REQ);
 // Level up -> PopupUnitLevelUp -> a potion's Use (UnitExpPotion_REQ); the skill tab's level up
 // (Skill_LevelUp_REQ); an equipment slot -> PopupItemUpgrade -> "To max" (EquipItemLvUpMax_REQ);
 // Training -> PopupTraining -> a training (Training_REQ) -> Save (TraingingSave_REQ); Info ->
@@ -319,6 +320,55 @@ public class UnitsTests
 		{
 			Popups.CloseAll();
 			Both(d => d.m_dictUnit[unit.m_nUnitUID].m_byUnitGrade = 1);
+		}
+	}
+
+	[Fact]
+	public void UnitIsSummonedForThePiecesItsRowAsks()
+	{
+		// Unit 5, not owned (a chapter reward may have given it): its row after the owned ones asks
+		// GetUnitPieceCount_Max(CreateGrade 1 - 1), UnitGrade row 1's 10 pieces. With 9 the row
+		// shows 9/10 and opens its description; with 12 it summons (UnitCreate_REQ), taking 10.
+		const short id = 5;
+		GameSession.EnsureAtGate();
+		JUnitInfo had = Info.GetUnitInfoByID(id), hadOnServer = null;
+		if (had != null)
+			lock (Accounts.Sync)
+			{
+				hadOnServer = Popups.ServerAccount.Data.m_dictUnit[had.m_nUnitUID];
+				Both(d => d.m_dictUnit.Remove(had.m_nUnitUID));
+			}
+		string row = "PopupUnitList/Board/Scroll/Content/Elt" + Info.jAccountInfo.m_dictUnit.Count.ToString("000");
+		try
+		{
+			HoldPieces(id, 9);
+			Popups.Open("TopBar/Menu/Units", () => PageUnitList.obj != null && GameSession.Buttons().Contains(row));
+			Assert.Contains(row + "/Info = \"9/10\"", GameSession.Screen());
+			GameSession.Click(row);
+			Expect(() => PageUnitInfo.obj != null && Info.curSelOnlyViewUnitID == id, "the description of unit 5");
+			Popups.CloseAll();
+
+			HoldPieces(id, 12);
+			Popups.Open("TopBar/Menu/Units", () => PageUnitList.obj != null && GameSession.Buttons().Contains(row));
+			Assert.Contains(row + "/Info = \"" + STR.Get("UI0048") + "\"", GameSession.Screen());
+			GameSession.Click(row);
+			Expect(() => Info.GetUnitInfoByID(id) != null && PageUnitInfo.obj != null, "the summoned unit");
+			Assert.Equal(2, Have(EMoneyType.eUnitPiece, id));
+			lock (Accounts.Sync)
+				Assert.Equal(2, Rewards.Amount(Popups.ServerAccount, (byte)EMoneyType.eUnitPiece, id));
+		}
+		finally
+		{
+			Popups.CloseAll();
+			JUnitInfo made = Info.GetUnitInfoByID(id);
+			if (made != null)
+				Both(d => d.m_dictUnit.Remove(made.m_nUnitUID));
+			if (had != null)
+				lock (Accounts.Sync)
+				{
+					Info.jAccountInfo.m_dictUnit[had.m_nUnitUID] = had;
+					Popups.ServerAccount.Data.m_dictUnit[had.m_nUnitUID] = hadOnServer;
+				}
 		}
 	}
 

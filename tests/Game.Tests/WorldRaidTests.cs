@@ -7,16 +7,19 @@ using Xunit;
 // Job "boss and world raid", the world raid tab of PageRaid: its phases turn with the stand-in's
 // day (Raid.WorldRaidState over Ranking.DayMinutes, the setting DAY_MINUTES). Donating: the gauges
 // of PopupWorldRaidBuffUpgrade (GaugeScrollBar over a Scrollbar) are dragged -> WorldRaidDonate_REQ.
-// Open: Attack -> PopupArenaSetParty -> WorldRaidStart_REQ -> the battle (World.Type.WorldRaid).
+// Open: Attack -> PopupArenaSetParty -> WorldRaidStart_REQ -> the battle (World.Type.WorldRaid) ->
+// at its time limit or the boss's death WorldRaidFinish_REQ -> the title -> the raid page, whose
+// reward title shows the rank. At the day turn (Ranking.TurnDay) the rank letter, then a new raid.
 [CleanLog]
 public class WorldRaidTests
 {
 	[Fact]
-	public void TheWorldRaidTurnsWithTheStandInDayFromDonatingByTheGaugesToAnAttack()
+	public void TheWorldRaidTurnsWithTheStandInDayFromDonatingByTheGaugesToAnAttackAndItsRank()
 	{
 		double minutes = Ranking.DayMinutes;
 		Func<DateTime> now = Raid.Now;
 		GameSession.EnsureAtGate();
+		float limit = Info.Statics.m_fLimitTime_WorldRaid;
 		// A day of two calendar days (a longer day leaves the count of days where it is, so that no
 		// day turns): it donates for its first 16 hours, the raid is open for the 32 after them.
 		Ranking.DayMinutes = 2 * 1440;
@@ -57,6 +60,7 @@ public class WorldRaidTests
 			short plays;
 			lock (Accounts.Sync)
 				plays = a.WorldRaidPlays = Raid.WorldRaidDailyPlays;
+			Info.Statics.m_fLimitTime_WorldRaid = 20f;
 			Lobby.Enter("Raid", "Raid", () => PageRaid.obj != null);
 			GameSession.Click("PageRaid/Board/TabWorldRaid");
 			GameSession.Wait(1f);
@@ -69,11 +73,41 @@ public class WorldRaidTests
 			Assert.Equal(plays - 1, a.WorldRaidPlays);
 			Adventure.SetAuto();
 			Adventure.Expect(() => World.single.GetTotalRaidDamage() > 0, "the boss hit", 60f);
+
+			// The fight ends (20 s) and reports its damage (up to WorldRaidOnePlayMaxDmg); the title's
+			// button goes back to the raid page, which shows the rank that damage gives.
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the world raid's title", 60f);
+			long damage = Math.Min((long)World.single.GetTotalRaidDamage(), Info.Statics.m_nWorldRaidOnePlayMaxDmg);
+			int rank;
+			lock (Accounts.Sync)
+			{
+				Assert.Equal(damage, a.WorldRaidDamage);
+				rank = Raid.DamageRank(a);
+			}
+			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+			string title = "text PageRaid/Board/RaidBossInfo/Rewards/Title = \"" + STR.Get("UI1616");
+			Adventure.Expect(() => PageRaid.obj != null && GameSession.Screen().Contains(title + " (" + STR.Get("UI0200") + " : " + STR.Get("UI0474", rank.ToString()) + ")\""), "the rank on the raid page", 30f);
+
+			// The day turns: its rank letter carries that rank, and the next day's raid starts from
+			// no damage, donation or buff (the page shows no rank).
+			lock (Accounts.Sync)
+			{
+				int letters = a.Posts.Count;
+				Ranking.TurnDay(true);
+				Assert.Contains(a.Posts.GetRange(letters, a.Posts.Count - letters), p => p.m_byPostTitle == (byte)JDict.EPostTitle.eWorldRaidRank && p.m_strPostContent == rank.ToString());
+				Assert.Equal(0L, a.WorldRaidDamage + a.WorldRaidDonate + Raid.TotalDamage + Raid.TotalDonate);
+			}
+			Lobby.Back();
+			Lobby.Enter("Raid", "Raid", () => PageRaid.obj != null);
+			GameSession.Click("PageRaid/Board/TabWorldRaid");
+			GameSession.Wait(1f);
+			Assert.Contains(title + "\"", GameSession.Screen());
 		}
 		finally
 		{
 			Ranking.DayMinutes = minutes;
 			Raid.Now = now;
+			Info.Statics.m_fLimitTime_WorldRaid = limit;
 			Popups.SetCubic(cubic);
 			Adventure.BackToGate();
 			if (SceneManager.GetActiveScene().name == "Raid")

@@ -22,6 +22,8 @@ namespace Server
 		public List<JArenaRecordInfo> ArenaRecords = new List<JArenaRecordInfo>();
 		/// <summary>When the match of each arena or Lenus record was played, by record UID.</summary>
 		public Dictionary<long, DateTime> RecordTimes = new Dictionary<long, DateTime>();
+		/// <summary>The attacker of each arena record that is a defence, by record UID (the revenge target).</summary>
+		public Dictionary<long, int> ArenaAttackers = new Dictionary<long, int>();
 	}
 
 	/// <summary>
@@ -42,8 +44,6 @@ namespace Server
 
 		/// <summary>The three round logs of each recorded match, by record UID.</summary>
 		static readonly Dictionary<long, List<byte>[]> s_replays = new Dictionary<long, List<byte>[]>();
-		/// <summary>The attacker of each recorded match, by record UID (a defender's revenge target).</summary>
-		static readonly Dictionary<long, int> s_attackers = new Dictionary<long, int>();
 
 		/// <summary>A StaticInfo value (def when the sheet has no row for it).</summary>
 		public static int Static(string type, int def)
@@ -244,8 +244,8 @@ namespace Server
 				{
 					other.ArenaRecords.Insert(0, new JArenaRecordInfo { m_nUID = uid, m_strNick = a.Nick, m_nAccountExp = c.Data.m_nExp, m_bWin = !win, m_sUnitID = c.Data.m_sUnitID, m_bIsReplay = replay, m_bRevenge = win });
 					other.RecordTimes[uid] = DateTime.Now;
+					other.ArenaAttackers[uid] = a.UID;
 				}
-				s_attackers[uid] = a.UID;
 			}
 
 			c.Ack.Put(preTopRank)
@@ -344,15 +344,16 @@ namespace Server
 			return a.ArenaRecords.Find(r => r.m_nUID == recordUID && r.m_bRevenge);
 		}
 
-		/// <summary>ArenaRevengeInfo_REQ (record UID) -> OnArenaRevengeInfo_ACK: the attacker's UID and its rival info.</summary>
+		/// <summary>ArenaRevengeInfo_REQ (record UID) -> OnArenaRevengeInfo_ACK: the attacker's UID and its rival info (only an attacker with a defence team is fought, as for the rivals drawn).</summary>
 		[Handler(EEventID.eArenaRevengeInfo_REQ)]
 		static JError ArenaRevengeInfo(Call c)
 		{
 			long uid = 0;
 			c.Req.Get(ref uid);
 			JArenaRecordInfo r = Revengeable(c.Account, uid);
-			Account other = r != null ? Accounts.Get(s_attackers[uid]) : null;
-			if (other == null)
+			int attacker;
+			Account other = r != null && c.Account.ArenaAttackers.TryGetValue(uid, out attacker) ? Accounts.Get(attacker) : null;
+			if (other == null || !HasTeam(other))
 				return JError.eFRET_FAILED;
 			c.Ack.Put(other.UID).Put(new List<JArenaOtherInfo> { Other(other) });
 			return JError.eFRET_OK;
@@ -369,7 +370,7 @@ namespace Server
 				return JError.eFRET_FAILED;
 			r.m_bRevenge = false;
 			c.Account.ArenaPlays--;
-			c.Ack.Put(s_attackers[uid]);
+			c.Ack.Put(c.Account.ArenaAttackers[uid]);
 			return JError.eFRET_OK;
 		}
 	}

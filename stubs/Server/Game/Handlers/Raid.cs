@@ -18,9 +18,10 @@ namespace Server
 
 	/// <summary>
 	/// Boss raid: the raids of the day are every Raid row (the party forms on BossServer). World
-	/// raid: one raid shared by all accounts, whose phase turns with the stand-in's day (Ranking,
-	/// DAY_MINUTES): donating (state 1) for its first DonateHours of 24, then open (state 2) to its
-	/// end. Donations add points (gold and cubic by StaticInfo's units and points, materials by
+	/// raid: one raid shared by all accounts, a new one each stand-in day (Ranking, DAY_MINUTES;
+	/// it starts again at the day turn, after its rank letters), whose phase turns with the day:
+	/// donating (state 1) for its first DonateHours of 24, then open (state 2) to its end.
+	/// Donations add points (gold and cubic by StaticInfo's units and points, materials by
 	/// GroupBox WorldRaidDonatePoint) to the shared buff, up to WorldRaidBuff MaxDonate; an attack
 	/// takes a play and adds its damage.
 	/// Ranks are places by damage (world raid) and by points donated.
@@ -47,6 +48,14 @@ namespace Server
 			double into = ((Now() - Ranking.DayStart).TotalMinutes % day + day) % day;
 			remainSec = (int)Math.Ceiling(((into < open ? open : day) - into) * 60);
 			return (byte)(into < open ? JDict.EWorldRaidState.eDonate : JDict.EWorldRaidState.eOpen);
+		}
+
+		/// <summary>A new world raid at the stand-in's day turn (Ranking.TurnDay, after the rank letters): no damage, donations, buff or plays made yet.</summary>
+		public static void NewDay()
+		{
+			TotalDonate = TotalDamage = 0;
+			foreach (Account a in Accounts.All)
+				a.WorldRaidDamage = a.WorldRaidDonate = a.WorldRaidPlayed = 0;
 		}
 
 		public static int DamageRank(Account a)

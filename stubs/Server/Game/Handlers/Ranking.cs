@@ -194,12 +194,12 @@ namespace Server
 
 		/// <summary>
 		/// Turns the day once it is over (force: now, as a test may): every player who placed gets
-		/// a letter with his daily rank reward of each ranking. Runs under Accounts.Sync.
+		/// a letter with his daily rank reward of each ranking, then a new world raid begins. Runs under Accounts.Sync.
 		/// </summary>
 		public static void TurnDay(bool force = false)
 		{
 			long day = DayOf(DateTime.Now);
-			if (day == s_day && !force)
+			if (day <= s_day && !force)
 				return;
 			s_day = Math.Max(s_day, day);
 			List<Account> top = Ranked(1);
@@ -217,6 +217,7 @@ namespace Server
 				Post(a, EPostTitle.eHeltantDefRank, "HeltantDefDailyReward", HeltantDef.RankOf(a), EMoneyType.eNone);
 				Post(a, EPostTitle.eWorldRaidRank, "WorldRaidRankReward", Raid.DamageRank(a), EMoneyType.eNone);
 			}
+			Raid.NewDay();
 		}
 
 		/// <summary>

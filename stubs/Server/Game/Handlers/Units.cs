@@ -276,7 +276,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>UnitCreate_REQ (unit id) -> OnUnitCreate_ACK: a unit not owned yet, made of its pieces (UnitGrade row of grade CreateGrade - 1's total, at least one row's).</summary>
+		/// <summary>UnitCreate_REQ (unit id) -> OnUnitCreate_ACK: a unit not owned yet, made of its pieces (the ReqPieceCnt of UnitGrade row CreateGrade, at least one).</summary>
 		[Handler(EEventID.eUnitCreate_REQ)]
 		static JError UnitCreate(Call c)
 		{
@@ -288,9 +288,9 @@ namespace Server
 			Dictionary<string, string> unit = Sheets.Find("Unit", "UnitID", unitID.ToString());
 			if (unit == null)
 				return JError.eFRET_FAILED;
-			// PageUnitList asks for GetUnitPieceCount_Max(CreateGrade - 1) pieces (at least 1).
-			Dictionary<string, string> grade = Sheets.Find("UnitGrade", "Grade", (unit.Int("CreateGrade", 1) - 1).ToString());
-			int need = Math.Max(1, grade != null ? grade.Int("TotReqPieceCnt") : 0);
+			// PageUnitList asks for GetUnitPieceCount_Max(CreateGrade - 1) pieces (at least 1), which reads the next grade's row.
+			Dictionary<string, string> grade = Sheets.Find("UnitGrade", "Grade", unit.Int("CreateGrade", 1).ToString());
+			int need = Math.Max(1, grade != null ? grade.Int("ReqPieceCnt") : 0);
 			if (!Rewards.Pay(c.Account, (byte)EMoneyType.eUnitPiece, unitID, need, null))
 				return JError.eFRET_FAILED;
 			JUnitInfo u = NewUnit(c.Account, unitID);
