@@ -38,17 +38,7 @@ public class ArenaTests
 			short plays = a.ArenaPlays;
 			GameSession.Click("PageArena/Board/EnemyInfo/PanelEnemy0/BtnStart");
 			Adventure.Expect(() => PageArenaSetParty.obj != null, "PopupArenaSetParty");
-			// A unit in each attacking team that has none (the teams are kept between fights).
-			for (int team = 1; team <= 3; team++)
-			{
-				if (team > 1)
-					GameSession.Click("PopupArenaSetParty/Board/TabTeam" + team);
-				if (GameSession.Screen().Contains("text PopupArenaSetParty/Board/TabTeam" + team + "/Value = \"0/3\""))
-					GameSession.Click("PopupArenaSetParty/Board/Inven/Scroll/Content/Elt00" + (team - 1));
-			}
-			GameSession.Click("PopupArenaSetParty/Board/BtnStart");
-			if (GameSession.Buttons().Contains("MsgBox/Board/BtnYes"))
-				GameSession.Click("MsgBox/Board/BtnYes");
+			StartThreeTeams();
 			Adventure.Expect(() => SceneManager.GetActiveScene().name == "BattleTeam" && World.single != null, "the arena battle");
 			Assert.Equal(plays - 1, a.ArenaPlays);
 
@@ -144,6 +134,21 @@ public class ArenaTests
 		{
 			Lobby.Back();
 		}
+	}
+
+	/// <summary>In the open PopupArenaSetParty: a unit into each of the three teams that has none (the teams are kept), then Start, yes to the box on teams not full.</summary>
+	internal static void StartThreeTeams()
+	{
+		for (int team = 1; team <= 3; team++)
+		{
+			if (team > 1)
+				GameSession.Click("PopupArenaSetParty/Board/TabTeam" + team);
+			if (GameSession.Screen().Contains("text PopupArenaSetParty/Board/TabTeam" + team + "/Value = \"0/3\""))
+				GameSession.Click("PopupArenaSetParty/Board/Inven/Scroll/Content/Elt00" + (team - 1));
+		}
+		GameSession.Click("PopupArenaSetParty/Board/BtnStart");
+		if (GameSession.Buttons().Contains("MsgBox/Board/BtnYes"))
+			GameSession.Click("MsgBox/Board/BtnYes");
 	}
 }
 

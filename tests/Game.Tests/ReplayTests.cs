@@ -68,7 +68,7 @@ public class ReplayTests
 			Lobby.Enter("TopWar", "Arena", () => PageArena.obj != null);
 			GameSession.Click("PageArena/Board/EnemyInfo/PanelEnemy0/BtnStart");
 			Adventure.Expect(() => PageArenaSetParty.obj != null, "PopupArenaSetParty");
-			WorldRaidTests.StartThreeTeams();
+			ArenaTests.StartThreeTeams();
 			Adventure.Expect(() => SceneManager.GetActiveScene().name == "BattleTeam" && World.single != null && Watcher.record != null, "the arena battle", 60f);
 			GameSession.Wait(8f);
 			PageReplayTeam.listReplay.Clear();

@@ -67,7 +67,7 @@ public class WorldRaidTests
 			Assert.Contains("text PageRaid/Board/WorldRaidInfo/RemainDesc = \"" + STR.Get("UI2038") + "\"", GameSession.Screen());
 			GameSession.Click("PageRaid/Board/WorldRaidInfo/PanelStart/BtnSetParty");
 			Adventure.Expect(() => PageArenaSetParty.obj != null, "PopupArenaSetParty");
-			StartThreeTeams();
+			ArenaTests.StartThreeTeams();
 			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null
 				&& World.single.m_eWorldType == World.Type.WorldRaid && World.single.raidBoss != null, "the world raid", 60f);
 			Assert.Equal(plays - 1, a.WorldRaidPlays);
@@ -113,20 +113,5 @@ public class WorldRaidTests
 			if (SceneManager.GetActiveScene().name == "Raid")
 				Lobby.Back();
 		}
-	}
-
-	/// <summary>In the open PopupArenaSetParty: a unit into each of the three teams that has none (the teams are kept), then Start, yes to the box on teams not full.</summary>
-	public static void StartThreeTeams()
-	{
-		for (int team = 1; team <= 3; team++)
-		{
-			if (team > 1)
-				GameSession.Click("PopupArenaSetParty/Board/TabTeam" + team);
-			if (GameSession.Screen().Contains("text PopupArenaSetParty/Board/TabTeam" + team + "/Value = \"0/3\""))
-				GameSession.Click("PopupArenaSetParty/Board/Inven/Scroll/Content/Elt00" + (team - 1));
-		}
-		GameSession.Click("PopupArenaSetParty/Board/BtnStart");
-		if (GameSession.Buttons().Contains("MsgBox/Board/BtnYes"))
-			GameSession.Click("MsgBox/Board/BtnYes");
 	}
 }
