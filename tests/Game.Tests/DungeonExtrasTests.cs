@@ -18,6 +18,12 @@ public class DungeonExtrasTests
 	[Fact]
 	public void AnAbyssStepIsWonAndTheNextStepShows()
 	{
+		// At level 50: the step's reward is the row of its band of ten (AccountLv 41); the level is put back afterwards.
+		GameSession.EnsureAtGate();
+		int exp0 = Info.jAccountInfo.m_nExp, serverExp0;
+		lock (Server.Accounts.Sync)
+			serverExp0 = Popups.ServerAccount.Data.m_nExp;
+		SetAccountExp(Info.Account.GetAccountMaxExp(49), Info.Account.GetAccountMaxExp(49));
 		EnterAbyss();
 		try
 		{
@@ -33,7 +39,7 @@ public class DungeonExtrasTests
 			Adventure.Expect(() => PageHelp.obj != null && GameSession.Screen().Contains("= \"HELP_DESC_" + (int)JDict.EHelpType.eAbyss + "\""), "the abyss help");
 			Engine.Execute("key escape");
 			Adventure.Expect(() => PageHelp.obj == null, "the abyss map again");
-			Dictionary<string, string> reward = Server.Sheets.Rows("RewardAbyss").First(r => Server.Sheets.Int(r, "Step") == step);
+			Dictionary<string, string> reward = AbyssRewards().First(r => Server.Sheets.Int(r, "Step") == step);
 
 			GameSession.Click("PageSelectZone/FrameZone/ZoneIcon/Abyss0" + step);
 			Adventure.Expect(() => PageAbyssEnemyInfo.obj != null, "PopupAbyssEnemyInfo");
@@ -66,6 +72,7 @@ public class DungeonExtrasTests
 		finally
 		{
 			Adventure.BackToGate();
+			SetAccountExp(exp0, serverExp0);
 		}
 	}
 
@@ -96,7 +103,7 @@ public class DungeonExtrasTests
 
 			// One row per step cleared; those steps are beaten and the next is open.
 			Adventure.Expect(() => PageAbyssExploreResult.obj != null && GameSession.Screen().Contains("PopupAbyssExploreResult/Board/Scroll/Content/Elt" + (reach - 1).ToString("000")), "the exploration's result");
-			int rewardGold = Server.Sheets.Rows("RewardAbyss").Where(r => Server.Sheets.Int(r, "Step") <= reach).Sum(r => Server.Sheets.Int(r, "Gold"));
+			int rewardGold = AbyssRewards().Where(r => Server.Sheets.Int(r, "Step") <= reach).Sum(r => Server.Sheets.Int(r, "Gold"));
 			Assert.Equal(gold + rewardGold, Info.jAccountInfo.m_nGold);
 			Assert.Contains("text PopupAbyssExploreResult/Board/TotalGold = \"" + rewardGold + "\"", GameSession.Screen());
 			Assert.Equal(reach + 1, Info.dictOtherAbyssInfo.Count);
@@ -557,6 +564,12 @@ public class DungeonExtrasTests
 	{
 		Lobby.Enter("Abyss", "SelectZone", () => PageSelectZone.obj != null && Info.zoneType == Info.EZoneType.eAbyss);
 		GameSession.Wait(1f);
+	}
+
+	/// <summary>The RewardAbyss rows of the account level's band of ten.</summary>
+	static IEnumerable<Dictionary<string, string>> AbyssRewards()
+	{
+		return Server.Sheets.Rows("RewardAbyss").Where(r => Info.accountLv >= Server.Sheets.Int(r, "AccountLv") && Info.accountLv < Server.Sheets.Int(r, "AccountLv") + 10);
 	}
 
 	/// <summary>The first shown step not beaten yet (0 when the run is over).</summary>
