@@ -235,8 +235,10 @@ public class GuildTests
 	{
 		LeaveGuild();
 		JClass.JDropInfo drop = new JClass.JDropInfo();
+		int exp = Info.jAccountInfo.m_nExp;
 		lock (Accounts.Sync)
 		{
+			Popups.ServerAccount.Data.m_nExp = Info.jAccountInfo.m_nExp = Info.Account.GetAccountMaxExp(49);	// level 50: GuildTributeGroup's levels 1-50
 			Popups.ServerAccount.Tribute = null;	// today's asks rolled afresh
 			Popups.ServerAccount.Data.m_nGold = Info.jAccountInfo.m_nGold = Math.Max(Info.jAccountInfo.m_nGold, 1000);	// the guild
 			Rewards.Give(Popups.ServerAccount, (byte)JClass.EMoneyType.eItem, 1, 1, drop, null);	// the material paid
@@ -270,6 +272,8 @@ public class GuildTests
 		}
 		finally
 		{
+			lock (Accounts.Sync)
+				Popups.ServerAccount.Data.m_nExp = Info.jAccountInfo.m_nExp = exp;
 			BackToGate();
 		}
 	}
