@@ -89,6 +89,41 @@ public class MineTests
 		}
 	}
 
+	[Fact]
+	public void ALevelFiveSearchCostsItsRowsGoldAndIsRefusedWithoutIt()
+	{
+		GameSession.EnsureAtGate();
+		int exp = Info.jAccountInfo.m_nExp, gold = Info.jAccountInfo.m_nGold;
+		lock (Server.Accounts.Sync)
+		{
+			Popups.ServerAccount.Data.m_nExp = Info.jAccountInfo.m_nExp = Info.Account.GetAccountMaxExp(4);
+			Popups.ServerAccount.Data.m_nGold = Info.jAccountInfo.m_nGold = 99;	// MineRobSearchCost: 100 at each level
+		}
+		Lobby.Enter("Mine", "DwarvenMine", () => PageDwarvenMine.obj != null);
+		try
+		{
+			GameSession.Click("PageDwarvenMine/Board/BtnAttack");
+			Adventure.Expect(() => PageGatherRobInfo.obj != null, "PopupGatherRobInfo");
+			Assert.Contains("text PopupGatherRobInfo/Board/Static/Text = \"100\"", GameSession.Screen());
+			GameSession.Click("PopupGatherRobInfo/Board/BtnRobSearch");
+			Assert.Contains("SystemMessage/Frame/Text = \"eFRET_MONEY_NOT_ENOUGH\"", GameSession.Screen());
+			lock (Server.Accounts.Sync)
+				Popups.ServerAccount.Data.m_nGold = Info.jAccountInfo.m_nGold = 150;
+			GameSession.Click("PopupGatherRobInfo/Board/BtnRobSearch");
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupGatherRobInfo/Board/GatherInfo/GatherTeamElt/ButtonRob"), "the search's result");
+			Assert.Equal(50, Info.jAccountInfo.m_nGold);
+		}
+		finally
+		{
+			lock (Server.Accounts.Sync)
+			{
+				Popups.ServerAccount.Data.m_nExp = Info.jAccountInfo.m_nExp = exp;
+				Popups.ServerAccount.Data.m_nGold = Info.jAccountInfo.m_nGold = gold;
+			}
+			BackToGate();
+		}
+	}
+
 	/// <summary>
 	/// Another player robs the player's mine and loses: the player's history shows the defended
 	/// robbery with its candle, which comes back once.
