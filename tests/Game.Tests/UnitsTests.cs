@@ -440,9 +440,14 @@ public class UnitsTests
 		string row = "PopupShopCostume/Board/List/ScrollGroup/ScrollRect/Elt01/";
 		try
 		{
-			Both(d => d.m_nGold = 5000);
+			Both(d => d.m_nGold = 999);
 			GameSession.Click("PopupUnitInfo/Board/BtnCostume");
 			Expect(() => GameSession.Buttons().Contains(row + "ButtonBuy"), "costume 2 on sale");
+			// Short of its 1000 gold, the client refuses with its own message and opens no confirm.
+			GameSession.Click(row + "ButtonBuy");
+			Assert.Contains("SystemMessage/Frame/Text = \"" + STR.Get("eFRET_MONEY_NOT_ENOUGH") + "\"", GameSession.Screen());
+			Assert.DoesNotContain("MsgBox/Board/BtnYes", GameSession.Buttons());
+			Both(d => d.m_nGold = 5000);
 			GameSession.Click(row + "ButtonBuy");
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Expect(() => GameSession.Buttons().Contains(row + "ButtonEquip"), "costume 2 owned");

@@ -272,7 +272,7 @@ namespace Server
 					m_bIsAlwaysSell = row.Int("SellType") == (int)JDictCostumeInfo.ESellType.eAlwaysSell,
 					m_bySellMoneyType = (byte)row.Int("MoneyType"),
 					m_nSellPrice = row.Int("SellPrice"),
-					m_fDiscountRate = 0f,
+					m_fDiscountRate = 1f,
 				});
 			}
 			c.Ack.Put(list).Put(c.Account.CostumeRead);
