@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using JClass;
+using JEvtSys;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Server;
@@ -28,12 +31,22 @@ public class WorldRaidTests
 		Account a = Popups.ServerAccount;
 		int cubic = a.Data.m_nCubic;
 		Popups.SetCubic(100);
+		// The best donating guild is the one whose members gave most together: A's two (10 cubic; 10
+		// cubic and 10,000 gold: 20,000 + 30,000 points) before B's one, the best donor (20 cubic, 40,000).
+		string name = "Raiders" + Environment.TickCount % 10000;
+		Account a1 = GuildTests.OtherWithGuild(name), b = GuildTests.OtherWithGuild(name + "B"), a2;
+		lock (Accounts.Sync)
+			a2 = Accounts.Login(name + "@raid", 1);
+		Assert.Equal(JError.eFRET_OK, UnitsTests.Ask(a2, EEventID.eGuildJoinReq_REQ, w => w.Put(a1.GuildUID)));
+		foreach ((Account o, int c, int g) in new[] { (a1, 10, 0), (a2, 10, 10000), (b, 20, 0) })
+			UnitsTests.Ask(o, EEventID.eWorldRaidDonate_REQ, w => w.Put(new List<JRewardInfo> { new JRewardInfo { m_byRewardType = (byte)EMoneyType.eCubic, m_nRewardValue = c }, new JRewardInfo { m_byRewardType = (byte)EMoneyType.eGold, m_nRewardValue = g } }));
 		try
 		{
 			Lobby.Enter("Raid", "Raid", () => PageRaid.obj != null);
 			GameSession.Click("PageRaid/Board/TabWorldRaid");
 			GameSession.Wait(1f);
 			string screen = GameSession.Screen();
+			Assert.Contains("text PageRaid/Board/WorldRaidInfo/Donate/Best/Guild/Name = \"" + name + "\"", screen);
 			Assert.Contains("text PageRaid/Board/WorldRaidInfo/RemainDesc = \"" + STR.Get("UI2037") + "\"", screen);
 			Assert.Contains("button PageRaid/Board/WorldRaidInfo/PanelStart/BtnSetParty (not interactable)", screen);
 			// The progress to the next reward step (xls.WorldRaidRewardRate) from no damage.

@@ -81,7 +81,7 @@ namespace Server
 			return w;
 		}
 
-		/// <summary>The best donor and the totals.</summary>
+		/// <summary>The best donor, the best donating guild (its members' donations) and the totals.</summary>
 		static JWorldRaidExtraInfo Extra()
 		{
 			JWorldRaidExtraInfo e = new JWorldRaidExtraInfo();
@@ -95,6 +95,19 @@ namespace Server
 				e.m_nExp = best.Data.m_nExp;
 				e.m_sLeaderUnitID = best.Data.m_sUnitID;
 				e.m_nDonate = best.WorldRaidDonate;
+			}
+			foreach (JGuildInfo g in Guild.Guilds.Values)
+			{
+				long donate = 0;
+				foreach (Account o in Accounts.All)
+					if (o.GuildUID == g.m_nGuildUID)
+						donate += o.WorldRaidDonate;
+				if (donate > e.m_nGuildDonate)
+				{
+					e.m_strGuildName = g.m_strGuildName;
+					e.m_nGuildDonate = donate;
+					e.m_byGuildLv = g.m_byGuildLv;
+				}
 			}
 			e.m_nTotDamage = TotalDamage;
 			e.m_nTotDonate = TotalDonate;
