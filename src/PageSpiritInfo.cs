@@ -9,7 +9,7 @@ using JDict;
 /// Info.curSelOnlyViewSpiritID) in 3D beside its panel: name, grade, description, stones held and
 /// its passive skills (SkillElt_0..). A spirit not owned yet is summoned from its stones once the
 /// spirits under it are owned ("summon", asked first: "finish_summon_spirit"); an owned one grows
-/// a grade with stones and gold ("growth", asked first: "finish_growth_spirit").
+/// a grade with stones and gold ("growth", as Info.Checker_SpiritGrowth allows it, asked first with its gold: "finish_growth_spirit").
 /// </summary>
 public class PageSpiritInfo : PageWorldGUI
 {
@@ -119,11 +119,11 @@ public class PageSpiritInfo : PageWorldGUI
 		RefreshSpiritInfo(refreshModel);
 	}
 
-	void _ask(string cmd)
+	void _ask(string cmd, string text)
 	{
 		PageMsgBox msg_box = PageMgr.AddMsgBox();
 		msg_box.SetTitle("UI0116");
-		msg_box.SetText(textName.text);
+		msg_box.SetText(text);
 		msg_box.SetBtnYes("UI0003", cmd);
 		msg_box.SetBtnNo("UI0118");
 	}
@@ -154,12 +154,16 @@ public class PageSpiritInfo : PageWorldGUI
 					PageMgr.AddSystemMessage("UI0045");
 					return;
 				}
-				_ask("finish_summon_spirit");
+				_ask("finish_summon_spirit", textName.text);
 				return;
 			}
 			case "growth":
-				_ask("finish_growth_spirit");
+			{
+				int gold = Info.Checker_SpiritGrowth(Info.curSelViewSpiritUID, true, true);
+				if (gold > 0)
+					_ask("finish_growth_spirit", STR.Get("UI0022") + " " + gold.ToString());
 				return;
+			}
 		}
 		base.ExcuteCommand(cmd);
 	}

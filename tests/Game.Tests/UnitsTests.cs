@@ -664,8 +664,14 @@ public class UnitsTests
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Expect(() => Info.GetSpiritInfoByID(2) != null, "spirit 2");
 			Assert.Equal(10, Have(EMoneyType.eSpiritStone, 2));
-			// Grade 2: 10 more stones and 1000 gold; then the growth show.
+			// Grade 2: 10 more stones and 1000 gold (Info.Checker_SpiritGrowth: 999 are refused); then the growth show.
+			Both(d => d.m_nGold = 999);
 			GameSession.Click("PopupSpiritInfo/Board/BtnGrowth");
+			Expect(() => GameSession.Screen().Contains("/Frame/Text = \"" + STR.Get("UI0046") + "\""), "the refusal");
+			Assert.Null(PageMsgBox.obj);
+			Both(d => d.m_nGold = 5000);
+			GameSession.Click("PopupSpiritInfo/Board/BtnGrowth");
+			Assert.Contains("MsgBox/Board/Inner/Text = \"" + STR.Get("UI0022") + " 1000\"", GameSession.Screen());
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Expect(() => PageUnitEvolution.obj != null, "PopupUnitEvolution", 15f);
 			Assert.Equal(2, (byte)Info.GetSpiritInfoByID(2).m_bySpiritGrade);
