@@ -400,6 +400,11 @@ public class DungeonExtrasTests
 			Adventure.Expect(() => PageSetParty.obj != null, "PopupSetParty");
 			Adventure.StartParty();
 			Assert.Equal(201, Info.curSelectedDunID);
+			// Fought to the result: the reply's cubic is the account's total (InsertMoney stores it).
+			Adventure.SetAuto();
+			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the hell result", 180f);
+			lock (Server.Accounts.Sync)
+				Assert.Equal(Popups.ServerAccount.Data.m_nCubic, Info.jAccountInfo.m_nCubic);
 		}
 		finally
 		{

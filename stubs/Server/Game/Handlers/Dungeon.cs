@@ -320,8 +320,8 @@ namespace Server
 				}
 				c.Ack.Put(limit);
 			}
-			// Black market timer, coupon balance: neither is kept by this server.
-			c.Ack.Put(d.m_nBlackmarketRemainSec).Put(0);
+			// Black market timer and coupon balance (neither kept by this server); a hell run reads the account's cubic total there.
+			c.Ack.Put(d.m_nBlackmarketRemainSec).Put(dunType == 12 ? d.m_nCubic : 0);
 			if (success)
 				Progress.DungeonClear(c, row, star, 1);
 			return JError.eFRET_OK;
