@@ -61,11 +61,18 @@ public class WorldRaidTests
 			Engine.Execute("drag PopupWorldRaidBuffUpgrade/Board/DonateInfo/Cubic/Gauge 100 0");
 			GameSession.Wait(1f);
 			Assert.Contains("text PopupWorldRaidBuffUpgrade/Board/DonateInfo/Cubic/Val = \"80\"", GameSession.Screen());
+			// The first donatable item (exp potions, GroupBox's WorldRaidMaterial) is picked and more than half of them are given.
+			Func<JAccountInfo, int> potions = d => System.Linq.Enumerable.Sum(d.m_dictComsumeItem.Values, i => i.m_sConsumeItemID == 2 ? i.m_nConsumeItemCnt : 0);
+			int held = potions(Info.jAccountInfo);
+			Engine.Execute("drag PopupWorldRaidBuffUpgrade/Board/DonateInfo/Item/Pick/Gauge 100 0");
 			GameSession.Click("PopupWorldRaidBuffUpgrade/Board/BtnDonate");
 			if (GameSession.Buttons().Contains("MsgBox/Board/BtnYes"))
 				GameSession.Click("MsgBox/Board/BtnYes");
 			Adventure.Expect(() => a.WorldRaidDonate > donated, "the donation");
 			Assert.Equal(20, a.Data.m_nCubic);
+			lock (Accounts.Sync)
+				Assert.InRange(held - potions(a.Data), held / 2 + 1, held);
+			Assert.Equal(potions(a.Data), potions(Info.jAccountInfo));
 			Lobby.Back();
 
 			// The next calendar day is still the same stand-in day, now open: the attack is fought.

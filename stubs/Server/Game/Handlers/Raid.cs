@@ -178,7 +178,8 @@ namespace Server
 
 		/// <summary>
 		/// WorldRaidDonate_REQ (materials) -> OnWorldRaidDonate_ACK: the world raid's UID, the total
-		/// donated, what changed (gold/cubic totals, consume items left), the totals, my rank entry.
+		/// donated, what changed (gold/cubic totals, consume items taken as negative counts, which the
+		/// client adds to its stacks), the totals, my rank entry.
 		/// Only while donating; the materials are taken from the account.
 		/// </summary>
 		[Handler(EEventID.eWorldRaidDonate_REQ)]
@@ -219,7 +220,7 @@ namespace Server
 					if (item == null || item.m_nConsumeItemCnt < m.m_nRewardValue)
 						return JError.eFRET_FAILED;
 					item.m_nConsumeItemCnt -= m.m_nRewardValue;
-					changed.Add(new JResultInfo { m_byRewardType = (byte)JConst.RewardType.eCONSUME_ITEM, m_nUID = item.m_nConsumeItemUID, m_sID = item.m_sConsumeItemID, m_nCurCount = item.m_nConsumeItemCnt });
+					changed.Add(new JResultInfo { m_byRewardType = (byte)JConst.RewardType.eCONSUME_ITEM, m_nUID = item.m_nConsumeItemUID, m_sID = item.m_sConsumeItemID, m_nCurCount = -m.m_nRewardValue });
 				}
 				points += DonatePoints(m);
 			}
