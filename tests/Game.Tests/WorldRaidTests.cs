@@ -72,7 +72,7 @@ public class WorldRaidTests
 			Assert.Equal(20, a.Data.m_nCubic);
 			lock (Accounts.Sync)
 				Assert.InRange(held - potions(a.Data), held / 2 + 1, held);
-			Assert.Equal(potions(a.Data), potions(Info.jAccountInfo));
+			Adventure.Expect(() => potions(Info.jAccountInfo) == potions(a.Data), "the bag's count as the server's");
 			Lobby.Back();
 
 			// The next calendar day is still the same stand-in day, now open: the attack is fought.
