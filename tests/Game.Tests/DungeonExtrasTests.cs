@@ -21,8 +21,15 @@ public class DungeonExtrasTests
 		// At level 50: the step's reward is the row of its band of ten (AccountLv 41); the level is put back afterwards.
 		GameSession.EnsureAtGate();
 		int exp0 = Info.jAccountInfo.m_nExp, serverExp0;
+		Dictionary<JUnitInfo, int> unitExp;
 		lock (Server.Accounts.Sync)
+		{
 			serverExp0 = Popups.ServerAccount.Data.m_nExp;
+			// The units at the top level: the rival is another account of level 1-10, whose units an earlier test may have grown (RankingTests' Strong).
+			unitExp = Info.jAccountInfo.m_dictUnit.Values.Concat(Popups.ServerAccount.Data.m_dictUnit.Values).ToDictionary(u => u, u => (int)u.m_nUnitExp);
+			foreach (JUnitInfo u in unitExp.Keys)
+				u.m_nUnitExp = Info.Unit.GetUnitMaxExp(Info.Unit.GetMaxLevel());
+		}
 		SetAccountExp(Info.Account.GetAccountMaxExp(49), Info.Account.GetAccountMaxExp(49));
 		EnterAbyss();
 		try
@@ -73,6 +80,9 @@ public class DungeonExtrasTests
 		{
 			Adventure.BackToGate();
 			SetAccountExp(exp0, serverExp0);
+			lock (Server.Accounts.Sync)
+				foreach (KeyValuePair<JUnitInfo, int> u in unitExp)
+					u.Key.m_nUnitExp = u.Value;
 		}
 	}
 
