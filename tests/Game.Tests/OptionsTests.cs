@@ -143,8 +143,12 @@ public class OptionsTests
 		{
 			PlayerPrefs.SetInt(STR.PlayerPrefsLanguage, (int)SystemLanguage.English);
 			STR.Clear();
+			// The data tables keep the texts of the language they were read in (JDict.GetData): the game restarts in English.
+			VBPlugin.Obj.AppRestartWithSavePlayerPrefs();
+			GameSession.RunUntil(() => { GameSession.AnswerPrompt(); return GameSession.AtGate; }, 180f);
 		}
 		Assert.Equal("OK", STR.Get("UI0003"));
+		Assert.Equal("Bronze", Info.Reward.GetLenusLeagueInfo(1).m_strLeagueName);
 	}
 
 	static void PickLanguage(int button)
