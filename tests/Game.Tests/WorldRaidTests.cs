@@ -62,7 +62,7 @@ public class WorldRaidTests
 			GameSession.Wait(1f);
 			Assert.Contains("text PopupWorldRaidBuffUpgrade/Board/DonateInfo/Cubic/Val = \"80\"", GameSession.Screen());
 			// The first donatable item (exp potions, GroupBox's WorldRaidMaterial) is picked and more than half of them are given.
-			Func<JAccountInfo, int> potions = d => System.Linq.Enumerable.Sum(d.m_dictComsumeItem.Values, i => i.m_sConsumeItemID == 2 ? i.m_nConsumeItemCnt : 0);
+			Func<JAccountInfo, int> potions = d => d.GetAmount(EMoneyType.eConsumeItem, 2);
 			int held = potions(Info.jAccountInfo);
 			Engine.Execute("drag PopupWorldRaidBuffUpgrade/Board/DonateInfo/Item/Pick/Gauge 100 0");
 			GameSession.Click("PopupWorldRaidBuffUpgrade/Board/BtnDonate");
