@@ -86,6 +86,10 @@ public class ReplayTests
 			Engine.Execute("drag PageReplayTeam/Replay/Speed 45 0");
 			GameSession.Wait(1f);
 			Assert.Contains("text PageReplayTeam/Replay/SpeedText = \"210%\"", GameSession.Screen());
+			// The world's scale is the replay's speed times the lowest of its other timer events
+			// (World.OrganizeTimeScale), and a replayed hit's stop (World.ReadHit: 0 for 0.05 s, then
+			// back to 1 over 0.05 s) lowers it for a few frames: it is read once no stop holds it down.
+			GameSession.RunUntil(() => Time.timeScale >= 2.1f - 0.001f, 1f);
 			Assert.Equal(2.1f, Time.timeScale, 3);
 		}
 		finally
