@@ -580,6 +580,7 @@ public class UnitsTests
 	[Fact]
 	public void JokerPiecesBecomePiecesOfTheUnitChosen()
 	{
+		GameSession.EnsureAtGate();
 		try
 		{
 			Both(d => SetCount(d, 10, 4));
@@ -605,6 +606,7 @@ public class UnitsTests
 	[Fact]
 	public void ChoiceItemGivesThePiecesOfTheUnitChosen()
 	{
+		GameSession.EnsureAtGate();
 		try
 		{
 			Both(d => SetCount(d, 23, 1));
@@ -628,6 +630,7 @@ public class UnitsTests
 	[Fact]
 	public void ExpPotionOfTheBagFeedsTheUnitOfTheRowPressed()
 	{
+		GameSession.EnsureAtGate();
 		try
 		{
 			Both(d => SetCount(d, 25, 3));
@@ -657,6 +660,7 @@ public class UnitsTests
 	public void SpiritIsSummonedGrownAndMadeActive()
 	{
 		const string Tree = "PopupSpiritList/Board/Tree/Scroll/Content/SpiritListElt(Clone)[0]";
+		GameSession.EnsureAtGate();
 		try
 		{
 			Both(d => { d.m_nGold = 5000; d.m_dictSpirit.Clear(); d.m_dictSpiritActive.Clear();
