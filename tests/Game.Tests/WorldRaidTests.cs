@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using JClass;
 using JEvtSys;
 using UnityEngine;
@@ -29,8 +30,10 @@ public class WorldRaidTests
 		DateTime day = Ranking.DayStart;
 		Raid.Now = () => day.AddHours(5);
 		Account a = Popups.ServerAccount;
-		int cubic = a.Data.m_nCubic;
+		int cubic = a.Data.m_nCubic, gold = a.Data.m_nGold;
 		Popups.SetCubic(100);
+		lock (Accounts.Sync)
+			a.Data.m_nGold = Info.jAccountInfo.m_nGold = 100000;
 		// The best donating guild is the one whose members gave most together: A's two (10 cubic; 10
 		// cubic and 10,000 gold: 20,000 + 30,000 points) before B's one, the best donor (20 cubic, 40,000).
 		string name = "Raiders" + Environment.TickCount % 10000;
@@ -57,6 +60,26 @@ public class WorldRaidTests
 			GameSession.Click("PageRaid/Board/WorldRaidInfo/Buff/BtnUpgrade");
 			Adventure.Expect(() => PageWorldRaidBuffUpgrade.obj != null, "PopupWorldRaidBuffUpgrade");
 			GameSession.Wait(0.5f);
+			// The server holds a potion fewer than the bag shows: 80,000 gold (8 of 10 units) and all the
+			// bag's potions are refused, and the gold stays, on the server and in the top bar (it is given
+			// below with the cubic).
+			lock (Accounts.Sync)
+				a.Data.m_dictComsumeItem.Values.First(i => i.m_sConsumeItemID == 2).m_nConsumeItemCnt--;
+			Engine.Execute("drag PopupWorldRaidBuffUpgrade/Board/DonateInfo/Gold/Gauge 100 0");
+			GameSession.Wait(1f);
+			Engine.Execute("drag PopupWorldRaidBuffUpgrade/Board/DonateInfo/Item/Pick/Gauge 300 0");
+			GameSession.Wait(1f);
+			GameSession.Click("PopupWorldRaidBuffUpgrade/Board/BtnDonate");
+			if (GameSession.Buttons().Contains("MsgBox/Board/BtnYes"))
+				GameSession.Click("MsgBox/Board/BtnYes");
+			Adventure.Expect(() => PageWaiting.obj == null, "the reply");
+			Assert.NotNull(PageWorldRaidBuffUpgrade.obj);
+			lock (Accounts.Sync)
+			{
+				Assert.Equal(100000, a.Data.m_nGold);
+				a.Data.m_dictComsumeItem.Values.First(i => i.m_sConsumeItemID == 2).m_nConsumeItemCnt++;
+			}
+			Assert.Equal(100000, Info.jAccountInfo.m_nGold);
 			long donated = a.WorldRaidDonate;
 			Engine.Execute("drag PopupWorldRaidBuffUpgrade/Board/DonateInfo/Cubic/Gauge 100 0");
 			GameSession.Wait(1f);
@@ -70,6 +93,7 @@ public class WorldRaidTests
 				GameSession.Click("MsgBox/Board/BtnYes");
 			Adventure.Expect(() => a.WorldRaidDonate > donated, "the donation");
 			Assert.Equal(20, a.Data.m_nCubic);
+			Assert.Equal(20000, a.Data.m_nGold);
 			lock (Accounts.Sync)
 				Assert.InRange(held - potions(a.Data), held / 2 + 1, held);
 			Adventure.Expect(() => potions(Info.jAccountInfo) == potions(a.Data), "the bag's count as the server's");
@@ -129,6 +153,8 @@ public class WorldRaidTests
 			Raid.Now = now;
 			Info.Statics.m_fLimitTime_WorldRaid = limit;
 			Popups.SetCubic(cubic);
+			lock (Accounts.Sync)
+				a.Data.m_nGold = Info.jAccountInfo.m_nGold = gold;
 			Adventure.BackToGate();
 			if (SceneManager.GetActiveScene().name == "Raid")
 				Lobby.Back();

@@ -194,6 +194,9 @@ namespace Server
 			List<JResultInfo> changed = new List<JResultInfo>();
 			long points = 0;
 			foreach (JRewardInfo m in materials)
+				if (m.m_nRewardValue > 0 && Rewards.Amount(c.Account, m.m_byRewardType, m.m_sRewardID) < m.m_nRewardValue)
+					return JError.eFRET_FAILED;
+			foreach (JRewardInfo m in materials)
 			{
 				if (m.m_nRewardValue <= 0)
 					continue;
