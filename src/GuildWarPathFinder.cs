@@ -3,9 +3,10 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Auto play of the guild war board (the auto toggle of the guild war page). Tiles where the
-/// teams clashed are remembered as targets; while isAuto is on and no move is pending, the own
-/// unit is sent one movable tile closer to the nearest target, and a reached target is dropped.
-/// Lives in the GuildWar scene; isAuto also makes guild war battles auto.
+/// teams clashed are remembered as targets; while isAuto is on, no move is pending and the move
+/// cooldown is over, the own unit is sent one movable tile closer to the nearest target, and a
+/// reached target is dropped.
+/// Lives on GuildWarWorld's object (scene BattleGuildWar); isAuto also makes guild war battles auto.
 /// </summary>
 public class GuildWarPathFinder : MonoBehaviour
 {
@@ -41,7 +42,7 @@ public class GuildWarPathFinder : MonoBehaviour
             return;
 
         var own = Info.GuildWarManager.ownUser;
-        if (own == null || Info.GuildWarManager.isSendMove || Time.unscaledTime < timeToStep)
+        if (own == null || Info.GuildWarManager.isSendMove || own.m_nCoolTime > 0 || Time.unscaledTime < timeToStep)
             return;
 
         Vector2 cur = new Vector2(own.m_byPosX, own.m_byPosY);

@@ -294,7 +294,7 @@ public class GuildWarTests
 		for (int i = 0; i < map.childCount && map.GetChild(i) != tile; i++)
 			if (map.GetChild(i).name == tile.name)
 				k++;
-		return "GuildWarWorld/Map/" + tile.name + "[" + k + "]";
+		return "PagePlayGuildWar/GuildWarWorld/Map/" + tile.name + "[" + k + "]";
 	}
 
 	/// <summary>From the guild page, the war party of three units set in the lobby; back at the gate.</summary>
@@ -417,7 +417,8 @@ public class GuildWarTests
 	// lobby counts down and joins (GWarBattleJoin_ACK) -> scene "BattleGuildWar" (GuildWarWorld,
 	// PagePlayGuildWar) -> the pick of three war units (PopupGuildWarPVPUserInfo's auto-fill,
 	// GWarUnitSelect_ACK) -> the rival's piece comes into sight as the player steps next to it
-	// (the tiles his team sees, GWarBattleMove_NOT) -> a step onto it starts a fight
+	// (the tiles his team sees, GWarBattleMove_NOT) -> Auto (GuildWarPathFinder) on and off: the piece
+	// stays; on: it steps onto the tile the rival took, which starts a fight in Auto
 	// (GWarBattlePVPStart_NOT: PopupGuildWarPVPEnemyInfo, then scene "Battle" once both loaded) ->
 	// the rival gives up: the player wins (GWarBattlePVPFinish_NOT, back on the map, the kill in the
 	// history) -> the soldier's recovery heals his units -> the status board -> the war's time is
@@ -471,16 +472,29 @@ public class GuildWarTests
 				bob.Until(() => Info.GuildWarManager.ownUser.m_byPosX == cx + step
 					&& GuildWarWorld.obj.listGuildWarEnemyUnit.Exists(u => u.IsCompareUID(rival.UID) && u.IsComparePos(mx, my)));
 
-				// Onto the rival's tile: both get the fight; the rival gives up once the battle runs.
+				// Auto on and off again while the piece waits for its move: once it may move, it stays.
 				System.Diagnostics.Stopwatch cool = System.Diagnostics.Stopwatch.StartNew();
+				GameSession.Click("PagePlayGuildWar/UI/Auto");
+				Assert.True(GuildWarPathFinder.isAuto);
+				GameSession.Click("PagePlayGuildWar/UI/Auto");
 				bob.Until(() => cool.Elapsed.TotalSeconds > 5.5 && Info.GuildWarManager.ownUser.m_nCoolTime == 0, 300f);
+				GameSession.Wait(1f);
 				Assert.Contains("text PagePlayGuildWar/UI/State = \"Idle\"", GameSession.Screen());
-				GameSession.Click(TilePath(mx, my));
+				Assert.False(Info.GuildWarManager.isSendMove);
+				Assert.Equal(cx + step, Info.GuildWarManager.ownUser.m_byPosX);
+
+				// Auto on: the piece steps by itself onto the rival's tile (the clash it saw there), and
+				// the fight runs in Auto, refusing its own Auto button; the rival gives up once it runs.
+				GameSession.Click("PagePlayGuildWar/UI/Auto");
 				bob.Until(() => PageGuildWarPVPEnemyInfo.obj != null && bob.Enemy != null);
 				Assert.Contains("text PopupGuildWarPVPEnemyInfo/Board/PVPUserInfo/Name = \"" + rival.Nick + "\"", GameSession.Screen());
 				Assert.Equal(Info.jAccountInfo.m_nAccountUID, bob.Enemy.m_nAccountUID);
 				bob.Until(() => World.single != null && World.single.m_eWorldType == World.Type.GuildWarPVP
 					&& FenviDex.JGuildClient.Obj.isAllLoading && PageLoading.obj == null, 60f);
+				bob.Until(() => PageBattleTitle.obj == null);
+				GameSession.Click("PagePlayDungeon/ClipRD/Auto");
+				Assert.Contains("SystemMessage/Frame/Text = \"UI1935\"", GameSession.Screen());
+				Assert.True(World.single.is_auto);
 				bob.GiveUp();
 				Assert.False(bob.Won);
 				bob.Until(() => SceneManager.GetActiveScene().name == "BattleGuildWar" && GuildWarWorld.obj != null && PageLoading.obj == null
@@ -491,6 +505,8 @@ public class GuildWarTests
 				Assert.Equal(own.m_byTeam, Info.GuildWarManager.m_dicMap[mx][my].m_byTeam);
 				Assert.All(own.m_listUnitInfo, u => Assert.Equal(0.5f, u.m_fHP));
 				Assert.Equal(2, Info.GuildWarManager.own_guild.score - 10);
+				GameSession.Click("PagePlayGuildWar/UI/Auto");
+				Assert.False(GuildWarPathFinder.isAuto);
 
 				// The soldier's recovery: his units back to full HP, the skill cooling down.
 				GameSession.Click("PagePlayGuildWar/UI/Skills/Recovery");
@@ -527,6 +543,7 @@ public class GuildWarTests
 		}
 		finally
 		{
+			GuildWarPathFinder.isAuto = false;
 			BackToGate();
 		}
 	}
