@@ -91,6 +91,27 @@ public class BattleTests
 			Adventure.BackToGate();
 		}
 	}
+
+	[Fact]
+	public void WithAutoOffAFingerHeldRightOfThePadMovesTheMainHeroRight()
+	{
+		// issue 34 item 1: the pad (Moving, 200 180 from the screen's bottom-left) takes a finger
+		// within 21% of the screen height of its centre (PagePlayMoving.UpdateMoving).
+		Adventure.StartDungeon1();
+		try
+		{
+			for (int i = 0; i < 3 && World.single.is_auto; i++)
+				GameSession.Click("PagePlayDungeon/ClipRD/Auto");
+			float x = World.mainHero.transform.position.x;
+			Engine.Execute("touch 300 180 2");
+			GameSession.Wait(2f);
+			Assert.True(World.mainHero.transform.position.x > x + 1f, "hero x " + x + " -> " + World.mainHero.transform.position.x);
+		}
+		finally
+		{
+			Adventure.BackToGate();
+		}
+	}
 }
 
 [CleanLog]
