@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// "PopupLabyrinthBattleSkip": settles a labyrinth encounter without fighting it (from the party
 /// setup of the encounter, "lby_skip"). The encounter is reported won with the party's HP as it
 /// is; skipHPChanges keeps each unit's HP before and after for the battle title, whose back button
-/// then just closes the title (FinishSkip), the player still standing in the field.
+/// then closes the title and shows the play UI it hid (the pad) again (FinishSkip), the player
+/// still standing in the field.
 /// </summary>
 public class PageLabyrinthBattleSkip : PageTiny
 {
@@ -66,5 +67,7 @@ public class PageLabyrinthBattleSkip : PageTiny
 	{
 		if (PageBattleTitle.obj != null)
 			PageMgr.RemoveTop(PageBattleTitle.obj);
+		if (PagePlay.obj != null)
+			PagePlay.obj.ShowUI();
 	}
 }

@@ -6,7 +6,8 @@ using Xunit;
 // Job "labyrinth": the gate's great maze -> scene "GreatMaze" (PageLabyrinth) -> type A
 // (PopupLabyrinthInfo) -> floor 1 (PopupLabyrinthFloorInfo) -> LabyrinthStart_REQ -> scene
 // "GreatMazeField" (World LabyrinthField: the floor's buff is picked up with LabyrinthBuffGet_REQ,
-// each monster that meets the hero opens the party) -> a labyrinth battle in scene "Battle" ->
+// the pad walks the hero up the corridor, each monster that meets it opens the party) -> a
+// labyrinth battle in scene "Battle" ->
 // LabyrinthDunFinish_REQ -> back to the field ... the boss -> LabyrinthFinish_REQ -> the clear's
 // reward -> back to GreatMaze. The party's Skip (PopupLabyrinthBattleSkip) settles an encounter
 // without a fight; a floor cleared before is swept from its card (SweepLabyrinthFinish_REQ).
@@ -38,11 +39,11 @@ public class LabyrinthTests
 			short lbyID = Info.lbyFieldProg.m_sLbyID;
 			int points = Info.jAccountInfo.m_nLabyrinthPoint;
 
-			// The field's buff lies at the hero's feet; the monsters come one after another.
+			// The field's buff lies at the hero's feet; the hero walks to the monsters one after another.
 			int battles = 0;
 			for (; battles < 5; battles++)
 			{
-				Adventure.Expect(() => PageSetParty.obj != null || (PageBattleTitle.obj != null && World.single != null && World.single.m_eWorldType == World.Type.LabyrinthField), "a monster or the floor's clear", 60f);
+				Walk(() => PageSetParty.obj != null || (PageBattleTitle.obj != null && World.single != null && World.single.m_eWorldType == World.Type.LabyrinthField), "a monster or the floor's clear");
 				if (PageSetParty.obj == null)
 					break;
 				Adventure.StartParty();
@@ -80,17 +81,35 @@ public class LabyrinthTests
 		Adventure.Expect(() => PageLabyrinthFloorInfo.obj != null, "PopupLabyrinthFloorInfo");
 	}
 
-	/// <summary>The floor's card -> the field, until a monster opens the party.</summary>
+	/// <summary>The floor's card -> the field: no monster stands in reach of the start; a finger held
+	/// above the pad walks the hero up the corridor until a monster opens the party.</summary>
 	static void EnterField()
 	{
 		OpenFloor();
 		GameSession.Click("PopupLabyrinthFloorInfo/Board/BtnStart");
-		Adventure.Expect(() => PageSetParty.obj != null && World.single != null && World.single.m_eWorldType == World.Type.LabyrinthField, "a monster", 60f);
+		Adventure.Expect(() => SceneManager.GetActiveScene().name == "GreatMazeField" && World.single != null && World.single.listEnemy.Count > 0, "the field's monsters");
+		GameSession.Wait(2f);
+		Assert.Null(PageSetParty.obj);
+		float z = World.mainHero.transform.position.z;
+		Walk(() => PageSetParty.obj != null, "a monster");
+		Assert.True(World.mainHero.transform.position.z > z + 1f, "hero z " + z + " -> " + World.mainHero.transform.position.z);
 	}
 
-	// A closed encounter's party lets the field go on (the monster comes again); a unit fallen in
-	// the floor (no HP left) leaves the party and does not fight the next battle; Skip settles the
-	// encounter without a fight: the monster leaves the field.
+	/// <summary>Holds a finger above the pad (200 300; the pad's centre is 200 180), the hero walking up the corridor, until done.</summary>
+	static void Walk(Func<bool> done, string what)
+	{
+		for (int i = 0; i < 60 && !done(); i++)
+		{
+			Engine.Execute("touch 200 300 0.5");
+			GameSession.Wait(0.5f);
+		}
+		Adventure.Expect(done, what);
+	}
+
+	// A closed encounter's party rolls the hero back out of the monster's reach, where it stands
+	// until it walks to the monster again; a unit fallen in the floor (no HP left) leaves the party
+	// and does not fight the next battle; Skip settles the encounter without a fight: the monster
+	// leaves the field, and the skip's title gives the pad back to walk on to the next.
 	[Fact]
 	public void AnEncounterIsClosedFoughtWithoutAFallenUnitAndSkipped()
 	{
@@ -104,8 +123,12 @@ public class LabyrinthTests
 			long fallen = Info.partyList.GetPartyAsList()[0];
 			Info.lbyFieldProg.m_dictRemainUnitHP[fallen] = 0f;
 			PageSetParty party = PageSetParty.obj;
+			float met = World.mainHero.transform.position.z;
 			GameSession.Click("PopupSetParty/Board/BtnClose");
-			Adventure.Expect(() => PageSetParty.obj != null && PageSetParty.obj != party, "the monster again", 60f);
+			GameSession.Wait(2f);
+			Assert.Null(PageSetParty.obj);
+			Assert.True(World.mainHero.transform.position.z < met - 1f, "hero z " + met + " -> " + World.mainHero.transform.position.z);
+			Walk(() => PageSetParty.obj != null && PageSetParty.obj != party, "the monster again");
 			Assert.False(Info.partyList.IsExist(fallen));
 
 			GameSession.Click("PopupSetParty/Board/BtnStart");
@@ -115,7 +138,8 @@ public class LabyrinthTests
 			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the battle's result", 180f);
 			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
 
-			Adventure.Expect(() => PageSetParty.obj != null && World.single != null && World.single.m_eWorldType == World.Type.LabyrinthField, "the next monster", 60f);
+			Adventure.Expect(() => SceneManager.GetActiveScene().name == "GreatMazeField" && World.single != null && World.single.listEnemy.Count > 0, "the field again", 60f);
+			Walk(() => PageSetParty.obj != null, "the next monster");
 			byte idx = Info.curLbyBattle.curIdx;
 			short lbyID = Info.lbyFieldProg.m_sLbyID;
 			GameSession.Click("PopupSetParty/Board/BtnSkip");
@@ -123,6 +147,9 @@ public class LabyrinthTests
 			GameSession.Wait(2f);
 			// A monster's slot empties, the mid boss (10) is killed, the boss (11) finishes the floor.
 			Assert.True(idx < 10 ? Info.lbyFieldProg.m_anRemainDunID[idx] == -1 : idx == 10 ? Info.lbyFieldProg.m_bMidBossKill : Info.labyrinthProg.lastLbyID == lbyID);
+			GameSession.Click("PopupBattleTitle/PageBattleTitle/BtnCommand0");
+			Walk(() => PageSetParty.obj != null, "a monster after the skipped one");
+			Assert.NotEqual(idx, Info.curLbyBattle.curIdx);
 		}
 		finally
 		{
