@@ -91,6 +91,51 @@ public class BattleTests
 			Adventure.BackToGate();
 		}
 	}
+
+	[Fact]
+	public void ATagPortraitTagsInItsHeroAndEachPressChecksTheSkillEnergy()
+	{
+		// issue 34 item 2: the portraits Hero1 and Hero2 press TagToA (6) and TagToB (7), and the
+		// action buttons theirs, through their SkillEnergyChecker; a tag costs SkillEnergyTag.
+		Adventure.StartDungeon1();
+		try
+		{
+			for (int i = 0; i < 3 && World.single.is_auto; i++)
+				GameSession.Click("PagePlayDungeon/ClipRD/Auto");
+			float cost = Info.Statics.m_fSkillEnergyTag;
+			foreach (int n in new[] { 1, 2 })
+			{
+				UnitBattle to = World.single.heroes[n];
+				float energy = World.mainHero.GetCurSkillEnergy();
+				Engine.Execute("press PagePlayDungeon/ClipLD/Tag/Hero" + n);
+				GameSession.Wait(0.3f);
+				Engine.Execute("release PagePlayDungeon/ClipLD/Tag/Hero" + n);
+				Adventure.Expect(() => World.mainHero == to, "the tag to hero " + n, 3f);
+				Assert.Equal(energy - cost, World.mainHero.GetCurSkillEnergy());
+				GameSession.Wait(2f);
+			}
+
+			// Too little energy: the tag and SkillA are refused, each with UI0404; the main portrait is no tag button.
+			UnitBattle hero = World.mainHero;
+			hero.SetSkillEnergy((byte)(cost - 1));
+			Engine.Execute("press PagePlayDungeon/ClipLD/Tag/Hero1");
+			GameSession.Wait(0.3f);
+			Engine.Execute("release PagePlayDungeon/ClipLD/Tag/Hero1");
+			Assert.Contains("SystemMessage/Frame/Text = \"UI0404\"", GameSession.Screen());
+			GameSession.Wait(1f);
+			Assert.Same(hero, World.mainHero);
+			Assert.Equal(cost - 1, hero.GetCurSkillEnergy());
+			Assert.Equal(Color.grey, PagePlayDungeon.obj.imgPortrait[1].color);
+			Assert.Equal(Color.white, PagePlayDungeon.obj.imgPortrait[0].color);
+			Adventure.Expect(() => !GameSession.Screen().Contains("SystemMessage"), "the message gone", 10f);
+			GameSession.Click("PagePlayDungeon/ClipRD/Buttons/SkillA");
+			Assert.Contains("SystemMessage/Frame/Text = \"UI0404\"", GameSession.Screen());
+		}
+		finally
+		{
+			Adventure.BackToGate();
+		}
+	}
 }
 
 [CleanLog]

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -69,6 +70,14 @@ public class HeltantTests
 
 			Fight(2);
 			Assert.Equal(World.Type.HeltantDef, World.single.m_eWorldType);
+			// A tag portrait moves the camera to its hero (World.isHeltantDefTagBtn), skipping the energy check.
+			UnitBattle next = World.single.heroes[2];
+			World.mainHero.SetSkillEnergy(0);
+			Engine.Execute("press PagePlayDungeon/ClipLD/Tag/Hero2");
+			GameSession.Wait(0.3f);
+			Engine.Execute("release PagePlayDungeon/ClipLD/Tag/Hero2");
+			Assert.Same(next, World.mainHero);
+			Assert.Same(next.transform, World.cam.target);
 			Adventure.SetAuto();
 			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the defence's title", 200f);
 			BackToMap();

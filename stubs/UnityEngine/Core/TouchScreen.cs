@@ -1,7 +1,7 @@
 // Part of the Unity engine stand-in: the touch screen, as typed console commands (click, press, release, type, key, tap, touch, screen, tree, wait, quit).
 //
 // Commands (one per line; each is echoed as "> command" on the output):
-//   click <path>        taps an active object (not under a disabled GraphicRaycaster): PointerEnter/PointerDown (and OnMouseDown) now,
+//   click <path>        taps an active object (not under a disabled GraphicRaycaster or a CanvasGroup not blocking raycasts): PointerEnter/PointerDown (and OnMouseDown) now,
 //                       PointerUp, PointerClick (Button.onClick, Toggle, EventTrigger ...), OnMouseUpAsButton,
 //                       OnMouseUp, PointerExit at the next frame. The next command waits for that frame.
 //   press <path>        the down half of click (the pointer stays down) ...
@@ -201,6 +201,7 @@ namespace UnityEngine
 			GameObject go = Resolve(path);
 			if ((object)go == null) { Engine.Print(verb + ": no active object '" + path + "'"); return null; }
 			if (RaycasterOff(go)) { Engine.Print(verb + ": '" + path + "' takes no touch (its canvas's GraphicRaycaster is off)"); return null; }
+			if (!GraphicRaycaster.GroupsBlock(go.m_Transform)) { Engine.Print(verb + ": '" + path + "' takes no touch (a CanvasGroup over it does not block raycasts)"); return null; }
 			EventSystem es = EventSystem.current;
 			PointerEventData data = new PointerEventData(es) { button = PointerEventData.InputButton.Left, clickCount = 1, pointerEnter = go };
 			data.position = data.pressPosition = ScreenPoint(go);

@@ -57,7 +57,7 @@ namespace UnityEngine.UI
 			}
 		}
 
-		static bool GroupsBlock(Transform t)
+		internal static bool GroupsBlock(Transform t)
 		{
 			for (; t != null; t = t.parent)
 			{
