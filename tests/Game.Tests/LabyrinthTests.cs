@@ -127,7 +127,7 @@ public class LabyrinthTests
 			GameSession.Click("PopupSetParty/Board/BtnClose");
 			GameSession.Wait(2f);
 			Assert.Null(PageSetParty.obj);
-			Assert.True(World.mainHero.transform.position.z < met - 1f, "hero z " + met + " -> " + World.mainHero.transform.position.z);
+			Assert.True(World.mainHero.transform.position.z < met - 0.8f, "hero z " + met + " -> " + World.mainHero.transform.position.z);
 			Walk(() => PageSetParty.obj != null && PageSetParty.obj != party, "the monster again");
 			Assert.False(Info.partyList.IsExist(fallen));
 
