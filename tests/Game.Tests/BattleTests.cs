@@ -102,8 +102,7 @@ public class BattleTests
 		Adventure.StartDungeon1();
 		try
 		{
-			for (int i = 0; i < 3 && World.single.is_auto; i++)
-				GameSession.Click("PagePlayDungeon/ClipRD/Auto");
+			Adventure.SetAuto(false);
 			float x = World.mainHero.transform.position.x;
 			Engine.Execute("touch 300 180 2");
 			GameSession.Wait(2f);
@@ -216,13 +215,13 @@ public static class Adventure
 		GameSession.Wait(1f);
 	}
 
-	/// <summary>Switches the battle's auto fight on with its button (the setting is kept between runs, so it may be on already).</summary>
-	public static void SetAuto()
+	/// <summary>Switches the battle's auto fight on (or off) with its button (the setting is kept between runs, so it may be so already).</summary>
+	public static void SetAuto(bool on = true)
 	{
-		for (int i = 0; i < 3 && !World.single.is_auto; i++)
+		for (int i = 0; i < 3 && World.single.is_auto != on; i++)
 			GameSession.Click("PagePlayDungeon/ClipRD/Auto");
-		if (!World.single.is_auto)
-			throw new Exception("Auto did not switch on. Last screen:\n" + GameSession.Screen());
+		if (World.single.is_auto != on)
+			throw new Exception("Auto did not switch " + (on ? "on" : "off") + ". Last screen:\n" + GameSession.Screen());
 	}
 
 	/// <summary>From the gate, taps the Adventure building once the lobby camera takes taps, until SelectZone is up.</summary>

@@ -99,8 +99,7 @@ public class EternityForestTests
 			Select(forest.m_byForestNum);
 			StartFight();
 			// Nobody fights: the auto fight off (the setting is kept between runs), the AI idle.
-			for (int i = 0; i < 3 && World.single.is_auto; i++)
-				GameSession.Click("PagePlayDungeon/ClipRD/Auto");
+			Adventure.SetAuto(false);
 			World.enableUnitBrain = false;
 			long[] party = Info.partyList.GetPartyAsList(false).ToArray();
 

@@ -67,8 +67,7 @@ public class RaidTests
 			Adventure.Expect(() => SceneManager.GetActiveScene().name == "Battle" && World.single != null && World.single.heroes != null
 				&& PageLoading.obj == null && !World.single.IsStarting(), "the second raid", 60f);
 			Adventure.Expect(() => World.single.raidBoss != null, "the boss");
-			if (World.single.is_auto)
-				GameSession.Click("PagePlayDungeon/ClipRD/Auto");
+			Adventure.SetAuto(false);
 			World.enableUnitBrain = false;
 			Assert.True(PagePlayDungeon.obj.uiEnemyHPFrame.gameObject.activeInHierarchy);
 			Adventure.Expect(() => GameSession.Buttons().Contains("PopupBattleTitle/PageBattleTitle/BtnCommand0"), "the lost raid's title", 400f);
