@@ -14,6 +14,7 @@ using Xunit;
 // Open: Attack -> PopupArenaSetParty -> WorldRaidStart_REQ -> the battle (World.Type.WorldRaid) ->
 // at its time limit or the boss's death WorldRaidFinish_REQ -> the title -> the raid page, whose
 // reward title shows the rank. At the day turn (Ranking.TurnDay) the rank letter, then a new raid.
+// The day and the raid's totals are kept with the accounts when the servers start again.
 [CleanLog]
 public class WorldRaidTests
 {
@@ -99,6 +100,17 @@ public class WorldRaidTests
 			Adventure.Expect(() => potions(Info.jAccountInfo) == potions(a.Data), "the bag's count as the server's");
 			Lobby.Back();
 
+			// The servers start again within the day (a new process has no totals in memory; the
+			// accounts are read back from their file): the buff donated stays.
+			long total = Raid.TotalDonate;
+			lock (Accounts.Sync)
+			{
+				Accounts.Save();
+				Raid.TotalDonate = Raid.TotalDamage = 0;
+				Accounts.Load();
+				a = Popups.ServerAccount;
+			}
+
 			// The next calendar day is still the same stand-in day, now open: the attack is fought.
 			Raid.Now = () => day.AddHours(29);
 			short plays;
@@ -108,7 +120,10 @@ public class WorldRaidTests
 			Lobby.Enter("Raid", "Raid", () => PageRaid.obj != null);
 			GameSession.Click("PageRaid/Board/TabWorldRaid");
 			GameSession.Wait(1f);
-			Assert.Contains("text PageRaid/Board/WorldRaidInfo/RemainDesc = \"" + STR.Get("UI2038") + "\"", GameSession.Screen());
+			screen = GameSession.Screen();
+			Assert.Contains("text PageRaid/Board/WorldRaidInfo/RemainDesc = \"" + STR.Get("UI2038") + "\"", screen);
+			Assert.True(Info.Raid.GetWorldRaidBuffCalcVal(total) > 0, "no buff for " + total);
+			Assert.Contains("text PageRaid/Board/WorldRaidInfo/Buff/Val = \"" + STR.Get("UI0754") + " : " + (Info.Raid.GetWorldRaidBuffCalcVal(total) * 100f).ToString("0.###") + "%\"", screen);
 			GameSession.Click("PageRaid/Board/WorldRaidInfo/PanelStart/BtnSetParty");
 			Adventure.Expect(() => PageArenaSetParty.obj != null, "PopupArenaSetParty");
 			ArenaTests.StartThreeTeams();
@@ -132,12 +147,24 @@ public class WorldRaidTests
 			string title = "text PageRaid/Board/RaidBossInfo/Rewards/Title = \"" + STR.Get("UI1616");
 			Adventure.Expect(() => PageRaid.obj != null && GameSession.Screen().Contains(title + " (" + STR.Get("UI0200") + " : " + STR.Get("UI0474", rank.ToString()) + ")\""), "the rank on the raid page", 30f);
 
-			// The day turns: its rank letter carries that rank, and the next day's raid starts from
-			// no damage, donation or buff (the page shows no rank).
+			// The servers stop on that day and start again on the next (back on calendar days), where
+			// the first request turns the day: its rank letter carries that rank, and the next day's
+			// raid starts from no damage, donation or buff (the page shows no rank).
+			int letters;
 			lock (Accounts.Sync)
 			{
-				int letters = a.Posts.Count;
-				Ranking.TurnDay(true);
+				letters = a.Posts.Count;
+				Ranking.DayMinutes = minutes;
+				Raid.Now = now;
+				Ranking.Day--;
+				Accounts.Save();
+				Ranking.Day++;
+				Accounts.Load();
+				a = Popups.ServerAccount;
+			}
+			UnitsTests.Ask(a, EEventID.ePostList_REQ, w => { });
+			lock (Accounts.Sync)
+			{
 				Assert.Contains(a.Posts.GetRange(letters, a.Posts.Count - letters), p => p.m_byPostTitle == (byte)JDict.EPostTitle.eWorldRaidRank && p.m_strPostContent == rank.ToString());
 				Assert.Equal(0L, a.WorldRaidDamage + a.WorldRaidDonate + Raid.TotalDamage + Raid.TotalDonate);
 			}

@@ -17,7 +17,8 @@ namespace Server
 	/// With File set, Load reads the accounts kept there and they are written back (Save) a second
 	/// after requests changed them and when the process ends: every field of Account and of what
 	/// it holds (JSON, public and private fields, shared objects kept shared), so what a job adds
-	/// to Account (partial class) is kept without more code. The guilds are kept with them.
+	/// to Account (partial class) is kept without more code. The guilds, the stand-in's day (read
+	/// back under the same DayMinutes only) and the world raid's totals are kept with them.
 	/// </summary>
 	public static class Accounts
 	{
@@ -45,6 +46,10 @@ namespace Server
 			public int NextGuildUID;
 			public Dictionary<int, JGuildInfo> Guilds;
 			public long NextRowUID;
+			/// <summary>The stand-in's day (counted in DayMinutes) and the world raid's totals.</summary>
+			public long Day;
+			public double DayMinutes;
+			public long TotalDonate, TotalDamage;
 		}
 
 		/// <summary>Reads the accounts kept in File (none if it does not exist yet) and saves them from now on.</summary>
@@ -60,6 +65,10 @@ namespace Server
 					s_nextUID = st.NextUID;
 					s_nextRowUID = Math.Max(1, st.NextRowUID);
 					Guild.Restore(st.Guilds, st.NextGuildUID);
+					if (st.DayMinutes == Ranking.DayMinutes)
+						Ranking.Day = st.Day;
+					Raid.TotalDonate = st.TotalDonate;
+					Raid.TotalDamage = st.TotalDamage;
 					foreach (Account a in st.List)
 					{
 						s_byUID[a.UID] = a;
@@ -83,7 +92,8 @@ namespace Server
 				if (File == null)
 					return;
 				string tmp = File + ".tmp";
-				System.IO.File.WriteAllText(tmp, JsonSerializer.Serialize(new Stored { NextUID = s_nextUID, List = new List<Account>(s_byUID.Values), NextGuildUID = Guild.NextUID, Guilds = Guild.Guilds, NextRowUID = s_nextRowUID }, s_json));
+				System.IO.File.WriteAllText(tmp, JsonSerializer.Serialize(new Stored { NextUID = s_nextUID, List = new List<Account>(s_byUID.Values), NextGuildUID = Guild.NextUID, Guilds = Guild.Guilds, NextRowUID = s_nextRowUID,
+					Day = Ranking.Day, DayMinutes = Ranking.DayMinutes, TotalDonate = Raid.TotalDonate, TotalDamage = Raid.TotalDamage }, s_json));
 				System.IO.File.Move(tmp, File, true);
 			}
 		}

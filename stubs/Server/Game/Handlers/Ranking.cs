@@ -189,6 +189,9 @@ namespace Server
 			return (long)Math.Floor((t - s_epoch).TotalMinutes / DayMinutes);
 		}
 
+		/// <summary>The current stand-in day: DayMinutes since 2000 (kept with the accounts, so that a start on a later day turns it).</summary>
+		public static long Day { get { return s_day; } set { s_day = value; } }
+
 		/// <summary>When the current stand-in day began.</summary>
 		public static DateTime DayStart { get { return s_epoch.AddMinutes(s_day * DayMinutes); } }
 
