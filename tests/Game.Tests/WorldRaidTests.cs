@@ -100,13 +100,13 @@ public class WorldRaidTests
 			Adventure.Expect(() => potions(Info.jAccountInfo) == potions(a.Data), "the bag's count as the server's");
 			Lobby.Back();
 
-			// The servers start again within the day (a new process has no totals in memory; the
-			// accounts are read back from their file): the buff donated stays.
-			long total = Raid.TotalDonate;
+			// The servers start again within the day (the accounts read back from their file): the
+			// buff donated stays.
+			long total;
 			lock (Accounts.Sync)
 			{
+				total = Raid.TotalDonate;
 				Accounts.Save();
-				Raid.TotalDonate = Raid.TotalDamage = 0;
 				Accounts.Load();
 				a = Popups.ServerAccount;
 			}
@@ -122,8 +122,9 @@ public class WorldRaidTests
 			GameSession.Wait(1f);
 			screen = GameSession.Screen();
 			Assert.Contains("text PageRaid/Board/WorldRaidInfo/RemainDesc = \"" + STR.Get("UI2038") + "\"", screen);
-			Assert.True(Info.Raid.GetWorldRaidBuffCalcVal(total) > 0, "no buff for " + total);
-			Assert.Contains("text PageRaid/Board/WorldRaidInfo/Buff/Val = \"" + STR.Get("UI0754") + " : " + (Info.Raid.GetWorldRaidBuffCalcVal(total) * 100f).ToString("0.###") + "%\"", screen);
+			float buff = Info.Raid.GetWorldRaidBuffCalcVal(total);
+			Assert.True(buff > 0, "no buff for " + total);
+			Assert.Contains("text PageRaid/Board/WorldRaidInfo/Buff/Val = \"" + STR.Get("UI0754") + " : " + (buff * 100f).ToString("0.###") + "%\"", screen);
 			GameSession.Click("PageRaid/Board/WorldRaidInfo/PanelStart/BtnSetParty");
 			Adventure.Expect(() => PageArenaSetParty.obj != null, "PopupArenaSetParty");
 			ArenaTests.StartThreeTeams();

@@ -17,8 +17,8 @@ namespace Server
 	/// With File set, Load reads the accounts kept there and they are written back (Save) a second
 	/// after requests changed them and when the process ends: every field of Account and of what
 	/// it holds (JSON, public and private fields, shared objects kept shared), so what a job adds
-	/// to Account (partial class) is kept without more code. The guilds, the stand-in's day (read
-	/// back under the same DayMinutes only) and the world raid's totals are kept with them.
+	/// to Account (partial class) is kept without more code. The guilds and the stand-in's day (read
+	/// back under the same DayMinutes only) are kept with them.
 	/// </summary>
 	public static class Accounts
 	{
@@ -46,10 +46,9 @@ namespace Server
 			public int NextGuildUID;
 			public Dictionary<int, JGuildInfo> Guilds;
 			public long NextRowUID;
-			/// <summary>The stand-in's day (counted in DayMinutes) and the world raid's totals.</summary>
+			/// <summary>The stand-in's day, counted in DayMinutes.</summary>
 			public long Day;
 			public double DayMinutes;
-			public long TotalDonate, TotalDamage;
 		}
 
 		/// <summary>Reads the accounts kept in File (none if it does not exist yet) and saves them from now on.</summary>
@@ -67,8 +66,6 @@ namespace Server
 					Guild.Restore(st.Guilds, st.NextGuildUID);
 					if (st.DayMinutes == Ranking.DayMinutes)
 						Ranking.Day = st.Day;
-					Raid.TotalDonate = st.TotalDonate;
-					Raid.TotalDamage = st.TotalDamage;
 					foreach (Account a in st.List)
 					{
 						s_byUID[a.UID] = a;
@@ -93,7 +90,7 @@ namespace Server
 					return;
 				string tmp = File + ".tmp";
 				System.IO.File.WriteAllText(tmp, JsonSerializer.Serialize(new Stored { NextUID = s_nextUID, List = new List<Account>(s_byUID.Values), NextGuildUID = Guild.NextUID, Guilds = Guild.Guilds, NextRowUID = s_nextRowUID,
-					Day = Ranking.Day, DayMinutes = Ranking.DayMinutes, TotalDonate = Raid.TotalDonate, TotalDamage = Raid.TotalDamage }, s_json));
+					Day = Ranking.Day, DayMinutes = Ranking.DayMinutes }, s_json));
 				System.IO.File.Move(tmp, File, true);
 			}
 		}

@@ -38,8 +38,30 @@ namespace Server
 		/// <summary>The clock of the world raid's phases (tests may set it).</summary>
 		public static Func<DateTime> Now = () => DateTime.Now;
 
-		/// <summary>Points donated to the world raid buff and damage dealt to its boss, by everyone.</summary>
-		public static long TotalDonate, TotalDamage;
+		/// <summary>Points donated to the world raid buff (up to WorldRaidBuff MaxDonate) by everyone: the sum of the accounts' own, so kept with them.</summary>
+		public static long TotalDonate
+		{
+			get
+			{
+				long sum = 0;
+				foreach (Account a in Accounts.All)
+					sum += a.WorldRaidDonate;
+				List<Dictionary<string, string>> buff = Sheets.Rows("WorldRaidBuff");
+				return Math.Min(sum, buff.Count > 0 ? buff[0].Int("MaxDonate", int.MaxValue) : int.MaxValue);
+			}
+		}
+
+		/// <summary>Damage dealt to the world raid's boss by everyone: the sum of the accounts' own.</summary>
+		public static long TotalDamage
+		{
+			get
+			{
+				long sum = 0;
+				foreach (Account a in Accounts.All)
+					sum += a.WorldRaidDamage;
+				return sum;
+			}
+		}
 
 		/// <summary>The phase at Now() and its seconds left, by the minutes since the stand-in's day began (days start every Ranking.DayMinutes).</summary>
 		public static byte WorldRaidState(out int remainSec)
@@ -53,7 +75,6 @@ namespace Server
 		/// <summary>A new world raid at the stand-in's day turn (Ranking.TurnDay, after the rank letters): no damage, donations, buff or plays made yet.</summary>
 		public static void NewDay()
 		{
-			TotalDonate = TotalDamage = 0;
 			foreach (Account a in Accounts.All)
 				a.WorldRaidDamage = a.WorldRaidDonate = a.WorldRaidPlayed = 0;
 		}
@@ -227,8 +248,6 @@ namespace Server
 				}
 				points += DonatePoints(m);
 			}
-			Dictionary<string, string> buff = Sheets.Rows("WorldRaidBuff").Count > 0 ? Sheets.Rows("WorldRaidBuff")[0] : new Dictionary<string, string>();
-			TotalDonate = Math.Min(TotalDonate + points, buff.Int("MaxDonate", int.MaxValue));
 			c.Account.WorldRaidDonate += points;
 
 			JWorldRaidRankInfo me = RankEntry(c.Account);
@@ -256,7 +275,6 @@ namespace Server
 			c.Req.Get(ref damage);
 			damage = Math.Max(0, damage);
 			c.Account.WorldRaidDamage += damage;
-			TotalDamage += damage;
 			c.Ack.Put(c.Account.WorldRaidDamage);
 			return JError.eFRET_OK;
 		}
