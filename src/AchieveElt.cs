@@ -18,9 +18,11 @@ public class AchieveElt : MonoBehaviour
     private DynamicSlot rewardIcon;
     public Image imgGauge;
     private List<JRewardInfo> listRewardInfo = new List<JRewardInfo>();
+    private Color defaultColor;
     void Awake()
     {
         rewardIcon = Any.CHILD<DynamicSlot>(gameObject, "Slot");
+        defaultColor = GetComponent<Image>().color;
     }
 
     /// <summary>
@@ -41,6 +43,11 @@ public class AchieveElt : MonoBehaviour
                 transform.GetChild(i).gameObject.SetActive(false);
             }
             return;
+        }
+        GetComponent<Image>().color = defaultColor;
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            transform.GetChild(i).gameObject.SetActive(true);
         }
         string t1 = string.Empty;
         string t2 = string.Empty;
