@@ -53,7 +53,7 @@ public class AnotherAccountInfo
 			}
 		}
 		// 선택된 유닛이 없으면 유저가 가진 유닛 중 첫번째 유닛을 세팅한다
-		if(m_curSelViewUnitUID == -1)
+		if(m_curSelViewUnitUID == -1 && dictUnit.Count > 0)
 		{
 			long[] tmps = new long[dictUnit.Count];
 			dictUnit.Keys.CopyTo(tmps, 0);
