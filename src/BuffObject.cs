@@ -32,7 +32,8 @@ public class BuffObject : MonoBehaviour {
         if (EffectSys.EffManager.single != null)
         {
             // Removes the field icon before playing the pickup effect at the same position.
-            EffectSys.EffManager.single.RemoveEff(m_effIcon.uid);
+            if (m_effIcon != null)
+                EffectSys.EffManager.single.RemoveEff(m_effIcon.uid);
             JDict.JDictLbyBuffInfo info = Info.Labyrinth.GetLbyBuffInfo(m_sBuffID);
             if (info != null && info.m_strGetEff != "-1")
                 EffectSys.EffManager.single.Add(info.m_strGetEff, transform.localPosition);
