@@ -272,13 +272,13 @@ public class ButtonEffect : UIBehaviour, IPointerDownHandler, IPointerUpHandler,
                     else if (objShine != null)
                     {
                         foreach (var obj in objShine)
-                            obj.SetActive(true);
+                            if (obj) obj.SetActive(true);
                     }
                 }
                 else if (objShine != null)
                 {
                     foreach (var obj in objShine)
-                        obj.SetActive(true);
+                        if (obj) obj.SetActive(true);
                 }
             }
         }else{
@@ -286,7 +286,7 @@ public class ButtonEffect : UIBehaviour, IPointerDownHandler, IPointerUpHandler,
                 if (objShine != null)
                 {
                     foreach (var obj in objShine)
-                        obj.SetActive(false);
+                        if (obj) obj.SetActive(false);
                 }
 
                 if (objShineToggle)
@@ -319,7 +319,7 @@ public class ButtonEffect : UIBehaviour, IPointerDownHandler, IPointerUpHandler,
         {
             for (int idx = 0; idx < objShine.Length; idx++)
             {
-                objShine[idx].SetActive(false);
+                if (objShine[idx]) objShine[idx].SetActive(false);
             }
         }
         
