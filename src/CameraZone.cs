@@ -119,8 +119,11 @@ public class CameraZone : MonoBehaviour
 
 		for( int i=0; i<listZone.Count; ++i )
 		{
-			// The zone must have a "mesh" child. The arrow shows only for zone i+1 == chapterID.
-			AdventurePoint point = listZone[ i ].FindChild( "mesh" ).GetComponent<AdventurePoint>();
+			// A zone without a "mesh" child is skipped. The arrow shows only for zone i+1 == chapterID.
+			Transform mesh = listZone[ i ].FindChild( "mesh" );
+			if( mesh == null )
+				continue;
+			AdventurePoint point = mesh.GetComponent<AdventurePoint>();
 			if( point == null )
 				continue;
 
