@@ -153,9 +153,9 @@ public class ChatElt : MonoBehaviour
         trTimeBox.localPosition = new Vector3((rtBalloon.rect.width + 10f) * dir + shift, trTimeBox.localPosition.y);
 
         // Older messages show the month and day; today's show the local hour and minute.
-        if (chat.date_time.Date != DateTime.Now.Date)
+        if (chat.date_time.ToLocalTime().Date != DateTime.Now.Date)
         {
-            textTime.text = chat.date_time.ToString("MM/dd");
+            textTime.text = chat.date_time.ToLocalTime().ToString("MM/dd");
         }
         else
         {
