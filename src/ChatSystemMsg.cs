@@ -24,7 +24,7 @@ public class ChatSystemMsg : MonoBehaviour
 
     void OnEnable()
     {
-        obj = this;
+        if (obj == null) obj = this;
     }
 
     void Awake()
