@@ -149,10 +149,10 @@ namespace ContainerSys
 		public void Recover()
 		{
 			if (Info.optionInfo.Get(JOptionInfo.EOptionType.Music) == 1) {
-				// After Stop cleared now, the previous track name is restored as current; the
+				// After Stop cleared now, the assigned clip's name is restored as current; the
 				// source plays its assigned clip.
-				if (now == string.Empty) {
-					now = prev;
+				if (now == string.Empty && GetComponent<AudioSource>().clip != null) {
+					now = GetComponent<AudioSource>().clip.name.ToLower();
 				}
 				
 				GetComponent<AudioSource>().Play();
