@@ -63,9 +63,9 @@ public class ContentsRewardElt : MonoBehaviour
 		for (int i = 0; i < m_listRewardVal.Length; i++) {
 			RectTransform rt = m_listRewardVal [i].transform.parent.GetComponent<RectTransform> ();
 			m_standardWidthElt.Add (rt.rect.width);
-			// Running sum of each column's x offset plus width, later used as the reward list
+			// Farthest extent of any column's x offset plus width, later used as the reward list
 			// width.
-			m_rewardMaxWidth += rt.anchoredPosition.x + rt.rect.width;
+			m_rewardMaxWidth = Mathf.Max (m_rewardMaxWidth, rt.anchoredPosition.x + rt.rect.width);
 		}
 		// Fixed trailing padding of 45 added once after all columns.
 		m_rewardMaxWidth += 45f;
@@ -180,6 +180,8 @@ public class ContentsRewardElt : MonoBehaviour
 		// natural column sizes.
 		SetRewardInfo (rewards);
 		SetStandardWidth (rank);
+		if (m_rtRewardList.gameObject.activeSelf)
+			m_rtRewardList.SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, m_rewardMaxWidth);
 
 		TooltipCreator.Add (this, rewards);
 
