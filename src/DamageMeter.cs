@@ -80,10 +80,10 @@ public class DamageMeter : MonoBehaviour
             }
             listRaidUserUnitInfo.Add(ru);
 
-            // The break comes after the Add calls, so members past the UI rows are still recorded,
-            // but the loop stops after the first extra member.
+            // The check comes after the Add calls, so members past the UI rows are still recorded;
+            // only their UI update is skipped.
             if (i >= listRaidUI.Count)
-                break;
+                continue;
 
             listRaidUI[i].rank.text = jBossUserDmg.m_byRank.ToString();
             listRaidUI[i].nick.text = Info.raidUsers[i].m_strNick;
