@@ -799,7 +799,7 @@ public partial class DynamicSlot : SwapResizable
 
     void ShowAlarmIcon(AlarmIcon alarmIcon)
     {
-        if (alarmIcon == null)
+        if (alarmIcon == null || m_dictEquipItem == null)
             return;
 
         // Alarm icons key on the unit ID times 100 plus the equipment index, so unit 1203 with
