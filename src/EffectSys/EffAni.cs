@@ -45,6 +45,10 @@ namespace EffectSys
             endable = true;
         }
 
+        // Set while the template element is read, so the per-target shift is applied once, on the
+        // element's own pass.
+        private bool _readingInherited = false;
+
         /// <summary>
         /// An "override" attribute first loads a Virtual_ element from the template, so the
         /// element's own values read afterwards replace the inherited ones.
@@ -61,7 +65,9 @@ namespace EffectSys
                     Debug.LogError("can not found virtual effect '" + elt.GetAttribute("override") + "'");
                     return;
                 }
+                _readingInherited = true;
                 _ReadFrom(eltOver);
+                _readingInherited = false;
             }
         }
 
@@ -216,8 +222,10 @@ namespace EffectSys
             type = inter.type;
             XmlNodeList lst = elt.ChildNodes;
             float timeOffset = 0f;
-            foreach (XmlElement kElt in lst)
+            foreach (XmlNode kNode in lst)
             {
+                XmlElement kElt = kNode as XmlElement;
+                if (kElt == null) continue;
                 if (kElt.Name == "Option")
                 {
                     if (kElt.HasAttribute("target"))
@@ -255,7 +263,7 @@ namespace EffectSys
                 EventKey key = new EventKey();
                 key.time = 0f;
                 // A missing or unreadable time logs an error and leaves the key at time 0.
-                if (!float.TryParse(kElt.GetAttribute("time"), out key.time))
+                if (!float.TryParse(kElt.GetAttribute("time"), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out key.time))
                 {
                     Debug.LogError("can not read ani time");
                 }
@@ -286,7 +294,7 @@ namespace EffectSys
                         key.values[i] = 0f;
                         // A missing component logs the effect and target but keeps 0 in that slot,
                         // so loading continues.
-                        if (!float.TryParse(kElt.GetAttribute(cmd), out key.values[i]))
+                        if (!float.TryParse(kElt.GetAttribute(cmd), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out key.values[i]))
                         {
 							string strErr = "'" + EffTemplate.eff_name_to_load;
 							strErr += "' don't have param(Ani" + type.ToString() + "/" + cmd + ") target(" + target + ")";
@@ -330,7 +338,7 @@ namespace EffectSys
 
             // Only positive shifts are applied. Example: offset 0.5 moves keys at 0 and 1 to 0.5
             // and 1.5.
-            if (addTime > 0)
+            if (addTime > 0 && !_readingInherited)
             {
                 foreach (EventKey key in listKey)
                 {
