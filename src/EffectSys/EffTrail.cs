@@ -21,7 +21,7 @@ namespace EffectSys
 			base._ReadFrom(elt);
 			if (elt.HasAttribute("trace_sec"))
 			{
-				this.trace_sec = float.Parse(elt.GetAttribute("trace_sec"));
+				this.trace_sec = float.Parse(elt.GetAttribute("trace_sec"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 		}
 		public override bool CreateChild(Effect owner)
