@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 namespace EventSys
 {
@@ -69,9 +70,9 @@ namespace EventSys
 				if (name == "key") {
 					key = elt.Attributes[i].Value;
 				} else if (name == "time") {
-					time = float.Parse(elt.Attributes[i].Value);
+					time = float.Parse(elt.Attributes[i].Value, CultureInfo.InvariantCulture);
 				} else if (name == "repeat_time") {
-					time_to_repeat = float.Parse(elt.Attributes[i].Value);
+					time_to_repeat = float.Parse(elt.Attributes[i].Value, CultureInfo.InvariantCulture);
 				} else if (name == "alg") {
 					string value = elt.Attributes[i].Value;
 					if (value == "inc") {
@@ -88,7 +89,7 @@ namespace EventSys
 					cmds[idx] = elt.Attributes[i].Value;
 				} else if (name.StartsWith("val")) {
 					int idx = int.Parse(name.Substring(3));
-					values[idx] = float.Parse(elt.Attributes[i].Value);
+					values[idx] = float.Parse(elt.Attributes[i].Value, CultureInfo.InvariantCulture);
 				} else if (name == "bool") {
 					// Format "a:1.5/b": "a" maps to 1.5, "b" maps to 0. Duplicate names make Add
 					// throw.
@@ -99,7 +100,7 @@ namespace EventSys
 							// A leading ':' (index 0) takes the else branch and keeps the whole
 							// string as the name.
 							if (num3 > 0) {
-								dicBool.Add(str.Substring(0, num3), float.Parse(str.Substring(num3 + 1)));
+								dicBool.Add(str.Substring(0, num3), float.Parse(str.Substring(num3 + 1), CultureInfo.InvariantCulture));
 							}
 							else {
 								dicBool.Add(str, 0);
