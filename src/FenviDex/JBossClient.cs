@@ -126,7 +126,7 @@ namespace FenviDex
 			)
 		{
             string strDevice = "isConnected: "+IsConnected().ToString() +
-                "\nAdmin: "+m_jEventSink.IsAdmin().ToString() +
+                "\nAdmin: "+(m_jEventSink != null ? m_jEventSink.IsAdmin().ToString() : "null") +
                 "\nBattleTitle: "+(PageBattleTitle.obj!=null).ToString() ;
             JLog.WHITE("BossRaidFinish_REQ\n" + strDevice );
             
