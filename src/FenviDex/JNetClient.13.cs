@@ -618,11 +618,13 @@ namespace FenviDex
 				else if( nRecv == 0 )
 				{
 					UnityEngine.Debug.Log( "Server connect EXIT" );
+					return false;
 				}
 			}
 			catch( System.Exception excep )
 			{
 				UnityEngine.Debug.LogError( "Receive Ex : " + excep.ToString() );
+				return false;
 			}
 			return true;
 		}
