@@ -38,7 +38,7 @@ namespace FenviDex {
 				true,
 				false,
 				false, dropInfo, insertedGold);
-			if(!Info.jAccountInfo.m_listLabyHistory.Contains(sFloor))
+			if(!Info.jAccountInfo.m_listLabyHistory.Contains(sField))
 				Info.jAccountInfo.m_listLabyHistory.Add(sField);
 			// Progress is finished only after the history list is updated, so Finish sees the new
 			// history.
