@@ -327,15 +327,15 @@ namespace FenviDex
             // the following one, so the order of these lines matters.
             BH next = nextBehavior;
 
-            // Periodic refreshes override the chain. Dynamic runs every 900 seconds and
+            // Outside injection mode, periodic refreshes override the chain. Dynamic runs every 900 seconds and
             // TopbarNewCheck every 180 seconds. A chained successor, such as a pending Finish, is
             // dropped when a timer fires.
-            if (timeToDynamic + 60 * 15 <= UnityEngine.Time.time)
+            if (!RobotMgr.modeInjection && timeToDynamic + 60 * 15 <= UnityEngine.Time.time)
             {
                 timeToDynamic = UnityEngine.Time.time;
                 nextBehavior = BH.Dynamic;
 
-            }else if (timeToTopbarNewCheck + 60 * 3 <= UnityEngine.Time.time)
+            }else if (!RobotMgr.modeInjection && timeToTopbarNewCheck + 60 * 3 <= UnityEngine.Time.time)
             {
                 timeToTopbarNewCheck = UnityEngine.Time.time;
 
@@ -365,13 +365,6 @@ namespace FenviDex
             // again immediately.
             this.waiting    = true;
             this.timeToReq  = UnityEngine.Time.time;
-
-            if (!waiting)
-            {
-                timeToWait = UnityEngine.Time.time;
-                nextBehavior = JBehaviorProperty.GlobalNextBehavior();
-                UnityEngine.Debug.Log(this.idRobot +" : Skip " + next + " to " + nextBehavior);
-            }
 
             switch (next)
             {
@@ -404,6 +397,14 @@ namespace FenviDex
                     break;
 
                 default: break;
+            }
+
+            if (!waiting && next != BH.Dynamic && next != BH.TopbarNewCheck)
+            {
+                ignoreNext = false;
+                timeToWait = UnityEngine.Time.time;
+                nextBehavior = JBehaviorProperty.GlobalNextBehavior();
+                UnityEngine.Debug.Log(this.idRobot +" : Skip " + next + " to " + nextBehavior);
             }
         }
 
@@ -576,8 +577,9 @@ namespace FenviDex
                         {
                             UnityEngine.Debug.LogError("JNetClient SendEvt Error : " + sendEvt.m_eEventID.ToString());
 
-                            // Failed sends are only logged. The robot stays waiting unless a later
-                            // reply arrives to clear it.
+                            // Failed sends are logged and release the robot from waiting, so the
+                            // next behaviour can run.
+                            waiting = false;
                             switch (sendEvt.m_eEventID)
                             {
                                 case EEventID.eAccountLogin_REQ:
@@ -751,6 +753,7 @@ namespace FenviDex
                 }
                 else if (nRecvLength == 0)
                 {
+                    return false;
                 }
                 
 
@@ -758,6 +761,7 @@ namespace FenviDex
             catch (Exception e)
             {
                 UnityEngine.Debug.LogError("Receive Ex : " + e.ToString());
+                return false;
             }
 
             return true;
