@@ -160,9 +160,9 @@ public class FieldCamera : MonoBehaviour
         if (World.single && World.single.m_eWorldType == World.Type.WorldRaid)
             cam.fieldOfView = 35f;
         fov_v = cam.fieldOfView * Mathf.Deg2Rad * 0.5f;
-        // Horizontal half angle worked out from the vertical half angle and the aspect ratio. Asin
-        // is given values above 1 when the sine times the aspect exceeds 1.
-        fov_h = Mathf.Asin(Mathf.Sin(fov_v) * scr_ratio);
+        // Horizontal half angle worked out from the vertical half angle and the aspect ratio. The
+        // tangent scales linearly with the aspect, so any aspect ratio gives a valid angle.
+        fov_h = Mathf.Atan(Mathf.Tan(fov_v) * scr_ratio);
 
         // The horizontal limit on secondary framing grows with screen width. Awake runs once, so
         // it is scaled only once.
