@@ -75,8 +75,8 @@ public class FieldFlare : MonoBehaviour
         cam_rect.x = cam_rect.y * Camera.main.aspect;
 
         // Angle from screen up to the frame corner; 60 degree FOV at 16:9 gives tan 0.577 and
-        // about 29.4 degrees.
-        edge_angle = Mathf.Atan(cam_rect.y / cam_rect.x) * Mathf.Rad2Deg;
+        // about 60.6 degrees.
+        edge_angle = Mathf.Atan(cam_rect.x / cam_rect.y) * Mathf.Rad2Deg;
     }
 
     void Update()
