@@ -29,11 +29,6 @@ public class FlyItem : Fly
 
     public static int accItem = 0;
 
-    void Awake()
-    {
-        accItem = 0;
-    }
-
     public void Fire(Vector3 pos, Vector3 euler)
     {
         grid = World.grid;
