@@ -39,6 +39,7 @@ public class FriendListElt : MonoBehaviour
 
 		// Remaining seconds until sending is allowed again; zero or less enables the send button.
 		remainTime = _info.m_nGiftRemainTime;
+		remainStartTime = -1.0f;
 	
 		_check_gift_remain_time();
 
@@ -75,6 +76,10 @@ public class FriendListElt : MonoBehaviour
 			Button btn = GetComponent<Button>();
 			btn.enabled = false;
 		}
+		else
+		{
+			GetComponent<Button>().enabled = true;
+		}
 	}
 
 	public void OpenDetail()
@@ -104,8 +109,8 @@ public class FriendListElt : MonoBehaviour
 	{
 		curRemainTime = 0;
 
-		// The start time is kept across restarts and reset only when the countdown ends, so it
-		// measures from the first start.
+		// The start time is reset when the countdown ends or the row is refilled, so it measures
+		// from the latest remaining time received.
 		if (remainStartTime < 0.0f)
 		{
 			remainStartTime = Mathf.CeilToInt(Time.timeSinceLevelLoad);
