@@ -15,6 +15,16 @@ public class GUIQuake : MonoBehaviour
 	float timeOut = 0;
 
 	bool animating = false;
+	Vector2 origin;
+
+	void OnDisable()
+	{
+		if (animating)
+		{
+			((RectTransform)transform).anchoredPosition = origin;
+			animating = false;
+		}
+	}
 
 	/// <summary>
 	/// Calls while shaking only replace power and time-out; the running shake picks them up on its
@@ -41,11 +51,12 @@ public class GUIQuake : MonoBehaviour
 
 		// Starting half a swing back makes the first move take half as long.
 		float start = Time.unscaledTime - TIME_LENGTH * 0.5f;
+		float swingStart = start;
 		RectTransform rt = (RectTransform)transform;
 		
 		//시작 포인트
 		float angle = UnityEngine.Random.Range(0.0f, 360.0f);
-		Vector2 origin = rt.anchoredPosition;
+		origin = rt.anchoredPosition;
 		Vector2 s = origin;
 		Vector2 e = origin + (Vector2)(UnityEngine.Quaternion.Euler(0, 0, angle) * new Vector3(power, 0, 0));
 
@@ -55,7 +66,7 @@ public class GUIQuake : MonoBehaviour
 		while (activated)
 		{
 			float elapsed = (Time.unscaledTime - start);
-			float rate = Mathf.Min(1.0f, elapsed / TIME_LENGTH);
+			float rate = Mathf.Min(1.0f, (Time.unscaledTime - swingStart) / TIME_LENGTH);
 
 			rt.anchoredPosition = Vector2.Lerp(s, e, rate);
 
@@ -64,6 +75,7 @@ public class GUIQuake : MonoBehaviour
 			{
 				// Turning 90 to 270 degrees each swing keeps the next direction away from the
 				// current one.
+				swingStart = Time.unscaledTime;
 				angle += UnityEngine.Random.Range(90.0f, 270.0f);
 				if (angle > 360.0f)
 					angle -= 360.0f;
