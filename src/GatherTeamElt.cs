@@ -106,7 +106,8 @@ public class GatherTeamElt : MonoBehaviour
 
     void Awake()
     {
-        _init_UI();
+        if (init_UI == false)
+            _init_UI();
     }
 
     /// <summary>
