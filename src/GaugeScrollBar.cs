@@ -133,7 +133,10 @@ public class GaugeScrollBar : MonoBehaviour
                 scrollBar.enabled = false;
             }
             else
+            {
+                scrollBar.enabled = true;
                 scrUseCount.value = 0f;
+            }
 
             EnablerButton(scrollBar.enabled);
         }
@@ -166,7 +169,10 @@ public class GaugeScrollBar : MonoBehaviour
                 scrollBar.enabled = false;
             }
             else
+            {
+                scrollBar.enabled = true;
                 scrUseCount.value = 0f;
+            }
 
             EnablerButton(scrollBar.enabled);
         }
