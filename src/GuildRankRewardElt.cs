@@ -110,8 +110,8 @@ public class GuildRankRewardElt : MonoBehaviour
             if (listReward.Count <= i)
             {
                 txtRewardVal[i].gameObject.SetActive(false);
-                // Only the value text hides for a missing reward; its parent icon stays visible.
-                txtRewardVal[i].transform.parent.gameObject.SetActive(true);
+                // A missing reward hides both the value text and its parent icon.
+                txtRewardVal[i].transform.parent.gameObject.SetActive(false);
                 continue;
             }
 
