@@ -119,10 +119,10 @@ public class GuildTributeHelpElt : MonoBehaviour
 			// Listeners are cleared on every refresh so repeated refreshes don't stack actions on
 			// one button.
 			listTributeHelpUI[i].button.onClick.RemoveAllListeners();
+			listTributeHelpUI[i].button.enabled					= !bComplete;
 			if ( bComplete )
 			{
-				// Completed slots disable the button, and nothing in the shown code turns it back
-				// on on reuse.
+				// Completed slots disable the button; it is enabled again when the slot reopens.
 				listTributeHelpUI[i].button.enabled				= false;
 			}
 			else if ( bCanTribute )
