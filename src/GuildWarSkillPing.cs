@@ -30,10 +30,10 @@ public class GuildWarSkillPing : MonoBehaviour
         rt.anchoredPosition = parent.anchoredPosition;
 
 
-        // Width and height are stored crosswise, so the tile highlight on a 40x60 parent comes out
-        // 64 wide and 44 tall.
-        tile_size.x = parent.rect.height;
-        tile_size.y = parent.rect.width;
+        // Width and height follow the parent, so the tile highlight on a 40x60 parent comes out
+        // 44 wide and 64 tall.
+        tile_size.x = parent.rect.width;
+        tile_size.y = parent.rect.height;
 
         StartCoroutine(_animate());
     }
