@@ -214,7 +214,7 @@ public class GuildWarTile : MonoBehaviour {
             int     enemy_uid = tile.m_listEnemyInfo[i].m_nEnemyUID;
             byte    byPosX = tile.m_byPosX;
             byte    byPosY = tile.m_byPosY;
-            for (int j = 0; j < GuildWarWorld.obj.listGuildWarEnemyUnit.Count; j++) {
+            for (int j = 0; GuildWarWorld.obj != null && j < GuildWarWorld.obj.listGuildWarEnemyUnit.Count; j++) {
                 if (GuildWarWorld.obj.listGuildWarEnemyUnit[j].IsCompareUID(enemy_uid) &&
                      GuildWarWorld.obj.listGuildWarEnemyUnit[j].IsComparePos(byPosX, byPosY)) {
                     compare_uid = enemy_uid;
@@ -231,7 +231,7 @@ public class GuildWarTile : MonoBehaviour {
             // not -1; the break means at most one figure is spawned per call, after clearing the
             // tile's old ones.
             if (tile.m_listEnemyInfo[i].m_nEnemyUID != compare_uid) {
-                AllDestroyEnemyUnit(tile.m_byPosX, tile.m_byPosY);
+                if (GuildWarWorld.obj != null) AllDestroyEnemyUnit(tile.m_byPosX, tile.m_byPosY);
                 if (tile.m_listEnemyInfo[i].m_byJob != (byte)JDict.EGuildWarJob.Team)   // 대본영은 제거
                     CreateEnemyUnit(tile.m_listEnemyInfo[i]);
                 break;
@@ -240,7 +240,7 @@ public class GuildWarTile : MonoBehaviour {
     }
 
     void AllDestroyEnemyUnit(byte byPosX, byte byPosY) {
-        // GuildWarWorld.obj must exist here; ShowUnit checks this only on its empty-list path.
+        // GuildWarWorld.obj must exist here; ShowUnit checks this before each call.
         for (int i = 0; i < GuildWarWorld.obj.listGuildWarEnemyUnit.Count; i++) {
             if (GuildWarWorld.obj.listGuildWarEnemyUnit[i].IsComparePos(byPosX, byPosY)) {
 
