@@ -299,7 +299,8 @@ public class GuildWarWorld : MonoBehaviour
 			{
 				int myuid = -1;
 
-				myuid = Info.jAccountInfo.m_nAccountUID;
+				if (Info.jAccountInfo != null)
+					myuid = Info.jAccountInfo.m_nAccountUID;
 
 				if (user.Value.m_nUID == myuid)
 				{
@@ -465,17 +466,16 @@ public class GuildWarWorld : MonoBehaviour
 					int y = Math.Abs(obj.listGuildWarEnemyUnit[j].user.m_byPosY - tile.m_byPosY);
 
 					// Only a move to one of the 4 orthogonal neighbours is applied. Diagonal or
-					// longer jumps cause a return from the whole method, so enemies later in the
-					// list are not processed either.
+					// longer jumps skip this enemy, and enemies later in the list are still
+					// processed.
 					if (x > 1 || y > 1 || x+y > 1)
 					{
-						return;
+						continue;
 					}
 
-					// Being on the same tile also returns early and stops all further enemy
-					// processing.
+					// Being on the same tile also skips this enemy only.
 					if (x + y == 0)
-						return;
+						continue;
 
 					JClass.JGuildWarUser user = obj.listGuildWarEnemyUnit[j].user;
 					user.m_byPosX = tile.m_byPosX;
