@@ -28,8 +28,8 @@ public class RankReward
 		// Cubic always goes in slot 0 and gold in slot 3; other types fill slot 2 first, then slot
 		// 1.
 		bool	bMiddle = false;
-		// Reads listRewards by index up to four, so a list shorter than four throws.
-		for ( int i = 0 ; i < m_rewards.Length ; ++ i )
+		// Reads listRewards by index up to four, or fewer when the list is shorter.
+		for ( int i = 0 ; i < m_rewards.Length && i < listRewards.Count ; ++ i )
 		{
 			switch ( listRewards[i].m_eMoneyType )
 			{
