@@ -50,7 +50,7 @@ public partial class Info
 	public static Dictionary<string, Shader>	dicReplacerChess;
 	public static Dictionary<string, Shader>	dicReplacerMono;
 
-	// Version 135 reads "1.35" (GetVersionString splits the last two digits by BASIC_SKILL_POINT_MAX).
+	// Version 135 reads "1.35" (GetVersionString splits the last two digits by ten).
 	public const int		APPLICATION_VERSION		= 100;
 	public const int		BASIC_SKILL_POINT_MAX	= 10;
 	static List<string>		defines					= new List<string>();
@@ -219,7 +219,7 @@ public partial class Info
 
 	public static string	GetVersionString	()
 	{
-		return (APPLICATION_VERSION / 100).ToString() + "." + (APPLICATION_VERSION % 100 / BASIC_SKILL_POINT_MAX).ToString() + (APPLICATION_VERSION % BASIC_SKILL_POINT_MAX).ToString();
+		return (APPLICATION_VERSION / 100).ToString() + "." + (APPLICATION_VERSION % 100 / 10).ToString() + (APPLICATION_VERSION % 10).ToString();
 	}
 	public static bool		IsDefined			(string str)
 	{
