@@ -174,7 +174,7 @@ public partial class Info
 		{
 			return "0";
 		}
-		return nMoney.ToString("0,000");
+		return nMoney.ToString("#,##0");
 	}
 
 	public static string GetItemName(byte moneyType, short id, int amount)
