@@ -134,7 +134,7 @@ public partial class Info
 
 		while (listChatContent.Count >= sMaxChatContent)
 		{
-			listChatContent.RemoveRange(0, listMsg.Count);
+			listChatContent.RemoveAt(0);
 		}
 
 		for (int i = 0; i < listMsg.Count; i++)
@@ -156,6 +156,10 @@ public partial class Info
 				chatContent.init_final = true;
 			}
 			
+			while (listChatContent.Count >= sMaxChatContent)
+			{
+				listChatContent.RemoveAt(0);
+			}
 			listChatContent.Add(chatContent);
 
 			if (PageChat.obj != null)
