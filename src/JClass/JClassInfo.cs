@@ -998,7 +998,7 @@ namespace JClass
         /// <summary>
         /// Makes a new unit list with the same unit objects, and a new JGuildSkillInfo with three
         /// fields copied one by one. m_dictAccountSkill, m_dictUnitScore and m_dictSpiritActive are
-        /// not assigned and stay null.
+        /// new dictionaries holding the source entries, or empty when the source has none.
         /// </summary>
         public JBossUserInfo(JBossUserInfo _right)
         {
@@ -1017,6 +1017,9 @@ namespace JClass
             m_jGuildSkillInfo.m_nGuildUID = _right.m_jGuildSkillInfo.m_nGuildUID;
             m_jGuildSkillInfo.m_byGuildSkillIdx = _right.m_jGuildSkillInfo.m_byGuildSkillIdx;
             m_jGuildSkillInfo.m_byGuildSkillLv = _right.m_jGuildSkillInfo.m_byGuildSkillLv;
+            m_dictAccountSkill = (_right.m_dictAccountSkill != null) ? new Dictionary<JShort, JByte>(_right.m_dictAccountSkill) : new Dictionary<JShort, JByte>();
+            m_dictUnitScore = (_right.m_dictUnitScore != null) ? new Dictionary<short, float>(_right.m_dictUnitScore) : new Dictionary<short, float>();
+            m_dictSpiritActive = (_right.m_dictSpiritActive != null) ? new Dictionary<long, JSpiritInfo>(_right.m_dictSpiritActive) : new Dictionary<long, JSpiritInfo>();
         }
 
         /// <summary>
