@@ -585,12 +585,12 @@ namespace JDict
 				return -1;
 			}
 
-			// The check below uses >= Count, while GetDunNBuffCount uses > Count, so the two treat
-			// the last floor differently.
+			// The check below uses > Count, as GetDunNBuffCount does, so the two treat the last
+			// floor the same.
 			short			floor			= info.m_byFloor;
 			JDictLbyFloorInfo		lbyFloorInfo	= GetLbyFloorInfo(floor);
 
-			if (floor < 0 || floor >= m_dicLbyFloorInfo.Count)
+			if (floor < 0 || floor > m_dicLbyFloorInfo.Count)
 			{
 				return -1;
 			}
