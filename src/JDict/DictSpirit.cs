@@ -197,9 +197,9 @@ namespace JDict
 		{
 			GetData(row, "SpiritID",							ref info.m_sSpiritID);
 			GetData(row, "Name",								ref info.m_strName, true);
-			GetData(row, "Icon",								ref info.m_strIcon, true);
+			GetData(row, "Icon",								ref info.m_strIcon, false);
 			GetData(row, "HighRankSpiritID",					ref info.m_sHighRankID);
-			GetData(row, "Resource",							ref info.m_strResource, true);
+			GetData(row, "Resource",							ref info.m_strResource, false);
 			GetData(row, "Desc",								ref info.m_strDesc,		true);
 			GetData(row, "Class",								ref info.m_byClass);
 			GetData(row, "FrameGrade",							ref info.m_byFrameGrade);
