@@ -353,6 +353,7 @@ namespace JDict
             GetData(dicConvert, "HP_LettiArena", ref m_fHP_LettiArena);
             GetData(dicConvert, "HP_LegendSkill", ref m_fHP_LegendSkill);            
             GetData(dicConvert, "HP_LabirynthMonster", ref m_fHP_LabirynthMonster);
+            GetData(dicConvert, "HP_HeltantDef", ref m_fHP_HeltantDef);
             GetData(dicConvert, "HP_EternityForest", ref m_fHP_EternityForest); 
             GetData(dicConvert, "LenusPlay", ref m_sLenusPlay);
             GetData(dicConvert, "UnitPieceSellPrice", ref m_nUnitPieceSellPrice);
