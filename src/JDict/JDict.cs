@@ -136,7 +136,7 @@ namespace JDict
 		{
 			string strVal = string.Empty;
 			if (!CheckField(row, fieldName, ref strVal)) return false;
-			data = System.Convert.ToSingle(strVal);
+			data = System.Convert.ToSingle(strVal, System.Globalization.CultureInfo.InvariantCulture);
 			return true;
 		}
 
@@ -271,7 +271,7 @@ namespace JDict
 		{
 			string strVal = string.Empty;
 			if (!CheckField(row, fieldName, ref strVal))	return false;
-			data = (JFloat)float.Parse(strVal);
+			data = (JFloat)float.Parse(strVal, System.Globalization.CultureInfo.InvariantCulture);
 			return true;
 		}
 		
