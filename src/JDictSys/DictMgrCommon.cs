@@ -537,7 +537,7 @@ namespace JDictSys
                 {
                     JClass.JEquipmentInfo info = new JClass.JEquipmentInfo();
                     info.m_byIdx = (byte)j;
-                    info.m_byLv = (byte)((int)sAccountLv - unitLevelRevise - rand.Next(0, (int)(ability.m_byDiffEquipLevel * (1 - scoreRatio)) + 1));
+                    info.m_byLv = (byte)Math.Max(1, (int)sAccountLv - unitLevelRevise - rand.Next(0, (int)(ability.m_byDiffEquipLevel * (1 - scoreRatio)) + 1));
                     info.m_byUpgStep = promotionInfo.m_byUpgStep;
                     unitList[i].m_dictEquipment.Add((byte)info.m_byIdx, info);
                 }
@@ -546,7 +546,7 @@ namespace JDictSys
                 // Five skill levels. Each is lowered independently, the same way as the equipment.
                 for (int j = 0; j < 5; ++j)
                 {
-                    unitList[i].m_listSkillLv.Add((byte)((int)sAccountLv - unitLevelRevise - rand.Next(0, (int)(ability.m_byDiffSkillLevel * (1 - scoreRatio)) + 1)));
+                    unitList[i].m_listSkillLv.Add((byte)Math.Max(1, (int)sAccountLv - unitLevelRevise - rand.Next(0, (int)(ability.m_byDiffSkillLevel * (1 - scoreRatio)) + 1)));
                 }
 
                 // log
