@@ -106,6 +106,7 @@ internal class JNode {
         // The root is a fresh node built from the row, but its position is what matters. Every
         // area must already be in the grid before this is called.
         var root = new JNode(area);
+        stackChecker.Add(root.id);
         root.get_linked_node(ref ret);
         return ret;
     }
