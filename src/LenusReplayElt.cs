@@ -54,6 +54,7 @@ public struct LenusReplayUser
 
     public void SetResult(string text)
     {
+        txtResult.gameObject.SetActive(true);
         txtResult.text = text;
     }
 }
@@ -105,8 +106,8 @@ public class LenusReplayElt : MonoBehaviour {
             EType.LastestPlay != m_eType)
             isSeen = false;
 
-        // ResultOff hides the right text and nothing turns it back on, so a reused row keeps it
-        // hidden.
+        // ResultOff hides the right text; SetResult shows it again when a reused row gets a
+        // result.
         if (byResult == 0 || isSeen == false)
         {
             userRight.ResultOff();
