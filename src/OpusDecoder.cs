@@ -105,6 +105,9 @@ public class OpusDecoder : IDisposable
             return null;
         }
 
+        // Decode returns samples per channel; the buffer holds them interleaved for every channel.
+        len *= (int)InputCh;
+
 		// The returned array is reused between calls while the length is unchanged, so callers
 		// must consume it before the next decode.
 		if (false == (pcm != null && len == pcm.Length))
