@@ -91,7 +91,7 @@ public class PageAccountInfo : PageTiny
         RectTransform gaugeParentRT = rtGauge.parent as RectTransform;
         // The bar's anchored x offset is taken off both sides, so the bar fits inside the frame
         // padding.
-        float barSize = fRatio * gaugeParentRT.rect.width - rtGauge.anchoredPosition.x * 2;
+        float barSize = fRatio * (gaugeParentRT.rect.width - rtGauge.anchoredPosition.x * 2);
 
         rtGauge.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, barSize);
 
