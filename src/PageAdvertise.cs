@@ -385,14 +385,14 @@ public class PageAdvertise : PageTiny
     {
         for (int i = show_ad_idx; i < listPeriodAD.Count; ++i)
         {
-            // The checks below read the entry at show_ad_idx, not at i, so a missing image URL
-            // there makes every later pass of the loop skip too, and the method returns null.
-            if (listPeriodAD.Count <= show_ad_idx || listPeriodAD[show_ad_idx] == null)
+            // The checks below read the entry at i. An entry with no image URL is skipped, and a
+            // null entry ends the search.
+            if (listPeriodAD.Count <= i || listPeriodAD[i] == null)
                 break;
 
-            if (string.IsNullOrEmpty(listPeriodAD[show_ad_idx].m_strImgURL))
+            if (string.IsNullOrEmpty(listPeriodAD[i].m_strImgURL))
             {
-                Debug.LogWarning("listPeriodAD[show_ad_idx].m_strImgURL is null! (idx:" + show_ad_idx + ")");
+                Debug.LogWarning("listPeriodAD[i].m_strImgURL is null! (idx:" + i + ")");
                 continue;
             }
 
