@@ -130,7 +130,7 @@ public class PageAdvertiseGF365 : PageTiny
 		if (PageWaiting.obj)
 			PageMgr.RemoveTop( PageWaiting.obj );
 
-		if (_game_reg_id.Length > 0)
+		if (_game_reg_id.Length > 0 && _game_reg_id != "none")
 			_show_join_msg_box (_game_reg_id);
 	}
 
