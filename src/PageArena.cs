@@ -313,8 +313,9 @@ public class PageArena : PageMgr
                 }
             }
             // Average battle score per enemy team, using integer division: 3 teams with 9000 total
-            // give "3000". An enemy with no teams makes the divisor 0 and throws.
-            int nAtk = nTotalAtk / Mathf.CeilToInt(listInfo[i].m_dictUnitInfo.Count);
+            // give "3000". An enemy with no teams shows 0.
+            int nTeamCnt = Mathf.CeilToInt(listInfo[i].m_dictUnitInfo.Count);
+            int nAtk = nTeamCnt > 0 ? nTotalAtk / nTeamCnt : 0;
             listEnemy[i].atk.text = nAtk.ToString();
 
             // Panels are reused on each refresh, so old click handlers are removed first to keep
