@@ -137,7 +137,7 @@ public class PageArenaAuto : PageTiny
 
     public void ArenaAutoStart()
     {
-        // useCubicVal is never assigned here, so this check compares against 0.
+        // useCubicVal holds the price computed for the selected play count.
         if (Info.jAccountInfo.m_nCubic < useCubicVal)
         {
             PageMgr.AddSystemMessage("UI0179");
@@ -160,6 +160,7 @@ public class PageArenaAuto : PageTiny
 
         int Price = 0;
         int iPayNum = 0;
+        useCubicVal = 0;
         byte Num = Info.jAccountInfo.m_byBuyArenaPlayCnt;
         for (int i = 0; i < pos; i++)
         {
@@ -198,6 +199,7 @@ public class PageArenaAuto : PageTiny
             m_txtCount.text += " <color='#00dd00'>(" + STR.Get("UI0727") + ")</color>";
         else
             m_txtCount.text += " <color='#dd66ff'>(" + STR.Get("UI1831", Price.ToString()) + ")</color>";
+        useCubicVal = Price;
 
         // Expected reward is the default reward for the current rank times the number of plays.
         // Rank changes during the battles are not reflected.
