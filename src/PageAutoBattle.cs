@@ -334,7 +334,7 @@ public class PageAutoBattle : Page
         }
 
 		// 찾은 매칭 상대
-		if (enemyInfo.m_nAccountUID == -1)
+		if (enemyInfo == null || enemyInfo.m_nAccountUID == -1)
 		{
 			AutoBattleCancel(STR.Get("UI0800"), true);
 			yield break;
