@@ -2263,7 +2263,8 @@ public class PageBattleTitle : Page
 					btnCommand[0].gameObject.SetActive(true);
 
 					// In Lenus auto battle the first button gets an enabler and a different label.
-					if (Info.autoBattleInfo.m_eType == EContentType.eLenus && Info.autoBattleInfo.m_bAuto)
+					if (Info.autoBattleInfo.m_eType == EContentType.eLenus && Info.autoBattleInfo.m_bAuto &&
+						btnCommand[0].GetComponent<UIEnabler>() == null)
 					{
 						// #1914
 						btnCommand[0].gameObject.AddComponent<UIEnabler>();
