@@ -105,8 +105,8 @@ public class PageDwarvenMine : PageMgr {
                                                                         16);
 
             var elt = go.GetComponent<GatherTeamElt>();
-            // Every element gets the total count, not its own position.
-            elt.index = nTotalCnt;
+            // Every element gets its own position.
+            elt.index = i;
             m_listGatherTeam.Add(elt);
             // After the loop this holds the right edge of the last slot plus 5, which is used as
             // the content width.
