@@ -377,6 +377,8 @@ public class PageEquipCustomUpg : PageTiny
             if (iHaveConsume < nNext)
                 break;
 
+            if (UpgEnchantLevel >= Info.Statics.m_sEnchantMaxLevel)
+                break;
             ++UpgEnchantLevel;
         }
 
@@ -418,7 +420,9 @@ public class PageEquipCustomUpg : PageTiny
                 case PageItemUpgrade.EUpgradeType.eSmelt:
                     // The smelt path sends only the projection for the selected grade; the enchant
                     // path sends the whole table plus the start level and the target level.
-                    PageUnitInfo.obj.OneClickAllEquipSmelting(m_dictUpgradeEquipInfo[(byte)scScrollBar.GetScrollMinMaxValue()]);
+                    EquipUpgradeInfo smeltInfo;
+                    if (m_dictUpgradeEquipInfo.TryGetValue((byte)scScrollBar.GetScrollMinMaxValue(), out smeltInfo))
+                        PageUnitInfo.obj.OneClickAllEquipSmelting(smeltInfo);
                     break;
 
                 case PageItemUpgrade.EUpgradeType.eEnchant:
@@ -621,7 +625,8 @@ public class PageEquipCustomUpg : PageTiny
             // that was recorded.
             if (total == 0 && matchTotal == 0)
             {
-                --iBaseUpgGrade;
+                if (iBaseUpgGrade > 0)
+                    --iBaseUpgGrade;
                 break;
             }
             // Above the starting grade, advancing needs at least one grade-up that can be paid
