@@ -516,7 +516,10 @@ public class PageEternityForest : PageMgr {
 
 			// Enemy level is the account level plus the grade's revise value, capped at the max
 			// level; exp is set one below that level's max.
-			nUnitLv		+= jInfo.m_sReviseLv;
+			if ( jInfo != null ) {
+			
+				nUnitLv		+= jInfo.m_sReviseLv;
+			}
 
 			if ( nUnitLv > Info.Unit.GetMaxLevel() ) {
 			
