@@ -69,9 +69,8 @@ public class PageEventBuyCubicRepeat : PageTiny
     {
         JMicroChargeEventInfo eventInfo = EventInfo;
         int curCubic = Mathf.Max(0, eventInfo.m_nRemainCubic);
-        // An m_nCost of 0 gives a division by zero here; as float this produces NaN or infinity,
-        // and the integer division below would throw.
-        float percent = Mathf.Clamp01((float)curCubic / (float)eventInfo.m_nCost);
+        // An m_nCost of 0 (info not yet received) leaves the gauge empty and the count at zero.
+        float percent = eventInfo.m_nCost > 0 ? Mathf.Clamp01((float)curCubic / (float)eventInfo.m_nCost) : 0f;
 
         txtSubTitle.text = STR.Get("UI2276", eventInfo.m_nCost.ToString());
         txtOpenCount.text = STR.Get("UI2280", eventInfo.m_nTimes.ToString());
@@ -83,7 +82,7 @@ public class PageEventBuyCubicRepeat : PageTiny
         // Shown when m_nTimes ends in 9, e.g. 9 or 19.
         txtDoubleChance.gameObject.SetActive(eventInfo.m_nTimes % 10 == 9);
         // UI Update!
-        int enableCount = curCubic / eventInfo.m_nCost;
+        int enableCount = eventInfo.m_nCost > 0 ? curCubic / eventInfo.m_nCost : 0;
         btnCharge.gameObject.SetActive(curCubic < eventInfo.m_nCost);
         btnReward.gameObject.SetActive(curCubic >= eventInfo.m_nCost);
         txtRewardCount.text = STR.Get("UI2282") + " " + ((enableCount > 1) ? " X" + enableCount.ToString() : string.Empty);
