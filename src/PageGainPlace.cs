@@ -33,6 +33,7 @@ public class PageGainPlace : PageTiny
     ERandomBoxRewardType eType;
 	Dictionary<short, JDictDungeonInfo> m_dictGain = new Dictionary<short, JDictDungeonInfo>();
 	List<GainElt> listGain = new List<GainElt>();
+	List<GameObject> listUnitSlot = new List<GameObject>();
 
 	short sGainID = -1;
 
@@ -279,7 +280,7 @@ public class PageGainPlace : PageTiny
             userGain = listGain[i];
             // Pooled rows beyond the current sources are hidden; userY follows only the visible
             // rows.
-            if (!(m_dictGain.ContainsKey(userGain.m_sDunID) || dictShopGain.ContainsKey(userGain.m_byShopID)))
+            if (i >= m_dictGain.Count + dictShopGain.Count)
             {
                 userGain.gameObject.SetActive(false);
                 continue;
@@ -291,15 +292,21 @@ public class PageGainPlace : PageTiny
             userY = tr.anchoredPosition.y - tr.rect.height * 0.5f - 10.0f;
         }
 
-        // With no dungeon source the unit section starts at a fixed -156, even when shop rows
-        // exist.
+        // With no dungeon source the unit section starts no higher than -156, and lower when shop
+        // rows need the room.
         if (m_dictGain.Count < 1)
-            userY = -156.0f;
+            userY = Mathf.Min(userY, -156.0f);
 
         // 착용 가능 유닛
         List<short> listEquipableUnitID = new List<short>();
         Info.GetEquipableUnit(sGainID, ref listEquipableUnitID);
         trUnitDeco.gameObject.SetActive(isEquipable && listEquipableUnitID.Count > 0);
+        for (int i = 0; i < listUnitSlot.Count; i++)
+        {
+            if (listUnitSlot[i] != null)
+                Destroy(listUnitSlot[i]);
+        }
+        listUnitSlot.Clear();
 
         if (isEquipable)
         {
@@ -316,8 +323,9 @@ public class PageGainPlace : PageTiny
             // 착용 가능 유닛
             for (int i = 0; i < listEquipableUnitID.Count; i++)
             {
-                // Unit slots are created on every refresh and never pooled or removed here.
+                // Unit slots are created on every refresh; the previous ones are destroyed above.
                 elt = Instantiate(UIContainer.single.Get("DynamicSlot")) as GameObject;
+                listUnitSlot.Add(elt);
                 elt.name = "Unit" + i.ToString();
                 RectTransform tr = (RectTransform)elt.transform;
                 tr.SetParent(trGainScrollRect);
