@@ -99,9 +99,9 @@ public class PageGuildWarPVPEnemyInfo : PageTiny {
             ContainerSys.SoundContainer.single.Play("count", 1f, false);
             m_txtCountDown.text = str;
         }
-        // StartBattle runs once, since after this m_remainSec stays at or below 0 and is never
-        // again different from the value read.
+        // StartBattle runs once, since the deadline is cleared here and the countdown switched off.
         if (remainSec <= 0) {
+            m_timeStartTo = 0f;
             StartBattle();
             return;
         }
