@@ -29,7 +29,7 @@ public class PageGuildWarPVPUserInfo : PagePVPUserInfo
         base.Start();
 
         // If SetUserInfo already ran before Start, the slots are not filled a second time.
-        if (!set_user)
+        if (!set_user && Info.GuildWarManager.ownUser != null)
             _set_prepare_slot();
     }
 
