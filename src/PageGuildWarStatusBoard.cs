@@ -102,10 +102,11 @@ public class PageGuildWarStatusBoard : PageTiny {
 
     void _sort_list( List<JClass.JGuildWarStatusBoard> listInfo ) {
         listInfo.Sort(delegate(JClass.JGuildWarStatusBoard x, JClass.JGuildWarStatusBoard y) {
-            // Job 3 entries are pushed toward the front; this returns -1 for both argument orders,
-            // so the comparison is inconsistent and the resulting order is not fixed.
-            if (x.m_byJob == 3 || y.m_byJob == 3)
+            // Job 3 entries are pushed toward the front.
+            if (x.m_byJob == 3 && y.m_byJob != 3)
                 return -1;
+            if (y.m_byJob == 3 && x.m_byJob != 3)
+                return 1;
 
             // Otherwise: more wins first, then more conquest.
             if (x.m_sBattleWinCnt > y.m_sBattleWinCnt)
