@@ -215,6 +215,8 @@ public class PageHeltantDefDunInfo : PageTiny {
 
 
 		// 몬스터 정보
+		for( int i = 0; i < monSlot.Length; ++i )
+			monSlot[i].gameObject.SetActive( false );
 		bool bMonAbleArea = true;
 		// 점령한 유저,  (NPC Zone이고 등급이 1인 적진 기지 아님!)
 		if( jInfo.m_bUserArea == true ) {
@@ -235,7 +237,7 @@ public class PageHeltantDefDunInfo : PageTiny {
 
 		textEmptyMon.gameObject.SetActive( bMonAbleArea == false );
 		for( int i = 0; i < monSlot.Length; ++i )
-			monSlot[i].gameObject.SetActive( bMonAbleArea == true );
+			monSlot[i].gameObject.SetActive( monSlot[i].gameObject.activeSelf && bMonAbleArea == true );
 
 		textUserList.gameObject.SetActive( false );
 
@@ -368,7 +370,7 @@ public class PageHeltantDefDunInfo : PageTiny {
 
 
 	private void _set_mon_info( List<JShort> listMonGroupID ) {
-		// An empty list leaves the slots as they were from the previous zone.
+		// An empty list leaves all slots hidden.
 		if( listMonGroupID.Count == 0 )	return;
 
 		List<short> listMonID	= new List<short>();
