@@ -463,7 +463,7 @@ public class PageHome : PageMgr
 
 					// Servers above MaxServer are left out of the player's list but still count
 					// toward maxServerForAdmin, so admin accounts can see every server.
-					if( jInfo.DBIdx <= sMaxServer ) 
+					if( sMaxServer <= 0 || jInfo.DBIdx <= sMaxServer ) 
 					{
 						listServer.Add( jInfo );
 					}
