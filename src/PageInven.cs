@@ -480,10 +480,10 @@ public class PageInven : PageTiny
             makeItemCnt = minCnt;
         }
 
-        // With a times limit, crafting all uses the remaining allowance in place of the
+        // With a times limit, crafting all is capped by the remaining allowance as well as the
         // material-based count.
         if (bAllMaking && curMakingDict.m_byTimesLimitType != (byte)JDict.MakingTimesLimitType.eNone)
-            makeItemCnt = maxCnt;
+            makeItemCnt = Mathf.Min(makeItemCnt, maxCnt);
 
         // A count of zero ends here without a prompt.
         if (0 == makeItemCnt)
