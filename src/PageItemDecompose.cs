@@ -260,6 +260,7 @@ public class PageItemDecompose : PageTiny
             listResult.RemoveRange(0, rangeMax);
 
             yield return StartCoroutine(_show_result_task(listResultTask));
+            nJackpotShowIdx -= rangeMax;
         }
 
         // After a decompose-all the button stays disabled.
