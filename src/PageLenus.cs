@@ -98,6 +98,7 @@ public class PageLenus : PageMgr
     private GameObject m_objPracticeInfo;
     private Text m_txtHPRatioVal;
     private GaugeScrollBar m_scHPRatio;
+    private bool m_bPracticeLoaded;
 
     private ETabType m_curTabType;
     private ETabPlayType m_curRightTabType;
@@ -1005,11 +1006,13 @@ public class PageLenus : PageMgr
     }
 
     /// <summary>
-    /// This runs from OnDestroy, so the slider choice is kept across visits even when the Practice
-    /// tab was never opened.
+    /// This runs from OnDestroy, so the slider choice is kept across visits. Nothing is saved when
+    /// the Practice tab was never opened.
     /// </summary>
     private void _save_pratice_hp_ratio()
     {
+        if (!m_bPracticeLoaded)
+            return;
         Info.fAIPVPHpRatio = m_scHPRatio.GetScrollValue();
         PlayerPrefs.SetFloat(PRACTICE_AI_HP_RATIO_KEY, m_scHPRatio.GetScrollValue());
         PlayerPrefs.SetFloat(PRACTICE_AI_HP_BAR_VALUE_KEY, m_scHPRatio.GetScrollBarValue());
@@ -1026,6 +1029,7 @@ public class PageLenus : PageMgr
         Info.fAIPVPHpRatio = hpRatio;
         m_tgAI[ratesenior].isOn = true;
         m_scHPRatio.OnValueChanged(hpValue);
+        m_bPracticeLoaded = true;
     }
     #endregion
     
