@@ -576,8 +576,8 @@ public abstract partial class PageMgr : Page
 		{
 			Transform new_parent = pageCanvas.transform;
 			Transform fixed_parent = focusedCanvas.transform;
-			for (int i = 0; i < new_parent.childCount; i++)
-				new_parent.GetChild(i).parent = fixed_parent;
+			while (new_parent.childCount > 0)
+				new_parent.GetChild(0).parent = fixed_parent;
 			Destroy(new_parent.gameObject);
 		}
 		else
