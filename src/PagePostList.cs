@@ -230,6 +230,8 @@ public class PagePostList : PageTiny
 	{
 		m_nCurPostUID = infoPost.m_nPostUID;
 		m_textTitle.text = STR.Get("UI0181");
+		m_textSender.text = string.Empty;
+		m_textContent.text = string.Empty;
 		if (infoPost.m_byPostTitle != 0)
 		{
 			JDict.JDictPostStrings dictStr = Info.Reward.GetRewardPostString((JDict.EPostTitle)infoPost.m_byPostTitle);
