@@ -125,7 +125,7 @@ public class PageQuestList : PageTiny
 			JQuestInfo		JQuestInfo = pair.Value;
 
 			// 획득 퀘스트라면 보상이 수령되지 않아도 리스트에서 제외.
-			if(pair.Key.m_byGoalType == 37 && pair.Value.m_byStep - pair.Value.m_byRewardStep <= 1)
+			if(pair.Key.m_byGoalType == 37 && (pair.Value == null || pair.Value.m_byStep - pair.Value.m_byRewardStep <= 1))
 				continue;
 			
 			// 애셋 로드 및 셋팅.
