@@ -817,6 +817,13 @@ public class PageRaid : PageMgr
 
 	public void RefreshTodayRaidIDs()
 	{
+		// Level objects from an earlier refresh are removed before the new ones are created.
+		foreach (Transform child in m_trSelectLvPanel)
+		{
+			if (child.name.StartsWith ("RaidLv"))
+				Destroy (child.gameObject);
+		}
+
 		// The array is sized to the full ID list. An ID with no raid info leaves its entry null.
 		m_objRaidLvs = new JRaidLvObj[todayRaidIDs.Count];
 		for (int i = 0; i < todayRaidIDs.Count; i++)
