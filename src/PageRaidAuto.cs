@@ -88,12 +88,11 @@ public class PageRaidAuto : PageTiny
         listReward.AddRange(infoRandom.m_listRandomBoxRewardInfo.ToArray());
         for (int i = 0; i < listRewardSlot.Count; ++i)
         {
-            // The first row with no reward is hidden and the loop stops there. Any rows after it
-            // are left in their current state.
+            // Every row with no reward is hidden.
             if (i >= listReward.Count)
             {
                 listRewardSlot[i].transform.parent.gameObject.SetActive(false);
-                break;
+                continue;
             }
 
             ERandomBoxRewardType byRewardType = (ERandomBoxRewardType)listReward[i].m_byRewardType;
