@@ -133,12 +133,11 @@ public class PageRaidMatchingInfo : PageTinyCountdown
     {
         for (int i = 0; i < m_raidUsers.Length; ++i)
         {
-            // The first empty position is hidden and the loop stops, so any rows after it keep
-            // their state from the prefab.
+            // Every empty position is hidden.
             if (i >= Info.raidUsers.Count)
             {
                 m_raidUsers[i].SetUI(null);
-                break;
+                continue;
             }
 
             m_raidUsers[i].SetUI(Info.raidUsers[i]);
