@@ -257,9 +257,10 @@ public class PageRanking : PageTiny
     }
 
     rtCategoryList.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, originRectHeight + size);
-    // Scrolls so the selected entry's share of the list is shown. With a single entry this divides
-    // by zero.
-    srCateogry.verticalNormalizedPosition = 1F - ((float)pos / (float)(listMainElt.Count - 1));
+    // Scrolls so the selected entry's share of the list is shown. With a single entry or no
+    // selection the scroll position is left as it is.
+    if (pos >= 0 && listMainElt.Count > 1)
+      srCateogry.verticalNormalizedPosition = 1F - ((float)pos / (float)(listMainElt.Count - 1));
   }
 
   // 서버에서 요청한 정보를 셋팅한다
