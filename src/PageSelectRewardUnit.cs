@@ -65,10 +65,13 @@ public class PageSelectRewardUnit : PageTiny
 			var unitID = rewards[i].m_sRewardID;
 
 			var unit = Info.Unit.GetUnit(unitID);
-			// Skipped units leave a gap in the UI slots, but listUnit is packed, so later toggles
-			// map to the wrong listUnit entry; rewards must not outnumber names, cnts and imgs.
+			// Skipped units leave a gap in the UI slots and a -1 placeholder in listUnit, so toggles
+			// stay aligned with listUnit; rewards must not outnumber names, cnts and imgs.
 			if (unit == null)
+			{
+				listUnit.Add(-1);
 				continue;
+			}
 
 			names[i].text = unit.m_strName;
 			cnts[i].text = "x" + rewards[i].m_nMaxCnt.ToString();
