@@ -52,8 +52,8 @@ public class PageSendGuildGift : PageTiny
 
 		textRemainDesc = Smart.CHILD<Text>("RemainCnt");
 		btnSend = Smart.CHILD<Button>("BtnSend");
-		// SetInfo adds a listener each call; listeners clear only here in Awake, so calling
-		// SetInfo again stacks another send.
+		// SetInfo clears and re-adds the send listener each call, so only the latest
+		// recipient is sent to.
 		btnSend.onClick.RemoveAllListeners();
 
 		Smart.OUT();
@@ -80,6 +80,7 @@ public class PageSendGuildGift : PageTiny
 		slot[1].SetBtnEnable(false);
 		slot[1].SetUnitIcon(sUnitID);
 
+		btnSend.onClick.RemoveAllListeners();
 		btnSend.onClick.AddListener(() =>
 		{
 			SendGift(nAccountUID);
