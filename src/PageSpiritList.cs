@@ -463,7 +463,7 @@ public class PageSpiritList : PageTiny
                             {
                                // Rare: after its row of children, return to the node's column and
                                // drop one row.
-                               nextMaxPosX -= ((ELT_SIZE + POS_GAP_X) * pair.Value.m_listChildID.Count) + (ELT_SIZE + POS_GAP_GRADE);
+                               nextMaxPosX -= ((ELT_SIZE + POS_GAP_X) * pair.Value.m_listChildID.Count) + (pair.Value.m_listChildID.Count > 0 ? (ELT_SIZE + POS_GAP_GRADE) : 0.0f);
                                nextMaxPosY = rt.anchoredPosition.y - (rt.rect.height + POS_GAP_Y);
                             }
                         }
