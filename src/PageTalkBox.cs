@@ -1144,6 +1144,12 @@ public partial class PageTalkBox : PageTiny
         // a click could never end, so the following waits are skipped and the method returns.
         if (!tutorialTag.gameObject.activeSelf)
         {
+            targetRaycaster.enabled = targetRaycasterEnable;
+            curtain.EndCurtain(0.2f);
+            shadowColorAnim.ChangeColor(new Color(0f, 0f, 0f, 0.5f), 0.2f, false);
+            if (enableSkip)
+                _set_skip_button(true);
+
             bool waitEvent = true;
             while (waitEvent)
             {
