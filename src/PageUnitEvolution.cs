@@ -71,9 +71,9 @@ public class PageUnitEvolution : PageTiny {
 		// Leaving a screen that showed a newly gained skill switches the unit info page to its
 		// third toggle.
 		if (rtSkill.gameObject.activeSelf && PageUnitInfo.obj != null) PageUnitInfo.obj.ChangeToggle(2);
-		// After an awakening the toggle is switched unless the piece info page is open; this does
-		// not check that the unit info page exists.
-		if (m_eShowType == EShowType.eAwaken && PageUnitPieceInfo.obj == null) PageUnitInfo.obj.ChangeToggle(2);
+		// After an awakening the toggle is switched when the unit info page is open and the piece
+		// info page is not.
+		if (m_eShowType == EShowType.eAwaken && PageUnitPieceInfo.obj == null && PageUnitInfo.obj != null) PageUnitInfo.obj.ChangeToggle(2);
 	}
 
 	string _get_Title() {
