@@ -63,6 +63,8 @@ public class PageUnitPieceInfo : PageTiny
 	{
 		base.Start();
 		RefreshUnitInfo();
+		if (m_curUnit == null)
+			return;
 		_refresh_transcend_info();
 		RefreshAwakenInfo();
 	}
@@ -71,6 +73,8 @@ public class PageUnitPieceInfo : PageTiny
 	{
 		PageUnitList.obj.ChangeUnit(bNext, -1, Info.Unit.GetUnitMaxGrade());
 		RefreshUnitInfo();
+		if (m_curUnit == null)
+			return;
 		_refresh_transcend_info();
 		RefreshAwakenInfo();
 	}
@@ -88,6 +92,7 @@ public class PageUnitPieceInfo : PageTiny
 		var unitDic = Info.Unit.Get(m_curUnit.m_sUnitID);
 		if (unitDic == null)
 		{
+			m_curUnit = null;
 			PageMgr.RemoveTop(this);
 			return;
 		}
