@@ -480,17 +480,16 @@ public class QuestElt : MonoBehaviour
                 break;
 
             case EQuestGoalType.eDaily_HeltantDef_play_count:
-                // This branch removes the target page itself, unlike the others, which remove the
-                // quest list.
+                // Like the others, this branch removes the quest list.
                 if (PageHeltantDefence.obj != null)
-                    PageMgr.RemoveTop(PageHeltantDefence.obj);
+                    PageMgr.RemoveTop(PageQuestList.obj);
                 else
                     FenviDex.JNetClient.Obj.HeltantDefList_REQ();
                 break;
 
             case EQuestGoalType.eDaily_EternityForest_play_count:
                 if (PageEternityForest.obj != null)
-                    PageMgr.RemoveTop(PageEternityForest.obj);
+                    PageMgr.RemoveTop(PageQuestList.obj);
                 else
                     FenviDex.JNetClient.Obj.EternityForestList_REQ();
                 break;
