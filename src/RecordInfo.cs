@@ -110,8 +110,8 @@ public class RecordInfo
         return unit.GetNetCharUID();
     }
     /// <summary>
-    /// Reads fields in the order _ToStream writes them for the current version. Streams from
-    /// version 3 carry two extra floats after hpRatio_battleType that this reader does not consume.
+    /// Reads fields in the order _ToStream writes them for the stored version. Streams from
+    /// version 3 carry two extra floats after hpRatio_battleType that this reader skips.
     /// </summary>
     public void _FromStream(JEvtSys.JEventBuff buff)
     {
@@ -121,7 +121,13 @@ public class RecordInfo
         buff.Get(ref end_time);
         buff.Get(ref nickFriendly);
         buff.Get(ref nickEnemy);
-        buff.Get(ref hpRatio_battleType);
+        if (version >= 3)
+            buff.Get(ref hpRatio_battleType);
+        if (version == 3)
+        {
+            float unused = 0;
+            buff.Get(ref unused).Get(ref unused);
+        }
         buff.Get(ref heroes);
         buff.Get(ref enemies);
         // The unit count is one byte, so at most 255 units survive a round trip; a duplicate uid
