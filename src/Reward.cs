@@ -385,6 +385,7 @@ public class RewardEltChest : RewardElt
 
    void _update_items()
    {
+      if(!trGUI) return ;
       float subTime = Time.unscaledTime - timeToStart - TIME_START_ITEM;
       if(subTime < 0) return;
 
