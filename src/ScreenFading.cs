@@ -38,6 +38,7 @@ public class ScreenFading : MonoBehaviour
 
     public void FadeIn()
     {
+        StopAllCoroutines();
         StartCoroutine(Fading(true));
     }
 
