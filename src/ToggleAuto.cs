@@ -38,6 +38,8 @@ public class ToggleAuto : MonoBehaviour {
             if(anchoredPosition.y < 0f)
                 anchoredPosition.y = Mathf.Min(0f, anchoredPosition.y + Time.unscaledDeltaTime * 200f);
         }
+
+        rt.anchoredPosition = anchoredPosition;
     }
 
     float elapsed;
