@@ -23,8 +23,8 @@ public class Tooltip : TooltipBase
     int originalFontSize;
     Color originalColor;
     /// <summary>
-    /// String key for the countdown line; the currency overload changes it and ShowTooltip() does
-    /// not put it back.
+    /// String key for the countdown line; the currency overload changes it and ShowTooltip() puts
+    /// it back.
     /// </summary>
     string remainTimeTitle = "UI0445";
 
@@ -56,6 +56,7 @@ public class Tooltip : TooltipBase
         m_textName.fontSize = this.originalFontSize;
         m_textName.color    = this.originalColor;
         this.endTime        = -1f;
+        this.remainTimeTitle = "UI0445";
     }
 	
     protected override void SetPosition(Transform tran, AttachDir dir, bool showArrow = false, float maxSize = 620)
