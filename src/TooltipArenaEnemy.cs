@@ -52,7 +52,12 @@ public class TooltipArenaEnemy : TooltipBase{
 
 		for( int t=0; t<team.Length; t++ ) {
 			if( t >= jInfo.m_dictUnitInfo.Count ) {
-				break;
+				for( int u=0; u<team[t].listUnit.Count; u++ ) {
+					team[t].listUnit[u].Init();
+				}
+				team[t].team.text = "";
+				team[t].atk.text = "";
+				continue;
 			}
 			
 			bool bVisible = false;
