@@ -242,6 +242,10 @@ public class UIUnitHPFrame : MonoBehaviour {
 		m_onAnimatingHP = false;
 		yield break;
 	}
+	private void OnDisable() {
+		// Deactivation stops running coroutines, so the animation flag is cleared here.
+		m_onAnimatingHP = false;
+	}
 	private void SetHPSizeWithCurrentAnchor(float rate) {
 		// Negative rates are clamped so the bar never gets a negative width.
 		rate = Mathf.Max(0, rate);
