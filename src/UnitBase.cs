@@ -238,9 +238,12 @@ public class UnitBase : MonoBehaviour
 
             foreach (Material m in smr.materials)
             {
-                // A null material is logged and then still read, so its shader access follows.
+                // A null material is logged and then skipped.
                 if (m == null)
+                {
                     Debug.LogError("Can not found Material " + this.name + "(" + smr.name + ")");
+                    continue;
+                }
 
                 if (m.shader == null)
                     continue;
@@ -308,10 +311,9 @@ public class UnitBase : MonoBehaviour
         if (info.m_jActionInfo.heavy == true && timeToTwinkle > 0.15f)
             timeToTwinkle = 0.15f;
 
-        twinkle = timeToTwinkle;
-
         if (gameObject.activeSelf == true)
         {
+            twinkle = timeToTwinkle;
             if (isTwinklingNow != true)
             {
 	            _set_shader_col("_Color", colBright);
