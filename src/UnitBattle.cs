@@ -137,6 +137,7 @@ public class UnitBattle : UnitBase
     private float aiAttackRange = 2f;
     // When the time passed since last action after cool down as much as is largerThen this, do any damn attack.
     private float aiCoolNor = 0f;
+    private int cntActive = 0;
     private float aiTimeLastNor = 0f;
     private float aiCoolAvoid = 0f;
     private float aiCoolDefence = 0f;
@@ -511,7 +512,7 @@ public class UnitBattle : UnitBase
             update_ai_state[(int)AIState.Puppet] = new OnState(AIStatePuppet);
         }
 
-        int cntActive = 0;
+        cntActive = 0;
         for (int i = 0; i < info.m_listSkill.Count; i++)
         {
             DictSkillInfo infoSkill = Info.Skill.Get((short)info.m_listSkill[i]);
@@ -520,12 +521,7 @@ public class UnitBattle : UnitBase
                 cntActive++;
             }
         }
-        // Units with at most one active skill rely on normal attacks, so the normal cooldown is
-        // cut to 60%.
-        if (cntActive <= 1)
-        {
-            aiCoolNor *= 0.6f;
-        }
+        SetAICooltime(3);
 
         // Backdates the last normal attack so the first one comes sooner. Each cooldown gets its
         // own random 0.85 to 1.15 factor so units do not act in step.
@@ -619,6 +615,12 @@ public class UnitBattle : UnitBase
                     }
                     break;
             }
+        }
+        // Units with at most one active skill rely on normal attacks, so the normal cooldown is
+        // cut to 60%.
+        if (cntActive <= 1)
+        {
+            aiCoolNor *= 0.6f;
         }
     }
 
@@ -2579,7 +2581,7 @@ public class UnitBattle : UnitBase
 
                 posMoveTo = grid.GetPointToFinal(GetPos(), posMoveToFinal, radiusRoad);
 
-                StartMoveTo(posMoveTo);
+                StartMoveTo(posMoveTo, funcArrived);
             }
             else
             {
