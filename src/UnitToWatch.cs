@@ -286,10 +286,11 @@ public class UnitToWatch
         }
         if ((chunk & chunk_time_sync) != 0)
             p.Put(elapsed10X);
-        // The dictionary lookup overwrites this default, setting it to zero when the UID has no
-        // entry.
+        // The dictionary lookup replaces this default only when the UID has an entry.
         byte ping = FenviDex.JP2PClient.MAX_PING_MS;
-        Watcher.dicPing.TryGetValue(uidByNet, out ping);
+        byte knownPing;
+        if (Watcher.dicPing.TryGetValue(uidByNet, out knownPing))
+            ping = knownPing;
         p.Put(ping);
 
         if (chunk == 0)
