@@ -101,6 +101,7 @@ public class VoiceChatPlayer : MonoBehaviour
         }
     }
 	Queue<List<byte>> queueVoice = new Queue<List<byte>>();
+	readonly object lockVoice = new object();
 
 	void registerVoice(int _freqeuncy, int _sampleSize)
 	{
@@ -124,6 +125,8 @@ public class VoiceChatPlayer : MonoBehaviour
 
 	void init()
 	{
+		lock (lockVoice)
+		{
 		playSamplePos = 0;
 		System.Array.Clear(buf, 0, buf.Length);
 		posReadTotal = 0;
@@ -136,6 +139,7 @@ public class VoiceChatPlayer : MonoBehaviour
 		// clipping
 		isCalculatedNormalizeDecibel = false;
 		valueNormalizeDecibel = 0f;
+		}
 	}
 
 
@@ -151,6 +155,8 @@ public class VoiceChatPlayer : MonoBehaviour
 		}
 
 
+		lock (lockVoice)
+		{
 		int idxOff = 0;
 		if (0 < lengthBuf)
 		{
@@ -202,6 +208,7 @@ public class VoiceChatPlayer : MonoBehaviour
 				for (var i = idxOff; i < data.Length; i++)
 					data[i] = lastValue; // Do not fecth new samples. 
 		}
+		}
 	}
 
 
@@ -231,7 +238,8 @@ public class VoiceChatPlayer : MonoBehaviour
 		Info.reqPlayVoice(true);
 
 		delUpdatePlayBarProgress = null;
-		queueVoice.Clear();
+		lock (lockVoice)
+			queueVoice.Clear();
 	}
 
 	void _initAudioInfo(PresetEnum.ePreset _selectedPreset, eEncodeFrame _encodeFrame)
@@ -264,7 +272,8 @@ public class VoiceChatPlayer : MonoBehaviour
 
 	void saveVoice(List<byte> _voiceData)
 	{
-		queueVoice.Enqueue(_voiceData);
+		lock (lockVoice)
+			queueVoice.Enqueue(_voiceData);
 	}
 
 	public int totalVoiceChatSize = 0;
