@@ -279,7 +279,7 @@ public class VoiceChatRecorder : MonoBehaviour
 				break;
 			}
 
-			if (mic.isPossibleRead() == true)
+			while (IsActiveVoiceChat == true && mic.isPossibleRead() == true)
 			{
 				if (readData())
 				{
@@ -291,6 +291,8 @@ public class VoiceChatRecorder : MonoBehaviour
 						onTransmitting(buf);
 					}
 				}
+				else
+					break;
 			}
 			yield return null;
 		}
