@@ -95,7 +95,9 @@ public partial class World : MonoBehaviour
 				cam.intro_dist.x = BOSS_RAID_D0.y;
 			}
 			else {
-				cam.posStatic = raid_first_scene_hero[i-1].transform.position;
+				if (raid_first_scene_hero[i-1] != null) {
+					cam.posStatic = raid_first_scene_hero[i-1].transform.position;
+				}
 				cam.intro_euler_s = HERO_RAID_EE;
 				cam.intro_look_s = HERO_RAID_LE;
 				cam.intro_dist.x = HERO_RAID_D.y;
@@ -505,7 +507,7 @@ public partial class World : MonoBehaviour
             friendly_is_me = false;
         }
 
-        if (!friendly_is_me) {
+        if (!friendly_is_me && enemies[0] != null) {
             cam.SetTarget(enemies[0].transform, false);
         }
         else {
