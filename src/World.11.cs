@@ -86,7 +86,7 @@ public partial class World : MonoBehaviour
                 // Every unit on the side with an applied passive of level 1 or more gives its
                 // party effects to the incoming fighter. The state is not checked here, so benched
                 // and fallen units give them too.
-                if (ub.isPassiveApply == false || ub.passive_skill == null)
+                if (null == ub || ub.isPassiveApply == false || ub.passive_skill == null)
                 {
                     continue;
                 }
@@ -328,7 +328,7 @@ public partial class World : MonoBehaviour
                     case FieldEvent.Category.StartHero:
                         List<long> listParty = Info.partyList.GetPartyAsList();
                         // One slot per party member. A member without unit info leaves a null
-                        // slot, and the first slot becomes the main hero.
+                        // slot, and the first placed hero becomes the main hero.
                         heroes = new UnitBattle[listParty.Count];
                         for (int i = 0; i < listParty.Count; ++i)
                         {
@@ -352,8 +352,9 @@ public partial class World : MonoBehaviour
                             heroes[i].hp_prev_rate = fRemainHPRate;
                         }
 
-                        mainHero = heroes[0];
-                        cam.SetTarget(mainHero.transform);
+                        mainHero = System.Array.Find(heroes, h => null != h);
+                        if (null != mainHero)
+                            cam.SetTarget(mainHero.transform);
 
                         break;
                     case FieldEvent.Category.EnemyWait:
