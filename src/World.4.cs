@@ -31,8 +31,8 @@ public partial class World : MonoBehaviour
 
 			int idxWeak = 0;
 			int idxStrong = 0;
-			short[] weak = null;
-			short[] strong = null;
+			short[] weak = new short[0];
+			short[] strong = new short[0];
 			short bossAssistant = -1;
 			short boss = -1;
 
@@ -166,9 +166,10 @@ public partial class World : MonoBehaviour
 							}
 						}
 
-						// The camera follows the unit in the first hero slot.
-						mainHero = heroes [0];
-						cam.SetTarget (mainHero.transform, false);
+						// The camera follows the first hero that was placed.
+						mainHero = Array.Find (heroes, h => h != null);
+						if (mainHero != null)
+							cam.SetTarget (mainHero.transform, false);
 					}
 					break;
 				case FieldEvent.Category.EnemyWait:
