@@ -645,7 +645,7 @@ public partial class World : MonoBehaviour {
 
                     if(bFreezed)
                         painer.option |= Painer.option_freeze;
-                    else if(bDef) {
+                    else if(bDefMode) {
                         painer.option |= Painer.option_def;
                         if(a.state == UnitBattle.State.Bloking)
                             painer.option |= Painer.option_blocking;
