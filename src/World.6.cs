@@ -281,7 +281,7 @@ public partial class World : MonoBehaviour
 
             // These arrays and ids are reused across groups, so a group without a given type keeps
             // the previous group's value.
-            short[] weak = null, strong = null;
+            short[] weak = new short[0], strong = new short[0];
             short bossAssistant = -1, boss = -1;
 
             int max_wave = 0;
@@ -680,7 +680,7 @@ public partial class World : MonoBehaviour
             spriteMinimapBuff[i].gameObject.SetActive(true);
 
             // Units from die_for_finish spawn points get the red marker.
-            if (enemies[i].structMove)
+            if (enemies[i] != null && enemies[i].structMove)
             {
                 spriteMinimapBuff[i].sprite = TexContainer.single.GetSprite("MinimapBuffRed");
             }
