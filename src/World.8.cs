@@ -137,9 +137,9 @@ public partial class World : UnityEngine.MonoBehaviour {
 			case JDict.EDunType.eArena :
 			case JDict.EDunType.eSkirmish:
 				// 친선전
-				if(eDunType == JDict.EDunType.eSkirmish) {
+				if(tryCount == 0 && eDunType == JDict.EDunType.eSkirmish) {
 					Info.skirmishResult.AddResult(bSuccess);
-				} else {
+				} else if (tryCount == 0) {
 					Info.arenaResult.AddResult(bSuccess);
 				}
 
@@ -149,7 +149,7 @@ public partial class World : UnityEngine.MonoBehaviour {
 				int loseCount = (eDunType == JDict.EDunType.eSkirmish) ? Info.skirmishResult.loseCount : Info.arenaResult.loseCount;
 
 				// Watcher(Record) Handling
-				if (Watcher.record != null) {
+				if (tryCount == 0 && Watcher.record != null) {
 					JEvtSys.JEventBuff recordBuff = Watcher.record.End();
 					// Once the saved records are marked broken they stay broken, and later rounds
 					// are no longer saved.
@@ -314,14 +314,16 @@ public partial class World : UnityEngine.MonoBehaviour {
 					dicEnemyHP = Info.towerRemainHPEnemy;
 				}
 				else if (m_eWorldType == World.Type.TWR_Arena) {
-					Info.towerArenaResult.AddResult(bSuccess);
-					Info.towerArenaRemainTimeRate += PagePlay.obj.GetRemainTimeRate();
-					// Add throws if the same unit UID was already stored in an earlier round of
-					// the series.
-					foreach (var pair in dicHeroesHP)
-						Info.towerArenaRemainHP.Add(pair.Key, pair.Value);
-					foreach (var pair in dicEnemyHP)
-						Info.towerArenaRemainHPEnemy.Add(pair.Key, pair.Value);
+					if (tryCount == 0) {
+						Info.towerArenaResult.AddResult(bSuccess);
+						Info.towerArenaRemainTimeRate += PagePlay.obj.GetRemainTimeRate();
+						// Add throws if the same unit UID was already stored in an earlier round of
+						// the series.
+						foreach (var pair in dicHeroesHP)
+							Info.towerArenaRemainHP.Add(pair.Key, pair.Value);
+						foreach (var pair in dicEnemyHP)
+							Info.towerArenaRemainHPEnemy.Add(pair.Key, pair.Value);
+					}
 
 					if (PagePlayTeam.obj) PagePlayTeam.obj.SetWinCount();
 
@@ -379,6 +381,7 @@ public partial class World : UnityEngine.MonoBehaviour {
 				{
 					System.Collections.Generic.Dictionary<long, float> dicLettiHeroesHP = new System.Collections.Generic.Dictionary<long, float>();
 					foreach (UnitBattle u in heroes) {
+						if (u == null) continue;
 						dicLettiHeroesHP.Add(u.unitInfo.m_nUnitUID, u.GetCurHPRate());
 						// Heroes not already in the tag order are appended after it. UID -1 is
 						// left out of the compact list but kept in the HP table.
@@ -566,7 +569,7 @@ public partial class World : UnityEngine.MonoBehaviour {
 					FenviDex.JNetClient.Obj.CheckSendFailed(JEvtSys.EEventID.eAbyssFinish_REQ) ||
 					FenviDex.JNetClient.Obj.CheckSendFailed(JEvtSys.EEventID.eMineRobFinish_REQ) ||
 
-					FenviDex.JNetClient.Obj.CheckSendFailed(JEvtSys.EEventID.eDunHellFinish_ACK)	||
+					FenviDex.JNetClient.Obj.CheckSendFailed(JEvtSys.EEventID.eDunHellFinish_REQ)	||
 
 					FenviDex.JNetClient.Obj.CheckSendFailed(JEvtSys.EEventID.eTower_Floor_Finish_REQ) ||
 
@@ -601,8 +604,8 @@ public partial class World : UnityEngine.MonoBehaviour {
 			}
 
 			// The next attempt starts only after the box is closed. Each attempt runs the whole
-			// switch again, so every counter or list a case updates before sending is updated once
-			// per attempt.
+			// switch again; arena, skirmish and tower arena round results are stored on the first
+			// attempt only.
 			while (PageMsgBox.obj != null)
 				yield return null;
 
@@ -630,7 +633,7 @@ public partial class World : UnityEngine.MonoBehaviour {
 		System.Collections.Generic.List<byte> listAllRecord = new System.Collections.Generic.List<byte>();
 		if (Watcher.record != null) {
 			JEvtSys.JEventBuff buff = Watcher.record.End();
-			listAllRecord = buff.m_listBuff;
+			if (buff != null) listAllRecord = buff.m_listBuff;
 		}
 
 		// On a win the main hero's HP rate is sent, on a loss the first enemy's.
