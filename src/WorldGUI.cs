@@ -281,6 +281,7 @@ public class WorldGUI: MonoBehaviour
 			if (isInTwinkleMusic)
 			{
 				isInTwinkleMusic = false;
+				mustPsy = false;
 			}
 			else
 			{
@@ -310,6 +311,8 @@ public class WorldGUI: MonoBehaviour
 		unit.unitInfo = new JClass.JUnitInfo();
 		unit.unitInfo.m_sCostumeID = (JShort)idCostume;
 		custom_dist = unitInfo.m_fDistForWorldGUI;
+		custom_camPosY = 0f;
+		shadow.localPosition = originalShadowPos;
 
 		wind_time = 0f; wind_alpha = 0.8f;
 		// The two z angles are 180 degrees apart, which mirrors the wind direction.
