@@ -687,7 +687,7 @@ public partial class World : MonoBehaviour
 	
 								// Matched by unit ID rather than UID, and there is no break, so
 								// the last entry with the same ID wins.
-								if (listEnemy[i].m_sUnitID == s_unitInfo.m_sUnitID)
+								if (s_unitInfo != null && listEnemy[i].m_sUnitID == s_unitInfo.m_sUnitID)
 								{
 									enemies[i].hp_prev_rate = Info.jAbyssInfo.m_listAbyssUnitInfo[iHpInfo].GetHPRate();
 								}
@@ -1004,7 +1004,7 @@ public partial class World : MonoBehaviour
 		
 		foreach (UnitBattle hero in heroes)
 		{
-			if (hero.unitInfo.m_nUnitUID == uid)
+			if (hero != null && hero.unitInfo.m_nUnitUID == uid)
 			{
 				m_lettiArenaNextUnit = hero;
 				break;
