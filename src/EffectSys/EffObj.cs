@@ -147,7 +147,7 @@ namespace EffectSys
 			}
 			if (elt.HasAttribute("time_offset"))
 			{
-				this.timeOffset = float.Parse(elt.GetAttribute("time_offset"));
+				this.timeOffset = float.Parse(elt.GetAttribute("time_offset"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("parent"))
 			{
@@ -155,11 +155,11 @@ namespace EffectSys
 			}
 			if (elt.HasAttribute("delayed_remove"))
 			{
-				this.delayed_remove = float.Parse(elt.GetAttribute("delayed_remove"));
+				this.delayed_remove = float.Parse(elt.GetAttribute("delayed_remove"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("x"))
 			{
-				this.pos.x = float.Parse(elt.GetAttribute("x"));
+				this.pos.x = float.Parse(elt.GetAttribute("x"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("y"))
 			{
@@ -177,13 +177,13 @@ namespace EffectSys
 					}
 					else
 					{
-						this.pos.y = float.Parse(elt.GetAttribute("y"));
+						this.pos.y = float.Parse(elt.GetAttribute("y"), System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}
 			}
 			if (elt.HasAttribute("z"))
 			{
-				this.pos.z = float.Parse(elt.GetAttribute("z"));
+				this.pos.z = float.Parse(elt.GetAttribute("z"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			// Presence alone enables the flag; the attribute's value is ignored.
 			if (elt.HasAttribute("global_size"))
@@ -192,7 +192,7 @@ namespace EffectSys
 			}
 			if (elt.HasAttribute("size"))
 			{
-				this.size.x = float.Parse(elt.GetAttribute("size"));
+				this.size.x = float.Parse(elt.GetAttribute("size"), System.Globalization.CultureInfo.InvariantCulture);
 				this.size.y = this.size.x;
 				this.size.z = this.size.y;
 			}
@@ -200,32 +200,32 @@ namespace EffectSys
 			{
 				if (elt.HasAttribute("size_x"))
 				{
-					this.size.x = float.Parse(elt.GetAttribute("size_x"));
+					this.size.x = float.Parse(elt.GetAttribute("size_x"), System.Globalization.CultureInfo.InvariantCulture);
 				}
 				if (elt.HasAttribute("size_y"))
 				{
-					this.size.y = float.Parse(elt.GetAttribute("size_y"));
+					this.size.y = float.Parse(elt.GetAttribute("size_y"), System.Globalization.CultureInfo.InvariantCulture);
 				}
 				if (elt.HasAttribute("size_z"))
 				{
-					this.size.z = float.Parse(elt.GetAttribute("size_z"));
+					this.size.z = float.Parse(elt.GetAttribute("size_z"), System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 			if (elt.HasAttribute("rot_angle"))
 			{
-				float ang = float.Parse(elt.GetAttribute("rot_angle"));
+				float ang = float.Parse(elt.GetAttribute("rot_angle"), System.Globalization.CultureInfo.InvariantCulture);
 				Vector3 axis = Vector3.zero;
 				if (elt.HasAttribute("rot_axis_x"))
 				{
-					axis.x = float.Parse(elt.GetAttribute("rot_axis_x"));
+					axis.x = float.Parse(elt.GetAttribute("rot_axis_x"), System.Globalization.CultureInfo.InvariantCulture);
 				}
 				if (elt.HasAttribute("rot_axis_y"))
 				{
-					axis.y = float.Parse(elt.GetAttribute("rot_axis_y"));
+					axis.y = float.Parse(elt.GetAttribute("rot_axis_y"), System.Globalization.CultureInfo.InvariantCulture);
 				}
 				if (elt.HasAttribute("rot_axis_z"))
 				{
-					axis.z = float.Parse(elt.GetAttribute("rot_axis_z"));
+					axis.z = float.Parse(elt.GetAttribute("rot_axis_z"), System.Globalization.CultureInfo.InvariantCulture);
 				}
 				// A missing or all-zero axis cannot be normalized and stays zero.
 				axis.Normalize();
@@ -246,7 +246,7 @@ namespace EffectSys
 			{
 				if (elt.HasAttribute("color"))
 				{
-					this.col.r = float.Parse(elt.GetAttribute("color"));
+					this.col.r = float.Parse(elt.GetAttribute("color"), System.Globalization.CultureInfo.InvariantCulture);
 					this.col.g = this.col.r;
 					this.col.b = this.col.r;
 				}
@@ -254,15 +254,15 @@ namespace EffectSys
 				{
 					if (elt.HasAttribute("color_r"))
 					{
-						this.col.r = float.Parse(elt.GetAttribute("color_r"));
+						this.col.r = float.Parse(elt.GetAttribute("color_r"), System.Globalization.CultureInfo.InvariantCulture);
 					}
 					if (elt.HasAttribute("color_g"))
 					{
-						this.col.g = float.Parse(elt.GetAttribute("color_g"));
+						this.col.g = float.Parse(elt.GetAttribute("color_g"), System.Globalization.CultureInfo.InvariantCulture);
 					}
 					if (elt.HasAttribute("color_b"))
 					{
-						this.col.b = float.Parse(elt.GetAttribute("color_b"));
+						this.col.b = float.Parse(elt.GetAttribute("color_b"), System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}
 			}
@@ -270,7 +270,7 @@ namespace EffectSys
 			// named RGB.
 			if (elt.HasAttribute("color_a"))
 			{
-				this.col.a = float.Parse(elt.GetAttribute("color_a"));
+				this.col.a = float.Parse(elt.GetAttribute("color_a"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (this.parent.StartsWith("UnitRef"))
 			{
