@@ -35,11 +35,11 @@ namespace EffectSys
             }
             if (elt.HasAttribute("sec_tile_change"))
             {
-                sec_tile_change = float.Parse(elt.GetAttribute("sec_tile_change"));
+                sec_tile_change = float.Parse(elt.GetAttribute("sec_tile_change"), System.Globalization.CultureInfo.InvariantCulture);
             }
             if (elt.HasAttribute("width"))
             {
-                width = float.Parse(elt.GetAttribute("width"));
+                width = float.Parse(elt.GetAttribute("width"), System.Globalization.CultureInfo.InvariantCulture);
             }
             // Only presence matters here: width_end_zero="false" still turns the flag on.
             if (elt.HasAttribute("width_end_zero"))
@@ -48,7 +48,7 @@ namespace EffectSys
             }
             if (elt.HasAttribute("end_radius"))
             {
-                end_radius = float.Parse(elt.GetAttribute("end_radius"));
+                end_radius = float.Parse(elt.GetAttribute("end_radius"), System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
