@@ -23,12 +23,12 @@ namespace EffectSys
 			// As with planes, the align value is halved, so 1 becomes 0.5.
 			if (elt.HasAttribute("align_x"))
 			{
-				this.align.x = float.Parse(elt.GetAttribute("align_x"));
+				this.align.x = float.Parse(elt.GetAttribute("align_x"), System.Globalization.CultureInfo.InvariantCulture);
 				this.align.x *= 0.5f;
 			}
 			if (elt.HasAttribute("align_y"))
 			{
-				this.align.y = float.Parse(elt.GetAttribute("align_y"));
+				this.align.y = float.Parse(elt.GetAttribute("align_y"), System.Globalization.CultureInfo.InvariantCulture);
 				this.align.y *= 0.5f;
 			}
 		}
