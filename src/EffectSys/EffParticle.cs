@@ -45,7 +45,7 @@ namespace EffectSys
 			}
 			if (elt.HasAttribute("duration"))
 			{
-				this.duration = float.Parse(elt.GetAttribute("duration"));
+				this.duration = float.Parse(elt.GetAttribute("duration"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("duration_chaos"))
 			{
@@ -53,47 +53,47 @@ namespace EffectSys
 			}
 			if (elt.HasAttribute("grow"))
 			{
-				this.grow = float.Parse(elt.GetAttribute("grow"));
+				this.grow = float.Parse(elt.GetAttribute("grow"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("speed"))
 			{
-				this.speed = float.Parse(elt.GetAttribute("speed"));
+				this.speed = float.Parse(elt.GetAttribute("speed"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("damping"))
 			{
-				this.damping = float.Parse(elt.GetAttribute("damping"));
+				this.damping = float.Parse(elt.GetAttribute("damping"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("life"))
 			{
-				this.life = float.Parse(elt.GetAttribute("life"));
+				this.life = float.Parse(elt.GetAttribute("life"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("range"))
 			{
-				this.emitRange = float.Parse(elt.GetAttribute("range"));
+				this.emitRange = float.Parse(elt.GetAttribute("range"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("fadeout"))
 			{
-				this.fadeout = float.Parse(elt.GetAttribute("fadeout"));
+				this.fadeout = float.Parse(elt.GetAttribute("fadeout"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("stretch"))
 			{
-				this.stretch = float.Parse(elt.GetAttribute("stretch"));
+				this.stretch = float.Parse(elt.GetAttribute("stretch"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("velocity_x"))
 			{
-				this.velocity.x = float.Parse(elt.GetAttribute("velocity_x"));
+				this.velocity.x = float.Parse(elt.GetAttribute("velocity_x"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("velocity_y"))
 			{
-				this.velocity.y = float.Parse(elt.GetAttribute("velocity_y"));
+				this.velocity.y = float.Parse(elt.GetAttribute("velocity_y"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("velocity_z"))
 			{
-				this.velocity.z = float.Parse(elt.GetAttribute("velocity_z"));
+				this.velocity.z = float.Parse(elt.GetAttribute("velocity_z"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("velocity_angle"))
 			{
-				this.velocity_angle = float.Parse(elt.GetAttribute("velocity_angle"));
+				this.velocity_angle = float.Parse(elt.GetAttribute("velocity_angle"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (elt.HasAttribute("end_parent"))
 			{
