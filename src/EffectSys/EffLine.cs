@@ -32,12 +32,12 @@ namespace EffectSys
                 // The attribute holds a divisor, so the field stores its reciprocal:
                 // big_radian="4" gives 0.25. A value of 0 yields infinity rather than an
                 // exception.
-                big_radian = 1f / float.Parse(elt.GetAttribute("big_radian"));
+                big_radian = 1f / float.Parse(elt.GetAttribute("big_radian"), System.Globalization.CultureInfo.InvariantCulture);
             }
             if (elt.HasAttribute("small_radian"))
             {
                 // Same reciprocal rule as big_radian: small_radian="2" stores 0.5.
-                small_radian = 1f / float.Parse(elt.GetAttribute("small_radian"));
+                small_radian = 1f / float.Parse(elt.GetAttribute("small_radian"), System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (elt.HasAttribute("tile_x"))
@@ -50,7 +50,7 @@ namespace EffectSys
             }
             if (elt.HasAttribute("sec_tile_change"))
             {
-                sec_tile_change = float.Parse(elt.GetAttribute("sec_tile_change"));
+                sec_tile_change = float.Parse(elt.GetAttribute("sec_tile_change"), System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
