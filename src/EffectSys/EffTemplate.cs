@@ -79,15 +79,15 @@ namespace EffectSys
                     Vector3 color = Vector3.one;
                     if (elt.HasAttribute("r"))
                     {
-                        color.x = float.Parse(elt.GetAttribute("r"));
+                        color.x = float.Parse(elt.GetAttribute("r"), System.Globalization.CultureInfo.InvariantCulture);
                     }
                     if (elt.HasAttribute("g"))
                     {
-                        color.y = float.Parse(elt.GetAttribute("g"));
+                        color.y = float.Parse(elt.GetAttribute("g"), System.Globalization.CultureInfo.InvariantCulture);
                     }
                     if (elt.HasAttribute("b"))
                     {
-                        color.z = float.Parse(elt.GetAttribute("b"));
+                        color.z = float.Parse(elt.GetAttribute("b"), System.Globalization.CultureInfo.InvariantCulture);
                     }
                     dicColor.Add(strName, color);
                     continue;
@@ -103,7 +103,7 @@ namespace EffectSys
                     }
 
 					// A Float_ element without a value attribute throws and aborts the template.
-					float val = float.Parse(elt.GetAttribute("value"));
+					float val = float.Parse(elt.GetAttribute("value"), System.Globalization.CultureInfo.InvariantCulture);
                     dicFloat.Add(strName, val);
                     continue;
                 }
