@@ -18,12 +18,12 @@ namespace EffectSys
 			// Halved, so an align value of 1 becomes a shift of 0.5, half the plane's size.
 			if (elt.HasAttribute("align_x"))
 			{
-				this.align.x = float.Parse(elt.GetAttribute("align_x"));
+				this.align.x = float.Parse(elt.GetAttribute("align_x"), System.Globalization.CultureInfo.InvariantCulture);
 				this.align.x *= 0.5f;
 			}
 			if (elt.HasAttribute("align_y"))
 			{
-				this.align.y = float.Parse(elt.GetAttribute("align_y"));
+				this.align.y = float.Parse(elt.GetAttribute("align_y"), System.Globalization.CultureInfo.InvariantCulture);
 				this.align.y *= 0.5f;
 			}
 		}
