@@ -80,7 +80,7 @@ namespace EventSys
 					}
 				} else if (nameElement.StartsWith("Option")) {
 					if (element.HasAttribute("Range")) {
-						range = float.Parse(element.GetAttribute("Range"));
+						range = float.Parse(element.GetAttribute("Range"), System.Globalization.CultureInfo.InvariantCulture);
 					}
 				} else if (nameElement.StartsWith("TheEnd")) {
 					ended = true;
