@@ -16,7 +16,7 @@ public class BoundInfo
 	public BoundInfo(XmlElement elt)
 	{
 		bone		= elt.GetAttribute("bone");
-		radius		= float.Parse(elt.GetAttribute("radius"));
+		radius		= float.Parse(elt.GetAttribute("radius"), System.Globalization.CultureInfo.InvariantCulture);
 		// optional setting...
 		if(elt.HasAttribute("bone_ex"))		bone_ex	= elt.GetAttribute("bone_ex");
 		if(elt.HasAttribute("pos"))			pos		= Any.ReadStrVec3(elt.GetAttribute("pos"));
@@ -59,13 +59,13 @@ public class ActionUnitInfo
 	public void Read(XmlElement elt)
 	{
 		id			= elt.Name;
-		move		= float.Parse(elt.GetAttribute("move"));
+		move		= float.Parse(elt.GetAttribute("move"), System.Globalization.CultureInfo.InvariantCulture);
 		run			= move;
 		// optional setting...
-		if(elt.HasAttribute("run"))			run				= float.Parse(elt.GetAttribute("run"));
+		if(elt.HasAttribute("run"))			run				= float.Parse(elt.GetAttribute("run"), System.Globalization.CultureInfo.InvariantCulture);
 		if(elt.HasAttribute("max_atk"))		max_atk			= int.Parse(elt.GetAttribute("max_atk"));
 
-		if(elt.HasAttribute("ground"))		ground			= float.Parse(elt.GetAttribute("ground"));
+		if(elt.HasAttribute("ground"))		ground			= float.Parse(elt.GetAttribute("ground"), System.Globalization.CultureInfo.InvariantCulture);
 
 		// Presence alone sets these flags, so heavy="false" still sets true. On a reread, flags
 		// and optional fields left out keep their previous values.
