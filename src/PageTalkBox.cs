@@ -603,7 +603,7 @@ public partial class PageTalkBox : PageTiny
                     {
                         if (!fastTutorial)
                         {
-                            float maintain = string.IsNullOrEmpty(talkInfo.m_strParam) ? 0f : float.Parse(talkInfo.m_strParam);
+                            float maintain = string.IsNullOrEmpty(talkInfo.m_strParam) ? 0f : float.Parse(talkInfo.m_strParam, System.Globalization.CultureInfo.InvariantCulture);
                             yield return StartCoroutine(FlashingScreen(talkInfo.m_fParam, maintain));
                         }
                         break;
