@@ -33,6 +33,7 @@ public class OptionsTests
 			Assert.Equal(0, PlayerPrefs.GetInt("Option_Music"));
 			GameSession.Click(Game + "Music/Opt1");
 			Assert.True(music.isPlaying);
+			Assert.Equal(ContainerSys.MusicContainer.single.now, music.clip.name);
 
 			// A button's click sound is a one-shot clip while sound is on, and none is played while it is off.
 			GameSession.Click(Game + "Sound/Opt0");
