@@ -81,6 +81,8 @@ public class TowerTests
 			Adventure.Expect(() => PageTowerRank.obj != null, "PopupTowerRank");
 			GameSession.Click("PopupTowerRank/Board/BtnReward");
 			Adventure.Expect(() => PageContentsRewardList.obj != null && PageTowerRank.obj == null, "the tower's rewards");
+			// The rows are as wide as the rank-1 row's farthest reward column (the row's view is 760), the board 115 more.
+			Assert.True(PageContentsRewardList.obj.rtBoard.rect.width <= 760f + 115f);
 		}
 		finally
 		{
