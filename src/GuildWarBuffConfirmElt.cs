@@ -70,8 +70,8 @@ public class GuildWarBuffConfirmElt : MonoBehaviour
             val01 = (val01 * 0.95f) + (0.05f);
 
         // Subtracts the gauge's x inset twice, so the same margin is left at both ends.
-        float sizeX = val01 * ((RectTransform)(rtGauge.parent)).rect.width
-                    - (rtGauge.anchoredPosition.x * 2.0f);
+        float sizeX = val01 * (((RectTransform)(rtGauge.parent)).rect.width
+                    - (rtGauge.anchoredPosition.x * 2.0f));
 
         rtGauge.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal,
                                           sizeX);
