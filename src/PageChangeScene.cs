@@ -139,8 +139,8 @@ public class PageCarnivalReward : PageTiny
 		textGaugeVal.text = curVal.ToString() + " / " + maxVal.ToString();
 
 		// The fill width is the curVal/maxVal share of the frame minus the left inset on both
-		// sides. With a frame of 400, inset 5 and 50%, it is 190.
-		float gapWidth = (float)curVal / (float)maxVal * ((RectTransform)rtGauge.parent).rect.width - rtGauge.anchoredPosition.x * 2;
+		// sides. With a frame of 400, inset 5 and 50%, it is 195.
+		float gapWidth = (float)curVal / (float)maxVal * (((RectTransform)rtGauge.parent).rect.width - rtGauge.anchoredPosition.x * 2);
 		rtGauge.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, gapWidth);
 
 		StartCoroutine(_check_remain_time());
