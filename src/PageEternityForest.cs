@@ -272,7 +272,7 @@ public class PageEternityForest : PageMgr {
 		textGaugeVal.text	= count.ToString() + "/" + list.Count.ToString();
 		// The gauge inset appears on both sides, so twice its x offset is taken from the filled
 		// width.
-		float	width		= ( ratio * ( rtGauge.parent.GetComponent< RectTransform >().rect.width ) ) - ( rtGauge.anchoredPosition.x * 2f );
+		float	width		= ratio * ( rtGauge.parent.GetComponent< RectTransform >().rect.width - ( rtGauge.anchoredPosition.x * 2f ) );
 
 		rtGauge.SetSizeWithCurrentAnchors( RectTransform.Axis.Horizontal, width );
 	
