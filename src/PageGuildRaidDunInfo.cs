@@ -356,7 +356,7 @@ public class PageGuildRaidDunInfo : PageTiny
 
 		float nMaxBarWidth = ((RectTransform)rtGauge.parent).rect.width;
 		// The gauge's left inset is subtracted twice so the bar keeps equal margins on both sides.
-		float fBarWidth = hpRate * nMaxBarWidth - rtGauge.anchoredPosition.x * 2;
+		float fBarWidth = hpRate * (nMaxBarWidth - rtGauge.anchoredPosition.x * 2);
 		rtGauge.SetSizeWithCurrentAnchors(UnityEngine.RectTransform.Axis.Horizontal, fBarWidth);
 	}
 
