@@ -251,7 +251,7 @@ public class PageAnimMakingItem : PageTiny
 
         float fPercent = (float)(total_count + count) / (float)max_count;
         // Subtracts the left inset twice so the bar keeps an equal margin on both sides.
-        float _w = fPercent * rtGauge.parent.GetComponent<RectTransform>().rect.width - (rtGauge.anchoredPosition.x * 2);
+        float _w = fPercent * (rtGauge.parent.GetComponent<RectTransform>().rect.width - (rtGauge.anchoredPosition.x * 2));
         rtGauge.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _w);
     }
 
