@@ -232,7 +232,7 @@ public class PageSkirmish : PageMgr
 		float width = rate * teamInfo[0].gauge.parent.GetComponent<RectTransform>().rect.width;
 		// Removes the gauge's left inset from both sides so the fill keeps equal margins inside
 		// its frame.
-		width -= teamInfo[0].gauge.anchoredPosition.x * 2.0f;
+		width -= rate * teamInfo[0].gauge.anchoredPosition.x * 2.0f;
 		teamInfo[0].gauge.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
 		
 		teamInfo[0].starCnt.text = jInfo.m_sMyGuildStar.ToString() + " / " + total_right_star.ToString();
@@ -248,7 +248,7 @@ public class PageSkirmish : PageMgr
 		
 		rate = Mathf.Min((float)jInfo.m_sOtherGuildStar / (float)total_left_star, 1.0f);
 		width = rate * teamInfo[1].gauge.parent.GetComponent<RectTransform>().rect.width;
-		width -= teamInfo[1].gauge.anchoredPosition.x * 2.0f;
+		width -= rate * teamInfo[1].gauge.anchoredPosition.x * 2.0f;
 		teamInfo[1].gauge.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
 		
 		teamInfo[1].starCnt.text = jInfo.m_sOtherGuildStar.ToString() + " / " + total_left_star.ToString();
