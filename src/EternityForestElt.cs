@@ -69,7 +69,7 @@ public class EternityForestElt : MonoBehaviour
 		textGaugeVal.text = (remain * 100.0f).ToString("F1") + "%";
 		var tr = (RectTransform) rtGauge.parent;
 		// Subtracts the gauge's x offset on both sides so it stays inside its parent.
-		float gauge_width = remain * tr.rect.width - rtGauge.anchoredPosition.x*2;
+		float gauge_width = remain * (tr.rect.width - rtGauge.anchoredPosition.x*2);
 		rtGauge.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, gauge_width);
 	}
 
