@@ -89,6 +89,26 @@ public class DataTests
 		});
 	}
 
+	// A phone whose language writes decimals with a comma (German) reads the sheets' dotted cells as they are.
+	[Fact]
+	public void DecimalCellsReadTheSameOnACommaDecimalPhone()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			Load(new DictStatic(), statics =>
+			{
+				Assert.Equal(1.5f, (float)statics.m_fCriticalDamageRatio);	// xls.StaticInfo: CriticalDamageRatio 1.5
+				Assert.Equal(0.5f, statics.m_fGuildWarLoseRewardRate);	// GuildWarLoseRewardRate 0.5
+			});
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
 	[Fact]
 	public void InitCoreReadsTheServedCoreFileAndRefusesANewerVersionOrARepair()
 	{
