@@ -107,6 +107,15 @@ public class LenusTests
 	}
 
 	[Fact]
+	public void AVisitWithoutThePracticeTabKeepsThePracticeHPRatio()
+	{
+		Info.lenusRightTab = PageLenus.ETabPlayType.PVP;
+		Lobby.Enter("PVP", "Lenus", () => PageLenus.obj != null);
+		Lobby.Back();
+		Assert.True(Info.fAIPVPHpRatio >= 1f, "HP ratio " + Info.fAIPVPHpRatio);
+	}
+
+	[Fact]
 	public void TodaysHeroShowsTheUnitTheServerNamesAndItsBuff()
 	{
 		// A rival above puts the player second in his score league (the lobby took a rank inside the cut line for a rank league's name and threw).
