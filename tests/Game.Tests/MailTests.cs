@@ -49,6 +49,32 @@ public class MailTests
 	}
 
 	[Fact]
+	public void AGuildLetterOpenedAfterARankLetterShowsItsOwnText()
+	{
+		GameSession.EnsureAtGate();
+		lock (Accounts.Sync)
+		{
+			Account a = Popups.ServerAccount;
+			a.Posts.Clear();
+			Posts.Send(a, JDict.EPostTitle.eDailyRanking, "1", null);
+			Posts.Send(a, JDict.EPostTitle.eNone, "Raid at nine", null, "Master");
+		}
+		Popups.Open("PageGate/Menu/Mail", () => PagePostList.listPost != null && PagePostList.listPost.Count == 2 && GameSession.Screen().Contains("text " + ROW + "/Sender"));
+		try
+		{
+			bool guildFirst = GameSession.Screen().Contains("text " + ROW + "/Sender = \"Master\"");
+			GameSession.Click(guildFirst ? ROW.Replace("_0", "_1") : ROW);
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("text PopupPostList/PostContent/Title/Text = \"POST_TITLE_10\""), 10f), GameSession.Screen());
+			GameSession.Click(guildFirst ? ROW : ROW.Replace("_0", "_1"));
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("text PopupPostList/PostContent/Content/Text = \"Raid at nine\""), 10f), GameSession.Screen());
+		}
+		finally
+		{
+			Popups.CloseAll();
+		}
+	}
+
+	[Fact]
 	public void GuildMastersMailReachesEveryMemberAndIsRead()
 	{
 		GuildTests.LeaveGuild();
