@@ -709,7 +709,7 @@ public partial class World : MonoBehaviour
 						{
 							List<long> listParty = Info.partyList.GetPartyAsList(false);
 							// heroes follows the party list length. A null unit info leaves a null
-							// entry, and heroes[0] must not be null before it becomes mainHero.
+							// entry, and the first placed hero becomes mainHero.
 							heroes = new UnitBattle[ listParty.Count ];
 							
 							for(int i = 0; i < listParty.Count; ++i)
@@ -721,9 +721,10 @@ public partial class World : MonoBehaviour
 								heroes[i] = AddUnit( DBIdx, unitInfo, evt.transform, true, UnitBattle.ControlBy.User, Info.jAccountInfo.m_jGuildSkillInfo, Info.jAccountInfo.m_dictAccountSkill, dictUnitScore, Info.jAccountInfo.m_dictSpiritActive );
 								heroes[i].transform.position = pos_heroes[raidIdx];
 							}
-							mainHero = heroes[0];
+							mainHero = Array.Find( heroes, h => h != null );
 							raid_first_scene_hero[ raidIdx ] = mainHero;
-							cam.SetTarget(mainHero.transform, false);
+							if( mainHero != null )
+								cam.SetTarget(mainHero.transform, false);
 						}
 						else
 						{
