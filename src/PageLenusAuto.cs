@@ -118,6 +118,7 @@ public class PageLenusAuto : PageTiny
             txtCount.text += " <color='#00dd00'>(" + STR.Get("UI0727") + ")</color>";
         else
             txtCount.text += " <color='#dd66ff'>(" + STR.Get("UI1831", sum.ToString()) + ")</color>";
+        useCubicVal = sum;
 
 		JDictLenusLeagueCommon jLeague = Info.Reward.GetLenusLeague(Info.lenusMyRankInfo.m_byLeague, Info.lenusMyRankInfo.m_nRank);
 		int predPoint = 0;
@@ -156,7 +157,7 @@ public class PageLenusAuto : PageTiny
     
     public void LenusAutoStart()
     {
-        // useCubicVal is never assigned here, so this check compares against zero.
+        // useCubicVal holds the price computed for the selected play count.
         if (Info.jAccountInfo.m_nCubic < useCubicVal)
         {
             PageMgr.AddSystemMessage("UI0178", string.Empty, string.Empty, string.Empty);
