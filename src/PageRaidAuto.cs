@@ -165,6 +165,7 @@ public class PageRaidAuto : PageTiny
             txtCount.text += " <color='#00dd00'>(" + STR.Get("UI0727") + ")</color>";
         else
             txtCount.text += " <color='#dd66ff'>(" + STR.Get("UI1831", resetPrice.ToString()) + ")</color>";
+        useCubicVal = resetPrice;
 
         for (int i = 0; i < listRewardSlot.Count; ++i)
         {
@@ -211,8 +212,7 @@ public class PageRaidAuto : PageTiny
 
     public void RaidAutoStart()
     {
-        // useCubicVal is only ever set to 0 here, so with a non-negative balance this check does
-        // not block.
+        // useCubicVal holds the price computed for the selected play count.
         if (Info.jAccountInfo.m_nCubic < useCubicVal)
         {
             PageMgr.AddSystemMessage("UI0178", string.Empty, string.Empty, string.Empty);
