@@ -232,6 +232,45 @@ public class ItemsTests
 			Popups.CloseAll();
 		}
 	}
+	// Make all on recipe 2 (twice a day; five exp potions and 500 gold each) with potions for one: one is made.
+	[Fact]
+	public void MakeAllUnderATimesLimitMakesWhatTheMaterialsAllow()
+	{
+		GameSession.EnsureAtGate();
+		int potions = Potions(), gold;
+		lock (Accounts.Sync)
+			gold = Popups.ServerAccount.Data.m_nGold;
+		Action<int, int> set = (p, g) =>
+		{
+			lock (Accounts.Sync)
+				foreach (JAccountInfo d in new[] { Info.jAccountInfo, Popups.ServerAccount.Data })
+				{
+					d.m_dictMakingTimesLimitInfo.Remove(2);
+					d.m_nGold = g;
+					foreach (JConsumeItemInfo i in d.m_dictComsumeItem.Values)
+						if (i.m_sConsumeItemID == 2)
+							i.m_nConsumeItemCnt = p;
+				}
+		};
+		set(7, 5000);
+		try
+		{
+			Popups.Open("TopBar/Menu/Bag", () => PageInven.obj != null);
+			GameSession.Click("PopupInven/TypeTabs/Making");
+			Assert.True(GameSession.RunUntil(() => GameSession.Buttons().Contains("PopupInven/Left/MakingList/Scroll/Content/Elt1"), 5f), GameSession.Screen());
+			GameSession.Click("PopupInven/Left/MakingList/Scroll/Content/Elt1");
+			GameSession.Click("PopupInven/Right/MakingItem/BtnMakeAll");
+			GameSession.Click("MsgBox/Board/BtnYes");
+			Assert.True(GameSession.RunUntil(() => GameSession.Screen().Contains("PopupAnimMakingItem/Board/Panel/Success = \"1 UI2163\""), 20f), GameSession.Screen());
+			Assert.Equal(2, Potions());
+		}
+		finally
+		{
+			Popups.CloseAll();
+			set(potions, gold);
+		}
+	}
+
 	[Fact]
 	public void GachaTicketsPullInARowUntilStoppedThenOneAtATime()
 	{
