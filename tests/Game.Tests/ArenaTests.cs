@@ -66,6 +66,20 @@ public class ArenaTests
 			Adventure.Expect(() => PageAutoBattleResult.obj != null, "PopupAutoBattleResult");
 			Adventure.Expect(() => GameSession.Screen().Contains("text PopupAutoBattleResult/Board/Scroll/Content/Elt000/Count"), "the run's rows");
 			GameSession.Click("PopupAutoBattleResult/Board/BtnClose");
+
+			// All the plays the gauge offers, the paid ones with no cubic to pay for them: refused.
+			Adventure.Expect(() => PageArena.obj != null && PageAutoBattleResult.obj == null, "the arena again");
+			GameSession.Wait(1f);
+			Lobby.ClosePopups();
+			GameSession.Click("PageArena/Board/Menu/BtnAuto");
+			Adventure.Expect(() => PageArenaAuto.obj != null, "PopupArenaAuto");
+			int cubic = Info.jAccountInfo.m_nCubic;
+			Info.jAccountInfo.m_nCubic = 0;
+			Engine.Execute("drag PopupArenaAuto/Board/Gauge 250 0");
+			GameSession.Click("PopupArenaAuto/Board/BtnStart");
+			Info.jAccountInfo.m_nCubic = cubic;
+			Assert.Contains("SystemMessage/Frame/Text = \"" + STR.Get("UI0179") + "\"", GameSession.Screen());
+			Assert.Null(PageAutoBattle.obj);
 		}
 		finally
 		{
