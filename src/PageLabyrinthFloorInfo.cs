@@ -67,7 +67,7 @@ public class PageLabyrinthFloorInfo : PageTiny
 			case "start":
 				if (m_info != null)
 				{
-					// The field's world reads the party type of the last battle (World.2.cs): it is the labyrinth's from here.
+					// The field's world reads the party type of the last battle (World.Startup.cs): it is the labyrinth's from here.
 					World.partyType = PartyType.Labyrinth;
 					JNetClient.Obj.LabyrinthStart_REQ(m_info.m_sLbyID);
 				}
