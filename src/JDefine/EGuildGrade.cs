@@ -1,7 +1,7 @@
 namespace JDefine
 {
 	/// <summary>
-	/// Guild member grade (m_byGrade): 1 is the master (Info.6.cs, GuildPersonElt.cs).
+	/// Guild member grade (m_byGrade): 1 is the master (JGuildInterface.cs, GuildPersonElt.cs).
 	/// </summary>
 	public enum EGuildGrade
 	{
