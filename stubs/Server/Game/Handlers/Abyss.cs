@@ -29,7 +29,7 @@ namespace Server
 		static long s_nextAbyssUID = 1;
 		static readonly Random s_random = new Random();
 
-		/// <summary>AbyssList_REQ -> OnAbyssList_ACK (JNetClient.5.cs): the player's units' HP left, the steps shown, the abyss points, the resets left, no helper, no defence team.</summary>
+		/// <summary>AbyssList_REQ -> OnAbyssList_ACK (JNetClient.MineShopAcks.cs): the player's units' HP left, the steps shown, the abyss points, the resets left, no helper, no defence team.</summary>
 		[Handler(EEventID.eAbyssList_REQ)]
 		static JError AbyssList(Call c)
 		{
@@ -43,7 +43,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>AbyssStart_REQ (int helper account, short helper unit) -> OnAbyssStart_ACK (JNetClient.5.cs): the rival of the step to beat; a new helper is hired for the rest of the run (Helper.Hire).</summary>
+		/// <summary>AbyssStart_REQ (int helper account, short helper unit) -> OnAbyssStart_ACK (JNetClient.MineShopAcks.cs): the rival of the step to beat; a new helper is hired for the rest of the run (Helper.Hire).</summary>
 		[Handler(EEventID.eAbyssStart_REQ)]
 		static JError AbyssStart(Call c)
 		{
@@ -72,7 +72,7 @@ namespace Server
 
 		/// <summary>
 		/// AbyssFinish_REQ (long abyss UID, the heroes' HP rates, the rivals' HP rates) ->
-		/// OnAbyssFinish_ACK (JNetClient.5.cs): the step, the win (all rival units at 0), the gold
+		/// OnAbyssFinish_ACK (JNetClient.MineShopAcks.cs): the step, the win (all rival units at 0), the gold
 		/// total, the drop, the abyss points gained.
 		/// </summary>
 		[Handler(EEventID.eAbyssFinish_REQ)]
@@ -112,7 +112,7 @@ namespace Server
 
 		/// <summary>
 		/// AbyssExplore_REQ (int battle score, List&lt;long&gt; units) -> OnAbyssExplore_ACK
-		/// (JNetClient.7.cs): only while the first step is the only one shown and not beaten (as
+		/// (JNetClient.TowerAcks.cs): only while the first step is the only one shown and not beaten (as
 		/// PageSelectZone.AbyssExplore allows it). Reply: the last step cleared (0 = none), the gold
 		/// total, all the drops, each step's reward, then the list reply's state.
 		/// </summary>
@@ -147,7 +147,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>AbyssReset_REQ -> OnAbyssReset_ACK (JNetClient.5.cs): one of today's resets starts a new run; the resets left.</summary>
+		/// <summary>AbyssReset_REQ -> OnAbyssReset_ACK (JNetClient.MineShopAcks.cs): one of today's resets starts a new run; the resets left.</summary>
 		[Handler(EEventID.eAbyssReset_REQ)]
 		static JError AbyssReset(Call c)
 		{

@@ -145,7 +145,7 @@ namespace Server
 			return other != null ? Other(other) : null;
 		}
 
-		/// <summary>ArenaList_REQ -> OnArenaList_ACK (JNetClient.4.cs): my rank/score/teams, the rivals, plays left, packs bought, arena points.</summary>
+		/// <summary>ArenaList_REQ -> OnArenaList_ACK (JNetClient.ArenaGuildAcks.cs): my rank/score/teams, the rivals, plays left, packs bought, arena points.</summary>
 		[Handler(EEventID.eArenaList_REQ)]
 		static JError ArenaList(Call c)
 		{

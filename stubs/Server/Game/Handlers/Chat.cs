@@ -24,7 +24,7 @@ namespace Server
 			return uid;
 		}
 
-		/// <summary>ChatVoiceGet_REQ (long link UID) -> OnChatVoiceGet_ACK (JNetClient.9.cs): the clip's data, then its lengths (VoiceChatPlayer.saveVoice(data, lengths)).</summary>
+		/// <summary>ChatVoiceGet_REQ (long link UID) -> OnChatVoiceGet_ACK (JNetClient.WorldRaidHeltantAcks.cs): the clip's data, then its lengths (VoiceChatPlayer.saveVoice(data, lengths)).</summary>
 		[Handler(EEventID.eChatVoiceGet_REQ)]
 		static JError ChatVoiceGet(Call c)
 		{

@@ -9,7 +9,7 @@ namespace Server
 	static class Dimension
 	{
 		/// <summary>
-		/// PremDimPullList_REQ -> OnPremDimPullList_ACK (JNetClient.6.cs): today's premium unit (the
+		/// PremDimPullList_REQ -> OnPremDimPullList_ACK (JNetClient.ChargeBossAcks.cs): today's premium unit (the
 		/// DimensionPremium row of the weekday: UnitID1) and the units whose pieces come with it (the
 		/// other UnitIDs), no event, the premium pulls so far; the list is good until the day turns
 		/// (PageDimension asks again when it runs out). PageDimension.Start reads the premium unit's
@@ -32,7 +32,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// DimensionPull_REQ (pull type = Dimension Index) -> OnDimensionPull_ACK (JNetClient.5.cs,
+		/// DimensionPull_REQ (pull type = Dimension Index) -> OnDimensionPull_ACK (JNetClient.MineShopAcks.cs,
 		/// JNetRobot.cs): a single gold pull is free while the free gold timer is out and StaticInfo
 		/// DailyFreeGoldCnt pulls are left today (then FreeGoldCooltime minutes), a single cubic pull
 		/// while the free cubic timer is out (then FreeCashCooltime minutes) (PageDimension.Purchase

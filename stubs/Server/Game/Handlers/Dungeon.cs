@@ -15,7 +15,7 @@ namespace Server
 	/// </summary>
 	static class Dungeon
 	{
-		/// <summary>DunAdvStart_REQ (short dunID, int helper account, short helper unit) -> OnDunAdvStart_ACK (JNetClient.3.cs).</summary>
+		/// <summary>DunAdvStart_REQ (short dunID, int helper account, short helper unit) -> OnDunAdvStart_ACK (JNetClient.LoginDungeonAcks.cs).</summary>
 		[Handler(EEventID.eDunAdvStart_REQ)]
 		static JError AdvStart(Call c) { return Start(c, 1); }
 
@@ -37,7 +37,7 @@ namespace Server
 
 		/// <summary>
 		/// SweepDunAdvFinish_REQ (short dunID, short runs) -> OnSweepDunAdvFinish_ACK
-		/// (JNetClient.3.cs): a three-star normal dungeon is run again without a battle, one sweep
+		/// (JNetClient.LoginDungeonAcks.cs): a three-star normal dungeon is run again without a battle, one sweep
 		/// ticket (consume item type 1) and the dungeon's Gogi per run; each run gives what a clear
 		/// gives (gold, account exp, one pull of the random box; no unit exp) plus SweepCount of
 		/// its SweepItem. Reply: the drops of each run, the gold and exp totals, the gogi left, the
@@ -49,7 +49,7 @@ namespace Server
 
 		/// <summary>
 		/// SweepDunEliteFinish_REQ / SweepDunHellFinish_REQ (short dunID, short runs) ->
-		/// OnSweepDunEliteFinish_ACK (JNetClient.4.cs) / OnSweepDunHellFinish_ACK (JNetClient.8.cs):
+		/// OnSweepDunEliteFinish_ACK (JNetClient.ArenaGuildAcks.cs) / OnSweepDunHellFinish_ACK (JNetClient.GuildRaidAcks.cs):
 		/// as the normal sweep, and each run also uses one of today's entries of the dungeon (its
 		/// three stars are the limited record's). Reply as the normal one up to the tickets used,
 		/// then the dungeon's entry record, the extra consume rewards, the black market timer, a
@@ -116,7 +116,7 @@ namespace Server
 
 		/// <summary>
 		/// EliteDunInitBuy_REQ / DunHellInitBuy_REQ (short dunID) -> OnEliteDunInitBuy_ACK
-		/// (JNetClient.5.cs) / OnDunHellInitBuy_ACK (JNetClient.8.cs): a full day's entries of the
+		/// (JNetClient.MineShopAcks.cs) / OnDunHellInitBuy_ACK (JNetClient.GuildRaidAcks.cs): a full day's entries of the
 		/// dungeon again, for VIPRefreshPrice cubic of the purchases so far (eBuyEliteDunCnt /
 		/// eBuyHellDunCnt), at most the VIP step's BuyCnt of them a day. Reply: the entries left, the
 		/// purchases, the money type paid, its total.
@@ -146,7 +146,7 @@ namespace Server
 
 		/// <summary>
 		/// ChapterReward_REQ (JChapterRewardinfo: chapter, dungeon type, reward 1..3) ->
-		/// OnChapterReward_ACK (JNetClient.5.cs): the reward of the Chapter sheet's
+		/// OnChapterReward_ACK (JNetClient.MineShopAcks.cs): the reward of the Chapter sheet's
 		/// Nor/Elite/Hell Type/ID/Cnt columns of that index, once a chapter's stars of the type
 		/// reach the index's third of all of them (3 stars a dungeon); each is given once.
 		/// </summary>

@@ -17,7 +17,7 @@ namespace Server
 	/// </summary>
 	static class EternityForest
 	{
-		/// <summary>EternityForestList_REQ -> OnEternityForestList_ACK (JNetClient.10.cs): the forests, the heroes' HP left, the all-clear reward taken, a new forest set.</summary>
+		/// <summary>EternityForestList_REQ -> OnEternityForestList_ACK (JNetClient.ForestFriendAcks.cs): the forests, the heroes' HP left, the all-clear reward taken, a new forest set.</summary>
 		[Handler(EEventID.eEternityForestList_REQ)]
 		static JError EternityForestList(Call c)
 		{
@@ -31,7 +31,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>EternityForestStart_REQ (byte forest) -> OnEternityForestStart_ACK (JNetClient.10.cs, no body): a forest not yet won.</summary>
+		/// <summary>EternityForestStart_REQ (byte forest) -> OnEternityForestStart_ACK (JNetClient.ForestFriendAcks.cs, no body): a forest not yet won.</summary>
 		[Handler(EEventID.eEternityForestStart_REQ)]
 		static JError EternityForestStart(Call c)
 		{
@@ -45,7 +45,7 @@ namespace Server
 
 		/// <summary>
 		/// EternityForestFinish_REQ (the forest with its bots' HP and the win, the party's HP by
-		/// unit UID) -> OnEternityForestFinish_ACK (JNetClient.10.cs): the win, the all-clear alarm,
+		/// unit UID) -> OnEternityForestFinish_ACK (JNetClient.ForestFriendAcks.cs): the win, the all-clear alarm,
 		/// the gold total, the Eternity Forest point total. Sent after a win, and after a loss when
 		/// the player keeps the damage done (PopupEternityForestChoice "save").
 		/// </summary>
@@ -87,7 +87,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>EternityForestAllReward_REQ -> OnEternityForestAllReward_ACK (JNetClient.10.cs): once all forests are won, StaticInfo's all-clear gold and points; the gold and point totals.</summary>
+		/// <summary>EternityForestAllReward_REQ -> OnEternityForestAllReward_ACK (JNetClient.ForestFriendAcks.cs): once all forests are won, StaticInfo's all-clear gold and points; the gold and point totals.</summary>
 		[Handler(EEventID.eEternityForestAllReward_REQ)]
 		static JError EternityForestAllReward(Call c)
 		{
@@ -103,7 +103,7 @@ namespace Server
 
 		/// <summary>
 		/// EternityForestGradeChange_REQ (byte forest, byte grade) -> OnEternityForestGradeChange_ACK
-		/// (JNetClient.10.cs reads them back as PageEternityForest.ChangeGrade's forest and grade):
+		/// (JNetClient.ForestFriendAcks.cs reads them back as PageEternityForest.ChangeGrade's forest and grade):
 		/// only up, and only before the forest's bots are hurt (EternityForestElt.ChangeGrade's
 		/// rules); bots are added up to the grade's UnitCnt and all are levelled for it.
 		/// </summary>

@@ -92,7 +92,7 @@ namespace Server
 			Rewards.Give(a, (byte)row.Int("RewardType"), (short)row.Int("RewardID"), count, drop, money);
 		}
 
-		/// <summary>Attend_REQ -> OnAttend_ACK (JNetClient.5.cs): today's attendance reward.</summary>
+		/// <summary>Attend_REQ -> OnAttend_ACK (JNetClient.MineShopAcks.cs): today's attendance reward.</summary>
 		[Handler(EEventID.eAttend_REQ)]
 		static JError Attend(Call c)
 		{
@@ -114,7 +114,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>ReturnAttend_REQ -> OnReturnAttend_ACK (JNetClient.7.cs): today's reward of the returning-player attendance (xls.AttendReturn of the account's type).</summary>
+		/// <summary>ReturnAttend_REQ -> OnReturnAttend_ACK (JNetClient.TowerAcks.cs): today's reward of the returning-player attendance (xls.AttendReturn of the account's type).</summary>
 		[Handler(EEventID.eReturnAttend_REQ)]
 		static JError ReturnAttend(Call c)
 		{
@@ -252,7 +252,7 @@ namespace Server
 			return true;
 		}
 
-		/// <summary>EventList_REQ -> OnEventList_ACK (JNetClient.5.cs): no game-wide notice events; the account's event groups.</summary>
+		/// <summary>EventList_REQ -> OnEventList_ACK (JNetClient.MineShopAcks.cs): no game-wide notice events; the account's event groups.</summary>
 		[Handler(EEventID.eEventList_REQ)]
 		static JError EventList(Call c)
 		{
@@ -260,7 +260,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>EventRead_REQ -> OnEventRead_ACK (JNetClient.6.cs): the group is read.</summary>
+		/// <summary>EventRead_REQ -> OnEventRead_ACK (JNetClient.ChargeBossAcks.cs): the group is read.</summary>
 		[Handler(EEventID.eEventRead_REQ)]
 		static JError EventRead(Call c)
 		{
@@ -274,7 +274,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>EventRewardRecipt_REQ -> OnEventRewardRecipt_ACK (JNetClient.6.cs): an achieved step's (account event or carnival) rewards (RewardTypeN/IDN/ValueN, SpecialBonusGogi).</summary>
+		/// <summary>EventRewardRecipt_REQ -> OnEventRewardRecipt_ACK (JNetClient.ChargeBossAcks.cs): an achieved step's (account event or carnival) rewards (RewardTypeN/IDN/ValueN, SpecialBonusGogi).</summary>
 		[Handler(EEventID.eEventRewardRecipt_REQ)]
 		static JError EventRewardRecipt(Call c)
 		{
@@ -351,7 +351,7 @@ namespace Server
 			return info;
 		}
 
-		/// <summary>LuckyEventGet_REQ -> OnLuckyEventGet_ACK (JNetClient.7.cs): the event's state; the answer opens PopupLuckyEvent.</summary>
+		/// <summary>LuckyEventGet_REQ -> OnLuckyEventGet_ACK (JNetClient.TowerAcks.cs): the event's state; the answer opens PopupLuckyEvent.</summary>
 		[Handler(EEventID.eLuckyEventGet_REQ)]
 		static JError LuckyEventGet(Call c)
 		{
@@ -364,7 +364,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// RollLuckyEvent_REQ -> OnRollLuckyEvent_ACK (JNetClient.7.cs): the current step's roll. The
+		/// RollLuckyEvent_REQ -> OnRollLuckyEvent_ACK (JNetClient.TowerAcks.cs): the current step's roll. The
 		/// player stakes the step's MinCubic (what PageLuckyEvent asks to hold) and wins MinCubic plus
 		/// DictLuckyEvent.RollLuckyEvent's draw (up to MaxCubic); the step goes on by one (past the
 		/// last step the run is complete). The step's VipStep is required.
@@ -444,7 +444,7 @@ namespace Server
 			return Carnival(a) != null && a.Carnival.Exists(e => e.m_bAchieve && !e.m_bReward);
 		}
 
-		/// <summary>EventCarnival_REQ -> OnEventCarnival_ACK (JNetClient.6.cs): the carnival; the answer opens PopupDailyEventList.</summary>
+		/// <summary>EventCarnival_REQ -> OnEventCarnival_ACK (JNetClient.ChargeBossAcks.cs): the carnival; the answer opens PopupDailyEventList.</summary>
 		[Handler(EEventID.eEventCarnival_REQ)]
 		static JError EventCarnival(Call c)
 		{
@@ -457,7 +457,7 @@ namespace Server
 
 		// ---- roulette ----
 
-		/// <summary>RouletteAccountPoint_REQ -> OnRouletteAccountPoint_ACK (JNetClient.10.cs): the account's roulette points; the answer opens PopupRoulette.</summary>
+		/// <summary>RouletteAccountPoint_REQ -> OnRouletteAccountPoint_ACK (JNetClient.ForestFriendAcks.cs): the account's roulette points; the answer opens PopupRoulette.</summary>
 		[Handler(EEventID.eRouletteAccountPoint_REQ)]
 		static JError RouletteAccountPoint(Call c)
 		{
@@ -522,7 +522,7 @@ namespace Server
 			return info != null ? info.m_nEventUID : -1;
 		}
 
-		/// <summary>MicroChargeEventGet_REQ (int uid) -> OnMicroChargeEventGet_ACK (JNetClient.10.cs): the event; the answer opens PopupEventBuyCubicRepeat.</summary>
+		/// <summary>MicroChargeEventGet_REQ (int uid) -> OnMicroChargeEventGet_ACK (JNetClient.ForestFriendAcks.cs): the event; the answer opens PopupEventBuyCubicRepeat.</summary>
 		[Handler(EEventID.eMicroChargeEventGet_REQ)]
 		static JError MicroChargeEventGet(Call c)
 		{

@@ -227,7 +227,7 @@ namespace Server
 			};
 		}
 
-		/// <summary>GuildList_REQ -> OnGuildList_ACK (JNetClient.4.cs): the player's guild (UID -1 none) and, without one, the guilds with room.</summary>
+		/// <summary>GuildList_REQ -> OnGuildList_ACK (JNetClient.ArenaGuildAcks.cs): the player's guild (UID -1 none) and, without one, the guilds with room.</summary>
 		[Handler(EEventID.eGuildList_REQ)]
 		static JError GuildList(Call c)
 		{

@@ -15,7 +15,7 @@ namespace Server
 	/// </summary>
 	static class Helper
 	{
-		/// <summary>HelperList_REQ -> OnHelperList_ACK (JNetClient.6.cs): the helpers by account, those hired today, the abyss run's helper.</summary>
+		/// <summary>HelperList_REQ -> OnHelperList_ACK (JNetClient.ChargeBossAcks.cs): the helpers by account, those hired today, the abyss run's helper.</summary>
 		[Handler(EEventID.eHelperList_REQ)]
 		static JError HelperList(Call c)
 		{

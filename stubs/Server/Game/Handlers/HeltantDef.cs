@@ -41,7 +41,7 @@ namespace Server
 		/// <summary>The server's map by area index (built on first use, and again when set to null).</summary>
 		public static Dictionary<short, Area> Map;
 
-		/// <summary>HeltantDefList_REQ -> OnHeltantDefList_ACK (JNetClient.9.cs): the areas, the player, the rank, a reward waiting, the play time left today in minutes.</summary>
+		/// <summary>HeltantDefList_REQ -> OnHeltantDefList_ACK (JNetClient.WorldRaidHeltantAcks.cs): the areas, the player, the rank, a reward waiting, the play time left today in minutes.</summary>
 		[Handler(EEventID.eHeltantDefList_REQ)]
 		static JError HeltantDefList(Call c)
 		{

@@ -90,7 +90,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>DynamicDataUpdate_REQ -> OnDynamicDataUpdate_ACK (JNetClient.3.cs; sent by JNetRobot): the account's refillable values and their timers as the account has them.</summary>
+		/// <summary>DynamicDataUpdate_REQ -> OnDynamicDataUpdate_ACK (JNetClient.LoginDungeonAcks.cs; sent by JNetRobot): the account's refillable values and their timers as the account has them.</summary>
 		[Handler(EEventID.eDynamicDataUpdate_REQ)]
 		static JError DynamicDataUpdate(Call c)
 		{

@@ -48,7 +48,7 @@ namespace Server
 			u.m_eLbyType = JDict.ELbyType.eMAX;
 		}
 
-		/// <summary>LabyrinthStart_REQ (short lbyID) -> OnLabyrinthStart_ACK (JNetClient.3.cs): the floor's field, monsters and buffs; the client loads GreatMazeField.</summary>
+		/// <summary>LabyrinthStart_REQ (short lbyID) -> OnLabyrinthStart_ACK (JNetClient.LoginDungeonAcks.cs): the floor's field, monsters and buffs; the client loads GreatMazeField.</summary>
 		[Handler(EEventID.eLabyrinthStart_REQ)]
 		static JError Start(Call c)
 		{
@@ -87,7 +87,7 @@ namespace Server
 
 		/// <summary>
 		/// LabyrinthDunFinish_REQ (bool success, short dunID, byte index, unit HP rates, bool) ->
-		/// OnLabyrinthDunFinish_ACK (JNetClient.4.cs): the result, the dungeon, its index on the
+		/// OnLabyrinthDunFinish_ACK (JNetClient.ArenaGuildAcks.cs): the result, the dungeon, its index on the
 		/// field (0..9 monsters, 10 the mid boss, 11 the boss); a won monster leaves the field.
 		/// </summary>
 		[Handler(EEventID.eLabyrinthDunFinish_REQ)]
@@ -115,7 +115,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>LabyrinthBuffGet_REQ (short buffID, byte index) -> OnLabyrinthBuffGet_ACK (JNetClient.4.cs): the buff and its index on the field.</summary>
+		/// <summary>LabyrinthBuffGet_REQ (short buffID, byte index) -> OnLabyrinthBuffGet_ACK (JNetClient.ArenaGuildAcks.cs): the buff and its index on the field.</summary>
 		[Handler(EEventID.eLabyrinthBuffGet_REQ)]
 		static JError BuffGet(Call c)
 		{
@@ -132,7 +132,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// LabyrinthFinish_REQ (short lbyID) -> OnLabyrinthFinish_ACK (JNetClient.4.cs): the clear
+		/// LabyrinthFinish_REQ (short lbyID) -> OnLabyrinthFinish_ACK (JNetClient.ArenaGuildAcks.cs): the clear
 		/// reward's drop, the next floor (the floor itself when it is the type's last), the finished
 		/// floor, the labyrinth point total (EPayType.Labyrinth), the highest floor.
 		/// </summary>
@@ -162,7 +162,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// SweepLabyrinthFinish_REQ (short lbyID) -> OnSweepLabyrinthFinish_ACK (JNetClient.6.cs): a
+		/// SweepLabyrinthFinish_REQ (short lbyID) -> OnSweepLabyrinthFinish_ACK (JNetClient.ChargeBossAcks.cs): a
 		/// floor cleared before (PageLabyrinth.CheckSweepable) below the highest one
 		/// (PageLabyrinthFloorInfo offers it only there) is cleared without playing: the floor's
 		/// LabyrinthStatic LbySweepCost labyrinth points (the only money the reply sets) go, no entry
@@ -196,7 +196,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>LabyrinthGiveup_REQ (short lbyID) -> OnLabyrinthGiveup_ACK (JNetClient.4.cs): the run is dropped; the labyrinth is back to choosing a type.</summary>
+		/// <summary>LabyrinthGiveup_REQ (short lbyID) -> OnLabyrinthGiveup_ACK (JNetClient.ArenaGuildAcks.cs): the run is dropped; the labyrinth is back to choosing a type.</summary>
 		[Handler(EEventID.eLabyrinthGiveup_REQ)]
 		static JError Giveup(Call c)
 		{

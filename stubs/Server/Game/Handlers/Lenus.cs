@@ -123,7 +123,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// LenusList_REQ -> OnLenusList_ACK (JNetClient.5.cs): the rank, Lenus points, plays left,
+		/// LenusList_REQ -> OnLenusList_ACK (JNetClient.MineShopAcks.cs): the rank, Lenus points, plays left,
 		/// packs bought, the saved team, open (-1), the friendly-match record, the hero of the day.
 		/// </summary>
 		[Handler(EEventID.eLenusList_REQ)]
@@ -155,7 +155,7 @@ namespace Server
 			return (short)units[(int)(day % units.Count)].Int("UnitID");
 		}
 
-		/// <summary>LenusTeamSet_REQ (unit UIDs) -> OnLenusTeamSet_ACK (JNetClient.5.cs): the team is kept and echoed.</summary>
+		/// <summary>LenusTeamSet_REQ (unit UIDs) -> OnLenusTeamSet_ACK (JNetClient.MineShopAcks.cs): the team is kept and echoed.</summary>
 		[Handler(EEventID.eLenusTeamSet_REQ)]
 		static JError LenusTeamSet(Call c)
 		{

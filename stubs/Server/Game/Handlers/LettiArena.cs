@@ -69,7 +69,7 @@ namespace Server
 			return dic;
 		}
 
-		/// <summary>LettiArena_List_REQ -> OnLettiArena_List_ACK (JNetClient.7.cs): my info, the enemy deck, the history.</summary>
+		/// <summary>LettiArena_List_REQ -> OnLettiArena_List_ACK (JNetClient.TowerAcks.cs): my info, the enemy deck, the history.</summary>
 		[Handler(EEventID.eLettiArena_List_REQ)]
 		static JError LettiArenaList(Call c)
 		{
@@ -77,7 +77,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>LettiArena_Start_REQ -> OnLettiArena_Start_ACK (JNetClient.8.cs): the plays left after this one.</summary>
+		/// <summary>LettiArena_Start_REQ -> OnLettiArena_Start_ACK (JNetClient.GuildRaidAcks.cs): the plays left after this one.</summary>
 		[Handler(EEventID.eLettiArena_Start_REQ)]
 		static JError LettiArenaStart(Call c)
 		{

@@ -15,7 +15,7 @@ namespace Server
 
 	static class Login
 	{
-		/// <summary>JNetClient.AccountLogin_REQ -> OnAccountLogin_ACK (JNetClient.3.cs).</summary>
+		/// <summary>JNetClient.AccountLogin_REQ -> OnAccountLogin_ACK (JNetClient.LoginDungeonAcks.cs).</summary>
 		[Handler(EEventID.eAccountLogin_REQ, Login = false)]
 		static JError AccountLogin(Call c)
 		{
@@ -40,7 +40,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>JNetClient.AccountNickCreate_REQ -> OnAccountNickCreate_ACK (JNetClient.6.cs).</summary>
+		/// <summary>JNetClient.AccountNickCreate_REQ -> OnAccountNickCreate_ACK (JNetClient.ChargeBossAcks.cs).</summary>
 		[Handler(EEventID.eAccountNickCreate_REQ)]
 		static JError AccountNickCreate(Call c)
 		{
@@ -62,7 +62,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>JNetClient.AccountWithdraw_REQ (PageConfirmWithdraw) -> OnAccountWithdraw_ACK (JNetClient.6.cs): the account is deleted.</summary>
+		/// <summary>JNetClient.AccountWithdraw_REQ (PageConfirmWithdraw) -> OnAccountWithdraw_ACK (JNetClient.ChargeBossAcks.cs): the account is deleted.</summary>
 		[Handler(EEventID.eAccountWithdraw_REQ)]
 		static JError AccountWithdraw(Call c)
 		{
@@ -98,7 +98,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>JNetClient.Story_Update_REQ -> OnStory_Update_ACK (JNetClient.6.cs): the three progress words are stored and echoed.</summary>
+		/// <summary>JNetClient.Story_Update_REQ -> OnStory_Update_ACK (JNetClient.ChargeBossAcks.cs): the three progress words are stored and echoed.</summary>
 		[Handler(EEventID.eStory_Update_REQ)]
 		static JError StoryUpdate(Call c)
 		{
@@ -111,7 +111,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>JNetClient.TopbarNewCheck_REQ -> OnTopbarNewCheck_ACK (JNetClient.3.cs): new mail, quest/daily/event/achievement rewards waiting; no other event open.</summary>
+		/// <summary>JNetClient.TopbarNewCheck_REQ -> OnTopbarNewCheck_ACK (JNetClient.LoginDungeonAcks.cs): new mail, quest/daily/event/achievement rewards waiting; no other event open.</summary>
 		[Handler(EEventID.eTopbarNewCheck_REQ)]
 		static JError TopbarNewCheck(Call c)
 		{

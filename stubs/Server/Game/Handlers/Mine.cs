@@ -137,7 +137,7 @@ namespace Server
 			return false;
 		}
 
-		/// <summary>MineGatherStateGet_REQ -> OnMineGatherStateGet_ACK (JNetClient.4.cs): the teams and whether a defended robbery's candle waits.</summary>
+		/// <summary>MineGatherStateGet_REQ -> OnMineGatherStateGet_ACK (JNetClient.ArenaGuildAcks.cs): the teams and whether a defended robbery's candle waits.</summary>
 		[Handler(EEventID.eMineGatherStateGet_REQ)]
 		static JError MineGatherStateGet(Call c)
 		{

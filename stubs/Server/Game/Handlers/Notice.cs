@@ -46,7 +46,7 @@ namespace Server
 			return sb.ToString();
 		}
 
-		/// <summary>JNetClient.NoticeGet_REQ (no body) -> OnNoticeGet_ACK (JNetClient.6.cs): the notice text.</summary>
+		/// <summary>JNetClient.NoticeGet_REQ (no body) -> OnNoticeGet_ACK (JNetClient.ChargeBossAcks.cs): the notice text.</summary>
 		[Handler(EEventID.eNoticeGet_REQ)]
 		static JError NoticeGet(Call c)
 		{

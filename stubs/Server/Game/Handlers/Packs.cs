@@ -29,7 +29,7 @@ namespace Server
 
 		/// <summary>
 		/// ChargePackStart_REQ (product, market, pack UID, pack type) -> OnChargePackStart_ACK
-		/// (JNetClient.7.cs): a payment id for a product of a pack advertisement the account is
+		/// (JNetClient.TowerAcks.cs): a payment id for a product of a pack advertisement the account is
 		/// shown and has not bought up to its limit; the client then asks the store.
 		/// </summary>
 		[Handler(EEventID.eChargePackStart_REQ)]
@@ -45,7 +45,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>ChargePackNoShowUpdate_REQ (pack UID) -> OnChargePackNoShowUpdate_ACK (JNetClient.7.cs): the advertisement is not shown again.</summary>
+		/// <summary>ChargePackNoShowUpdate_REQ (pack UID) -> OnChargePackNoShowUpdate_ACK (JNetClient.TowerAcks.cs): the advertisement is not shown again.</summary>
 		[Handler(EEventID.eChargePackNoShowUpdate_REQ)]
 		static JError ChargePackNoShowUpdate(Call c)
 		{
@@ -61,7 +61,7 @@ namespace Server
 
 		/// <summary>
 		/// ChargePeriodPackOpen_REQ (pack type, EChargeType) -> OnChargePeriodPackOpen_ACK
-		/// (JNetClient.10.cs): the type asked and the period packs (PeriodPackage rows) the account
+		/// (JNetClient.ForestFriendAcks.cs): the type asked and the period packs (PeriodPackage rows) the account
 		/// has reached: a level-up pack at its GoalValue account level, a unit-collection pack at
 		/// GoalValue units; none bought (payments answer unpaid), so no time runs.
 		/// </summary>
@@ -83,7 +83,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>ChargePeriodPackStart_REQ (product, market, pack type) -> OnChargePeriodPackStart_ACK (JNetClient.10.cs): a payment id for a period pack on offer to the account.</summary>
+		/// <summary>ChargePeriodPackStart_REQ (product, market, pack type) -> OnChargePeriodPackStart_ACK (JNetClient.ForestFriendAcks.cs): a payment id for a period pack on offer to the account.</summary>
 		[Handler(EEventID.eChargePeriodPackStart_REQ)]
 		static JError ChargePeriodPackStart(Call c)
 		{

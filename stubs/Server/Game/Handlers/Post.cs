@@ -67,7 +67,7 @@ namespace Server
 			return Kept(a).Exists(p => !p.m_bRead);
 		}
 
-		/// <summary>PostList_REQ -> OnPostList_ACK (JNetClient.4.cs): the letters' headers.</summary>
+		/// <summary>PostList_REQ -> OnPostList_ACK (JNetClient.ArenaGuildAcks.cs): the letters' headers.</summary>
 		[Handler(EEventID.ePostList_REQ)]
 		static JError PostList(Call c)
 		{
@@ -86,7 +86,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>PostDetail_REQ -> OnPostDetail_ACK (JNetClient.4.cs): one letter, now read.</summary>
+		/// <summary>PostDetail_REQ -> OnPostDetail_ACK (JNetClient.ArenaGuildAcks.cs): one letter, now read.</summary>
 		[Handler(EEventID.ePostDetail_REQ)]
 		static JError PostDetail(Call c)
 		{
@@ -101,7 +101,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// PostListReceipt_REQ -> OnPostListReceipt_ACK (JNetClient.4.cs): the letter's attachments are
+		/// PostListReceipt_REQ -> OnPostListReceipt_ACK (JNetClient.ArenaGuildAcks.cs): the letter's attachments are
 		/// given and the letter leaves the mailbox (a letter without attachments is just removed).
 		/// </summary>
 		[Handler(EEventID.ePostListReceipt_REQ)]
@@ -123,7 +123,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>GuildMailSend_REQ -> OnGuildMailSend_ACK (JNetClient.4.cs): the text goes to every member of the sender's guild as a letter.</summary>
+		/// <summary>GuildMailSend_REQ -> OnGuildMailSend_ACK (JNetClient.ArenaGuildAcks.cs): the text goes to every member of the sender's guild as a letter.</summary>
 		[Handler(EEventID.eGuildMailSend_REQ)]
 		static JError GuildMailSend(Call c)
 		{

@@ -116,7 +116,7 @@ namespace Server
 			return false;
 		}
 
-		/// <summary>QuestList_REQ -> OnQuestList_ACK (JNetClient.5.cs): the daily or the other quests.</summary>
+		/// <summary>QuestList_REQ -> OnQuestList_ACK (JNetClient.MineShopAcks.cs): the daily or the other quests.</summary>
 		[Handler(EEventID.eQuestList_REQ)]
 		static JError QuestList(Call c)
 		{
@@ -130,7 +130,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>QuestReward_REQ -> OnQuestReward_ACK (JNetClient.5.cs): the next finished step's rewards (RewardTypeN/IDN/ValueN).</summary>
+		/// <summary>QuestReward_REQ -> OnQuestReward_ACK (JNetClient.MineShopAcks.cs): the next finished step's rewards (RewardTypeN/IDN/ValueN).</summary>
 		[Handler(EEventID.eQuestReward_REQ)]
 		static JError QuestReward(Call c)
 		{
@@ -193,7 +193,7 @@ namespace Server
 			return done;
 		}
 
-		/// <summary>AchieveList_REQ -> OnAchieveList_ACK (JNetClient.9.cs): finished types, each type's current tier, the counts.</summary>
+		/// <summary>AchieveList_REQ -> OnAchieveList_ACK (JNetClient.WorldRaidHeltantAcks.cs): finished types, each type's current tier, the counts.</summary>
 		[Handler(EEventID.eAchieveList_REQ)]
 		static JError AchieveList(Call c)
 		{
@@ -204,7 +204,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>AchieveReward_REQ -> OnAchieveReward_ACK (JNetClient.9.cs): a reached tier's rewards (RewardType1..3).</summary>
+		/// <summary>AchieveReward_REQ -> OnAchieveReward_ACK (JNetClient.WorldRaidHeltantAcks.cs): a reached tier's rewards (RewardType1..3).</summary>
 		[Handler(EEventID.eAchieveReward_REQ)]
 		static JError AchieveReward(Call c)
 		{
@@ -229,7 +229,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// AchieveClientDecision_REQ -> OnAchieve_ClientDecision_ACK (JNetClient.9.cs): an achievement
+		/// AchieveClientDecision_REQ -> OnAchieve_ClientDecision_ACK (JNetClient.WorldRaidHeltantAcks.cs): an achievement
 		/// the client decides (AchieveTag: a shop bought out, a story chapter read) is reached.
 		/// </summary>
 		[Handler(EEventID.eAchieve_ClientDecision_REQ)]

@@ -136,7 +136,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// BossList_REQ -> OnBossList_ACK (JNetClient.6.cs): the boss raid team, the raids of the
+		/// BossList_REQ -> OnBossList_ACK (JNetClient.ChargeBossAcks.cs): the boss raid team, the raids of the
 		/// day, plays left, plays bought, open (-1), the field buff draw, the world raid and its
 		/// totals.
 		/// </summary>

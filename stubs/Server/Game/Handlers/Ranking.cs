@@ -104,7 +104,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// RankingList_REQ -> OnRankingList_ACK (JNetClient.9.cs): the top 100 of the ranking by
+		/// RankingList_REQ -> OnRankingList_ACK (JNetClient.WorldRaidHeltantAcks.cs): the top 100 of the ranking by
 		/// rank, the caller's rank (0 = unranked) and when the stand-in's day last turned.
 		/// </summary>
 		[Handler(EEventID.eRankingList_REQ)]
@@ -130,7 +130,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// AnotherUnitInfo_REQ (account UID, unit id) -> OnAnotherUnitInfo_ACK (JNetClient.10.cs):
+		/// AnotherUnitInfo_REQ (account UID, unit id) -> OnAnotherUnitInfo_ACK (JNetClient.ForestFriendAcks.cs):
 		/// the account level, the units (all, or those of the unit id) and the active spirits of
 		/// another player, as far as his open state lets the caller see them (guild open: his
 		/// guild's members only; closed: nobody).

@@ -24,7 +24,7 @@ namespace Server
 			return 0;
 		}
 
-		/// <summary>ServerTransferList_REQ -> OnServerTransferList_ACK (JNetClient.10.cs): the servers the account may move to (every world but its own; none without a transfer item), and its own.</summary>
+		/// <summary>ServerTransferList_REQ -> OnServerTransferList_ACK (JNetClient.ForestFriendAcks.cs): the servers the account may move to (every world but its own; none without a transfer item), and its own.</summary>
 		[Handler(EEventID.eServerTransferList_REQ)]
 		static JError ServerTransferList(Call c)
 		{
@@ -37,7 +37,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// ServerTransfer_REQ (server) -> OnServerTransfer_ACK (JNetClient.10.cs): a transfer item
+		/// ServerTransfer_REQ (server) -> OnServerTransfer_ACK (JNetClient.ForestFriendAcks.cs): a transfer item
 		/// moves the account to another world; a guild member must leave the guild first. The
 		/// client restarts and logs in on its new server (the server list names it last).
 		/// </summary>

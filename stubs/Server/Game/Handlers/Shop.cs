@@ -112,7 +112,7 @@ namespace Server
 			return last;
 		}
 
-		/// <summary>ShopList_REQ -> OnShopList_ACK (JNetClient.5.cs): the shop's listings (made on first open).</summary>
+		/// <summary>ShopList_REQ -> OnShopList_ACK (JNetClient.MineShopAcks.cs): the shop's listings (made on first open).</summary>
 		[Handler(EEventID.eShopList_REQ)]
 		static JError ShopList(Call c)
 		{
@@ -125,7 +125,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>ShopBuy_REQ -> OnShopBuy_ACK (JNetClient.5.cs): pays the listing's price, gives the product, marks it sold.</summary>
+		/// <summary>ShopBuy_REQ -> OnShopBuy_ACK (JNetClient.MineShopAcks.cs): pays the listing's price, gives the product, marks it sold.</summary>
 		[Handler(EEventID.eShopBuy_REQ)]
 		static JError ShopBuy(Call c)
 		{
@@ -150,7 +150,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// ShopRefreshBuy_REQ -> OnShopRefreshBuy_ACK (JNetClient.5.cs): new listings for cubic, as
+		/// ShopRefreshBuy_REQ -> OnShopRefreshBuy_ACK (JNetClient.MineShopAcks.cs): new listings for cubic, as
 		/// many times a day as the VIP step allows (Info.GetShopRefreshPrice / CheckCountVIPRefresh).
 		/// </summary>
 		[Handler(EEventID.eShopRefreshBuy_REQ)]
@@ -172,7 +172,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// GoldBuy_REQ -> OnGoldBuy_ACK (JNetClient.5.cs): one gold purchase for cubic. The gold is
+		/// GoldBuy_REQ -> OnGoldBuy_ACK (JNetClient.MineShopAcks.cs): one gold purchase for cubic. The gold is
 		/// PageBuyGold's: (StaticInfo BuyGold + the level's BonusGoldBuy) x (1 + 0.1 x min(bought, 15)).
 		/// </summary>
 		[Handler(EEventID.eGoldBuy_REQ)]
@@ -194,7 +194,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>GogiBuy_REQ -> OnGogiBuy_ACK (JNetClient.5.cs): StaticInfo BuyGogi gogi for the VIP refresh price (TopBar.BuyGogi).</summary>
+		/// <summary>GogiBuy_REQ -> OnGogiBuy_ACK (JNetClient.MineShopAcks.cs): StaticInfo BuyGogi gogi for the VIP refresh price (TopBar.BuyGogi).</summary>
 		[Handler(EEventID.eGogiBuy_REQ)]
 		static JError GogiBuy(Call c)
 		{
@@ -211,7 +211,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>ConsumeItemBuy_REQ -> OnConsumeItemBuy_ACK (JNetClient.6.cs): consume items for their CubicPrice each.</summary>
+		/// <summary>ConsumeItemBuy_REQ -> OnConsumeItemBuy_ACK (JNetClient.ChargeBossAcks.cs): consume items for their CubicPrice each.</summary>
 		[Handler(EEventID.eConsumeItemBuy_REQ)]
 		static JError ConsumeItemBuy(Call c)
 		{
@@ -230,7 +230,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>VIPProductBuy_REQ -> OnVIPProductBuy_ACK (JNetClient.6.cs): a VIP step's product (VIP OriginalCubic, ItemType/ID/Cnt), once.</summary>
+		/// <summary>VIPProductBuy_REQ -> OnVIPProductBuy_ACK (JNetClient.ChargeBossAcks.cs): a VIP step's product (VIP OriginalCubic, ItemType/ID/Cnt), once.</summary>
 		[Handler(EEventID.eVIPProductBuy_REQ)]
 		static JError VIPProductBuy(Call c)
 		{
@@ -253,7 +253,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// CostumeSellList_REQ -> OnCostumeSellList_ACK (JNetClient.7.cs): every released costume
+		/// CostumeSellList_REQ -> OnCostumeSellList_ACK (JNetClient.TowerAcks.cs): every released costume
 		/// and sold costume at its table price (SellType 1 = always sold), and those looked at.
 		/// </summary>
 		[Handler(EEventID.eCostumeSellList_REQ)]
@@ -279,7 +279,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>CostumeBuy_REQ -> OnCostumeBuy_ACK (JNetClient.6.cs): a costume for its MoneyType/SellPrice; the reply lists every costume owned.</summary>
+		/// <summary>CostumeBuy_REQ -> OnCostumeBuy_ACK (JNetClient.ChargeBossAcks.cs): a costume for its MoneyType/SellPrice; the reply lists every costume owned.</summary>
 		[Handler(EEventID.eCostumeBuy_REQ)]
 		static JError CostumeBuy(Call c)
 		{
@@ -301,7 +301,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// RandomBoxList_REQ (JNetClient.LimitRandomBoxList) -> OnRandomBoxList_ACK (JNetClient.7.cs):
+		/// RandomBoxList_REQ (JNetClient.LimitRandomBoxList) -> OnRandomBoxList_ACK (JNetClient.TowerAcks.cs):
 		/// the random box products with a SellLimit and how many were bought; no piggy bank.
 		/// </summary>
 		[Handler(EEventID.eRandomBoxList_REQ)]
@@ -329,7 +329,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// RandomBoxBuy_REQ -> OnRandomBoxBuy_ACK (JNetClient.7.cs): a random box product (xls.RandomboxProduct)
+		/// RandomBoxBuy_REQ -> OnRandomBoxBuy_ACK (JNetClient.TowerAcks.cs): a random box product (xls.RandomboxProduct)
 		/// for its cubic Price: Amount of its consume item, within SellLimit (0 = no limit).
 		/// </summary>
 		[Handler(EEventID.eRandomBoxBuy_REQ)]
@@ -359,7 +359,7 @@ namespace Server
 
 		/// <summary>
 		/// ChargeCubicStart_REQ -> OnChargeCubicStart_ACK and ChargeGrowthPackStart_REQ ->
-		/// OnChargeGrowthPackStart_ACK (JNetClient.6.cs): a payment id for a charge product (a growth
+		/// OnChargeGrowthPackStart_ACK (JNetClient.ChargeBossAcks.cs): a payment id for a charge product (a growth
 		/// pack is one too); the client then asks the store, which answers unpaid here, so no finish
 		/// follows and nothing is bought.
 		/// </summary>

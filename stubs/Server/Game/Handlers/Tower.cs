@@ -25,7 +25,7 @@ namespace Server
 		/// </summary>
 		const long BotUnitUID = 8000000000L, HelperUnitUID = 8100000000L;
 
-		/// <summary>Tower_Enter_REQ (JNetClient.TowerEnter) -> OnTower_Enter_ACK (JNetClient.7.cs): today's tower; the client then enters the floor after today's top one.</summary>
+		/// <summary>Tower_Enter_REQ (JNetClient.TowerEnter) -> OnTower_Enter_ACK (JNetClient.TowerAcks.cs): today's tower; the client then enters the floor after today's top one.</summary>
 		[Handler(EEventID.eTower_Enter_REQ)]
 		static JError TowerEnter(Call c)
 		{
@@ -35,7 +35,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>Tower_Floor_Enter_REQ (byte floor) -> OnTower_Floor_Enter_ACK (JNetClient.7.cs): the floor with its enemies (m_listBot) and best score.</summary>
+		/// <summary>Tower_Floor_Enter_REQ (byte floor) -> OnTower_Floor_Enter_ACK (JNetClient.TowerAcks.cs): the floor with its enemies (m_listBot) and best score.</summary>
 		[Handler(EEventID.eTower_Floor_Enter_REQ)]
 		static JError TowerFloorEnter(Call c)
 		{
@@ -48,7 +48,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>Tower_Floor_Start_REQ (byte floor) -> OnTower_Floor_Start_ACK (JNetClient.7.cs): one of today's entries is used; the client starts the floor's battle.</summary>
+		/// <summary>Tower_Floor_Start_REQ (byte floor) -> OnTower_Floor_Start_ACK (JNetClient.TowerAcks.cs): one of today's entries is used; the client starts the floor's battle.</summary>
 		[Handler(EEventID.eTower_Floor_Start_REQ)]
 		static JError TowerFloorStart(Call c)
 		{
@@ -65,7 +65,7 @@ namespace Server
 
 		/// <summary>
 		/// Tower_Floor_Finish_REQ (byte floor, bool win, heroes' HP rates, enemies' HP rates, float
-		/// time left rate, short season) -> OnTower_Floor_Finish_ACK (JNetClient.7.cs): the floor,
+		/// time left rate, short season) -> OnTower_Floor_Finish_ACK (JNetClient.TowerAcks.cs): the floor,
 		/// today's tower, the win (the client reads it as bIsRankReward and passes it on as
 		/// PageBattleTitle.SetTowerReward's bSuccess), the battle's score (the floor's best is kept);
 		/// the score earns tower money (TowerStatic GetMoneyN of the highest MinScoreRateN the
@@ -123,7 +123,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Tower_Reward_Open_REQ (short season) -> OnTower_Reward_Open_ACK (JNetClient.7.cs): the
+		/// Tower_Reward_Open_REQ (short season) -> OnTower_Reward_Open_ACK (JNetClient.TowerAcks.cs): the
 		/// current floor's reward box is opened once more (TowerStatic: at most MaxBoxOpen times,
 		/// the first free, then BoxOpenCubic of the opens so far); it gives BaseRewardCnt pulls of
 		/// the floor's random box. Reply: the opens allowed, the opens so far, the cubic total, the drop.
@@ -154,7 +154,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Tower_Floor_Skip_REQ (byte floor, short season) -> OnTower_Floor_Skip_ACK (JNetClient.7.cs):
+		/// Tower_Floor_Skip_REQ (byte floor, short season) -> OnTower_Floor_Skip_ACK (JNetClient.TowerAcks.cs):
 		/// the sweep of a floor beaten before in the season (PageTower.OnSweepFloor: at most the
 		/// season's top floor), the next one of today, once a day: it counts as beaten today with
 		/// the floor's best score and earns that score's tower money (PageTower's sweep reward), no
@@ -180,7 +180,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Tower_PlayBuy_REQ -> OnTower_PlayBuy_ACK (JNetClient.7.cs): one more battle today for
+		/// Tower_PlayBuy_REQ -> OnTower_PlayBuy_ACK (JNetClient.TowerAcks.cs): one more battle today for
 		/// VIPRefreshPrice cubic (eBuyTowerPlayCnt) of the purchases so far, at most TowerStatic
 		/// BuyEnterMax a day. Reply: the purchases, the entries left, the money type paid, its total.
 		/// </summary>
@@ -197,7 +197,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>Tower_Rank_REQ -> OnTower_Rank_ACK (JNetClient.7.cs): the season's ranking of the accounts that climbed, by season score (then top floor).</summary>
+		/// <summary>Tower_Rank_REQ -> OnTower_Rank_ACK (JNetClient.TowerAcks.cs): the season's ranking of the accounts that climbed, by season score (then top floor).</summary>
 		[Handler(EEventID.eTower_Rank_REQ)]
 		static JError TowerRank(Call c)
 		{
@@ -240,7 +240,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Tower_Shop_Floor_Finish_REQ (byte floor) -> OnTower_Shop_Floor_Finish_ACK (JNetClient.7.cs):
+		/// Tower_Shop_Floor_Finish_REQ (byte floor) -> OnTower_Shop_Floor_Finish_ACK (JNetClient.TowerAcks.cs):
 		/// leaving today's next floor when it is a shop floor (BattleType 5) whose box was opened
 		/// (PageTower.OnEnter): it counts as climbed, no entry is used. Reply: the floor, today's tower
 		/// (the client then enters the next floor).
@@ -262,7 +262,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Tower_Helper_Employ_REQ (long helper UID) -> OnTower_Helper_Employ_ACK (JNetClient.7.cs):
+		/// Tower_Helper_Employ_REQ (long helper UID) -> OnTower_Helper_Employ_ACK (JNetClient.TowerAcks.cs):
 		/// one of today's helpers is hired for the day for cubic at DictTower.GetHelperEmployPrice
 		/// (its TowerHelper BasePrice, plus HelperPriceByLv a level above 45 and HelperPriceByGrade a
 		/// grade above 3). Reply: the helper, the cubic left.
@@ -285,7 +285,7 @@ namespace Server
 			return JError.eFRET_OK;
 		}
 
-		/// <summary>Tower_My_All_Record_REQ -> OnTower_My_All_Record_ACK (JNetClient.7.cs): the best score of every floor the account has played, by floor.</summary>
+		/// <summary>Tower_My_All_Record_REQ -> OnTower_My_All_Record_ACK (JNetClient.TowerAcks.cs): the best score of every floor the account has played, by floor.</summary>
 		[Handler(EEventID.eTower_My_All_Record_REQ)]
 		static JError TowerMyAllRecord(Call c)
 		{
@@ -300,7 +300,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Tower_Buff_List_REQ (short season) -> OnTower_Buff_List_ACK (JNetClient.7.cs, PopupTowerShop):
+		/// Tower_Buff_List_REQ (short season) -> OnTower_Buff_List_ACK (JNetClient.TowerAcks.cs, PopupTowerShop):
 		/// the current floor's offer: every TowerBuff row with ShopBuff, drawn once a floor (again on a
 		/// refresh), the bought ones marked.
 		/// </summary>
@@ -349,7 +349,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Tower_Buff_Refresh_REQ (byte floor) -> OnTowerBuffRefresh_ACK (JNetClient.10.cs): a new
+		/// Tower_Buff_Refresh_REQ (byte floor) -> OnTowerBuffRefresh_ACK (JNetClient.ForestFriendAcks.cs): a new
 		/// offer for StaticInfo TowerShopRefreshCost x (1 + 4 x the refreshes so far) tower money
 		/// (DictStatic.GetTowerBuffRefreshPoint). Reply: the money left, the offer, the refreshes.
 		/// </summary>
