@@ -55,7 +55,7 @@ public class BattleTests
 	[Fact]
 	public void AHitKeyDamagesTheTargetAndPutsTheSkillsBuffOnIt()
 	{
-		// issue 8: an effect's "hit" key runs EventKey -> World.EventHit between two units of a
+		// An effect's "hit" key runs EventKey -> World.EventHit between two units of a
 		// running battle. A monster's skill hit (monster_skill0_hit: inc_buff 0 = skill 1001's
 		// magic effect 3, EltType 16 -0.1 for 5 s) lands on the hero: HP falls and the buff is on.
 		Adventure.StartDungeon1();
@@ -95,7 +95,7 @@ public class BattleTests
 	[Fact]
 	public void WithAutoOffThePadMovesTheHeroAndATagPortraitTagsInItsHeroCheckingTheSkillEnergy()
 	{
-		// issue 34 items 1, 2: the pad (Moving, 200 180 from the screen's bottom-left) takes a finger
+		// The pad (Moving, 200 180 from the screen's bottom-left) takes a finger
 		// within 21% of the screen height of its centre (PagePlayMoving.UpdateMoving); the portraits
 		// Hero1 and Hero2 press TagToA (6) and TagToB (7), and the action buttons theirs, through their
 		// SkillEnergyChecker; a tag costs SkillEnergyTag.

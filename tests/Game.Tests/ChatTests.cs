@@ -5,7 +5,7 @@ using Server;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the chat client against the chat stand-in.
+// The chat client against the chat stand-in.
 [CleanLog]
 public class ChatTests
 {

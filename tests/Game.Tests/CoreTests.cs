@@ -9,7 +9,7 @@ using UnityEngine;
 using UtilSys;
 using Xunit;
 
-// Issue 5: the wire format, the game TCP frame and the tab-separated tables.
+// The wire format, the game TCP frame and the tab-separated tables.
 [CleanLog]
 public class CoreTests
 {

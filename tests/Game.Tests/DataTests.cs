@@ -6,7 +6,7 @@ using JDictSys;
 using UnityEngine;
 using Xunit;
 
-// Issue 6 (data): the sheets of Assets/Data read through DictMgrUnity's TextAssets into the Dicts,
+// The sheets of Assets/Data read through DictMgrUnity's TextAssets into the Dicts,
 // the core file the web stand-in serves read by Info.InitCore, and the server list by
 // Info.SetServerInfo for an admin and a player.
 [CleanLog]

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 3: first-commit MonoBehaviours run by the engine stand-in (lifecycle, coroutines, views, touch screen).
+// First-commit MonoBehaviours run by the engine stand-in (lifecycle, coroutines, views, touch screen).
 [CleanLog]
 public class EngineTests
 {

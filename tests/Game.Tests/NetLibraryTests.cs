@@ -6,7 +6,7 @@ using JEvtSys;
 using Nettention.Proud;
 using Xunit;
 
-// Issue 4: the network library, QuickLZ and Opus as the first commit's code uses them.
+// The network library, QuickLZ and Opus as the first commit's code uses them.
 [CleanLog]
 public class NetLibraryTests
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using Server;
 using Xunit;
 
-// Issue 7 (pages): a page opened by name through PageMgr.Add on its view, a button of it pressed
+// A page opened by name through PageMgr.Add on its view, a button of it pressed
 // through the touch screen, and what the page did. The coupon page (the options keep its button
 // hidden, so only code opens it): a code is typed and sent, the reply closes the page and says
 // the reward went to the mailbox; an unknown code keeps the page open with the error.

@@ -1,4 +1,4 @@
-// Stand-in for the game server: what a player's actions move: quest goals, account event and carnival steps, achievements, roulette points and the micro-charge gauge (events, quests and achievements jobs).
+// Stand-in for the game server: what a player's actions move: quest goals, account event and carnival steps, achievements, roulette points and the micro-charge gauge.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,11 +10,11 @@ namespace Server
 	/// total (JAccountInfo.InsertMoney stores the total; m_nGetValue is the change), a JDropInfo
 	/// entry holds the item's UID and the count added (JAccountInfo.InsertItem adds it). Type bytes
 	/// are JClass.EMoneyType (2 unit piece, 3 item, 4 item piece, 5 consume item, 6 spirit stone,
-	/// 52.. money) and 1 = a whole unit (granted through NewUnit, which the units job sets).
+	/// 52.. money) and 1 = a whole unit (granted through NewUnit, which the Units handlers set).
 	/// </summary>
 	public static class Rewards
 	{
-		/// <summary>Makes a new unit of an id for the account (set by the units job); null = whole units are not granted.</summary>
+		/// <summary>Makes a new unit of an id for the account (set by the Units handlers); null = whole units are not granted.</summary>
 		public static Func<Account, short, JUnitInfo> NewUnit;
 
 		public static bool IsMoney(byte type)

@@ -1,4 +1,4 @@
-// Stand-in for the game server: abyss requests (dungeons job).
+// Stand-in for the game server: abyss requests.
 using System;
 using System.Collections.Generic;
 using JClass;

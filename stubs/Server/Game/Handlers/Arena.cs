@@ -1,4 +1,4 @@
-// Stand-in for the game server: arena (colosseum) requests (arena job).
+// Stand-in for the game server: arena (colosseum) requests.
 using System;
 using System.Collections.Generic;
 using JClass;

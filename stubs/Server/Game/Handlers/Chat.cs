@@ -1,4 +1,4 @@
-// Stand-in for the game server: chat's game-TCP side, the voice clips the chat server stores (chat and voice clips job).
+// Stand-in for the game server: chat's game-TCP side, the voice clips the chat server stores.
 using System.Collections.Generic;
 using JEvtSys;
 

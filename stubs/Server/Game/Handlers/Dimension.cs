@@ -1,4 +1,4 @@
-// Stand-in for the game server: dimension (random box / summoning) requests (dungeons job; the pull first by the robot job).
+// Stand-in for the game server: dimension (random box / summoning) requests.
 using System;
 using System.Collections.Generic;
 using JClass;

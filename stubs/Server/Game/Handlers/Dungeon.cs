@@ -1,4 +1,4 @@
-// Stand-in for the game server: adventure dungeon requests, normal / elite / hell (dungeons and battle job).
+// Stand-in for the game server: adventure dungeon requests, normal / elite / hell.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

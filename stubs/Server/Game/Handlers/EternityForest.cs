@@ -1,4 +1,4 @@
-// Stand-in for the game server: Eternity Forest requests (Eternity Forest job).
+// Stand-in for the game server: Eternity Forest requests.
 using System;
 using System.Collections.Generic;
 using JClass;

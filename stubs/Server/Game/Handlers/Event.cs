@@ -1,4 +1,4 @@
-// Stand-in for the game server: attendance and the account events of the event list (events and attendance job).
+// Stand-in for the game server: attendance and the account events of the event list.
 using System;
 using System.Collections.Generic;
 using JClass;

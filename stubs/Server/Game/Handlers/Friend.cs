@@ -1,4 +1,4 @@
-// Stand-in for the game server and for the Facebook Graph friend query: Facebook-linked accounts are friends; their gifts and units (friends job).
+// Stand-in for the game server and for the Facebook Graph friend query: Facebook-linked accounts are friends; their gifts and units.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: guild requests and the guilds held in memory (guild job).
+// Stand-in for the game server: guild requests and the guilds held in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: guild raid requests (guild raid job; the battles run in the client).
+// Stand-in for the game server: guild raid requests (the battles run in the client).
 using System;
 using System.Collections.Generic;
 using JClass;

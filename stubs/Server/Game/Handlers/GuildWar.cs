@@ -1,4 +1,4 @@
-// Stand-in for the game server: the guild wars held in memory (matching, preparation with the skirmish, war, finish) and the game-server requests of the guild war lobby (guild war and skirmish job).
+// Stand-in for the game server: the guild wars held in memory (matching, preparation with the skirmish, war, finish) and the game-server requests of the guild war lobby.
 using System;
 using System.Collections.Generic;
 using JClass;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the party helpers (HelperList_REQ) and their hire at a dungeon or abyss start (dungeons job).
+// Stand-in for the game server: the party helpers (HelperList_REQ) and their hire at a dungeon or abyss start.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: Heltant defence requests (Heltant defence job).
+// Stand-in for the game server: Heltant defence requests.
 using System;
 using System.Collections.Generic;
 using JClass;

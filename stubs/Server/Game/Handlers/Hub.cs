@@ -1,4 +1,4 @@
-// Stand-in for the game server: the account page (leader unit, account skills), coupons and leaving the game (hub and account options job).
+// Stand-in for the game server: the account page (leader unit, account skills), coupons and leaving the game.
 using System;
 using System.Collections.Generic;
 using JClass;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: selling, composing, decomposing and crafting items, opening random boxes and using consume items (inventory and items job).
+// Stand-in for the game server: selling, composing, decomposing and crafting items, opening random boxes and using consume items.
 using System;
 using System.Collections.Generic;
 using JClass;

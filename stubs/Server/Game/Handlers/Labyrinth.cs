@@ -1,4 +1,4 @@
-// Stand-in for the game server: labyrinth (great maze) requests (labyrinth job).
+// Stand-in for the game server: labyrinth (great maze) requests.
 using System;
 using System.Collections.Generic;
 using JClass;

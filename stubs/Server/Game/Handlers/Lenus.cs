@@ -1,4 +1,4 @@
-// Stand-in for the game server: Lenus PVP requests (Lenus PVP job; the match itself runs on PvpServer).
+// Stand-in for the game server: Lenus PVP requests (the match itself runs on PvpServer).
 using System;
 using System.Collections.Generic;
 using JClass;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: Letti arena requests (Letti arena job).
+// Stand-in for the game server: Letti arena requests.
 using System;
 using System.Collections.Generic;
 using JClass;

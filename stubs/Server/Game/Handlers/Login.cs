@@ -1,4 +1,4 @@
-// Stand-in for the game server: login, nickname, story progress and the top bar's check (boot and login job).
+// Stand-in for the game server: login, nickname, story progress and the top bar's check.
 using System;
 using System.Collections.Generic;
 using JClass;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: dwarven mine (gathering and robbing) requests (gathering and mine job).
+// Stand-in for the game server: dwarven mine (gathering and robbing) requests.
 using System;
 using System.Collections.Generic;
 using JClass;

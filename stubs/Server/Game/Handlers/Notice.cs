@@ -1,4 +1,4 @@
-// Stand-in for the game server: the notices the operators post (help, notice and story talk box job).
+// Stand-in for the game server: the notices the operators post.
 using System.Collections.Generic;
 using System.Text;
 using JEvtSys;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the pack offers (PageAdvertise): the pack advertisement of the shop, the level-up and unit-collection period packs, and the start of their purchases (shop and charge job). The store answers every payment unpaid, so no finish follows.
+// Stand-in for the game server: the pack offers (PageAdvertise): the pack advertisement of the shop, the level-up and unit-collection period packs, and the start of their purchases. The store answers every payment unpaid, so no finish follows.
 using System;
 using System.Collections.Generic;
 using JClass;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: the mailbox: letters with attachments, reading, receiving, guild mail (mail job).
+// Stand-in for the game server: the mailbox: letters with attachments, reading, receiving, guild mail.
 using System;
 using System.Collections.Generic;
 using JClass;

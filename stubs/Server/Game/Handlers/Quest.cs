@@ -1,4 +1,4 @@
-// Stand-in for the game server: quests and achievements: progress, the completions every reply's header carries, lists and rewards (quests and achievements job).
+// Stand-in for the game server: quests and achievements: progress, the completions every reply's header carries, lists and rewards.
 using System;
 using System.Collections.Generic;
 using JClass;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: boss raid and world raid requests (boss and world raid job; the boss raid party itself runs on BossServer).
+// Stand-in for the game server: boss raid and world raid requests (the boss raid party itself runs on BossServer).
 using System;
 using System.Collections.Generic;
 using JClass;

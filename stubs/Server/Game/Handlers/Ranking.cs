@@ -1,4 +1,4 @@
-// Stand-in for the game server: the rankings of the ranking center, another player's units, and the day turn that posts the daily rank rewards (ranking and mail jobs).
+// Stand-in for the game server: the rankings of the ranking center, another player's units, and the day turn that posts the daily rank rewards.
 using System;
 using System.Collections.Generic;
 using JClass;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: moving an account to another server with a server transfer item (inventory and items job). The servers are the worlds of the web stand-in's server list, all served by this one game server.
+// Stand-in for the game server: moving an account to another server with a server transfer item. The servers are the worlds of the web stand-in's server list, all served by this one game server.
 using System;
 using System.Collections.Generic;
 using JClass;

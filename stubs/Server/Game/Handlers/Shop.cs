@@ -1,4 +1,4 @@
-// Stand-in for the game server: shops, gold/gogi buying, cubic item buys, VIP products, costumes, random box products and the charge start (shop and charge job).
+// Stand-in for the game server: shops, gold/gogi buying, cubic item buys, VIP products, costumes, random box products and the charge start.
 using System;
 using System.Collections.Generic;
 using JClass;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: spirits (units job): summoning a spirit from its stones, growing its grade, levelling its passive skills and choosing the active spirits.
+// Stand-in for the game server: spirits: summoning a spirit from its stones, growing its grade, levelling its passive skills and choosing the active spirits.
 using System;
 using System.Collections.Generic;
 using JClass;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: tower requests (tower job).
+// Stand-in for the game server: tower requests.
 using System;
 using System.Collections.Generic;
 using JClass;

@@ -1,4 +1,4 @@
-// Stand-in for the game server: a new account's units and items, unit level (exp potions), grade, promotion, skills and equipment upgrades (units and training job).
+// Stand-in for the game server: a new account's units and items, unit level (exp potions), grade, promotion, skills and equipment upgrades.
 using System;
 using System.Collections.Generic;
 using JClass;
