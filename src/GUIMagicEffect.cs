@@ -136,7 +136,7 @@ public class GUIMagicEffect : MonoBehaviour
 		elts = new MagicEffectElt[listBuff.Count];
 
 		// Step is the icon size plus 8; at size 64 icons sit 72 units apart.
-		float butterflyEffect = (size + 8) * (align_left ? 1 : -1);
+		float stepX = (size + 8) * (align_left ? 1 : -1);
 		for (int i = 0; i < listBuff.Count; ++i)
 		{
 			if (listBuff[i] == null) continue;
@@ -148,7 +148,7 @@ public class GUIMagicEffect : MonoBehaviour
 			trCopied.SetParent(transform);
 			UtilSys.JUtil.InitTransform(trCopied);
 			trCopied.sizeDelta = new Vector2(size, size);
-			trCopied.anchoredPosition = new Vector2(butterflyEffect * i, 0.0f);
+			trCopied.anchoredPosition = new Vector2(stepX * i, 0.0f);
 
 			MagicEffectElt elt = copied.GetComponent<MagicEffectElt>();
 			// Icons take the loop index as uid and the dictionary duration as their time length.

@@ -648,9 +648,9 @@ public class PageEditor : PageMgr {
         StartAni("fadeout_dist");
     }
     public void ChangeEffTime(int idx) {
-        char apbt = 'A';
-        apbt += (char)idx;
-        txtEff[idx].text = "EFF " + apbt + " " + sldEff[idx].value.ToString("0.00");
+        char letter = 'A';
+        letter += (char)idx;
+        txtEff[idx].text = "EFF " + letter + " " + sldEff[idx].value.ToString("0.00");
     }
     public void ChangeSpeed() {
         txtSpeed.text = "SPEED " + (sldSpeed.value * 100).ToString("0") + "%";

@@ -694,9 +694,9 @@ public partial class World : MonoBehaviour
         // Puts the minimap in the top-right corner: size 5 and ratio 1.78 give (8.35, 4.82).
         var minimap = new Vector2(size * Info.ratioScreen - 0.55F, size - 0.18F);
         trMinimap.localPosition = minimap;
-        var huchi = trMinimap.localPosition;
+        var posMinimap = trMinimap.localPosition;
         // Takes the position after placement, so this must follow the line that sets it.
-        lineMinimap.material.SetVector("_Huchi", new Vector2(huchi.x, huchi.y));
+        lineMinimap.material.SetVector("_Huchi", new Vector2(posMinimap.x, posMinimap.y));
         lineMinimap.material.SetFloat("_Range", 0.5F);
     }
 

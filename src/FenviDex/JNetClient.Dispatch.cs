@@ -297,9 +297,9 @@ namespace FenviDex
                             {
                                 PageWaiting.obj.received = true;
                             }
-                            PageMsgBox nettyok = PageMgr.AddMsgBox();
-                            nettyok.SetTitle("UI0116");
-                            nettyok.SetConfirm(STR.Get(evt.m_eRetValue.ToString()), "back_scene");
+                            PageMsgBox msgBox = PageMgr.AddMsgBox();
+                            msgBox.SetTitle("UI0116");
+                            msgBox.SetConfirm(STR.Get(evt.m_eRetValue.ToString()), "back_scene");
                             break;
                         case EEventID.eAnotherUnitInfo_ACK:
                             // Here the waiting page object is removed by itself, on top of the

@@ -953,7 +953,7 @@ namespace FenviDex{
 
 			if(TopBar.obj!=null)TopBar.obj.UpdateNewCheck();
 
-			test++;
+			topbarNewCheckCount++;
 			return JError.eFRET_OK;
 		}
 

@@ -173,13 +173,13 @@ namespace JDict
 				// type that is read.
 				if(m_dicLbyTypeInfo.ContainsKey(info.m_eLbyType) == false)
 				{
-					JDictLbyType imsi = new JDictLbyType();
-					imsi.m_eLbyType = info.m_eLbyType;
-					imsi.m_strName = info.m_strName;
-					imsi.m_strImgResource = info.m_strBgResource;
-					imsi.m_strDesc = typeDesc;
+					JDictLbyType typeInfo = new JDictLbyType();
+					typeInfo.m_eLbyType = info.m_eLbyType;
+					typeInfo.m_strName = info.m_strName;
+					typeInfo.m_strImgResource = info.m_strBgResource;
+					typeInfo.m_strDesc = typeDesc;
 
-					m_dicLbyTypeInfo.Add(info.m_eLbyType, imsi);
+					m_dicLbyTypeInfo.Add(info.m_eLbyType, typeInfo);
 				}
 
 				// Only floor-1 rows are listed, so GetLbyIDByTypeAndIdx picks an entry labyrinth
@@ -355,22 +355,22 @@ namespace JDict
 			if (!m_dicLabyrinthList.TryGetValue(sLbyID, out findLabyrinthInfo))
 				return -1;
 
-			JDictLabyrinthInfo	imsiLabyrinthInfo;
+			JDictLabyrinthInfo	candidateInfo;
 
 			foreach (var pair in m_dicLabyrinthList)
 			{
-				imsiLabyrinthInfo = pair.Value;
+				candidateInfo = pair.Value;
 
 				//타입 비교
-				if (findLabyrinthInfo.m_eLbyType != imsiLabyrinthInfo.m_eLbyType)
+				if (findLabyrinthInfo.m_eLbyType != candidateInfo.m_eLbyType)
 					continue;
 
 				//요구레벨 비교
-				if (findLabyrinthInfo.m_sReqLevel != imsiLabyrinthInfo.m_sReqLevel)
+				if (findLabyrinthInfo.m_sReqLevel != candidateInfo.m_sReqLevel)
 					continue;
 
 				//층 비교
-				if ((findLabyrinthInfo.m_byFloor + 1) == imsiLabyrinthInfo.m_byFloor)
+				if ((findLabyrinthInfo.m_byFloor + 1) == candidateInfo.m_byFloor)
 				{
 					return pair.Key;
 				}
