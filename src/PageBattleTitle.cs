@@ -2279,7 +2279,7 @@ public class PageBattleTitle : Page
 
 						// #1350 : 보상 창 떠 있을때 상세정보 창 진입
 						if (!lose &&
-							World.single != null && World.single.appreciate_complete &&
+							World.single != null && World.single.result_decided &&
 							World.single.isAdvBattle)
 						{
 							PageMgr.CheckAutoStartTalkBox(EAutoStartType.eDungeonReward, Info.curSelectedDunID.ToString());

@@ -219,7 +219,7 @@ public class PagePlay : PageMgr
 
 		for (; ; )
 		{
-			if (World.single.appreciate_complete)
+			if (World.single.result_decided)
 				yield break;
 
 			var elapsed = World.single.GetElapsed();
@@ -542,7 +542,7 @@ public class PagePlay : PageMgr
 
 			if(World.single != null)
 			{
-				if(!World.single.show_battle_title || World.single.appreciate_complete || 
+				if(!World.single.show_battle_title || World.single.result_decided || 
 					World.single.m_eWorldType == World.Type.PVP ||
 					World.single.m_eWorldType == World.Type.GuildWarPVP ||
 					World.single.m_eWorldType == World.Type.Raid)

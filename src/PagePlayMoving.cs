@@ -194,7 +194,7 @@ public class PagePlayMoving : PagePlay
         {
             if (!World.single.show_battle_title)                // 인트로
                 return;
-            if (World.single.appreciate_complete)               // 퀘스트 보상
+            if (World.single.result_decided)               // 퀘스트 보상
                 return;
             if (World.single.IsWorldTypeBattle() && World.single.GetIsLastZoneEvent() == false )  // 대장 이벤트
                 return;

@@ -224,7 +224,7 @@ public class UnitToWatch
 
         // The time-sync byte is added only on whole ten-step elapsed values up to LIMIT*10+50, and
         // only after the chunk has been submitted.
-        if (World.single && !World.single.appreciate_complete)
+        if (World.single && !World.single.result_decided)
         {
             int elapsed = (int)World.single.GetElapsed();
             if (elapsed <= ((int)World.EndTimeAdmit.LIMIT * 10 + 50) && elapsed % 10 == 0)

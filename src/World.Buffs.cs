@@ -42,7 +42,7 @@ public partial class World : MonoBehaviour
 
         byte winTeam = 0;
 
-        while (!appreciate_complete)
+        while (!result_decided)
         {
             yield return new WaitForSeconds(5);
 

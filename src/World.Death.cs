@@ -113,7 +113,7 @@ public partial class World : MonoBehaviour
     {
 		// Once an Abyss or LenusAI result has been claimed, later deaths must not report a second
 		// finish.
-		if(appreciate_complete)
+		if(result_decided)
 		{
 			return;
 		}
@@ -142,7 +142,7 @@ public partial class World : MonoBehaviour
 
         case Type.Abyss:
 		case Type.TWR_Abyss:
-			appreciate_complete = true;
+			result_decided = true;
 
 			if( m_eWorldType == Type.TWR_Abyss )
 				this.TowerCollectEnemyRemainHP();
@@ -185,7 +185,7 @@ public partial class World : MonoBehaviour
 			break;
 
 		case Type.LenusAI:
-			appreciate_complete = true;
+			result_decided = true;
 
 			DieAllTeam(friendly, false);
 

@@ -4,7 +4,7 @@ public partial class World : UnityEngine.MonoBehaviour {
 	/// The saturation effect plays only on failure, and only when show_saturation is set.
 	/// </summary>
 	public void ReportFinish(bool bSuccess, bool show_saturation=true) {
-		appreciate_complete = true;
+		result_decided = true;
 		if (!bSuccess && show_saturation) saturation.StartSaturation(6000f, true, 1f);
 
 		ClearAllBuff();

@@ -357,7 +357,7 @@ public partial class World : MonoBehaviour {
                 var dmg = Mathf.Max(0f, dmg_skill * baseDamage * fDmgAddOfDef * pierce_ratio);
                 if(isTutorial && mainHero == a)
                     dmg = 0f;
-                if(single.appreciate_complete)
+                if(single.result_decided)
                     dmg = 0f;
 
                 if((hit_chunk & hit_chunk_no_dmg) == 0) {

@@ -975,7 +975,7 @@ public partial class World : MonoBehaviour
 			yield break;
 		}
 		this.delayingReportFinish = true;
-		this.appreciate_complete = true;
+		this.result_decided = true;
 		if (win && this.isAdvBattle)
 		{
 			PageMgr.CheckAutoStartTalkBox(EAutoStartType.eDungeonClear, Info.curSelectedDunID.ToString(), false);

@@ -79,7 +79,7 @@ public partial class World : MonoBehaviour
     EHero[] tuto_heroes = new EHero[] { EHero.HuchieNedbal, EHero.IrurilSereniel, EHero.KarlHeltant };
 
     [HideInInspector]
-    public bool appreciate_complete;
+    public bool result_decided;
     [HideInInspector]
     public bool show_battle_title;
 
