@@ -1084,7 +1084,7 @@ public partial class World : MonoBehaviour
         unitInfo.m_byUnitGrade = (JByte)grade;
         unitInfo.m_byUpgStep = (JByte)Info.Unit.GetMaxUpgStep(lv, id);
         // All five skill slots are set to the monster's level.
-        for (int i = 0; i < 5; ++i)
+        for (int i = 0; i < UnitBattle.MAX_SKILL; ++i)
         {
             unitInfo.m_listSkillLv.Add((JByte)(byte)lv);
         }

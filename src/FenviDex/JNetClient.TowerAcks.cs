@@ -513,7 +513,7 @@ namespace FenviDex
             Info.jAccountInfo.InsertItem(jDropInfo);
             // The reset gold is applied only when positive.
             if (nResetGold > 0)
-                Info.jAccountInfo.InsertMoney((byte)53, nResetGold);
+                Info.jAccountInfo.InsertMoney((byte)EMoneyType.eCubic, nResetGold);
 
             if (PageMsgBox.obj)
                 PageMgr.RemoveTop(PageMsgBox.obj);
@@ -705,7 +705,7 @@ namespace FenviDex
             long unitKey = -1L;
             int nCost = -1;
             jEvt.Read().Get(ref unitKey).Get(ref nCost);
-            Info.jAccountInfo.InsertMoney((byte)53, nCost);
+            Info.jAccountInfo.InsertMoney((byte)EMoneyType.eCubic, nCost);
 
             // The helper is recorded only when tower day info exists.
             if (PageTower.infoToday != null)
@@ -777,7 +777,7 @@ namespace FenviDex
             JLuckyEventInfo luckyEvtInfo = new JLuckyEventInfo();
             jEvt.Read().Get(ref byCellIdx).Get(ref nBetGold).Get(ref nPointCnt).Get(ref luckyEvtInfo);
 
-            Info.jAccountInfo.InsertMoney((byte)53, nPointCnt);
+            Info.jAccountInfo.InsertMoney((byte)EMoneyType.eCubic, nPointCnt);
 
             if (PageLuckyEvent.obj)
                 PageLuckyEvent.obj.SetResult(luckyEvtInfo, nBetGold);
@@ -869,7 +869,7 @@ namespace FenviDex
             JHelperUnitInfo helperUnit = new JHelperUnitInfo();
             jEvt.Read().Get(ref byClearStage).Get(ref nResetGold).Get(ref jDropInfo).Get(ref listAbyssReward).Get(ref dicUnitHp).Get(ref dicAbyssInfo).Get(ref nAbyssPoint).Get(ref abyssResetCnt).Get(ref helperUnit);
             // The explore result is applied as a money change of type 52 with the reset gold.
-            Info.jAccountInfo.InsertMoney((byte)52, nResetGold);
+            Info.jAccountInfo.InsertMoney((byte)EMoneyType.eGold, nResetGold);
 
             Info.jAccountInfo.m_nAbyssPoint = nAbyssPoint;
             // Clearing abyss info means a new explore starts fresh whether this run cleared any
