@@ -259,7 +259,7 @@ public partial class Info
 			}
 		}
 			
-		return BASIC_SKILL_POINT_MAX;
+		return 10;
 	}
 	
 	public static JClass.JUnitInfo GetCurrentLeaderInfo()
@@ -407,7 +407,7 @@ public partial class Info
 				// 첫번째 챕터의 초보 던전 클리어시
 				// 모든 챕터의 마스터 던전 클리어시
 				if( ( info.m_sChapterID == 1 && info.m_sOrderInChapter == 1 ) ||
-					( info.m_sOrderInChapter == Info.BASIC_SKILL_POINT_MAX ) ) {
+					( info.m_sOrderInChapter == 10 ) ) {
 					tag = "Dun_Clear_" + info.m_sChapterID.ToString() + "_" + info.m_sOrderInChapter.ToString();
 				}
 			}
@@ -428,7 +428,7 @@ public partial class Info
 			break;
 		case EDunType.eAbyss:
 			// 심연 시작시과 클리어시
-			if( param == 1 || param == BASIC_SKILL_POINT_MAX )
+			if( param == 1 || param == 10 )
 				tag = "Abyss_Clear_" + param.ToString();
 			break;
 		case EDunType.eDunLabyrinth:

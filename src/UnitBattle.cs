@@ -525,7 +525,7 @@ public class UnitBattle : UnitBase
 
         // Backdates the last normal attack so the first one comes sooner. Each cooldown gets its
         // own random 0.85 to 1.15 factor so units do not act in step.
-        aiTimeLastNor = Time.timeSinceLevelLoad - aiCoolNor * MUST_MOVE_CHECK_TIME;
+        aiTimeLastNor = Time.timeSinceLevelLoad - aiCoolNor * 0.4f;
         aiCoolNorRate = UnityEngine.Random.Range(MIN_COOL_RATE, MAX_COOL_RATE);
         aiCoolAvoidRate = UnityEngine.Random.Range(MIN_COOL_RATE, MAX_COOL_RATE);
         aiCoolDefenceRate = UnityEngine.Random.Range(MIN_COOL_RATE, MAX_COOL_RATE);
@@ -858,15 +858,15 @@ public class UnitBattle : UnitBase
 
             timeToSetAIAtk = Time.timeSinceLevelLoad;
             // Each frame in an attack pushes the guard cooldown later, by more for senior units.
-            cool_start_defence = (float)cool_start_defence + MUST_MOVE_CHECK_TIME * Time.deltaTime * rateSenior;
+            cool_start_defence = (float)cool_start_defence + 0.4f * Time.deltaTime * rateSenior;
         }
         else if (state == State.Pain && cat == AniCat.Pain && (float)hp > 0f)
         {
             // While in pain, cooldowns run faster in proportion to rateSenior, so senior AI acts
             // sooner once it recovers.
-            aiTimeLastNor -= MUST_MOVE_CHECK_TIME * Time.deltaTime * rateSenior;
-            cool_start_avoid = (float)cool_start_avoid - MUST_MOVE_CHECK_TIME * Time.deltaTime * rateSenior;
-            cool_start_defence = (float)cool_start_defence - MUST_MOVE_CHECK_TIME * Time.deltaTime * rateSenior;
+            aiTimeLastNor -= 0.4f * Time.deltaTime * rateSenior;
+            cool_start_avoid = (float)cool_start_avoid - 0.4f * Time.deltaTime * rateSenior;
+            cool_start_defence = (float)cool_start_defence - 0.4f * Time.deltaTime * rateSenior;
 
             if (structMove)
             {
@@ -1094,7 +1094,7 @@ public class UnitBattle : UnitBase
     public void Defence()
     {
         aiTimeLastDef = Time.timeSinceLevelLoad;
-        aiReleaseDef = UnityEngine.Random.Range(MUST_MOVE_CHECK_TIME, 2f);
+        aiReleaseDef = UnityEngine.Random.Range(0.4f, 2f);
         aiNorAttackOrRoll = UnityEngine.Random.Range(0f, 1f);
         aiTimeLastNor -= aiCoolNor * 0.2f * rateSenior;
         cool_start_avoid = (float)cool_start_avoid - aiCoolAvoid * 0.2f * rateSenior;
@@ -1207,7 +1207,7 @@ public class UnitBattle : UnitBase
 
             float aniPos = unitAtk.GetAniPos();
             float aniRate = aniPos / unitAtk.GetAniLength();
-            bool inHitTime = aniPos > (unitAtk.info.isHero ? 0.1f : MUST_MOVE_CHECK_TIME) && aniRate < 0.66f;
+            bool inHitTime = aniPos > (unitAtk.info.isHero ? 0.1f : 0.4f) && aniRate < 0.66f;
             if (unitAtk.state == State.Attack && inHitTime && Vector2.Distance(unitAtk.GetPos(), GetPos()) < DISTANCE_RANGE_SHOOT)
             {
                 threatened = true;
@@ -1506,7 +1506,7 @@ public class UnitBattle : UnitBase
             stateFear = (FearState)UnityEngine.Random.Range(0, 3);
             // Senior heroes are less likely to stand still: at rateSenior 1 a Stop roll is
             // rerolled to a side with 80% chance.
-            if (info.isHero && stateFear == FearState.Stop && UnityEngine.Random.Range(0f, 1f) < rateSenior * DISTANCE_RANGE_NEAREST)
+            if (info.isHero && stateFear == FearState.Stop && UnityEngine.Random.Range(0f, 1f) < rateSenior * 0.8f)
             {
                 stateFear = (FearState)UnityEngine.Random.Range(0, 2);
             }
@@ -2824,7 +2824,7 @@ public class UnitBattle : UnitBase
             #region 다운 유닛을 맞추면 다운 상태가 공중에서 갱신되기 때문에 여기서 처리합니다.
             // The landing effect, toughness and push reset run once, after a quarter of the Down
             // clip.
-            if (pos >= NOR_ATTACK_OR_ROLL_IN_DEF && checkCungEvt)
+            if (pos >= 0.25f && checkCungEvt)
             {
                 slowDown = 1f;
                 checkCungEvt = false;
@@ -3548,8 +3548,8 @@ public class UnitBattle : UnitBase
             if (tarNearest.zone == World.last_zone && tarNearest.isBoss && World.first_meet_boss)
             {
                 World.first_meet_boss = false;
-                World.cam.StartSpecial(FieldCamera.Mode.Exclusive, tarNearest.transform, HP_FOR_AI_TAG_STEP2, NOR_ATTACK_OR_ROLL_IN_DEF, 2.25f);
-                World.single.AddTimerEventDelay(0.05f, HP_FOR_AI_TAG_STEP2, 2.5f, 0.5f);
+                World.cam.StartSpecial(FieldCamera.Mode.Exclusive, tarNearest.transform, 0.35f, 0.25f, 2.25f);
+                World.single.AddTimerEventDelay(0.05f, 0.35f, 2.5f, 0.5f);
                 PagePlayDungeon.obj.StartSubtitle(tarNearest.info, -1f);
                 MusicContainer.single.Play("bring.the.rain");
                 ChangeState(State.Normal);
@@ -3558,8 +3558,8 @@ public class UnitBattle : UnitBase
             else if (World.single.isTutorial && tarNearest.state == State.Blitz && World.tuto_meet_blitz)
             {
                 World.tuto_meet_blitz = false;
-                World.cam.StartSpecial(FieldCamera.Mode.Exclusive, tarNearest.transform, HP_FOR_AI_TAG_STEP2, NOR_ATTACK_OR_ROLL_IN_DEF, 2.25f);
-                World.single.AddTimerEventDelay(0.05f, HP_FOR_AI_TAG_STEP2, 2.5f, 0.5f);
+                World.cam.StartSpecial(FieldCamera.Mode.Exclusive, tarNearest.transform, 0.35f, 0.25f, 2.25f);
+                World.single.AddTimerEventDelay(0.05f, 0.35f, 2.5f, 0.5f);
                 PagePlayDungeon.obj.StartSubtitle(tarNearest.info, -1f);
             }
         }
@@ -4028,7 +4028,7 @@ public class UnitBattle : UnitBase
                 float distDash = vecDashTmp.magnitude;
                 // The arrow reaches the next point as the unit gets closer: distance 0 gives 1,
                 // and 4 or more gives 0.
-                float clamp = Mathf.Max(0f, 1f - distDash * NOR_ATTACK_OR_ROLL_IN_DEF);
+                float clamp = Mathf.Max(0f, 1f - distDash * 0.25f);
 
                 float rateGood = Mathf.Min(clamp * 1.2f, 1f);
                 rate_good = rateGood;

@@ -874,7 +874,7 @@ public partial class World : MonoBehaviour
 			// boss's move rate and scale, and never drops below 0.2 * MIN_RAID_BOSS_LENGTH *
 			// scale. Any unit inside that radius is pushed straight out to the edge; height is
 			// ignored.
-			float fl_cut_len_boss = (listEnemy[0].GetMoveRateByAirMode() * CUT_HIDE_BUFF_TIME + 0.2f) * MIN_RAID_BOSS_LENGTH * listEnemy[0].scale;
+			float fl_cut_len_boss = (listEnemy[0].GetMoveRateByAirMode() * 0.80f + 0.2f) * MIN_RAID_BOSS_LENGTH * listEnemy[0].scale;
 			Vector3 pos_boss_planar = pos_raid_boss;
 			pos_boss_planar.y = 0;
 			foreach(var elem in listFriendly)

@@ -699,7 +699,7 @@ public partial class World : MonoBehaviour {
             m_attacker.recent_hit_ani_uid = m_attacker.ani_uid;
 
             if((hit_chunk & hit_chunk_no_delay) == 0 && hit_rack)
-                AddTimerEventDelay(0f, 0.03f, RECOVER_HP_RATE_FOR_ABYSS, RECOVER_HP_RATE_FOR_ABYSS);
+                AddTimerEventDelay(0f, 0.03f, 0.05f, 0.05f);
 
             if(PagePlayAtk.obj && mainHero == m_attacker && (hit_chunk & hit_chunk_no_combo) == 0)
                 PagePlayAtk.obj.AddCombo();
@@ -709,7 +709,7 @@ public partial class World : MonoBehaviour {
         // the longer delay.
         if(bDef) { // 방어 성공시 한번만 실행됨.
             hit_chunk |= hit_chunk_def;
-            AddTimerEventDelay(0f, 0.03f, RECOVER_HP_RATE_FOR_ABYSS, 0.2f);
+            AddTimerEventDelay(0f, 0.03f, 0.05f, 0.2f);
         } else {
             if(factor_quake > 0f) {
                 if(bCheckDmgStat || isMyPain) {
@@ -769,7 +769,7 @@ public partial class World : MonoBehaviour {
 
             // Otherwise a reliable send is forced at most once per interval, and the timestamp is
             // renewed only when one goes out.
-            if(timeToReliableHit + RECOVER_HP_RATE_FOR_ABYSS < Time.unscaledTime)
+            if(timeToReliableHit + 0.05f < Time.unscaledTime)
                 bSendNow = true;
 
             if(bSendNow)
@@ -891,13 +891,13 @@ public partial class World : MonoBehaviour {
         PlayHitSound();
 
         if((hit_chunk & hit_chunk_no_delay) == 0 && hit_rack)
-            AddTimerEventDelay(0f, 0.03f, RECOVER_HP_RATE_FOR_ABYSS, RECOVER_HP_RATE_FOR_ABYSS);
+            AddTimerEventDelay(0f, 0.03f, 0.05f, 0.05f);
 
         if(PagePlayAtk.obj && mainHero == m_attacker && (hit_chunk & hit_chunk_no_combo) == 0)
             PagePlayAtk.obj.AddCombo();
 
         if((hit_chunk & hit_chunk_def) != 0) {
-            AddTimerEventDelay(0f, 0.03f, RECOVER_HP_RATE_FOR_ABYSS, 0.2f);
+            AddTimerEventDelay(0f, 0.03f, 0.05f, 0.2f);
         } else {
             if(hit_real_quake > 0f) {
                 if(bCheckDmgStat || isMyPain) {

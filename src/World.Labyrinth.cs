@@ -191,7 +191,7 @@ public partial class World : MonoBehaviour
 				this.trMinimapChar.localEulerAngles = new Vector3(0f, 0f, -mainHero.transform.eulerAngles.y);
 			}
 			float buff_visible_range = (float)FieldGrid.MINIMAP_SIGHT * 1.2f / 4f;
-			float buff_invisible_range = (float)FieldGrid.MINIMAP_SIGHT * CUT_HIDE_BUFF_TIME / 4f;
+			float buff_invisible_range = (float)FieldGrid.MINIMAP_SIGHT * 0.80f / 4f;
 			foreach (SpriteRenderer renderer in this.spriteMinimapBuff)
 			{
 				if (!(renderer == null))
@@ -1018,7 +1018,7 @@ public partial class World : MonoBehaviour
 					}
 				}
 			}
-			yield return new WaitForSeconds(CUT_HIDE_BUFF_TIME);
+			yield return new WaitForSeconds(0.80f);
 		}
 		this.ReportFinish(win, show_saturation);
 		yield break;

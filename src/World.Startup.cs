@@ -310,7 +310,7 @@ public partial class World : MonoBehaviour
         // 기본 광원은 유닛 레이어(8)도 비추도록
         mainLight.cullingMask |= (1 << 8);
 
-        mainLight.shadowStrength = CUT_HIDE_BUFF_TIME;
+        mainLight.shadowStrength = 0.80f;
         cam.GetComponent<Camera>().backgroundColor = colSky;
         // This keeps the field's own intensity as the base value before anything else changes the
         // light.
