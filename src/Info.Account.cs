@@ -293,7 +293,7 @@ public partial class Info
 			{
 				if (Info.Dungeon.IsInChapter(pair.Key, chapterID))
 				{
-					result += (int)pair.Value;
+					result += pair.Value;
 				}
 			}
 		}  
@@ -303,7 +303,7 @@ public partial class Info
 			{
 				if (Info.Dungeon.IsInChapter(pair.Key, chapterID))
 				{
-					result += (int)pair.Value.m_byStar;
+					result += pair.Value.m_byStar;
 				}
 			}
 		} 
@@ -313,7 +313,7 @@ public partial class Info
 			{
 				if (Info.Dungeon.IsInChapter(pair.Key, chapterID))
 				{
-					result += (int)pair.Value.m_byStar;
+					result += pair.Value.m_byStar;
 				}
 			}
 		}

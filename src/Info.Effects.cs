@@ -528,7 +528,7 @@ public partial class Info
 		JDictMagicEffectInfo info = new JDictMagicEffectInfo();
 		info.m_sID = sID;
 		info.m_strName = STR.Get(strName);
-		info.m_byParty = (byte)0;
+		info.m_byParty = 0;
 		info.m_eAbState = AbnormalState.None;
 		info.m_nDuration = duration;
 		// -1 makes GetMagicEffDesc use m_nDuration. The default duration of -1 prints no duration.
@@ -590,13 +590,13 @@ public partial class Info
 			for (int i = 0; i < di.m_listUnitID.Count; i++)
 			{
 				// Missing members add nothing to the sum, but the divisor still counts them.
-				if (!dictUnitScore.ContainsKey((short)di.m_listUnitID[i]))
+				if (!dictUnitScore.ContainsKey(di.m_listUnitID[i]))
 				{
 					continue;
 				}
 
 				float u_score = 0;
-				dictUnitScore.TryGetValue((short)di.m_listUnitID[i], out u_score);
+				dictUnitScore.TryGetValue(di.m_listUnitID[i], out u_score);
 
 				totalScore += u_score;
 				cnt++;
@@ -736,7 +736,7 @@ public partial class Info
 			{
 				retInfo.m_strDescHeader += "\n";
 			}
-			retInfo.m_strDescHeader += EffectStr((byte)elt.m_byType, (float)elt.m_fValue, (float)elt.m_fValue, (string)elt.m_strDesc, 1);
+			retInfo.m_strDescHeader += EffectStr((byte)elt.m_byType, (float)elt.m_fValue, (float)elt.m_fValue, elt.m_strDesc, 1);
 		}
 
 		return retInfo;

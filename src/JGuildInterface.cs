@@ -140,7 +140,7 @@ public class JGuildInterface
     {
         get
         {
-            return (m_infoGuild != null) ? m_infoGuild.m_nGiftGold : (int)0;
+            return (m_infoGuild != null) ? m_infoGuild.m_nGiftGold : 0;
         }
         set
         {
@@ -436,19 +436,19 @@ public class JGuildInterface
     public int totalTributeCnt
     {
         // The two short counters are widened before adding so the sum cannot wrap at short range.
-        get { return m_infoGuild != null ? (int)m_infoGuild.m_sTributeCount + (int)m_infoGuild.m_sTributeHelpCount : 0; }
+        get { return m_infoGuild != null ? m_infoGuild.m_sTributeCount + m_infoGuild.m_sTributeHelpCount : 0; }
     }
 
     public int tributeCount
     {
-        get { return m_infoGuild != null ? (int)m_infoGuild.m_sTributeCount : 0; }
+        get { return m_infoGuild != null ? m_infoGuild.m_sTributeCount : 0; }
         // Values outside short range wrap when stored.
         set { if (m_infoGuild != null) m_infoGuild.m_sTributeCount = (short)value; }
     }
 
     public int tributeHelpCount
     {
-        get { return m_infoGuild != null ? (int)m_infoGuild.m_sTributeHelpCount : 0; }
+        get { return m_infoGuild != null ? m_infoGuild.m_sTributeHelpCount : 0; }
         set { if (m_infoGuild != null) m_infoGuild.m_sTributeHelpCount = (short)value; }
     }
 
@@ -785,7 +785,7 @@ public class LenusAIInfo
 
     public LenusAIInfo()
     {
-        m_nSeniorStep = (byte)0;
+        m_nSeniorStep = 0;
         m_listUnitInfo = new List<JUnitInfo>();
         m_listSelectUnitInfo = new List<JUnitInfo>();
         m_dicAccountSkill = new Dictionary<JShort, JByte>();

@@ -1048,7 +1048,7 @@ public class UnitRecordInfo
             info.m_byUnitGrade = (JByte)1;
             info.m_byUpgStep = (JByte)1;
             // Without stored unit info, every skill starts at level 1 for MAX_SKILL slots.
-            for (int i = 0; i < (int)UnitBattle.MAX_SKILL; i++)
+            for (int i = 0; i < UnitBattle.MAX_SKILL; i++)
                 info.m_listSkillLv.Add((JByte)1);
         }
         // 유닛 생성을 한다.

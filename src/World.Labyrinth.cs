@@ -187,11 +187,11 @@ public partial class World : MonoBehaviour
 				this.lineMinimap.transform.localPosition = new Vector3(-vec2Xy.x, -vec2Xy.y, 2f);
 				Vector3 localPosition = this.trMinimap.localPosition;
 				this.lineMinimap.material.SetVector("_Huchi", new Vector2(localPosition.x, localPosition.y));
-				this.lineMinimap.material.SetFloat("_Range", (float)FieldGrid.MINIMAP_SIGHT);
+				this.lineMinimap.material.SetFloat("_Range", FieldGrid.MINIMAP_SIGHT);
 				this.trMinimapChar.localEulerAngles = new Vector3(0f, 0f, -mainHero.transform.eulerAngles.y);
 			}
-			float buff_visible_range = (float)FieldGrid.MINIMAP_SIGHT * 1.2f / 4f;
-			float buff_invisible_range = (float)FieldGrid.MINIMAP_SIGHT * 0.80f / 4f;
+			float buff_visible_range = FieldGrid.MINIMAP_SIGHT * 1.2f / 4f;
+			float buff_invisible_range = FieldGrid.MINIMAP_SIGHT * 0.80f / 4f;
 			foreach (SpriteRenderer renderer in this.spriteMinimapBuff)
 			{
 				if (!(renderer == null))
@@ -309,18 +309,18 @@ public partial class World : MonoBehaviour
 
 	public void LbyBuffGet(byte idx, short sID)
 	{
-		if ((int)idx < 0 || (int)idx >= this.lby_buffs.Length)
+		if (idx < 0 || idx >= this.lby_buffs.Length)
 		{
 			return;
 		}
-		if ((int)this.lby_buffs[(int)idx].buffID != -1)
+		if ((int)this.lby_buffs[idx].buffID != -1)
 		{
-			this.lby_buffs[(int)idx].GetBuff();
+			this.lby_buffs[idx].GetBuff();
 			// The local copy is cleared only when the server ID matches the slot, but the buff is
 			// applied and listed either way.
-			if (Info.lbyFieldProg.m_anRemainBuff[(int)idx] == sID)
+			if (Info.lbyFieldProg.m_anRemainBuff[idx] == sID)
 			{
-				Info.lbyFieldProg.m_anRemainBuff[(int)idx] = -1;
+				Info.lbyFieldProg.m_anRemainBuff[idx] = -1;
 			}
 			else
 			{

@@ -188,7 +188,7 @@ public partial class World : MonoBehaviour
 			JLog.WHITE(log);
 			if (FenviDex.JBossClient.Obj != null) {
                 byte byPing = FenviDex.JBossClient.Obj.GetPing();
-                byPing = (Info.isNote4Device) ? (byte)(100) : (byte)(byPing);
+                byPing = (Info.isNote4Device) ? (byte)(100) : byPing;
 				// For example, 30 fps and a ping of 50 gives 30 + 200 - 50 = 180. On a Note 4
 				// device it is 1 + 200 - 100 = 101. Results of zero or less are sent as 1.
 				float fReportFianl = reportFPS + 200f - byPing;

@@ -387,7 +387,7 @@ public partial class World : MonoBehaviour
         yield return null;
 
         // 전투 타이틀 페이지
-        GameObject objForPool = (GameObject)GameObject.Instantiate(UIContainer.single.Get("popupbattletitle"));
+        GameObject objForPool = GameObject.Instantiate(UIContainer.single.Get("popupbattletitle"));
         PageBattleTitle pageForDestroy = objForPool.transform.FindChild("PageBattleTitle").GetComponent<PageBattleTitle>();
         if (pageForDestroy)
         {
@@ -894,7 +894,7 @@ public partial class World : MonoBehaviour
         }
 
         GameObject prefab = UnitContainer.single.Get(dictUnitInfo.m_strResource, (byte)unitInfo.m_byUpgStep, (short)unitInfo.m_sCostumeID);
-        GameObject unitObj = (GameObject)GameObject.Instantiate(prefab);
+        GameObject unitObj = GameObject.Instantiate(prefab);
         unitObj.name = dictUnitInfo.m_strActionID;
         // grid must already be loaded. The marker's local position is mapped through the grid
         // rather than used directly.
