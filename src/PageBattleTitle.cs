@@ -2266,18 +2266,17 @@ public class PageBattleTitle : Page
 					if (Info.autoBattleInfo.m_eType == EContentType.eLenus && Info.autoBattleInfo.m_bAuto &&
 						btnCommand[0].GetComponent<UIEnabler>() == null)
 					{
-						// #1914
 						btnCommand[0].gameObject.AddComponent<UIEnabler>();
 						btnCommand[0].transform.CHILD<Text>("Text").text = STR.Get("UI2274");
 					}
 
-					// #1933 자동전투이면 진동
+					// 자동전투이면 진동
 					if (doFirst)
 					{
 						if (World.single && World.single.is_auto)
 							Info.Vibrate();
 
-						// #1350 : 보상 창 떠 있을때 상세정보 창 진입
+						// 보상 창 떠 있을때 상세정보 창 진입
 						if (!lose &&
 							World.single != null && World.single.result_decided &&
 							World.single.isAdvBattle)

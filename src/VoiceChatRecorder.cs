@@ -134,7 +134,7 @@ public class VoiceChatRecorder : MonoBehaviour
 {
     private const float THRESHOLD_RMS_DEFAULT = 0.001f;
     private const int IGNORE_SILENCE = 500;
-	#region[Task 7322]
+	#region
 	readonly float MIN_SEC_SEND_PACKETS = 0.5f;
 	public readonly float MAX_SEC_SEND_PACKETS = 60f;
 	#endregion
@@ -354,7 +354,7 @@ public class VoiceChatRecorder : MonoBehaviour
         return silenceThreashold >= silenceCnt;
     }
 
-	#region[Command by task#7318]
+	#region Command
 	private float[] resampling(float[] _bufIn)
 	{
 		float[] _bufOut = VoiceChatPool.instance.getPool();
@@ -371,7 +371,7 @@ public class VoiceChatRecorder : MonoBehaviour
 
 	void onTransmitting(float[] _buf)
 	{
-		#region[Task 7322, Voice normalization based Record]
+		#region Voice normalization based Record
 		// Gain is derived from the first transmitted frame of each recording and reused for the
 		// rest.
 		if (false == isCalculatedNormalizeDecibel)
@@ -392,7 +392,7 @@ public class VoiceChatRecorder : MonoBehaviour
 		// treated as failure.
 		if (_size == (byte)_dst.Length)
 		{
-			#region [Task 7322]
+			#region
 			activePacket.listDatas.AddRange(_dst);
 			activePacket.listLength.Add(_size);
 			// Each stored packet is one frame, so the packet count converts to seconds.
@@ -427,7 +427,7 @@ public class VoiceChatRecorder : MonoBehaviour
 		{
 			Debug.LogError("empty recorded data");
 		}
-		#region [Task 7322]
+		#region
 		else if(_forceSend || recordingSec >= MIN_SEC_SEND_PACKETS)
 		{
 			if (null != reqVoiceRecord)
