@@ -229,8 +229,8 @@ namespace ContainerSys
 		{
 			float elapsedTime = 0.0f;
 			AudioSource srcAudio = GetComponent<AudioSource>();
-			// Fade in goes down to _minVolume from 1, fade out goes up to default; the names run
-			// opposite to the volume change.
+			// Fade in goes down to _minVolume from default, fade out goes up to default from
+			// _minVolume; the names run opposite to the volume change.
 			float targetVolume = _fadeIn ? _minVolume : DEFAULT_MUSIC_VOLUME;
 
 			while(elapsedTime < _fadeTime && !stopFading)
@@ -242,9 +242,9 @@ namespace ContainerSys
 					elapsedTime = _fadeTime;
 				}
 
-				// Fading in over 2 s with min 0.1: at 1 s volume is 0.5*0.1 = 0.05.
-				float rate = _fadeIn ? 1.0f - (elapsedTime / _fadeTime) : elapsedTime / _fadeTime;
-				srcAudio.volume = rate * targetVolume;
+				// Fading in over 2 s with min 0.1: at 1 s volume is halfway from 1.2 to 0.1 = 0.65.
+				float rate = elapsedTime / _fadeTime;
+				srcAudio.volume = Mathf.Lerp(_fadeIn ? DEFAULT_MUSIC_VOLUME : _minVolume, targetVolume, rate);
 
 				// Volume updates every 0.1 s, so the end value can lag up to that long.
 				yield return new WaitForSeconds(0.1f);

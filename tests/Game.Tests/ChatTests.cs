@@ -134,6 +134,8 @@ public class ChatTests
 
 		Engine.Execute("press PopupChat/Board/BottomBar/BtnPushToTalk");
 		GameSession.Wait(3f);
+		// The music dims to its minimum while the button is held, not to silence.
+		Assert.Equal(0.1f, ContainerSys.MusicContainer.single.GetComponent<UnityEngine.AudioSource>().volume, 3);
 		Engine.Execute("release PopupChat/Board/BottomBar/BtnPushToTalk");
 		Assert.True(GameSession.RunUntil(() => Info.listChatContent.Count > lines && Info.listChatContent[^1].contType == JClass.JChatMsg.ContentType.eVoice, 5f), GameSession.Screen());
 		long link = Info.listChatContent[^1].link_uid;
