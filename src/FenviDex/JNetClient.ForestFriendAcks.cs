@@ -369,11 +369,11 @@ namespace FenviDex
 					   .Get(ref jConsume)
 					   ;
 			
-			// Account experience, level value and donate point are written only when the server
-			// reports a level up; otherwise only the inventory list is refreshed.
+			// The consumed item is always applied; account experience, level value and donate point
+			// are written only when the server reports a level up.
+			Info.jAccountInfo.InsertItem(jConsume, true);
 			if(isLevelUp == true)
 			{
-				Info.jAccountInfo.InsertItem(jConsume, true);
 				PageLevelUp.showLevelUpPage = true;
 				Info.jAccountInfo.m_nExp = jInfo.m_nAccountExp;
 				Info.jAccountInfo.m_sGogi = jInfo.m_sGogi;
