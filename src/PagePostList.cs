@@ -513,6 +513,7 @@ public class PagePostList : PageTiny
 		txtRecvAllEmpty.gameObject.SetActive(targetPosts.Count <= 0);
 		for (int i = 0; i < rtRecvListScroll.childCount; i++)
 			Destroy(rtRecvListScroll.GetChild(i).gameObject);
+		PostRecvAllElt.dicTitleCount.Clear();
 		bool _get_reward = false;
 		for (int i = 0; i < targetPosts.Count; i++)
 		{

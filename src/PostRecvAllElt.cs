@@ -15,10 +15,10 @@ public class PostRecvAllElt : MonoBehaviour
     public Text txtCount;
 
     /// <summary>
-    /// Counts are static, so they are shared by every row and keep growing for as long as the
-    /// process runs; nothing shown here ever clears them.
+    /// Counts are static, so they are shared by every row; PagePostList clears them when a
+    /// receive-all starts.
     /// </summary>
-    static Dictionary<JDict.EPostTitle, short> dicTitleCount = new Dictionary<JDict.EPostTitle, short>();
+    public static Dictionary<JDict.EPostTitle, short> dicTitleCount = new Dictionary<JDict.EPostTitle, short>();
     public void Set(JDict.EPostTitle ePostTitle, bool _receive)
     {       
         // Any post title not listed in the switch keeps this default sprite name.

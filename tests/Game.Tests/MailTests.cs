@@ -180,6 +180,20 @@ public class MailTests
 			Assert.True(GameSession.RunUntil(() => PageMultipleReward.obj == null, 5f), GameSession.Screen());
 			GameSession.Click("PopupPostList/BtnX");
 			Assert.True(GameSession.RunUntil(() => PagePostList.obj == null, 5f), GameSession.Screen());
+
+			// The next day's letters, all at once: each title's count starts again at one.
+			lock (Accounts.Sync)
+			{
+				Ranking.TurnDay(true);
+				letters = Popups.ServerAccount.Posts.Count;
+			}
+			Popups.Open("PageGate/Menu/Mail", () => PagePostList.listPost != null && PagePostList.listPost.Count == letters && GameSession.Screen().Contains("text " + ROW + "/Sender"));
+			GameSession.Click("PopupPostList/PostList/BtnReceiveAll");
+			Assert.True(GameSession.RunUntil(() => PageMultipleReward.obj != null && PagePostList.listPost.Count == 0, 15f), GameSession.Screen());
+			PostRecvAllElt[] rows = PagePostList.obj.rtRecvListScroll.GetComponentsInChildren<PostRecvAllElt>(true);
+			Assert.NotEmpty(rows);
+			foreach (PostRecvAllElt row in rows)
+				Assert.Equal("(1)", row.txtCount.text);
 		}
 		finally
 		{
