@@ -237,10 +237,6 @@ public class StoryBook : MonoBehaviour {
         pageCross = temp;
         
         m_onCrossPage = false;
-
-    	// Pushes the auto-turn timer back a full gap, so a manual or cover-triggered turn delays
-    	// the next automatic one.
-    	timeToStart -= TIME_GAP;
     }
 
         
