@@ -806,9 +806,9 @@ public partial class World : MonoBehaviour
         // 힐일 때는 늘어난 배율의 절반만 적용
         if (isHeal && ratio > 1.0f)
         {
-            // The whole ratio is halved, and only when it is above 1.0. A ratio of 2.0 becomes
-            // 1.0, and ratios at or below 1.0 are returned unchanged.
-            ratio *= 0.5f;
+            // Only the part above 1.0 is halved: a ratio of 2.0 becomes 1.5, and ratios at or
+            // below 1.0 are returned unchanged.
+            ratio = 1.0f + (ratio - 1.0f) * 0.5f;
         }
         return ratio;
     }

@@ -84,6 +84,11 @@ public class BattleTests
 			Assert.True(hero.hp < hp, "hp " + hero.hp + " of " + hp);
 			Assert.Contains(World.single.TryGetUnitBuffForIcon(hero), b => (short)b.info.m_sID == 3);
 			Assert.Equal(elt - 0.1f, hero.buffVal[16], 3);
+
+			// Where a mode raises HP (a ratio of 1.5), a heal takes half of the raise.
+			World.single.battletype_hpRatio = (UtilSys.JFloat)1.5f;
+			Assert.Equal(1.25f, World.single.GetAdditionalHPRatio(true));
+			World.single.battletype_hpRatio = (UtilSys.JFloat)1f;
 		}
 		finally
 		{
