@@ -76,10 +76,6 @@ public class PageEventGrowthPack : PageTiny
 		string org_cash = STR.Get("UI1776") + "200,000";
 		string sale_cash = STR.Get("UI1776") + Info.MoneyToString(jChargeInfo.m_fCash);
 		
-			// These two assignments always run, so the localized values above are always replaced;
-			// only the TW market branch below changes them again.
-			org_cash = "$ 222";
-			sale_cash = "$ " + jChargeInfo.m_fCash.ToString();
 		if(BundleHelper.GetMarketType() == (byte)EMarketType.eNHN_TW)
 		{
 			org_cash = STR.Get("UI1777") + "200";
