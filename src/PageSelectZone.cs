@@ -634,10 +634,10 @@ public class PageSelectZone : PageMgr
             {
                 Text textName = tr_elt.CHILD<Text>("Name");
                 textName.text = STR.Get(dict_unit_info.m_strNick);
-            }
 
-            Image imgIcon = tr_elt.CHILD<Image>("ImgInfo/Icon");
-            imgIcon.sprite = ContainerSys.TexContainer.single.GetSprite(dict_unit_info.m_strIcon + "_R");
+                Image imgIcon = tr_elt.CHILD<Image>("ImgInfo/Icon");
+                imgIcon.sprite = ContainerSys.TexContainer.single.GetSprite(dict_unit_info.m_strIcon + "_R");
+            }
 
             AlarmIcon alarmIcon = tr_elt.CHILD<AlarmIcon>("AlarmIconText");
             alarmIcon.param = data.Key;
