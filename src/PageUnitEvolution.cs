@@ -134,9 +134,9 @@ public class PageUnitEvolution : PageTiny {
 			txtSkillName.text = STR.Get("UI0533", jSkillInfo.m_strName); // xxx 획득
 			TooltipCreator.Add(jSkillInfo, rtSkill.transform, false);
 		} else {
-			// Without a skill panel the board shrinks by 180; with an extra bonus both reductions
-			// start from the same original height, so the last one wins.
-			rtBoard.sizeDelta = new Vector2(rtBoard.rect.width, destHeight - 180f);
+			// Without a skill panel the board shrinks by 180; an extra bonus shrinks it further.
+			destHeight -= 180f;
+			rtBoard.sizeDelta = new Vector2(rtBoard.rect.width, destHeight);
 		}
 
 		txtExtraBonus.transform.parent.gameObject.SetActive(jStatAft.extraBonus);

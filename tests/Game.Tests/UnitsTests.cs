@@ -506,6 +506,8 @@ public class UnitsTests
 			GameSession.Click(Right + "AwakenUnitPart/BtnAwaken");
 			GameSession.Click("MsgBox/Board/BtnYes");
 			Expect(() => PageUnitEvolution.obj != null, "PopupUnitEvolution", 15f);
+			// No new skill (180) and the awakening's bonus row (82): the board loses both.
+			Assert.Equal(620f - 180f - 82f, ((UnityEngine.RectTransform)PageUnitEvolution.obj.transform.Find("Board")).rect.height);
 			Assert.Equal(1, (byte)unit.m_byAwakenGrade);
 			Assert.Equal(pieces - 15, Have(EMoneyType.eUnitPiece, id));
 			Assert.Equal(pieces - 15, OnServer(d => Rewards.Amount(Popups.ServerAccount, (byte)EMoneyType.eUnitPiece, id)));
